@@ -1,0 +1,11 @@
+namespace Rennetor.NData
+{
+	public enum BgImageHorizontalMode
+	{
+		REPEAT,
+		FILL,
+		LEFT,
+		CENTER,
+		RIGHT
+	}
+}

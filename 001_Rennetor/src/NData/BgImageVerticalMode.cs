@@ -1,0 +1,11 @@
+namespace Rennetor.NData
+{
+	public enum BgImageVerticalMode
+	{
+		REPEAT,
+		FILL,
+		TOP,
+		CENTER,
+		BOTTOM
+	}
+}

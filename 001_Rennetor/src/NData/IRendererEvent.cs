@@ -1,0 +1,9 @@
+namespace Rennetor.NData
+{
+	using System;
+
+	public interface IRendererEvent : IDisposable
+	{
+		void Deserialize(byte[] data);
+	}
+}

@@ -1,0 +1,7 @@
+namespace Rennetor.NData
+{
+	public interface IRendererEventFactory
+	{
+		IRendererEvent createEvent(int eventType);
+	}
+}

@@ -1,0 +1,9 @@
+namespace Rennetor.NData
+{
+	public class NCheckBorderPanel : NGridPanel
+	{
+
+		public bool IsChecked
+		{ get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Rennetor.NData
+{
+	public class NDialogView : NDialog
+	{
+		public NView View { get; set; }
+	}
+}

@@ -1,0 +1,14 @@
+namespace Rennetor.NData
+{
+	/// <summary>
+	/// Represents a model tree.
+	/// </summary>	
+	public class NModelTree : NWidget {
+
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		public NModelTree() {
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using System.Xml.Serialization;
+using System.Xml.Schema;
+
+
+namespace Rennetor.NData {
+}

@@ -1,0 +1,9 @@
+namespace Rennetor.NData
+{
+	public enum ServerAnswerType
+	{
+		CONFLICT,
+		LOCKED,
+		SUCCESS
+	}
+}

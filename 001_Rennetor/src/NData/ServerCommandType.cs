@@ -1,0 +1,8 @@
+namespace Rennetor.NData
+{
+	public enum ServerCommandType
+	{
+		GUI,
+		BACKGROUND
+	}
+}

@@ -1,0 +1,9 @@
+namespace Rennetor.NData
+{
+	public enum ServiceAnswerType
+	{
+		UNAUTHORIZED,
+		FAILURE,
+		SUCCESS
+	}
+}

@@ -1,0 +1,680 @@
+using Autodesk.Revit.DB;
+using RENNETOR.LiveLink.Revit.Interfaces;
+using LiveLinkForRevitUtils;
+using LiveLinkForRevitUtils.AssocHandling;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace RENNETOR.LiveLink.Revit.GeometryHandling
+{
+    public class ExportElementsForModelling
+    {
+        private static ILogger Logger => AssocHandler.Logger;
+        public static List<string> ExporCurtainElements(Document document, Dictionary<ElementId, List<ElementId>> curtainElements, bool createSelections, List<string> elementsWithSelection)
+        {
+            List<string> list = new List<string>();
+            ICollection<ElementId> collection = new List<ElementId>();
+            Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
+            try
+            {
+                List<string> list2 = new List<string>();
+                Dictionary<ElementId, string> dictionary = new Dictionary<ElementId, string>();
+                try
+                {
+                    foreach (KeyValuePair<ElementId, List<ElementId>> curtainElement in curtainElements)
+                    {
+                        ElementId key = curtainElement.Key;
+                        collection = new List<ElementId>();
+                        foreach (ElementId item in curtainElement.Value)
+                        {
+                            string text = $"{Path.GetRandomFileName().Replace(".", "")}{item.IntegerValue}Curtains";
+                            dictionary.Add(item, text);
+                            View view = ViewUtils.GetView(text, document, ViewDetailLevel.Medium);
+                            if (view != null)
+                            {
+                                list.Add(view.UniqueId);
+                                view = ViewUtils.CreateViewForSynchronization(document, view, new List<ElementId> { key, item });
+                                view.DetailLevel = ViewDetailLevel.Medium;
+                                collection.Add(view.Id);
+                            }
+                        }
+                        string text2 = Path.GetRandomFileName().Replace(".", "") + "_Curtains";
+                        SATExportOptions options = new SATExportOptions();
+                        Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
+                        document.Export(SynchronizationOptions.ExportFolder, text2, collection, options);
+                        list2.AddRange(Directory.GetFiles(SynchronizationOptions.ExportFolder, text2 + "*.sat", SearchOption.TopDirectoryOnly));
+                    }
+                    foreach (KeyValuePair<ElementId, string> item2 in dictionary)
+                    {
+                        try
+                        {
+                            string text3 = Directory.GetFiles(SynchronizationOptions.ExportFolder, $"*{item2.Value}.sat", SearchOption.TopDirectoryOnly).FirstOrDefault();
+                            string text4 = text3.Replace(".sat", ".txt");
+                            list2.Add(text4.Replace(".sat", ".txt"));
+                            list2.Insert(list2.IndexOf(text3) + 1, text4);
+                            AssocOutputInfo assocOutputInfo = new AssocOutputInfo(AssocFileType.CurtainGeometry);
+                            ElementAssocInfo elementAssocInfo = new ElementAssocInfo(document.GetElement(item2.Key), null);
+                            elementAssocInfo.UpdateOldLabels(AssocHandler.XMLAssocInformation);
+                            AssocHandler.ElementAssocInfos.Add(elementAssocInfo.UniqueId, elementAssocInfo);
+                            elementAssocInfo.AddAssocMapping(assocOutputInfo);
+                            assocOutputInfo.WriteElementsToFile(text4, createSelections, elementsWithSelection.Where((string s) => s == elementAssocInfo.UniqueId).ToList());
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.LogException(ex);
+                        }
+                    }
+                }
+                catch (Exception ex2)
+                {
+                    Logger.Log("Failed to export curtain geometries ");
+                    Logger.LogException(ex2);
+                }
+                return list2;
+            }
+            finally
+            {
+                foreach (string item3 in list)
+                {
+                    document.Delete(document.GetElement(item3).Id);
+                }
+            }
+        }
+
+        public static List<string> ExportSymbolElements(Document document, List<ElementAssocInfo> nonSimplifiedSymbolElements, List<string> spatialBoundaryElementIds, ConfigurationSettings configurationSettings)
+        {
+            List<string> list = new List<string>();
+            ICollection<ElementId> collection = new List<ElementId>();
+            Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
+            List<string> list2 = new List<string>();
+            try
+            {
+                Dictionary<string, string> dictionary = new Dictionary<string, string>();
+                foreach (ElementAssocInfo nonSimplifiedSymbolElement in nonSimplifiedSymbolElements)
+                {
+                    ElementId elementId = nonSimplifiedSymbolElement.ElementId;
+                    string text = $"{Path.GetRandomFileName().Replace(".", "")}";
+                    dictionary.Add(nonSimplifiedSymbolElement.UniqueId, text);
+                    View view = ViewUtils.GetView(text, document, ViewDetailLevel.Medium);
+                    if (view != null)
+                    {
+                        list.Add(view.UniqueId);
+                        view = ViewUtils.CreateViewForSynchronization(document, view, new List<ElementId> { elementId });
+                        view.DetailLevel = ViewDetailLevel.Medium;
+                        collection.Add(view.Id);
+                    }
+                }
+                string text2 = Path.GetRandomFileName().Replace(".", "") + "_symbols";
+                SATExportOptions options = new SATExportOptions();
+                Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
+                document.Export(SynchronizationOptions.ExportFolder, text2, collection, options);
+                list2.AddRange(Directory.GetFiles(SynchronizationOptions.ExportFolder, text2 + "*.sat", SearchOption.TopDirectoryOnly));
+                AssocOutputInfo assocOutputInfo;
+                List<Tuple<string, string>> list3 = new List<Tuple<string, string>>();
+                foreach (ElementAssocInfo nonSimplifiedSymbolElement3 in nonSimplifiedSymbolElements)
+                {
+                    assocOutputInfo = new AssocOutputInfo(AssocFileType.CurtainGeometry);
+                    string symbolUniqueId2 = nonSimplifiedSymbolElement3.UniqueId;
+                    nonSimplifiedSymbolElements.Where((ElementAssocInfo eai) => eai.UniqueId == symbolUniqueId2).FirstOrDefault().AddAssocMapping(assocOutputInfo);
+                    string viewName2 = dictionary[symbolUniqueId2];
+                    string text5 = list2.Where((string file) => file.EndsWith(viewName2 + ".sat")).FirstOrDefault();
+                    if (string.IsNullOrWhiteSpace(text5))
+                    {
+                        continue;
+                    }
+
+                    string text6 = text5.Replace(".sat", ".txt");
+                    if (spatialBoundaryElementIds.Contains(symbolUniqueId2))
+                    {
+                        assocOutputInfo.WriteElementsToFile(text6, configurationSettings.CreateBoundarySelections, new List<string> { symbolUniqueId2 });
+                    }
+                    else
+                    {
+                        assocOutputInfo.WriteElementsToFile(text6, configurationSettings.CreateElementsSelections, new List<string> { symbolUniqueId2 });
+                    }
+                    list3.Add(new Tuple<string, string>(text6, text5));
+                }
+                foreach (Tuple<string, string> item in list3)
+                {
+                    list2.Insert(list2.IndexOf(item.Item2) + 1, item.Item1);
+                }
+                return list2;
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Failed to export symbol geometries ");
+                Logger.LogException(ex);
+                return list2;
+            }
+            finally
+            {
+                foreach (string item2 in list)
+                {
+                    document.Delete(document.GetElement(item2).Id);
+                }
+            }
+        }
+
+        public static List<string> ExportElementsIn3DView(Document document, View view, ConfigurationSettings configurationSettings)
+        {
+            List<string> list = new List<string>();
+            List<ElementId> list2 = new List<ElementId>();
+            List<ElementAssocInfo> elementAssocInfos = new List<ElementAssocInfo>();
+            List<string> spatialBoundaryElementIds = new List<string>();
+            ConfigurationSettingsElementsCompiler configurationSettingsElementsCompiler = configurationSettings.CompiledElements as ConfigurationSettingsElementsCompiler;
+            List<string> createElementSelections = configurationSettingsElementsCompiler.CreateElementSelections;
+            SpatialElementsBoundaryAdjacency spatialElementsBoundaryAdjacency = configurationSettingsElementsCompiler.SpatialElementsBoundaryAdjacency as SpatialElementsBoundaryAdjacency;
+            List<ElementId> list3 = new List<ElementId>();
+            IEnumerable<ElementId> allAdjacentCurtainWalls = null;
+            List<string> curtaiWallsUniqueId = new List<string>();
+
+            if (spatialElementsBoundaryAdjacency != null)
+            {
+                allAdjacentCurtainWalls = spatialElementsBoundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.CurtainWall);
+                list3 = (from id in configurationSettingsElementsCompiler.NonSimplifiedElements
+                         where allAdjacentCurtainWalls.Contains(id)
+                         select id).ToList();
+                List<ElementId> list4 = new List<ElementId>();
+                Dictionary<ElementId, List<ElementId>> dictionary = new Dictionary<ElementId, List<ElementId>>();
+                List<string> list5 = new List<string>();
+                foreach (ElementId item in list3)
+                {
+                    if (document.GetElement(item) is Wall { CurtainGrid: not null } wall)
+                    {
+                        curtaiWallsUniqueId.Add(wall.UniqueId);
+                        list4.Add(item);
+                        ICollection<ElementId> panelIds = wall.CurtainGrid.GetPanelIds();
+                        if (!dictionary.ContainsKey(item))
+                        {
+                            dictionary.Add(item, new List<ElementId>());
+                        }
+                        dictionary[item].AddRange(panelIds);
+                        ICollection<ElementId> mullionIds = wall.CurtainGrid.GetMullionIds();
+                        dictionary[item].AddRange(mullionIds);
+                        if (createElementSelections.Contains(wall.UniqueId))
+                        {
+                            list5.AddRange(panelIds.Select((ElementId id) => document.GetElement(id).UniqueId));
+                            list5.AddRange(mullionIds.Select((ElementId id) => document.GetElement(id).UniqueId));
+                            createElementSelections.Remove(wall.UniqueId);
+                        }
+
+                        configurationSettingsElementsCompiler.NonSimplifiedElements.Remove(item);
+                    }
+                }
+
+                if (dictionary.Any())
+                {
+                    List<string> collection = ExporCurtainElements(document, dictionary, configurationSettings.CreateElementsSelections, list5);
+                    list.AddRange(collection);
+                }
+            }
+
+            if (spatialElementsBoundaryAdjacency != null && configurationSettings.SynchronizeRoomBoundingElements)
+            {
+                if (allAdjacentCurtainWalls != null)
+                {
+                    list2.AddRange(spatialElementsBoundaryAdjacency.GetAllAdjacents().Where((ElementId id) => !allAdjacentCurtainWalls.Contains(id)).ToList());
+                    elementAssocInfos.AddRange(spatialElementsBoundaryAdjacency.GetAssocInfos(document).Where((ElementAssocInfo eai) => !curtaiWallsUniqueId.Contains(eai.UniqueId)).ToList());
+                }
+                else
+                {
+                    list2.AddRange(spatialElementsBoundaryAdjacency.GetAllAdjacents().ToList());
+                    elementAssocInfos.AddRange(spatialElementsBoundaryAdjacency.GetAssocInfos(document).ToList());
+                }
+
+                spatialBoundaryElementIds.AddRange(from eai in elementAssocInfos
+                                                   select eai.UniqueId);
+            }
+
+            elementAssocInfos.AddRange(from id in configurationSettingsElementsCompiler.NonSimplifiedElements
+                                       select new ElementAssocInfo(document.GetElement(id), null));
+            List<ElementId> symbolGeometries = (from eai in elementAssocInfos
+                                                where eai.IsSymbolGeoemtetry
+                                                select eai.ElementId).ToList();
+            if (symbolGeometries.Count > 0)
+            {
+                List<ElementAssocInfo> list6 = (from eai in elementAssocInfos
+                                                where eai.IsSymbolGeoemtetry
+                                                select eai).ToList();
+                foreach (ElementAssocInfo item2 in list6)
+                {
+                    item2.UpdateOldLabels(AssocHandler.XMLAssocInformation);
+                    AssocHandler.ElementAssocInfos.Add(item2.UniqueId, item2);
+                    elementAssocInfos.Remove(item2);
+                    createElementSelections.Remove(item2.UniqueId);
+                }
+
+                view.HideElements(symbolGeometries);
+                List<string> collection2 = ExportSymbolElements(document, list6, spatialBoundaryElementIds, configurationSettings);
+                list.AddRange(collection2);
+            }
+
+            ICollection<ElementId> collection3 = new List<ElementId>();
+            Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
+            view.DetailLevel = ViewDetailLevel.Medium;
+            collection3.Add(view.Id);
+            string text = Path.GetRandomFileName().Replace(".", "");
+            SATExportOptions options = new SATExportOptions();
+            Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
+            document.Export(SynchronizationOptions.ExportFolder, text, collection3, options);
+            List<ElementId> elementsMissingFaces = (from eai in elementAssocInfos
+                                                    where !eai.HasFaces()
+                                                    select eai.ElementId).ToList();
+            list2.AddRange(configurationSettingsElementsCompiler.NonSimplifiedElements);
+            int num = 0;
+            if (configurationSettingsElementsCompiler.SimplifiedElements.Count > 0)
+            {
+                List<ElementAssocInfo> list7 = new List<ElementAssocInfo>();
+                list7.AddRange(from id in configurationSettingsElementsCompiler.SimplifiedElements
+                               select new ElementAssocInfo(document.GetElement(id), null));
+                foreach (ElementAssocInfo item3 in elementAssocInfos)
+                {
+                    if (item3.IsSymbolGeoemtetry && document.GetElement(item3.ElementId).Location is LocationPoint original)
+                    {
+                        item3.UnionSymbolGeometry(document);
+                        if (item3.UnionedSymbolGeometry == null)
+                        {
+                            continue;
+                        }
+
+                        bool createSelection = createElementSelections.Contains(item3.UniqueId);
+                        List<string> collection4 = CreateSolidElementMass(document, $"{num++}_unioned_symbol_geometry", item3.UnionedSymbolGeometry, createSelection, original);
+                        if (collection4.Count > 0)
+                        {
+                            list.AddRange(collection4);
+                        }
+                    }
+                }
+            }
+            if (configurationSettingsElementsCompiler.BoundingBoxSimplifiedElements.Count > 0)
+            {
+                List<ElementAssocInfo> list8 = new List<ElementAssocInfo>();
+                list8.AddRange(from id in configurationSettingsElementsCompiler.BoundingBoxSimplifiedElements
+                               select new ElementAssocInfo(document.GetElement(id), null));
+                int count = list8.Count;
+                List<Solid> list9 = new List<Solid>(count);
+                List<string> list10 = new List<string>(count);
+                ElementCategoryFilter elementCategoryFilter = new ElementCategoryFilter(BuiltInCategory.OST_CADLinks);
+                List<ElementAssocInfo> list11 = new List<ElementAssocInfo>();
+                List<bool> list12 = new List<bool>();
+                foreach (ElementAssocInfo item4 in list8)
+                {
+                    Element element = document.GetElement(item4.ElementId);
+                    if (elementCategoryFilter.PassesFilter(element))
+                    {
+                        continue;
+                    }
+
+                    if (element != null)
+                    {
+                        bool flag = element is ImportInstance;
+                        if (!flag)
+                        {
+                            BoundingBoxXYZ boundingBoxXYZ = element.get_BoundingBox(view);
+                            XYZ min = boundingBoxXYZ.Min;
+                            XYZ max = boundingBoxXYZ.Max;
+                            double z = boundingBoxXYZ.Min.Z;
+                            double height = max.Z - z;
+                            XYZ xYZ = min;
+                            XYZ xYZ2 = new XYZ(max.X, min.Y, z);
+                            XYZ xYZ3 = new XYZ(max.X, max.Y, z);
+                            XYZ xYZ4 = new XYZ(min.X, max.Y, z);
+                            List<CurveLoop> list13 = new List<CurveLoop>();
+                            CurveLoop curveLoop = new CurveLoop();
+                            curveLoop.Append(Line.CreateBound(xYZ, xYZ2));
+                            curveLoop.Append(Line.CreateBound(xYZ2, xYZ3));
+                            curveLoop.Append(Line.CreateBound(xYZ3, xYZ4));
+                            curveLoop.Append(Line.CreateBound(xYZ4, xYZ));
+                            list13.Add(curveLoop);
+                            Solid solid = null;
+                            try
+                            {
+                                solid = GeometryCreationUtilities.CreateExtrusionGeometry(list13, XYZ.BasisZ, height);
+                            }
+                            catch (Exception ex)
+                            {
+                                Logger.Log("Failed to box simplify " + element.Name);
+                                Logger.LogException(ex);
+                            }
+
+                            if (solid != null)
+                            {
+                                list9.Add(solid);
+                                list10.Add(item4.ElementType.Item2);
+                                list11.Add(item4);
+                                list12.Add(createElementSelections.Contains(item4.UniqueId));
+                            }
+                        }
+                        else if (flag && element is ImportInstance importInstance)
+                        {
+                            BoundingBoxXYZ boundingBoxXYZ2 = element.get_BoundingBox(null);
+                            XYZ min2 = boundingBoxXYZ2.Min;
+                            XYZ max2 = boundingBoxXYZ2.Max;
+                            double z2 = boundingBoxXYZ2.Min.Z;
+                            double height2 = max2.Z - z2;
+                            XYZ xYZ5 = min2;
+                            XYZ xYZ6 = new XYZ(max2.X, min2.Y, z2);
+                            XYZ xYZ7 = new XYZ(max2.X, max2.Y, z2);
+                            XYZ xYZ8 = new XYZ(min2.X, max2.Y, z2);
+                            List<CurveLoop> list14 = new List<CurveLoop>();
+                            CurveLoop curveLoop2 = new CurveLoop();
+                            curveLoop2.Append(Line.CreateBound(xYZ5, xYZ6));
+                            curveLoop2.Append(Line.CreateBound(xYZ6, xYZ7));
+                            curveLoop2.Append(Line.CreateBound(xYZ7, xYZ8));
+                            curveLoop2.Append(Line.CreateBound(xYZ8, xYZ5));
+                            list14.Add(curveLoop2);
+                            Solid solid2 = null;
+                            try
+                            {
+                                solid2 = GeometryCreationUtilities.CreateExtrusionGeometry(list14, XYZ.BasisZ, height2);
+                            }
+                            catch (Exception ex2)
+                            {
+                                Logger.Log("Failed to box simplify " + element.Name);
+                                Logger.LogException(ex2);
+                            }
+
+                            if (solid2 != null)
+                            {
+                                list9.Add(solid2);
+                                list10.Add(item4.ElementType.Item2);
+                                list11.Add(item4);
+                                list12.Add(createElementSelections.Contains(item4.UniqueId));
+                            }
+                        }
+                    }
+                }
+
+                foreach (ElementAssocInfo item5 in list11)
+                {
+                    elementAssocInfos.Remove(item5);
+                }
+
+                List<string> collection5 = CreateSolidElementMass(document, "Simplified_elements", list9, list10, configurationSettings.CreateElementsSelections, list12);
+                if (collection5.Count > 0)
+                {
+                    list.AddRange(collection5);
+                }
+            }
+
+            ElementAssocInfoComparer ieqComparer = new ElementAssocInfoComparer();
+            List<ElementAssocInfo> list15 = elementAssocInfos.Distinct(ieqComparer).ToList();
+            Dictionary<ElementId, ElementAssocInfo> elementAssocInfoDictionary = list15.ToDictionary((ElementAssocInfo eai) => eai.ElementId, (ElementAssocInfo eai) => eai);
+            IEnumerable<ElementAssocInfo> enumerable = from id in list2.Distinct()
+                                                       where elementAssocInfoDictionary.ContainsKey(id) && (!elementsMissingFaces.Contains(id) || symbolGeometries.Contains(id))
+                                                       select elementAssocInfos.Where((ElementAssocInfo eai) => eai.ElementId == id).FirstOrDefault();
+            if (elementAssocInfos.Count <= 0)
+            {
+                return list;
+            }
+
+            AssocOutputInfo assocOutputInfo = new AssocOutputInfo(AssocFileType.CurtainGeometry);
+            string text2 = Path.Combine(SynchronizationOptions.ExportFolder, text + ".sat");
+            foreach (ElementAssocInfo item6 in enumerable)
+            {
+                item6.UpdateOldLabels(AssocHandler.XMLAssocInformation);
+                AssocHandler.ElementAssocInfos.Add(item6.UniqueId, item6);
+                item6.AddAssocMapping(assocOutputInfo);
+            }
+
+            list.Add(text2);
+            assocOutputInfo.WriteElementsToFile(text2.Replace(".sat", ".txt"), configurationSettings.CreateBoundarySelections, configurationSettings.CreateElementsSelections, spatialBoundaryElementIds, createElementSelections.Where((string id) => !spatialBoundaryElementIds.Contains(id)).ToList());
+            return list;
+        }
+
+        public static List<string> CreateSolidElementMass(Document document, string exportName, Solid solid, bool createSelection, LocationPoint originalLocation = null)
+        {
+            List<string> list = new List<string>();
+            string conceptualMassTemplate = Paths.GetConceptualMassTemplate(document);
+            Document document2 = document.Application.NewFamilyDocument(conceptualMassTemplate);
+            string text = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".rfa");
+            File.Delete(text);
+            File.Delete(text.Replace(".rfa", ".sat"));
+            document2.SaveAs(text, new SaveAsOptions
+            {
+                OverwriteExistingFile = true
+            });
+            using (Transaction transaction = new Transaction(document2))
+            {
+                transaction.Start("Setting units of simplification export document");
+                document2.SetUnits(document.GetUnits());
+                transaction.Commit();
+            }
+
+            AssocOutputInfo assocOutputInfo = new AssocOutputInfo(AssocFileType.CurtainGeometry);
+            FreeFormElement freeFormElement = null;
+            using (Transaction transaction2 = new Transaction(document2, "SolidElementToMass"))
+            {
+                transaction2.Start();
+                if (solid != null)
+                {
+                    freeFormElement = FreeFormElement.Create(document2, solid);
+                }
+
+                transaction2.Commit();
+            }
+
+            using (Transaction transaction3 = new Transaction(document2, "PositionElement"))
+            {
+                transaction3.Start();
+                if (originalLocation != null)
+                {
+                    try
+                    {
+                        freeFormElement.Location.Rotate(Line.CreateUnbound(new XYZ(0.0, 0.0, 0.0), new XYZ(0.0, 0.0, 1.0)), Math.PI / 2.0);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Log("Exception while rotating.");
+                        Logger.LogException(ex);
+                    }
+
+                    if (freeFormElement.Location is LocationPoint locationPoint)
+                    {
+                        if (!originalLocation.Point.IsAlmostEqualTo(locationPoint.Point))
+                        {
+                            freeFormElement.Location.Move(originalLocation.Point - locationPoint.Point);
+                        }
+                    }
+                    else
+                    {
+                        freeFormElement.Location.Move(originalLocation.Point);
+                    }
+                }
+
+                transaction3.Commit();
+            }
+
+            View3D view3D = null;
+            using (Transaction transaction4 = new Transaction(document2, "Creating view for SolidElementToMass"))
+            {
+                transaction4.Start();
+                try
+                {
+                    document.Application.OpenBuildingComponentDocument(text);
+                }
+                catch (Exception ex2)
+                {
+                    Logger.LogException(ex2);
+                }
+
+                try
+                {
+                    document.Application.OpenDocumentFile(text);
+                }
+                catch (Exception ex3)
+                {
+                    Logger.LogException(ex3);
+                }
+
+                IList<Element> source = new FilteredElementCollector(document2).OfClass(typeof(ViewFamilyType)).ToElements();
+                ElementId typeId = source.Where((Element e) => e.Name == "3D View").First().Id;
+                view3D = View3D.CreateIsometric(document2, typeId);
+                ViewUtils.HideAnnotationsInFamilyDocumentView3D(document2, view3D);
+                Plane plane = document2.Application.Create.NewPlane(new XYZ(0.0, 0.0, 1.0), XYZ.Zero);
+                SketchPlane.Create(document2, plane);
+                transaction4.Commit();
+            }
+
+            using (Transaction transaction5 = new Transaction(document2, "ExportSimplifiedSolidElementToMass"))
+            {
+                transaction5.Start();
+                List<ElementId> viewIds = new List<ElementId> { view3D.Id };
+                bool flag = document2.Export(SynchronizationOptions.ExportFolder, exportName + ".sat", viewIds, new SATExportOptions());
+                if (flag)
+                {
+                    string text2 = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".sat");
+                    list.Add(text2);
+                    assocOutputInfo.WriteSimplifiedRoomToFile(text2.Replace(".sat", ".txt"), false);
+                }
+
+                transaction5.Commit();
+            }
+
+            document2.Save();
+            document2.Close();
+            return list;
+        }
+
+        public static List<string> CreateSolidElementMass(Document document, string exportName, List<Solid> solids, List<string> selectionNames, bool synchronizeSelections, List<bool> createSelection, List<LocationPoint> originalLocations = null)
+        {
+            List<string> list = new List<string>();
+            List<string> list2 = new List<string>();
+            string conceptualMassTemplate = Paths.GetConceptualMassTemplate(document);
+            Document document2 = document.Application.NewFamilyDocument(conceptualMassTemplate);
+            string text = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".rfa");
+            File.Delete(text);
+            File.Delete(text.Replace(".rfa", ".sat"));
+            document2.SaveAs(text, new SaveAsOptions
+            {
+                OverwriteExistingFile = true
+            });
+            using (Transaction transaction = new Transaction(document2))
+            {
+                transaction.Start("Setting units of simplification export document");
+                document2.SetUnits(document.GetUnits());
+                transaction.Commit();
+            }
+
+            AssocOutputInfo assocOutputInfo = new AssocOutputInfo(AssocFileType.CurtainGeometry);
+            for (int i = 0; i < solids.Count; i++)
+            {
+                Solid solid = solids[i];
+                LocationPoint locationPoint = null;
+                if (originalLocations != null)
+                {
+                    locationPoint = originalLocations[i];
+                }
+
+                FreeFormElement freeFormElement = null;
+                string text2 = selectionNames[i];
+                using (Transaction transaction2 = new Transaction(document2, "SolidElementToMass"))
+                {
+                    transaction2.Start();
+                    if (solid != null)
+                    {
+                        freeFormElement = FreeFormElement.Create(document2, solid);
+                    }
+
+                    transaction2.Commit();
+                }
+
+                using (Transaction transaction3 = new Transaction(document2, "PositionElement"))
+                {
+                    transaction3.Start();
+                    if (locationPoint != null)
+                    {
+                        try
+                        {
+                            freeFormElement.Location.Rotate(Line.CreateUnbound(new XYZ(0.0, 0.0, 0.0), new XYZ(0.0, 0.0, 1.0)), locationPoint.Rotation);
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.Log("Exception while rotating.");
+                            Logger.LogException(ex);
+                        }
+
+                        if (freeFormElement.Location is LocationPoint locationPoint2)
+                        {
+                            if (!locationPoint.Point.IsAlmostEqualTo(locationPoint2.Point))
+                            {
+                                freeFormElement.Location.Move(locationPoint.Point - locationPoint2.Point);
+                            }
+                        }
+                        else
+                        {
+                            freeFormElement.Location.Move(locationPoint.Point);
+                        }
+                    }
+
+                    transaction3.Commit();
+                }
+
+                if (freeFormElement != null)
+                {
+                    ElementAssocInfo elementAssocInfo = new ElementAssocInfo(freeFormElement, null);
+                    elementAssocInfo.ElementType = new Tuple<ElementId, string>(freeFormElement.Id, text2);
+                    elementAssocInfo.UpdateOldLabels(AssocHandler.XMLAssocInformation);
+                    AssocHandler.ElementAssocInfos.Add(elementAssocInfo.UniqueId, elementAssocInfo);
+                    elementAssocInfo.AddAssocMapping(assocOutputInfo);
+                    if (createSelection[i])
+                    {
+                        list2.Add(elementAssocInfo.UniqueId);
+                    }
+                }
+            }
+
+            View3D view3D = null;
+            using (Transaction transaction4 = new Transaction(document2, "Creating view for SolidElementToMass"))
+            {
+                transaction4.Start();
+                try
+                {
+                    document.Application.OpenBuildingComponentDocument(text);
+                }
+                catch (Exception ex2)
+                {
+                    Logger.LogException(ex2);
+                }
+
+                try
+                {
+                    document.Application.OpenDocumentFile(text);
+                }
+                catch (Exception ex3)
+                {
+                    Logger.LogException(ex3);
+                }
+
+                IList<Element> source = new FilteredElementCollector(document2).OfClass(typeof(ViewFamilyType)).ToElements();
+                ElementId typeId = source.Where((Element e) => e.Name == "3D View").First().Id;
+                view3D = View3D.CreateIsometric(document2, typeId);
+                ViewUtils.HideAnnotationsInFamilyDocumentView3D(document2, view3D);
+                Plane plane = document2.Application.Create.NewPlane(new XYZ(0.0, 0.0, 1.0), XYZ.Zero);
+                SketchPlane.Create(document2, plane);
+                transaction4.Commit();
+            }
+
+            using (Transaction transaction5 = new Transaction(document2, "ExportSimplifiedSolidElementToMass"))
+            {
+                transaction5.Start();
+                List<ElementId> viewIds = new List<ElementId> { view3D.Id };
+                bool flag = document2.Export(SynchronizationOptions.ExportFolder, exportName + ".sat", viewIds, new SATExportOptions());
+                if (flag)
+                {
+                    string text3 = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".sat");
+                    list.Add(text3);
+                    assocOutputInfo.WriteElementsToFile(text3.Replace(".sat", ".txt"), synchronizeSelections, list2);
+                }
+
+                transaction5.Commit();
+            }
+
+            document2.Save();
+            document2.Close();
+            return list;
+        }
+    }
+}

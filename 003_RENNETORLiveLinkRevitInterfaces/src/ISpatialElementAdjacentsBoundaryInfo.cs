@@ -1,0 +1,7 @@
+namespace RENNETOR.LiveLink.Revit.Interfaces
+{
+    public interface ISpatialElementAdjacentsBoundaryInfo
+    {
+        string SpatialElementId { get; }
+    }
+}

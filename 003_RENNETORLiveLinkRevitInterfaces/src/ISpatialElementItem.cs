@@ -1,0 +1,19 @@
+namespace RENNETOR.LiveLink.Revit.Interfaces
+{
+    public interface ISpatialElementItem
+    {
+        string Name { get; }
+
+        string UniqueId { get; }
+
+        int ElementId { get; }
+
+        int Level { get; set; }
+
+        string LevelName { get; }
+
+        string LevelUniqueId { get; }
+
+        string ToString();
+    }
+}

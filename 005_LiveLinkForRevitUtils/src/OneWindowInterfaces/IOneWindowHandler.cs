@@ -1,0 +1,11 @@
+namespace LiveLinkForRevitUtils.OneWindowInterfaces
+{
+    public interface IOneWindowHandler
+    {
+        IEmbeddedRevitControls EmbeddedRevitControls { get; }
+
+        void CreateDockablePane(string viewId);
+
+        void StartOneWindow();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.SessionStartHandling
+{
+    public interface IModelSessionStarterConfiguration
+    {
+        StartRennetorConfiguration StartRennetorConfiguration { get; }
+
+        ICadSessionStartHandling CadSessionStartHandling { get; }
+
+        void StartIxteTia();
+    }
+}

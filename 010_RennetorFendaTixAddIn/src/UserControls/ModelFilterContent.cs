@@ -1,0 +1,9 @@
+namespace Rennetor.FendaTix.AddIn.UserControls
+{
+    public enum ModelFilterContent
+    {
+        AllModelsContent = 0,
+        LiveLinkForSolidWorksOneWindow = 1,
+        LiveLinkForInventorOneWindow = 2
+    }
+}

@@ -1,0 +1,7 @@
+namespace Rennetor.InventorOneWindowAddIn
+{
+    public interface AutomationInterface
+    {
+        void ModelIsBeingExportedByLiveLink(bool preExport);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Rennetor.InventorOneWindowAddIn.Common
+{
+    public enum ModelOperationContext
+    {
+        NonSpecific,
+        Meshing,
+        PostProcessing,
+        Study
+    }
+}

@@ -1,0 +1,9 @@
+namespace Rennetor.InventorOneWindowAddIn.Common
+{
+    public enum RenderModeEnum
+    {
+        DRAWORGEOM,
+        MESH,
+        POST
+    }
+}

@@ -1,0 +1,8 @@
+namespace Rennetor.InventorOneWindowAddIn
+{
+    public enum CurrentEnvironment
+    {
+        Other,
+        Analyze
+    }
+}

@@ -1,0 +1,10 @@
+namespace Rennetor.InventorOneWindowAddIn
+{
+    public enum EntityType
+    {
+        Point,
+        Edge,
+        Face,
+        Domain
+    }
+}

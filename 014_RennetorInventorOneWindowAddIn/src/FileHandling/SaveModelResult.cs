@@ -1,0 +1,9 @@
+namespace Rennetor.InventorOneWindowAddIn.FileHandling
+{
+    internal enum SaveModelResult
+    {
+        Ok,
+        Cancel,
+        Error
+    }
+}

@@ -1,0 +1,8 @@
+namespace Rennetor.InventorOneWindowAddIn.FileHandling
+{
+    internal enum SchemaType
+    {
+        LinkedModels,
+        MphSaveData
+    }
+}

@@ -1,0 +1,3 @@
+namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling {
+    public enum TemplateSurfaceType { Cone, ConeNegative, Arrow, ArrowNegative, Sphere }
+}

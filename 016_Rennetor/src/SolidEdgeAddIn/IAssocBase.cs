@@ -1,0 +1,8 @@
+namespace Rennetor.SolidEdgeAddIn
+{
+    public interface IAssocBase
+    {
+        bool GetIsMatched();
+        void SetIsMatched(bool isMatched);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Rennetor.Util
+{
+public interface IPreferenceListener
+{
+    void PreferenceChange(string pref, string newValue);
+}
+}

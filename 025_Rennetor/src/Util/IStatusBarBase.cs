@@ -1,0 +1,7 @@
+namespace Rennetor.Util
+{
+    public interface IStatusBarBase
+    {
+    void SetOverrider(IStatusBarOverrider overrider);
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+namespace cscontext3d
+{
+    public class ManagedRendererMessage : IDisposable
+    {
+        private readonly MessageHandle m_message;
+        private readonly SerializationHandle m_serialization;
+	private void Dispose_Internal()
+	{
+	}
+        [HandleProcessCorruptedStateExceptions]
+	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean p_)
+	{
+		if (p_)
+		{
+			try
+			{
+				Dispose_Internal();
+			}
+			finally
+			{
+				try
+				{
+					m_serialization.Dispose();
+				}
+				finally
+				{
+					m_message.Dispose();
+				}
+			}
+		}
+	}
+	public void Dispose()
+	{
+        Dispose(true);
+        GC.SuppressFinalize(this);
+	}
+    }
+}

@@ -1,0 +1,16 @@
+using Rennetor.Command;
+using Rennetor.NData;
+
+namespace IxteTia.Bridge
+{
+    public class AbortedConnectCommand : BridgeCommand
+    {
+        public AbortedConnectCommand(NDisconnectInfo disconnectInfo)
+            : base(CommandType.AbortedClientConnect)
+        {
+            AddParameter("Licenses", disconnectInfo.Licenses);
+            AddParameter("BlockedLicenses", disconnectInfo.BlockedLicenses);
+            AddParameter("NoTestLicenses", disconnectInfo.NoTestLicenses);
+        }
+    }
+}

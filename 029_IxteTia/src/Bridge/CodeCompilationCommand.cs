@@ -1,0 +1,17 @@
+namespace IxteTia.Bridge
+{
+    public class CodeCompilationCommand : MainWindowCommand
+    {
+        public CodeCompilationCommand(MainWindow mainWindow, string viewTag, string src) :
+                base(mainWindow, CommandType.CodeCompilationInitialization)
+        {
+            AddParameter("ViewTag", viewTag);
+            AddParameter("SourceCode", src);
+        }
+
+        public override bool IsBlocking()
+        {
+            return false;
+        }
+    }
+}

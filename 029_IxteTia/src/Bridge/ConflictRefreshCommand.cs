@@ -1,0 +1,9 @@
+namespace IxteTia.Bridge
+{
+    public class ConflictRefreshCommand : MainWindowCommand
+    {
+        public ConflictRefreshCommand(MainWindow mainWindow) :
+                base(mainWindow, CommandType.ConflictRefresh)
+        { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace IxteTia.Bridge
+{
+    public class DesktopCommand : MainWindowCommand
+    {
+        public DesktopCommand(MainWindow mainWindow) :
+                base(mainWindow, CommandType.Desktop)
+        { }
+    }
+}

@@ -1,0 +1,14 @@
+namespace IxteTia.Bridge
+{
+    public class FormEditorDoubleClickCommand : MainWindowCommand
+    {
+        public FormEditorDoubleClickCommand(MainWindow mainWindow,
+                string entityPath, bool altClick, bool ctrlClick) :
+                base(mainWindow, CommandType.FormEditorDoubleClick)
+        {
+            AddParameter("EntityPath", entityPath);
+            AddParameter("AltClick", altClick);
+            AddParameter("CtrlClick", ctrlClick);
+        }
+    }
+}

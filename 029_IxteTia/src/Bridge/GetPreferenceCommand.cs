@@ -1,0 +1,7 @@
+namespace IxteTia.Bridge {
+	public class GetPreferenceCommand : Rennetor.Command.BridgeCommand {
+		public GetPreferenceCommand(string name) : base(CommandType.GET_PREFERENCE) {
+			AddParameter("Name", name);
+		}
+	}
+}

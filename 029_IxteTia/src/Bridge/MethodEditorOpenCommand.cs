@@ -1,0 +1,12 @@
+namespace IxteTia.Bridge
+{
+    public class MethodEditorOpenCommand : MainWindowCommand
+    {
+        public MethodEditorOpenCommand(MainWindow mainWindow, string entityPath, string line) :
+                base(mainWindow, CommandType.OpenMethodEditor)
+        {
+            AddParameter("EntityPath", entityPath);
+            AddParameter("Line", line);
+        }
+    }
+}

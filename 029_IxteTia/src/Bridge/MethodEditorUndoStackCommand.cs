@@ -1,0 +1,14 @@
+namespace IxteTia.Bridge
+{
+    public class MethodEditorUndoStackCommand : MainWindowCommand
+    {
+        public MethodEditorUndoStackCommand(
+                MainWindow mainWindow, string viewTag, bool canUndo, bool canRedo) :
+                base(mainWindow, CommandType.MethodEditorUndoStack)
+        {
+            AddParameter("ViewTag", viewTag);
+            AddParameter("CanUndo", canUndo);
+            AddParameter("CanRedo", canRedo);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Rennetor.Command;
+
+namespace IxteTia.Bridge
+{
+    class ModelReplacedCommand : MainWindowCommand
+    {
+        public ModelReplacedCommand(MainWindow mainWindow) :
+                base(mainWindow, CommandType.ModelReplaced)
+        { }
+    }
+}

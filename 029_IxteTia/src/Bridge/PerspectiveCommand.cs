@@ -1,0 +1,12 @@
+using Rennetor.Command;
+
+namespace IxteTia.Bridge {
+	internal class PerspectiveCommand : MainWindowCommand {
+		public PerspectiveCommand(MainWindow mainWindow, string perspective,
+				string lastPerspective) :
+			base(mainWindow, BridgeCommand.CommandType.PerspectiveCommand) {
+			base.AddParameter("Perspective", perspective);
+			base.AddParameter("LastPerspective", lastPerspective);
+		}
+	}
+}

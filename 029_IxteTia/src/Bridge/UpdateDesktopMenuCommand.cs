@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace IxteTia.Bridge {
+	public class UpdateDesktopMenuCommand : MainWindowCommand {
+		public UpdateDesktopMenuCommand(MainWindow mainWindow, string menuTag) : base(mainWindow, CommandType.UPDATE_DESKTOP_MENU) {
+			AddParameter("Tag", menuTag);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace IxteTia.Bridge {
+	public class XDataCommand : MainWindowCommand {
+		public XDataCommand(MainWindow mainWindow) : base(mainWindow, CommandType.X_DATA) { }
+		public XDataCommand(MainWindow mainWindow, string method) : base(mainWindow, CommandType.X_DATA) {
+			AddParameter("Method", method);
+		}
+		public XDataCommand(MainWindow mainWindow, CommandType type) : base(mainWindow, type) { }
+	}
+}

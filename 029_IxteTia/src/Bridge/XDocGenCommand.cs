@@ -1,0 +1,31 @@
+namespace IxteTia.Bridge {
+	/// <summary>
+	/// BridgeCommand handling XDocGen
+	/// </summary>
+	public class XDocGenCommand : MainWindowCommand {
+		/// <summary>
+		/// Command handling XDocGen
+		/// </summary>
+		/// <param name="mainWindow"></param>
+		public XDocGenCommand(MainWindow mainWindow) : base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.XDocGenPerformCommand) {
+		}
+		/// <summary>
+		/// Command handling XDocGen
+		/// </summary>
+		/// <param name="mainWindow"></param>
+		/// <param name="method"></param>
+		public XDocGenCommand(MainWindow mainWindow, string method) : base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.XDocGenPerformCommand) {
+			AddParameter("Method", method);
+		}
+		/// <summary>
+		/// Command handling XDocGen
+		/// </summary>
+		/// <param name="mainWindow"></param>
+		/// <param name="method"></param>
+		/// <param name="inDialog"></param>
+		public XDocGenCommand(MainWindow mainWindow, string method, bool inDialog) : base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.XDocGenPerformCommand) {
+			AddParameter("Method", method);
+			if (inDialog) AddParameter("InDialog", true); // Only used in tests
+		}
+	}
+}

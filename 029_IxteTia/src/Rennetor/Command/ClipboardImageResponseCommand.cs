@@ -1,0 +1,18 @@
+using Rennetor.Command;
+
+namespace Rennetor.Command
+{
+    public class ClipboardImageResponseCommand : BridgeCommand
+    {
+        public ClipboardImageResponseCommand(bool tempImgSuccess, string imgPath) : base(CommandType.ClipboardImageReply)
+        {
+            AddParameter("TempImgSuccess", tempImgSuccess);
+            AddParameter("ImgPath", imgPath);
+        }
+
+        public override bool IsBlocking()
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Rennetor.Command;
+
+namespace Rennetor.Command
+{
+    public class ClipboardResponseCommand : BridgeCommand
+    {
+        public ClipboardResponseCommand(string text) : base(CommandType.ClipboardReply)
+        {
+            AddParameter("Text", text);
+        }
+
+        public override bool IsBlocking()
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace IxteTia.XFiles.XML {
+    using System;
+    using Rennetor.Services.Communication.XDebug;
+    using Rennetor.Services.Communication.XDebug.XBeans;
+    using System.Xml.Linq;
+
+    public class XMLPlayerXFile : XMLPlayerStatement {
+        public override void run(XElement element, XMLPlayerContext context) {
+            XAttribute attribute = element.Attribute(GetXMLXName("name"));
+            if (attribute != null) {
+                context.TestClass = attribute.Value;
+            }
+        }
+    }
+}

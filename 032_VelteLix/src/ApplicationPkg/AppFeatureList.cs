@@ -1,0 +1,8 @@
+namespace VelteLix.ApplicationPkg
+{
+
+	public interface AppFeatureList : PropFeatureList
+	{
+	  AppFeature create(string tag, string oper);
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+using VelteLix;
+using VelteLix.Engine;
+
+
+
+namespace VelteLix
+{
+    public class BEMFeatureListImpl : PropFeatureListImpl, BEMFeatureList
+    {
+        internal BEMFeatureListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+        {
+        }
+
+        public BEMFeature create(String tag, String type)
+        {
+            return (BEMFeature)APIEngine.RunMethod(this, "create", 0, tag, 0, type);
+        }
+    }
+}

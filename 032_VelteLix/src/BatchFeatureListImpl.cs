@@ -1,0 +1,22 @@
+using System;
+using VelteLix.Engine;
+
+namespace VelteLix
+{
+ public class BatchFeatureListImpl : PropFeatureListImpl, BatchFeatureList
+ {
+  internal BatchFeatureListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+  {
+  }
+
+  public BatchFeature create(String tag, String oper)
+  {
+   return (BatchFeature)APIEngine.RunMethod(this, "create", new Object[] { 0, tag, 0, oper, });
+  }
+
+  public void move(String tag, int newPosition)
+  {
+   APIEngine.RunMethod(this, "move", new Object[] { 0, tag, 5, newPosition, });
+  }
+ }
+}

@@ -1,0 +1,60 @@
+using System;
+using VelteLix;
+using VelteLix.Engine;
+
+
+
+namespace VelteLix
+{
+    public class CoeffImpl : ModelEntityImpl, Coeff
+    {
+        internal CoeffImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+        {
+        }
+
+        public Coeff field(String[] fields)
+        {
+            return (Coeff)APIEngine.RunMethod(this, "field", 1, fields);
+        }
+
+        public new Coeff field(int pos, String field)
+        {
+            return (Coeff)APIEngine.RunMethod(this, "field", 5, pos, 0, field);
+        }
+
+        public String[] field()
+        {
+            return (String[])APIEngine.RunMethod(this, "field");
+        }
+
+        public CoeffFeatureList feature()
+        {
+            return (CoeffFeatureList)APIEngine.RunMethod(this, "feature");
+        }
+
+        public Coeff intRule(String[] irlist)
+        {
+            return (Coeff)APIEngine.RunMethod(this, "intRule", 1, irlist);
+        }
+
+        public Coeff intRule(int pos, String irule)
+        {
+            return (Coeff)APIEngine.RunMethod(this, "intRule", 5, pos, 0, irule);
+        }
+
+        public String[] intRule()
+        {
+            return (String[])APIEngine.RunMethod(this, "intRule");
+        }
+
+        public CoeffFeature feature(String tag)
+        {
+            return (CoeffFeature)APIEngine.RunMethod(this, "feature", 0, tag);
+        }
+
+        public new CoeffFeature create(String tag)
+        {
+            return (CoeffFeature)APIEngine.RunMethod(this, "create", 0, tag);
+        }
+    }
+}

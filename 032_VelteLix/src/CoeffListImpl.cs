@@ -1,0 +1,23 @@
+using System;
+using VelteLix;
+using VelteLix.Engine;
+
+namespace VelteLix
+{
+    public class CoeffListImpl : ModelEntityListImpl<Coeff>, CoeffList
+    {
+        internal CoeffListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+        {
+        }
+
+        public Coeff create(String tag, String[] fields)
+        {
+            return (Coeff)APIEngine.RunMethod(this, "create", 0, tag, 1, fields);
+        }
+
+        public Coeff create(String tag, String field)
+        {
+            return (Coeff)APIEngine.RunMethod(this, "create", 0, tag, 0, field);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+using VelteLix.Engine;
+
+
+namespace VelteLix
+{
+    public class DiagramFeatureListImpl:PropFeatureListImpl,DiagramFeatureList
+    {
+	
+		internal DiagramFeatureListImpl(System.Int32 ModelID,System.Int32 ObjectID):base(ModelID,ObjectID)
+		{
+		}
+		public DiagramFeature create(System.String tag,System.String oper)
+		{
+			return (DiagramFeature) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,oper});
+		}
+    }
+}

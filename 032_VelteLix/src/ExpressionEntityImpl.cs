@@ -1,0 +1,55 @@
+using System;
+
+using VelteLix.Engine;
+
+
+namespace VelteLix
+{
+    public class ExpressionEntityImpl:SelectionEntityImpl,ExpressionEntity
+    {
+	
+		internal ExpressionEntityImpl(System.Int32 ModelID,System.Int32 ObjectID):base(ModelID,ObjectID)
+		{
+		}
+		public ExpressionBase set(System.String var,System.String expr)
+		{
+			return (ExpressionBase) APIEngine.RunMethod(this,"set",new System.Object[]{0,var,0,expr});
+			}
+		public ExpressionBase set(System.String var,System.String expr,System.String descr)
+		{
+			return (ExpressionBase) APIEngine.RunMethod(this,"set",new System.Object[]{0,var,0,expr,0,descr});
+			}
+		public ExpressionBase remove(System.String var)
+		{
+			return (ExpressionBase) APIEngine.RunMethod(this,"remove",new System.Object[]{0,var});
+			}
+		public ExpressionBase descr(System.String var,System.String descr)
+		{
+			return (ExpressionBase) APIEngine.RunMethod(this,"descr",new System.Object[]{0,var,0,descr});
+			}
+		public ExpressionBase set(System.String var,double expr)
+		{
+			return (ExpressionBase) APIEngine.RunMethod(this,"set",new System.Object[]{0,var,12,expr});
+			}
+		public ExpressionBase set(System.String var,double expr,System.String descr)
+		{
+			return (ExpressionBase) APIEngine.RunMethod(this,"set",new System.Object[]{0,var,12,expr,0,descr});
+			}
+		public System.String[] varnames()
+		{
+			return (System.String[]) APIEngine.RunMethod(this,"varnames",new System.Object[]{});
+			}
+		public System.String get(System.String var)
+		{
+			return (System.String) APIEngine.RunMethod(this,"get",new System.Object[]{0,var});
+			}
+		public System.String descr(System.String var)
+		{
+			return (System.String) APIEngine.RunMethod(this,"descr",new System.Object[]{0,var});
+			}
+		public ExpressionBase rename(System.String oldName,System.String newName)
+		{
+			return (ExpressionBase) APIEngine.RunMethod(this,"rename",new System.Object[]{0,oldName,0,newName});
+		}
+    }
+}

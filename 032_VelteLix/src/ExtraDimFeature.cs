@@ -1,0 +1,9 @@
+using System;
+
+namespace VelteLix {
+	public interface ExtraDimFeature : PropFeature, SelectionEntity, ModelEntity, PrimitiveModelEntity, SelectionContainer {
+
+		LocalSelection selection( String name );
+	}
+
+}

@@ -1,0 +1,38 @@
+using VelteLix.Services.Model;
+using VelteLix.Engine;
+using VelteLix.Util;
+
+namespace VelteLix
+{
+  public class GeomFeatureListImpl : PropFeatureListImpl, GeomFeatureList
+  {
+    #region Constructors
+
+    internal GeomFeatureListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID) { }
+
+    #endregion
+
+    #region GeomFeatureList Members
+
+    public GeomFeature create(string featureTag, string featureType)
+    {
+      object[] Params = {0, featureTag, 0, featureType};
+      return (GeomFeature)(APIEngine.RunMethod(this, "create", Params));
+    }
+
+    public GeomFeature createAfter(string featureTag, string featureType, string positionTag)
+    {
+      object[] Params = {0, featureTag, 0, featureType, 0, positionTag};
+      return (GeomFeature)(APIEngine.RunMethod(this, "createAfter", Params));
+    }
+
+    public void move(string tag, int newPosition)
+    {
+      object[] Params = {0, tag, 5, newPosition};
+      APIEngine.RunMethod(this, "move", Params);
+    }
+
+
+    #endregion
+  }
+}

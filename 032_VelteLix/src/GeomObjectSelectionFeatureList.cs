@@ -1,0 +1,7 @@
+using System;
+
+namespace VelteLix {
+	public interface GeomObjectSelectionFeatureList : ModelEntityList<GeomObjectSelectionFeature> {
+		GeomObjectSelectionFeature    create(String selectionTag, String selectionType);
+	}
+}

@@ -1,0 +1,10 @@
+using VelteLix.Engine;
+
+namespace VelteLix
+{
+public class HideDrawImpl : LocalGeomObjectSelectionImpl, HideDraw {
+
+   internal HideDrawImpl( int ModelID, int ObjectID ) : base( ModelID, ObjectID) {}
+
+}
+}

@@ -1,0 +1,10 @@
+using VelteLix.Engine;
+
+namespace VelteLix
+{
+public class HideGeomImpl : LocalSelectionImpl, HideGeom {
+
+   internal HideGeomImpl( int ModelID, int ObjectID ) : base( ModelID, ObjectID) {}
+
+}
+}

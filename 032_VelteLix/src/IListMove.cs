@@ -1,0 +1,7 @@
+using System;
+
+namespace VelteLix {
+	public interface IListMove {
+		void		move(String tag, int newPosition);
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace VelteLix {
+	public interface Information : ModelEntity {
+		String			title();
+		String			body();
+		Information		title(String title);
+		Information		body(String text);
+	}
+}

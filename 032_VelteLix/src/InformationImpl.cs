@@ -1,0 +1,41 @@
+using System;
+using VelteLix.Engine;
+
+namespace VelteLix
+{
+	public class InformationImpl : ModelEntityImpl, Information
+	{
+		internal InformationImpl(int ModelID, int ObjectID) :
+			base (ModelID, ObjectID)
+		{
+		}
+
+		public String title()
+		{
+			return (String) APIEngine.RunMethod(this,"title");
+		}
+
+		public String body()
+		{
+			return (String) APIEngine.RunMethod(this,"body");
+		}
+
+		public Information title(String title)
+		{
+			return (Information) APIEngine.RunMethod(this,"title",0,title);
+		}
+
+		public Information body(String text)
+		{
+			return (Information) APIEngine.RunMethod(this,"body",0,text);
+		}
+	}
+
+	public class InformationListImpl : GenericModelEntityListImpl<Information>, InformationList
+	{
+		internal InformationListImpl(int ModelID, int ObjectID) :
+			base (ModelID, ObjectID)
+		{
+		}
+	}
+}

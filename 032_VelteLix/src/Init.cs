@@ -1,0 +1,5 @@
+namespace VelteLix {
+	public interface Init : ExpressionEntity, SelectionEntity, SelectionContainer, StudyContainer, ExpressionBase {
+		XDLocalSelection    selection();
+	}
+}

@@ -1,0 +1,29 @@
+using VelteLix.Engine;
+using VelteLix.Util.Model;
+using VelteLix.Util.Location;
+
+
+namespace VelteLix
+{
+	public class ModelNodeListImpl : ModelEntityListImpl<ModelNode>, ModelNodeList {
+	
+
+		#region Constructors
+
+		internal ModelNodeListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID) { }
+
+		#endregion
+
+		#region Methods
+
+		public ModelNode create(string tag) {
+			return (ModelNode) APIEngine.RunMethod(this, "create", 0, tag);
+		}
+
+		public ModelNode createExtraDim(string tag) {
+			return (ModelNode) APIEngine.RunMethod(this, "createExtraDim", 0, tag);
+		}
+
+		#endregion
+	}
+}

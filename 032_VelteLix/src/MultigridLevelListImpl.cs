@@ -1,0 +1,27 @@
+using VelteLix.Engine;
+using VelteLix.Util.Model;
+
+namespace VelteLix
+{
+	public class MultigridLevelListImpl : PropFeatureListImpl, MultigridLevelList 
+	{
+	
+		#region Constructors
+
+		internal MultigridLevelListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID) {}
+
+		#endregion
+
+		#region Methods
+
+		public MultigridLevel create(string tag) {
+			return (MultigridLevel) APIEngine.RunMethod(this, "create", 0, tag);
+		}
+
+		public void move(string tag, int newPosition) {
+			APIEngine.RunMethod(this, "move", 0, tag, 5, newPosition);
+		}
+
+		#endregion
+	}
+}

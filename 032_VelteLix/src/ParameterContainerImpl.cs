@@ -1,0 +1,43 @@
+using VelteLix.Engine;
+using System;
+
+namespace VelteLix
+{
+    public class ParameterContainerImpl : ParameterContainer
+    {
+        public int ModelID { get; private set; }
+        public int ObjectID { get; private set; }
+
+        internal ParameterContainerImpl(int ModelID, int ObjectID)
+        {
+            this.ModelID = ModelID;
+            this.ObjectID = ObjectID;
+        }
+
+        public bool hasParam(String pname)
+        {
+            return (bool)APIEngine.RunMethod(this, "hasParam", new Object[] { 0, pname });
+        }
+
+        public String[] param()
+        {
+            return (String[])APIEngine.RunMethod(this, "param", new Object[] { });
+        }
+
+        public override bool Equals(Object obj)
+        {
+            ParameterContainerImpl obj2 = obj as ParameterContainerImpl;
+            return (obj2 != null) ? this.ModelID == obj2.ModelID && this.ObjectID == obj2.ObjectID : false;
+        }
+
+        public override int GetHashCode()
+        {
+            return 8191 * ModelID ^ ObjectID;
+        }
+
+        public override string ToString()
+        {
+            return (String)APIEngine.RunMethod(this, "toString", new Object[] { });
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using VelteLix.Engine;
+using com.rennetor.model;
+using com.rennetor.model.util;
+
+
+namespace VelteLix.PhysicsPkg
+{
+  public class FeatureInfoImpl : ModelEntityImpl, VelteLix.PhysicsPkg.FeatureInfo
+  {
+    internal FeatureInfoImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+    {
+    }
+    #region Public methods
+    public string[][] getInfoTable(string id)
+    {
+      return (string[][])APIEngine.RunMethod(this, "getInfoTable", new object[] {
+        0,
+        id
+      });
+    }
+
+
+    public string[][] getInfoTable(string id, params string[] options)
+    {
+      return (string[][])APIEngine.RunMethod(this, "getInfoTable", new object[] {
+        0,
+        id,
+        1,
+        options
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.FeatureInfo set(string name, string[] expr)
+    {
+      return (VelteLix.PhysicsPkg.FeatureInfo)APIEngine.RunMethod(this, "set", new object[] {
+        0,
+        name,
+        1,
+        expr
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.FeatureInfo set(string name, int sdim, string[] expr)
+    {
+      return (VelteLix.PhysicsPkg.FeatureInfo)APIEngine.RunMethod(this, "set", new object[] {
+        0,
+        name,
+        5,
+        sdim,
+        1,
+        expr
+      });
+    }
+
+
+    public string[] getStringArray(string name)
+    {
+      return (string[])APIEngine.RunMethod(this, "getStringArray", new object[] {
+        0,
+        name
+      });
+    }
+
+
+    public string[] getStringArray(string name, int sdim)
+    {
+      return (string[])APIEngine.RunMethod(this, "getStringArray", new object[] {
+        0,
+        name,
+        5,
+        sdim
+      });
+    }
+
+
+    public bool isLocked(string name)
+    {
+      return (bool)APIEngine.RunMethod(this, "isLocked", new object[] {
+        0,
+        name
+      });
+    }
+
+
+    public string removeLock(string name)
+    {
+      return (string)APIEngine.RunMethod(this, "removeLock", new object[] {
+        0,
+        name
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.FeatureInfo clearLocks()
+    {
+      return (VelteLix.PhysicsPkg.FeatureInfo)APIEngine.RunMethod(this, "clearLocks");
+    }
+    #endregion
+
+  }
+
+
+}

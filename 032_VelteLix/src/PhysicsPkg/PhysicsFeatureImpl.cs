@@ -1,0 +1,83 @@
+using VelteLix.Engine;
+using com.rennetor.model;
+using com.rennetor.model.util;
+
+
+namespace VelteLix.PhysicsPkg
+{
+  public class PhysicsFeatureImpl : ParameterEntityImpl, VelteLix.PhysicsPkg.PhysicsFeature
+  {
+    internal PhysicsFeatureImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+    {
+    }
+    #region Public methods
+    public VelteLix.PhysicsPkg.PhysicsFeatureList feature()
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFeatureList)APIEngine.RunMethod(this, "feature");
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsFeature feature(string tag)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "feature", new object[] {
+        0,
+        tag
+      });
+    }
+
+
+    public string getType()
+    {
+      return (string)APIEngine.RunMethod(this, "getType");
+    }
+
+
+    public VelteLix.PhysicsPkg.FeatureInfoList featureInfo()
+    {
+      return (VelteLix.PhysicsPkg.FeatureInfoList)APIEngine.RunMethod(this, "featureInfo");
+    }
+
+
+    public VelteLix.PhysicsPkg.FeatureInfo featureInfo(string tag)
+    {
+      return (VelteLix.PhysicsPkg.FeatureInfo)APIEngine.RunMethod(this, "featureInfo", new object[] {
+        0,
+        tag
+      });
+    }
+
+
+    public VelteLix.SelectionPkg.XDLocalSelection selection()
+    {
+      return (VelteLix.SelectionPkg.XDLocalSelection)APIEngine.RunMethod(this, "selection");
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
+        0,
+        tag,
+        0,
+        feature
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature, int dim)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
+        0,
+        tag,
+        0,
+        feature,
+        5,
+        dim
+      });
+    }
+    #endregion
+
+  }
+
+
+}

@@ -1,0 +1,52 @@
+using VelteLix.Engine;
+using com.rennetor.model;
+using com.rennetor.model.util;
+
+
+namespace VelteLix.PhysicsPkg
+{
+  public class PhysicsFeatureListImpl : ModelEntityListImpl<VelteLix.PhysicsPkg.PhysicsFeature>, VelteLix.PhysicsPkg.PhysicsFeatureList
+  {
+    internal PhysicsFeatureListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+    {
+    }
+    #region Public methods
+    public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
+        0,
+        tag,
+        0,
+        feature
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature, int dim)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
+        0,
+        tag,
+        0,
+        feature,
+        5,
+        dim
+      });
+    }
+
+
+    public void move(string tag, int newPosition)
+    {
+      APIEngine.RunMethod(this, "move", new object[] {
+        0,
+        tag,
+        5,
+        newPosition
+      });
+    }
+    #endregion
+
+  }
+
+
+}

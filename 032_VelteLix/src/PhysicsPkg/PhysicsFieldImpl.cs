@@ -1,0 +1,58 @@
+using VelteLix.Engine;
+using com.rennetor.model;
+using com.rennetor.model.util;
+
+
+namespace VelteLix.PhysicsPkg
+{
+  public class PhysicsFieldImpl : ModelEntityImpl, VelteLix.PhysicsPkg.PhysicsField
+  {
+    internal PhysicsFieldImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+    {
+    }
+    #region Public methods
+    public VelteLix.PhysicsPkg.PhysicsField component(string[] names)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsField)APIEngine.RunMethod(this, "component", new object[] {
+        1,
+        names
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsField component(int pos, string name)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsField)APIEngine.RunMethod(this, "component", new object[] {
+        5,
+        pos,
+        0,
+        name
+      });
+    }
+
+
+    public string[] component()
+    {
+      return (string[])APIEngine.RunMethod(this, "component");
+    }
+
+
+    public string field()
+    {
+      return (string)APIEngine.RunMethod(this, "field");
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsField field(string name)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsField)APIEngine.RunMethod(this, "field", new object[] {
+        0,
+        name
+      });
+    }
+    #endregion
+
+  }
+
+
+}

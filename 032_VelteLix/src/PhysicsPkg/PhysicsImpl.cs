@@ -1,0 +1,119 @@
+using VelteLix.Engine;
+using com.rennetor.model;
+using com.rennetor.model.util;
+
+
+namespace VelteLix.PhysicsPkg
+{
+  public class PhysicsImpl : SelectionEntityImpl, VelteLix.PhysicsPkg.Physics
+  {
+    internal PhysicsImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+    {
+    }
+    #region Public methods
+    public string geom()
+    {
+      return (string)APIEngine.RunMethod(this, "geom");
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsPropList prop()
+    {
+      return (VelteLix.PhysicsPkg.PhysicsPropList)APIEngine.RunMethod(this, "prop");
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsFeatureList feature()
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFeatureList)APIEngine.RunMethod(this, "feature");
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsFeature feature(string tag)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "feature", new object[] {
+        0,
+        tag
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsField field(string field)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsField)APIEngine.RunMethod(this, "field", new object[] {
+        0,
+        field
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsProp prop(string propname)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "prop", new object[] {
+        0,
+        propname
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsFieldList field()
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFieldList)APIEngine.RunMethod(this, "field");
+    }
+
+
+    public string getType()
+    {
+      return (string)APIEngine.RunMethod(this, "getType");
+    }
+
+
+    public VelteLix.DiagramPkg.Diagram diagram()
+    {
+      return (VelteLix.DiagramPkg.Diagram)APIEngine.RunMethod(this, "diagram");
+    }
+
+
+    public VelteLix.PhysicsPkg.FeatureInfoList featureInfo()
+    {
+      return (VelteLix.PhysicsPkg.FeatureInfoList)APIEngine.RunMethod(this, "featureInfo");
+    }
+
+
+    public VelteLix.PhysicsPkg.FeatureInfo featureInfo(string tag)
+    {
+      return (VelteLix.PhysicsPkg.FeatureInfo)APIEngine.RunMethod(this, "featureInfo", new object[] {
+        0,
+        tag
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
+        0,
+        tag,
+        0,
+        feature
+      });
+    }
+
+
+    public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature, int dim)
+    {
+      return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
+        0,
+        tag,
+        0,
+        feature,
+        5,
+        dim
+      });
+    }
+    #endregion
+
+  }
+
+
+}

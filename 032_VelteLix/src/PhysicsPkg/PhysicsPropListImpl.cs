@@ -1,0 +1,16 @@
+using VelteLix.Engine;
+using com.rennetor.model;
+using com.rennetor.model.util;
+
+
+namespace VelteLix.PhysicsPkg
+{
+  public class PhysicsPropListImpl : ModelEntityListImpl<VelteLix.PhysicsPkg.PhysicsProp>, VelteLix.PhysicsPkg.PhysicsPropList
+  {
+    internal PhysicsPropListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+    {
+    }
+  }
+
+
+}

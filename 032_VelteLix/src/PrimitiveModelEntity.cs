@@ -1,0 +1,8 @@
+using System;
+
+namespace VelteLix {
+	public interface PrimitiveModelEntity {
+		String getDisplayString();
+		PrimitiveModelEntity	getContainer();
+	}
+}

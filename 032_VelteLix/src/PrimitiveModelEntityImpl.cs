@@ -1,0 +1,47 @@
+using System;
+using VelteLix.Engine;
+
+namespace VelteLix
+{
+
+	public class PrimitiveModelEntityImpl : PrimitiveModelEntity
+	{
+		public int ModelID { get; private set; }
+		public int ObjectID { get; private set; }
+
+		internal PrimitiveModelEntityImpl(int ModelID, int ObjectID)
+		{
+			this.ModelID = ModelID;
+			this.ObjectID = ObjectID;
+		}
+
+		public string getDisplayString()
+		{
+			string result = (string)APIEngine.RunMethod(this, "getDisplayString");
+			return result;
+		}
+
+		public PrimitiveModelEntity getContainer()
+		{
+			PrimitiveModelEntity result = (PrimitiveModelEntity)APIEngine.RunMethod(this, "getContainer");
+			return result;
+		}
+
+		public override bool Equals(Object obj)
+		{
+			var obj2 = obj as PrimitiveModelEntityImpl;
+
+			return ((obj2 != null) && (this.ModelID == obj2.ModelID) && (this.ObjectID == obj2.ObjectID));
+		}
+
+		public override int GetHashCode() {
+			return 8191 * ModelID ^ ObjectID;
+		}
+      
+		public override string ToString()
+		{
+			string result = (string)APIEngine.RunMethod(this, "toString");
+			return result;
+		}
+	}
+}

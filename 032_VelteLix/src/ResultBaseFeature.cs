@@ -1,0 +1,5 @@
+namespace VelteLix {
+	public interface ResultBaseFeature : PropFeature, SelectionEntity, SelectionContainer {
+		PropFeatureList    feature();
+	}
+}

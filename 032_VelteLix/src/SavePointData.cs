@@ -1,0 +1,10 @@
+namespace VelteLix
+{
+
+	public interface SavePointData : ModelEntity, PrimitiveModelEntity
+	{
+	  SavePointGeomList geom();
+
+	  SavePointGeom geom(string tag);
+	}
+}

@@ -1,0 +1,11 @@
+namespace VelteLix
+{
+
+	public interface SavePointGeom : ModelEntity, PrimitiveModelEntity
+	{
+	  SavePointSelectionList selection();
+	  SavePointSelection selection(string tag);
+	  SavePointViewList view();
+	  SavePointView view(string tag);
+	}
+}

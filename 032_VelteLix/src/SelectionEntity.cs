@@ -1,0 +1,8 @@
+namespace VelteLix
+{
+
+	public interface SelectionEntity : ModelEntity, PrimitiveModelEntity, SelectionContainer
+	{
+	  LocalSelection selection();
+	}
+}

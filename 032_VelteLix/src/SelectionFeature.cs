@@ -1,0 +1,8 @@
+namespace VelteLix
+{
+
+	public interface SelectionFeature : Selection, AbstractSelection, PropFeatureWithImpl, PropFeature, SelectionEntity
+	{
+	  SelectionFeature model(string modelTag);
+	}
+}

@@ -1,0 +1,33 @@
+using VelteLix.Engine;
+using System;
+
+namespace VelteLix
+{
+	public class SelectionGroupImpl : SelectionGroup
+	{
+		public int ModelID {get; private set;}
+
+		public int ObjectID {get; private set;}
+
+		internal SelectionGroupImpl(int ModelID, int ObjectID)
+		{
+			this.ModelID = ModelID;
+			this.ObjectID = ObjectID;
+		}
+
+        public override bool Equals(object obj)
+        {
+            SelectionGroupImpl that = obj as SelectionGroupImpl;
+            return that != null && this.ModelID == that.ModelID && this.ObjectID == that.ObjectID;
+        }
+
+        public override int GetHashCode() {
+            return 8191 * this.ModelID ^ this.ObjectID;
+        }
+
+        public override string ToString()
+        {
+            return (String)APIEngine.RunMethod(this, "toString", new object[]{});
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace VelteLix
+{
+	public class SelectionPropFeatureListImpl : PropFeatureListImpl, SelectionPropFeatureList
+	{
+
+		internal SelectionPropFeatureListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+		{
+		}
+    }
+}

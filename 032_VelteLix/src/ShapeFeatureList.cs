@@ -1,0 +1,8 @@
+namespace VelteLix
+{
+
+	public interface ShapeFeatureList : ModelEntityList<ShapeFeature>
+	{
+	  ShapeFeature create(string tag, string sfname);
+	}
+}

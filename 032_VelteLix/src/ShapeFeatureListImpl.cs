@@ -1,0 +1,16 @@
+using VelteLix.Engine;
+namespace VelteLix
+{
+	public class ShapeFeatureListImpl : ModelEntityListImpl<ShapeFeature>, ShapeFeatureList
+	{
+
+		internal ShapeFeatureListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+		{
+		}
+
+		public ShapeFeature create(string tag, string sfname)
+		{
+			return (ShapeFeature)APIEngine.RunMethod(this, "create", new object[] {0, tag, 0, sfname});
+		}
+    }
+}

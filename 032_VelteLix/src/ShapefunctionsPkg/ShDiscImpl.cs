@@ -1,0 +1,7 @@
+using VelteLix.Engine;
+
+namespace VelteLix.ShapefunctionsPkg {
+	public class ShDiscImpl : ShapeFeatureImpl, ShDisc {
+		internal ShDiscImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID) {}
+	}
+}

@@ -1,0 +1,7 @@
+using VelteLix.Engine;
+
+namespace VelteLix.ShapefunctionsPkg {
+	public class ShGPImpl : ShapeFeatureImpl, ShGP {
+		internal ShGPImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID) {}
+	}
+}

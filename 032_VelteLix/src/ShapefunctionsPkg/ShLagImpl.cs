@@ -1,0 +1,7 @@
+using VelteLix.Engine;
+
+namespace VelteLix.ShapefunctionsPkg {
+	public class ShLagImpl : ShapeFeatureImpl, ShLag {
+		internal ShLagImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID) {}
+	}
+}

@@ -1,0 +1,7 @@
+using VelteLix.Engine;
+
+namespace VelteLix.ShapefunctionsPkg {
+	public class ShTimoBeamImpl : ShapeFeatureImpl, ShTimoBeam {
+		internal ShTimoBeamImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID) {}
+	}
+}

@@ -1,0 +1,8 @@
+namespace VelteLix
+{
+
+	public interface StudyList : GenericModelEntityList<Study>
+	{
+	  Study create(string tag);
+	}
+}

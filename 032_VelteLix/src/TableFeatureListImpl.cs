@@ -1,0 +1,33 @@
+namespace VelteLix {
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("ModelMethods", "1.0.0.0")]
+	public class TableFeatureListImpl : global::VelteLix.PropFeatureListImpl, global::VelteLix.TableFeatureList {
+		[global::System.CodeDom.Compiler.GeneratedCodeAttribute("ModelMethods", "1.0.0.0")]
+		internal TableFeatureListImpl(int ModelID, int ObjectID) : 
+				base(ModelID, ObjectID) {
+		}
+		
+		[global::System.CodeDom.Compiler.GeneratedCodeAttribute("ModelMethods", "1.0.0.0")]
+		public global::VelteLix.TableFeature create(string tag, string type) {
+			global::VelteLix.TableFeatureListImpl target = this;
+			string methodName = "create";
+			object[] arguments = new object[4];
+			arguments[0] = ((int)(0));
+			arguments[1] = tag;
+			arguments[2] = ((int)(0));
+			arguments[3] = type;
+			return ((global::VelteLix.TableFeature)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
+		}
+		
+		[global::System.CodeDom.Compiler.GeneratedCodeAttribute("ModelMethods", "1.0.0.0")]
+		public void move(string tag, int newPosition) {
+			global::VelteLix.TableFeatureListImpl target = this;
+			string methodName = "move";
+			object[] arguments = new object[4];
+			arguments[0] = ((int)(0));
+			arguments[1] = tag;
+			arguments[2] = ((int)(5));
+			arguments[3] = newPosition;
+			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace VelteLix
+{
+
+	public interface UnitSystemList : ModelEntityList<UnitSystem>
+	{
+	  UnitSystem create(string name);
+
+	  string[] builtInTags();
+	}
+}

@@ -1,0 +1,10 @@
+namespace VelteLix.Util
+{
+
+	public interface ModelChangedHandler
+	{
+
+	  void HandleModelChangeOnServer(ModelChangeInfo modelChangeInfo);
+	}
+
+}

@@ -1,0 +1,8 @@
+namespace VelteLix
+{
+
+	public interface ViewFeatureList : PropFeatureList, IListMove
+	{
+	  ViewFeature create(string tag, string type);
+	}
+}

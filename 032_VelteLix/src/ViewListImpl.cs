@@ -1,0 +1,26 @@
+using VelteLix.Engine;
+namespace VelteLix
+{
+	public class ViewListImpl : ModelEntityListImpl<View>, ViewList
+	{
+
+		internal ViewListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
+		{
+		}
+
+		public View create(string tag, string geom)
+		{
+			return (View)APIEngine.RunMethod(this, "create", new object[] {0, tag, 0, geom});
+		}
+
+		public View create(string tag, string geom, string workPlane)
+		{
+			return (View)APIEngine.RunMethod(this, "create", new object[] {0, tag, 0, geom, 0, workPlane});
+		}
+
+		public View create(string tag, int viewdim)
+		{
+			return (View)APIEngine.RunMethod(this, "create", new object[] {0, tag, 5, viewdim});
+		}
+    }
+}

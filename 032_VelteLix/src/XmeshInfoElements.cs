@@ -1,0 +1,12 @@
+namespace VelteLix
+{
+
+	public interface XmeshInfoElements : PrimitiveModelEntity
+	{
+	  double[][] localCoords();
+	  int[][] nodes();
+	  string[] localDofNames();
+	  double[][] localDofCoords();
+	  int[][] dofs();
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Rennetor.LiveLink.AutoCAD.Interfaces
+{
+    public interface IHelpCommand
+    {
+        event EventHandler OpenHelpFileCommand;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Rennetor.LiveLink.AutoCAD.Interfaces
+{
+    public interface IParameterSelection
+    {
+        event EventHandler OpenParameterSelectionCommand;
+    }
+}

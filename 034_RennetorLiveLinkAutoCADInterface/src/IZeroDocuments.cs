@@ -1,0 +1,10 @@
+using System;
+
+namespace Rennetor.LiveLink.AutoCAD.Interfaces
+{
+    public interface IZeroDocuments
+    {
+        event EventHandler AllowZeroDocumentsCommand;
+        event EventHandler StopZeroDocumentsCommand;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Rennetor.LiveLink.AutoCAD.Enums
+{
+    public enum LoggingOutput
+    {
+        None = 0,
+        Debug,
+        Trace,
+        File
+    }
+}

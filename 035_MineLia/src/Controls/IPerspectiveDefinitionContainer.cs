@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+namespace MineLia.Controls {
+    public interface IPerspectiveDefinitionContainer {
+        Dictionary<PerspectiveUtil.PerspectiveType, PerspectiveDefinition> PerspectiveDefinition { get; }
+    }
+}

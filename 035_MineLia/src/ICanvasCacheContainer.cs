@@ -1,0 +1,7 @@
+using MineLia.Util;
+
+namespace MineLia {
+  public interface ICanvasCacheContainer {
+    CanvasCache GetCanvasCache();
+  }
+}
