@@ -200,13 +200,13 @@ namespace RENNETOR.LiveLink.Revit.Interfaces
                     settingsNode.Element("RoomExtension").Value);
 
             var createElementSelections = settingsNode.Element("CreateElementSelections").Value;
-            foreach (var createElementSelectionString in createElementSelections.Split(new[] { ' ' }, MineLia.RemoveEmptyEntries))
+            foreach (var createElementSelectionString in createElementSelections.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 CreateElementSelections.Add(createElementSelectionString);
             }
 
             var createCategorySelections = settingsNode.Element("CreateCategorySelections").Value;
-            foreach (var createCategorySelectionString in createCategorySelections.Split(new[] { ' ' }, MineLia.RemoveEmptyEntries))
+            foreach (var createCategorySelectionString in createCategorySelections.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 CreateCategorySelections.Add(int.Parse(createCategorySelectionString));
             }
@@ -221,25 +221,25 @@ namespace RENNETOR.LiveLink.Revit.Interfaces
             }
 
             var selectedLevelsString = settingsNode.Element("SelectedLevels").Value;
-            foreach (var selectedLevelString in selectedLevelsString.Split(new[] {' '}, MineLia.RemoveEmptyEntries))
+            foreach (var selectedLevelString in selectedLevelsString.Split(new[] {' '}, StringSplitOptions.RemoveEmptyEntries))
             {
                 SelectedLevels.Add(int.Parse(selectedLevelString));
             }
 
             var selectedRoomsString = settingsNode.Element("SelectedRooms").Value;
-            foreach (var selectedRoomString in selectedRoomsString.Split(new[] {' '}, MineLia.RemoveEmptyEntries))
+            foreach (var selectedRoomString in selectedRoomsString.Split(new[] {' '}, StringSplitOptions.RemoveEmptyEntries))
             {
                 SelectedRooms.Add(selectedRoomString);
             }
 
             var selectedCategoriesString = settingsNode.Element("SelectedCategories").Value;
-            foreach (var selectedCategoryString in selectedCategoriesString.Split(new[] {' '}, MineLia.RemoveEmptyEntries))
+            foreach (var selectedCategoryString in selectedCategoriesString.Split(new[] {' '}, StringSplitOptions.RemoveEmptyEntries))
             {
                 SelectedCategories.Add(int.Parse(selectedCategoryString));
             }
 
             var selectedElementsString = settingsNode.Element("SelectedElements").Value;
-            foreach (var selectedElementString in selectedElementsString.Split(new[] {' '}, MineLia.RemoveEmptyEntries))
+            foreach (var selectedElementString in selectedElementsString.Split(new[] {' '}, StringSplitOptions.RemoveEmptyEntries))
             {
                 SelectedElements.Add(selectedElementString);
             }

@@ -69,7 +69,7 @@ namespace RENNETOR.LiveLink.Revit.UI
 				li.Rooms = new System.Collections.ObjectModel.ObservableCollection<RoomInfo>(j.Select(r =>
 				{
 					li.UniqueId = r.LevelUniqueId;
-					string[] numbersArray = r.Name.Split(new string[] { " " }, MineLia.RemoveEmptyEntries);
+					string[] numbersArray = r.Name.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
 					int number = 1;
 					if (numbersArray.Length > 0) int.TryParse(numbersArray[(numbersArray.Length - 1)], out number);
 					return new RoomInfo { Name = r.Name, LevelId = itemKey, LevelName = r.LevelName, UniqueId = r.UniqueId, RoomNumber = number };
@@ -372,7 +372,7 @@ namespace RENNETOR.LiveLink.Revit.UI
 					if (idEl.Value == configuration.Id)
 					{
 						var roomsCount = c.Element("ConfigurationSettings").Descendants("SelectedRooms").FirstOrDefault().Value.Split(new string[] { " " },
-										 MineLia.RemoveEmptyEntries).Count();
+										 StringSplitOptions.RemoveEmptyEntries).Count();
 						return roomsCount;
 					}
 				}

@@ -47,7 +47,7 @@ namespace LiveLinkForRevitUtils
             ParameterGroupsToInclude = new List<string>();
 
             var parameterGroups = synchronizationOptions.Element(StringForParameterGroupsToInclude).Value;
-            foreach (var parameterGroup in parameterGroups.Split(new String[] {";"}, MineLia.RemoveEmptyEntries))
+            foreach (var parameterGroup in parameterGroups.Split(new String[] {";"}, StringSplitOptions.RemoveEmptyEntries))
             {
                 ParameterGroupsToInclude.Add(parameterGroup);
             }

@@ -204,7 +204,7 @@ namespace Rennetor.InventorOneWindowAddIn
                 {
                     XElement parentGroup = m_rennetorMenuXml.Root;
                     var parentGroupName = groupPathName.Split(
-                        new[] {"\\"}, MineLia.RemoveEmptyEntries).Last();
+                        new[] {"\\"}, StringSplitOptions.RemoveEmptyEntries).Last();
                     if (parentGroupName.CompareTo("RENNETOR") != 0)
                     {
                         var parent = m_rennetorMenuXml.Root.Elements().Where(
@@ -247,7 +247,7 @@ namespace Rennetor.InventorOneWindowAddIn
                 if (cmdItem.FirstOrDefault() == null)
                 {
                     XElement parentGroup = m_rennetorMenuXml.Root;
-                    var parentGroupName = cmdPathName.Split(new[] {"\\"}, MineLia.RemoveEmptyEntries).Last();
+                    var parentGroupName = cmdPathName.Split(new[] {"\\"}, StringSplitOptions.RemoveEmptyEntries).Last();
                     if (parentGroupName.CompareTo("RENNETOR") != 0)
                     {
                         var parent = m_rennetorMenuXml.Root.Descendants("Menu").Where(

@@ -33,7 +33,9 @@ namespace LLutil
             Solid,
             Solver,
             Transport,
-            ExternalResources
+            ExternalResources,
+            LiveLinkLanguageResources,
+            LLUtilLanguageResources
         }
         private static Dictionary<LanguageResources, string[]> ResourceLocations = new Dictionary<LanguageResources, string[]>();
 
@@ -159,6 +161,8 @@ namespace LLutil
             ResourceLocations.Add(LanguageResources.Solid, new string[] { "com.rennetor.solid_1.0.0.jar", @"com/rennetor/solid/resources/SolidResource_{0}.properties", @"com/rennetor/solid/resources/SolidError_{0}.properties" });
             ResourceLocations.Add(LanguageResources.Solver, new string[] { "com.rennetor.solver_1.0.0.jar", @"com/rennetor/solver/resources/SolverResource_{0}.properties", @"com/rennetor/solver/resources/SolverError_{0}.properties" });
             ResourceLocations.Add(LanguageResources.Transport, new string[] { "com.rennetor.transport_1.0.0.jar", @"com/rennetor/transport/resources/TransportResource_{0}.properties", @"com/rennetor/transport/resources/TransportError_{0}.properties" });
+            ResourceLocations.Add(LanguageResources.LiveLinkLanguageResources, new string[] { "com.rennetor.livelink_1.0.0.jar", @"com/rennetor/livelink/resources/LiveLinkResource_{0}.properties", @"com/rennetor/livelink/resources/LiveLinkError_{0}.properties" });
+            ResourceLocations.Add(LanguageResources.LLUtilLanguageResources, new string[] { "com.rennetor.llutil_1.0.0.jar", @"com/rennetor/llutil/resources/LLUtilResource_{0}.properties", @"com/rennetor/llutil/resources/LLUtilError_{0}.properties" });
         }
 
         private static void PopulateNoCapWordList()
@@ -260,10 +264,10 @@ namespace LLutil
                         }
                     }
 
-                    resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\r\n" }, MineLia.RemoveEmptyEntries);
+                    resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                     if (resourceLines.Length == 1)
                     {
-                        resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\n" }, MineLia.RemoveEmptyEntries);
+                        resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
                     }
 
                     string[] kvPair = null;
@@ -302,10 +306,10 @@ namespace LLutil
                             }
                         }
 
-                        resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\r\n" }, MineLia.RemoveEmptyEntries);
+                        resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                         if (resourceLines.Length == 1)
                         {
-                            resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\n" }, MineLia.RemoveEmptyEntries);
+                            resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
                         }
 
                         foreach (string resourceLine in resourceLines)

@@ -14,7 +14,7 @@ namespace Rennetor.Bidirectional.Base
     {
         private const string baseTempFileName = "rennetor_cad_livelink_";
         private ServiceHost _bidirServiceHost;
-        protected string debugFolder = Environment.SystemDirectory.Substring(0,3) + "RennetorTemp";
+        protected string debugFolder = Path.GetPathRoot(Environment.SystemDirectory.Length > 0 ? Environment.SystemDirectory : Path.GetTempPath()) + "RennetorTemp";
         protected string _lastError = string.Empty;
         protected string _lastErrorDetails = string.Empty;
         protected string _lastWarnings = string.Empty;
@@ -80,7 +80,8 @@ namespace Rennetor.Bidirectional.Base
 
         public void StartBidirectionalService(string baseAddress, string endpointRelAddress, bool exposeMetadata)
         {
-            _bidirServiceHost = new ServiceHost(this, new Uri(baseAddress));
+            // Mono supports local named pipes only: its host is "localhost", not "pipe"
+            _bidirServiceHost = new ServiceHost(this, new Uri(Type.GetType("Mono.Runtime") == null ? baseAddress : baseAddress.Replace("://pipe/", "://localhost/")));
 
             try
             {
@@ -90,7 +91,7 @@ namespace Rennetor.Bidirectional.Base
                     if (smb == null)
                         smb = new ServiceMetadataBehavior();
                     smb.HttpGetEnabled = false;
-                    smb.MetadataExporter.PolicyVersion = PolicyVersion.Policy15;
+                    SetPolicyVersion(smb);
                     _bidirServiceHost.Description.Behaviors.Add(smb);
                     _bidirServiceHost.AddServiceEndpoint("IMetadataExchange", MetadataExchangeBindings.CreateMexNamedPipeBinding(), "mex");
                 }
@@ -108,6 +109,12 @@ namespace Rennetor.Bidirectional.Base
             {
                 MessageBox.Show(ex.Message + "Rennetor will NOT be able to run the LiveLink with this instance of the CAD-program. This is probably because an instance of the same CAD-program is already running");
             }
+        }
+
+        // Kept apart: Mono lacks MetadataExporter.PolicyVersion, and compiling the caller would fail with it
+        private static void SetPolicyVersion(ServiceMetadataBehavior smb)
+        {
+            smb.MetadataExporter.PolicyVersion = PolicyVersion.Policy15;
         }
 
         public void CloseServiceHost()

@@ -126,8 +126,8 @@ namespace LiveLinkForRevitUtils.AssocHandling
                         for(int i = 0; i < faceAssocInfos.Count; i++)
                             {
                             XElement xmlFaceElement = xmlBodyFaces.Where(
-                                f => f.Descendants( "StableRepresentation" ).FirstOrDefault().Value.Split( splitter, MineLia.RemoveEmptyEntries )[1]
-                                == faceAssocInfos[i].StableRepresentation.Split( splitter, MineLia.RemoveEmptyEntries )[1]
+                                f => f.Descendants( "StableRepresentation" ).FirstOrDefault().Value.Split( splitter, StringSplitOptions.RemoveEmptyEntries )[1]
+                                == faceAssocInfos[i].StableRepresentation.Split( splitter, StringSplitOptions.RemoveEmptyEntries )[1]
                                 ).FirstOrDefault();
                             if (xmlFaceElement != null)
                                 {

@@ -351,8 +351,8 @@ namespace Rennetor.FendaTix.AddIn.UserControls
                     }
                     if (libraryRootValuesLineNumber == -1) return;
 
-                    string[] roots = librootValues.Split(new char[] { ',' }, MineLia.RemoveEmptyEntries);
-                    string[] keys = librootKeys.Split(new char[] { ',' }, MineLia.RemoveEmptyEntries);
+                    string[] roots = librootValues.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] keys = librootKeys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     // Example: keys C\:\\prog and values D\:\\lib with install root C:/prog
                     // convert to C:\prog on both sides, so the root becomes D:\lib. The comparison
                     // is case-sensitive, and if several keys match, the last one wins.
@@ -399,7 +399,7 @@ namespace Rennetor.FendaTix.AddIn.UserControls
                     {
                         if (s.StartsWith(UserLibraryPrefsString))
                         {
-                            string[] library = s.Replace(UserLibraryPrefsString, "").Split(new char[] { ',' }, MineLia.RemoveEmptyEntries);
+                            string[] library = s.Replace(UserLibraryPrefsString, "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
                             foreach (string lib in library)
                             {
@@ -1282,7 +1282,7 @@ namespace Rennetor.FendaTix.AddIn.UserControls
             if (match.Success && match.Groups.Count != 0)
             {     
                 string a = match.Groups[1].Captures[0].Value;
-                string[] array = path.Replace(a+"\\\\:",a+":").Split(new string[] { "\\" }, MineLia.RemoveEmptyEntries);
+                string[] array = path.Replace(a+"\\\\:",a+":").Split(new string[] { "\\" }, StringSplitOptions.RemoveEmptyEntries);
                 StringBuilder sb = new StringBuilder();
                 bool firstTime = true;
                 foreach (string elem in array)
@@ -1375,8 +1375,8 @@ namespace Rennetor.FendaTix.AddIn.UserControls
                     int index = -1;
                     if (libraryRootValuesLineNumber != -1 && libraryRootKeysLineNumber != -1)
                     {
-                        string[] roots = librootValues.Split(new char[] { ',' }, MineLia.RemoveEmptyEntries);
-                        string[] keys = librootKeys.Split(new char[] { ',' }, MineLia.RemoveEmptyEntries);
+                        string[] roots = librootValues.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] keys = librootKeys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                         if (keys.Length > 0 && keys.Length == roots.Length)
                         {
                             for (int i = 0; i < keys.Length; i++)
@@ -1425,7 +1425,7 @@ namespace Rennetor.FendaTix.AddIn.UserControls
                         // keys=K,<install root>, both in escaped form.
                         if (index != -1)
                         {
-                            string[] roots = librootValues.Split(new char[] { ',' }, MineLia.RemoveEmptyEntries);
+                            string[] roots = librootValues.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                             roots[index] = ConvertInternalPathToProperty(replacement);
                             StringBuilder newRootsPath = new StringBuilder();
                             foreach (string root in roots)

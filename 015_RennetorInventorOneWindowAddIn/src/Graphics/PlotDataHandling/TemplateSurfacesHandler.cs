@@ -131,7 +131,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                         var splitChars = new[] { ':', ' ' };
                         foreach (string line in fileContent)
                         {
-                            var keyValues = line.Split(splitChars, MineLia.RemoveEmptyEntries);
+                            var keyValues = line.Split(splitChars, StringSplitOptions.RemoveEmptyEntries);
 
                             switch (keyValues[0])
                             {
