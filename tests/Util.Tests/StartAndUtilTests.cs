@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using LLutil;
+using Rennetor;
+using Rennetor.Bidirectional.Base;
+using Rennetor.Util;
+using RENNETOR.LiveLink.Revit.Interfaces;
+using RENNETOR.LiveLink.Revit.VersionHandling;
+using Xunit;
+
+public class StartAndUtilTests
+{
+    static string NewDir()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "utiltests_" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    [Fact]
+    public void LocalizationReadsTextsOutOfThePluginJar()
+    {
+        string plugins = NewDir();
+        using (ZipArchive jar = new ZipArchive(File.Create(Path.Combine(plugins, "com.rennetor.resources_1.0.0.jar")), ZipArchiveMode.Create))
+        {
+            using (StreamWriter w = new StreamWriter(jar.CreateEntry("com/rennetor/resources/RennetorResource_de_DE.properties").Open()))
+                w.Write("# comment\r\nSave_model = Modell speichern\r\nOpen=$TRANSLATE$ Oeffnen\r\n");
+            using (StreamWriter w = new StreamWriter(jar.CreateEntry("com/rennetor/resources/RennetorError_de_DE.properties").Open()))
+                w.Write("No_file=Keine Datei\nNo_model=Kein Modell\n");
+        }
+
+        LocalizationHelper.Initialize(new CultureInfo("de-DE"), plugins);
+
+        Assert.Equal("-Dcs.locale=de_DE", LocalizationHelper.GetRennetorLanguageArgument());
+        Assert.Equal("Modell speichern", LocalizationHelper.Localize("Save_model"));
+        Assert.Equal("Oeffnen", LocalizationHelper.Localize("Open"));
+        Assert.Equal("Keine Datei", LocalizationHelper.LocalizeError("No_file"));
+        Assert.Equal("# Missing", LocalizationHelper.Localize("Missing"));
+    }
+
+    class TempFiles : BidirectionalBase
+    {
+        public override int setEquations(int nEquations, string[] names, string[] values) { return 0; }
+        public override List<string> exportModel2(string assocFileName) { return null; }
+        public override List<string> exportModel3(string cadIdsFile, int needAllBodies) { return null; }
+        public override List<string> getParameterInfo(string[] inNames, ref string warning) { return null; }
+        public override void setAssocFlags(int assocFlags) { }
+        public override string getGeomUnit(int type) { return null; }
+        public override string queryFeatureType(string featStr) { return null; }
+        public override int openModel(string model) { return 0; }
+        public override int saveModel(string filename) { return 0; }
+        public override int close() { return 0; }
+        public override void quit() { }
+    }
+
+    [Fact]
+    public void BidirectionalTempFilesGetTheNextFreeNumber()
+    {
+        string ext = ".t" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        TempFiles service = new TempFiles();
+        string geom, txt;
+        service.GetTempFileName(ext, out geom, ".txt", out txt);
+        Assert.EndsWith("rennetor_cad_livelink_0" + ext, geom);
+        Assert.EndsWith("rennetor_cad_livelink_0.txt", txt);
+
+        File.WriteAllText(Path.Combine(Path.GetTempPath(), "rennetor_cad_livelink_7" + ext), "");
+        File.WriteAllText(Path.Combine(Path.GetTempPath(), "rennetor_cad_livelink_12" + ext), "");
+        try
+        {
+            service.GetTempFileName(ext, out geom, ".txt", out txt);
+            Assert.EndsWith("rennetor_cad_livelink_13" + ext, geom);
+            Assert.EndsWith("rennetor_cad_livelink_13.txt", txt);
+        }
+        finally
+        {
+            File.Delete(Path.Combine(Path.GetTempPath(), "rennetor_cad_livelink_7" + ext));
+            File.Delete(Path.Combine(Path.GetTempPath(), "rennetor_cad_livelink_12" + ext));
+        }
+    }
+
+    class Revit : IRevitApiProvider, ILogger
+    {
+        public string AddInName;
+        public string GetRevitProduct() { return "Architecture"; }
+        public string GetCurrentRevitLanguage() { return "ENU"; }
+        public IEnumerable<string> GetAvailableRevitLanguages() { return new[] { "ENU" }; }
+        public string GetMatchingRennetorLanguage(string currentRevitLanguage) { return "en-US"; }
+        public string GetAddInName() { return AddInName; }
+        public string GetRevitVersion() { return "2017"; }
+        public string GetRevitProductVersionName() { return "Autodesk Revit 2017"; }
+        public void Log(string message) { }
+        public void LogException(Exception ex) { }
+    }
+
+    static void WriteManifest(string dir, string file, string name, string assembly)
+    {
+        File.WriteAllText(Path.Combine(dir, file),
+            "<RevitAddIns><AddIn Type=\"Application\"><Name>" + name + "</Name><Assembly>" + assembly + "</Assembly></AddIn></RevitAddIns>");
+    }
+
+    [Fact]
+    public void VersionHandlerLetsOnlyTheChosenInstalledVersionLoad()
+    {
+        string manifests = NewDir();
+        string older = typeof(Preferences).Assembly.Location;      // file version 1.0.0.0
+        string newer = typeof(Assert).Assembly.Location;           // file version 2.9.x
+        WriteManifest(manifests, "RENNETOR.LiveLink.Revit.Old.addin", "LiveLink Old", older);
+        WriteManifest(manifests, "RENNETOR.LiveLink.Revit.New.addin", "LiveLink New", newer);
+        WriteManifest(manifests, "RENNETOR.LiveLink.Revit.Gone.addin", "LiveLink Gone", Path.Combine(manifests, "missing.dll"));
+
+        Revit revit = new Revit { AddInName = "LiveLink Old" };
+        VersionHandler handler = new VersionHandler("1.0.0", manifests, revit, revit);
+        handler.ClearSelectedLiveLinkVersion();
+        try
+        {
+            Assert.Equal(new[] { "LiveLink New", "LiveLink Old" }, handler.GetInstalledVersions().Select(v => v.Name).OrderBy(n => n));
+            Assert.False(handler.IsActiveVersion());
+
+            handler.SetSelectedVersion(handler.GetCurrentVersion());
+            Assert.True(handler.IsActiveVersion());
+            Assert.False(new VersionHandler("2.9.0", manifests, new Revit { AddInName = "LiveLink New" }, revit).IsActiveVersion());
+        }
+        finally
+        {
+            handler.ClearSelectedLiveLinkVersion();
+        }
+    }
+
+    class Listener : IPreferenceListener
+    {
+        public List<string> Changes = new List<string>();
+        public void PreferenceChange(string pref, string newValue) { Changes.Add(pref + "=" + newValue); }
+    }
+
+    [Fact]
+    public void PreferencesTakeServerChangesAndTellTheirListeners()
+    {
+        Preferences prefs = Preferences.GetInstance();
+        Listener listener = new Listener();
+        prefs.AddPreferenceListener("test.flag", listener);
+
+        prefs.HandleChange(new[] { "test.flag", "test.list" }, new[] { "on", Preferences.EncodeStringArray(new[] { "a,b", "c" }) });
+
+        Assert.Equal(new[] { "test.flag=on" }, listener.Changes);
+        Assert.True(prefs.GetBoolean("test.flag"));
+        Assert.Equal(new[] { "a,b", "c" }, prefs.GetStringArray("test.list"));
+        Assert.Throws<CsException>(() => prefs.GetBoolean("test.list"));
+        Assert.Throws<CsException>(() => prefs.Get("test.unknown"));
+    }
+
+    [Fact]
+    public void LauncherSetsTheSolverThreadsFromArgumentsOrPreferences()
+    {
+        Environment.SetEnvironmentVariable("RENNETOR_NUM_THREADS", null);
+        Environment.SetEnvironmentVariable("OMP_NUM_THREADS", null);
+        Environment.SetEnvironmentVariable("KMP_LIBRARY", null);
+        RennetorMain.SetEnvironment(new[] { "-np", "3", "-mkldynamic", "false" });
+        Assert.Equal("3", Environment.GetEnvironmentVariable("OMP_NUM_THREADS"));
+        Assert.Equal("turnaround", Environment.GetEnvironmentVariable("KMP_LIBRARY"));
+        Assert.Equal("FALSE", Environment.GetEnvironmentVariable("MKL_DYNAMIC"));
+
+        string prefsDir = NewDir();
+        File.WriteAllLines(Path.Combine(prefsDir, "rennetor.prefs"), new[] {
+            "cluster.processor.numberofprocessorsactive=on", "cluster.processor.numberofprocessors=5" });
+        Environment.SetEnvironmentVariable("OMP_NUM_THREADS", null);
+        RennetorMain.SetEnvironment(new[] { "-Dcs.prefsdir=" + prefsDir });
+        Assert.Equal("5", Environment.GetEnvironmentVariable("OMP_NUM_THREADS"));
+    }
+}
