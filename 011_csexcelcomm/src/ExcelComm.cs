@@ -233,6 +233,175 @@ public class ExcelComm : IDisposable
     }
 
     /// <summary>
+    /// Opens an existing excel file for reading
+    /// </summary>
+    /// <param name="filename">Name of file</param>
+    /// <returns>0, OK<br>non zero if an error occured </br>
+    /// </returns>
+    public int openread(string filename)
+    {
+        this.filename = filename;
+        Debug.WriteLine("openread: " + filename);
+        ClearState();
+        if (filename.Trim().Length == 0)
+        {
+            lasterror = "Illegal_filename";
+            return ERROR;
+        }
+
+        if (File.Exists(filename + ".xlsx"))
+        {
+            filename += ".xlsx";
+        }
+        Excel.Workbook w = CheckAlreadyOpenedFile(filename);
+        if (w != null)
+        {
+            workbook = w;
+        }
+        else
+        {
+            try
+            {
+                if (!File.Exists(filename))
+                {
+                    throw new FileNotFoundException(filename);
+                }
+                StartExcel();
+                Debug.WriteLine("Open file: " + filename);
+                workbook = app.Workbooks.Open(filename);
+            }
+            catch (Exception)
+            {
+                lasterror = "Can_not_open_file_for_reading";
+                Debug.WriteLine("Error: " + lasterror);
+                return ERROR;
+            }
+        }
+        newfile = false;
+        state = READ;
+        return OK;
+    }
+
+    /// <summary>
+    /// Saves a workbook opened for writing and closes it (and Excel if started by API).
+    /// The last error is kept, so that it can be read after close.
+    /// </summary>
+    /// <returns>0, OK<br>non zero if an error occured </br></returns>
+    public int close()
+    {
+        Debug.WriteLine("close");
+        int ret = OK;
+        if (state == WRITE && workbook != null)
+        {
+            try
+            {
+                if (newfile)
+                {
+                    workbook.SaveAs(filename);
+                }
+                else
+                {
+                    workbook.Save();
+                }
+            }
+            catch (Exception)
+            {
+                lasterror = "Can_not_save_file";
+                Debug.WriteLine("Error: " + lasterror);
+                ret = ERROR;
+            }
+        }
+        CloseExcel();
+        state = CLOSED;
+        return ret;
+    }
+
+    /// <summary>
+    /// Selects the sheet to read or write. An empty name selects the first sheet.
+    /// When writing, a missing sheet is added.
+    /// </summary>
+    /// <param name="name">Name of sheet</param>
+    /// <returns>0, OK<br>non zero if an error occured </br></returns>
+    public int setsheet(string name)
+    {
+        Debug.WriteLine("setsheet: " + name);
+        if (state == CLOSED)
+        {
+            lasterror = "Internal error (SHEET)";
+            return ERROR;
+        }
+        sheet = null;
+        if (name == null || name.Trim().Length == 0)
+        {
+            sheet = (Excel.Worksheet)workbook.Worksheets[1];
+        }
+        else
+        {
+            foreach (Excel.Worksheet s in workbook.Worksheets)
+            {
+                if (s.Name == name)
+                {
+                    sheet = s;
+                }
+            }
+        }
+        if (sheet == null)
+        {
+            if (state != WRITE)
+            {
+                lasterror = "Sheet_not_found";
+                return ERROR;
+            }
+            sheet = (Excel.Worksheet)workbook.Worksheets.Add();
+            sheet.Name = name;
+        }
+        return OK;
+    }
+
+    /// <summary>
+    /// Sets the current cell from where reading or writing starts, e.g. "B3".
+    /// An empty range is the first cell. Of a range "B3:D5" the first cell is used.
+    /// </summary>
+    /// <param name="range">Cell name</param>
+    /// <returns>0, OK<br>non zero if an error occured </br></returns>
+    public int setcell(string range)
+    {
+        Debug.WriteLine("setcell: " + range);
+        string cell = range == null ? "" : range.Split(':')[0].Trim().ToUpperInvariant();
+        int i = 0;
+        int c = 0;
+        while (i < cell.Length && cell[i] >= 'A' && cell[i] <= 'Z')
+        {
+            c = c * 26 + (cell[i] - 'A' + 1);
+            i++;
+        }
+        int r;
+        if (cell.Length == 0)
+        {
+            r = c = 1;
+        }
+        else if (c == 0 || !int.TryParse(cell.Substring(i), out r) || r < 1)
+        {
+            lasterror = "Illegal_cell";
+            return ERROR;
+        }
+        rownum = r;
+        colnum = c;
+        return OK;
+    }
+
+    /// <summary>
+    /// Gets the version of a feature of this interface
+    /// </summary>
+    /// <param name="feature">Name of feature, "version" is the version of the interface</param>
+    /// <returns>The version, 0 if the feature is unknown</returns>
+    public int queryFeatureVersion(string feature)
+    {
+        Debug.WriteLine("queryFeatureVersion: " + feature);
+        return feature == "version" ? 1 : 0;
+    }
+
+    /// <summary>
     /// Checks whether a cell is empty.<br>
     /// Sets the variable lasterror= "Cell_is_not_empty", if cell is not empty</br>
     /// </summary>

@@ -7,10 +7,8 @@ using System.ComponentModel;
 using JavaBridge;
 using Rennetor.NData;
 using Rennetor.Command;
-using cslivelink_wpf.Header;
 
 using Util;
-using Util.Logger;
 
 using Rennetor.Util;
 using Communication.Communication;
@@ -332,7 +330,7 @@ namespace Rennetor.Communication
                 else
                 {
                     // for newer standalone clients: if the Java side supplies upgrade versions, update the exception
-                    if (ex is Util.CsException)
+                    if (ex is CsException)
                     {
 
                         if (SingleProcess || Directory.Exists(SystemUtil.GetCsRoot() + Path.DirectorySeparatorChar + "java"))

@@ -7,10 +7,11 @@ using System.Collections.Generic;
 using Rennetor.NData;
 using Rennetor.Command;
 using WebSocket4Net; 
-using Version = Rennetor.Util.Version;
 
 namespace Rennetor.Communication
 {
+    using Version = Rennetor.Util.Version;
+
     public class WebSocketBridgeCommandManager : ChannelBasedCommandManager
     {
         private readonly object syncLock = new object();

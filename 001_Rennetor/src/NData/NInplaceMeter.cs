@@ -18,7 +18,7 @@ namespace Rennetor.NData
         }
     }
     
-    public class NNewWindow
+    public partial class NNewWindow
     {
 	    public string AddTag {
 	        get;

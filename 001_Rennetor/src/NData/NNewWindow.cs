@@ -3,7 +3,7 @@ namespace Rennetor.NData
 	/// <summary>
 	/// Represents a new window to be opened.
 	/// </summary>	
-	public class NNewWindow {
+	public partial class NNewWindow {
 		/// <summary>
 		/// Constructor.
 		/// </summary>

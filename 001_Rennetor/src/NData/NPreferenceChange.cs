@@ -1,6 +1,6 @@
 namespace Rennetor.NData
 {
-	public class NPreferenceChange
+	public partial class NPreferenceChange
 	{
 		public string[] Props
 		{ get; set; }

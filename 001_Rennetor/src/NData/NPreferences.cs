@@ -1,5 +1,5 @@
 namespace Rennetor.NData {
-	public class NPreferenceChange {
+	public partial class NPreferenceChange {
 		public string Key {
 			get;
 			set;

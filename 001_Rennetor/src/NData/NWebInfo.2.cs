@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Rennetor.NData
 {
-	public class NWebInfo
+	public partial class NWebInfo
 	{
 		public NWebInfo()
 		{

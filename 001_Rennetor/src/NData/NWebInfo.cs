@@ -1,6 +1,6 @@
 namespace Rennetor.NData
 {
-    public class NWebInfo
+    public partial class NWebInfo
     {
 	    public bool ShowTabHeader {
 	        get;

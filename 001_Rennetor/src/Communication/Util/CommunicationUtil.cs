@@ -6,7 +6,7 @@ namespace Communication.Util
 {
     public class CommunicationUtil
     {
-        public static void AddObjectArguments(BridgeCommand clientCommand, object[] args)
+        public static void AddObjectArguments(BridgeCommand clientCommand, params object[] args)
         {
             int argCount = 0;
             if (args != null)
