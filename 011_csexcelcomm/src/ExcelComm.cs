@@ -769,6 +769,11 @@ public class ExcelComm : IDisposable
             Debug.WriteLine("Can not find file. " + ex.Message);                
             return null;
         }
+        catch (NotImplementedException)
+        {
+            // No monikers under Mono: the file is not open
+            return null;
+        }
         return workbook;
     }
 
