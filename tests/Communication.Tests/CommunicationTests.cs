@@ -107,13 +107,15 @@ public class CommunicationTests : IDisposable
     public void CadQueryReachesTheInterfaceLibrary()
     {
         string lib = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../033_BidirectionalServiceReference/bin/Debug/BidirectionalServiceReference.dll"));
-        string plugins = Path.Combine(SystemUtil.GetCsRoot(), "test", "ext", "plug-ins");
+        string testRoot = Path.Combine(SystemUtil.GetCsRoot(), "test");
+        Assert.False(Directory.Exists(testRoot));
+        string plugins = Path.Combine(testRoot, "ext", "plug-ins");
         string arch = Path.Combine(plugins, "revit", SystemUtil.GetArch());
         Directory.CreateDirectory(arch);
         try
         {
-            File.Copy(lib, Path.Combine(arch, "LLREVIT.DLL"));
-            File.Copy(lib + ".config", Path.Combine(arch, "LLREVIT.DLL.config"));
+            File.Copy(lib, Path.Combine(arch, "llrevit.dll"));
+            File.Copy(lib + ".config", Path.Combine(arch, "llrevit.dll.config"));
             var cadOperation = new CadOperation(null);
             var server = new LoopbackServer(new CommonCommandAnswerHandler(new FileManager(), cadOperation));
             cadOperation.CommandManager = server;
@@ -128,7 +130,7 @@ public class CommunicationTests : IDisposable
         }
         finally
         {
-            Directory.Delete(Path.Combine(SystemUtil.GetCsRoot(), "test"), true);
+            Directory.Delete(testRoot, true);
         }
     }
 }

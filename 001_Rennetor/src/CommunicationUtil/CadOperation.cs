@@ -682,7 +682,7 @@ namespace Rennetor.CommunicationUtil
                     String archDir = Path.Combine(dirs[i], SystemUtil.GetArch());
                     if (Directory.Exists(archDir))
                     {
-                        String[] libs = Directory.GetFiles(archDir, "*.DLL");
+                        String[] libs = Array.FindAll(Directory.GetFiles(archDir), f => f.EndsWith(".DLL", StringComparison.OrdinalIgnoreCase));
                         Array.Sort(libs);
                         for (int j = 0; j < libs.Length; j++)
                         {
