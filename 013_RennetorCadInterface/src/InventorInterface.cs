@@ -16,6 +16,8 @@ namespace Rennetor.CadInterface
   using Rennetor.CadInterface.Selections;
   using Rennetor.CadInterface.CADParameters;
   using System.Runtime.InteropServices;
+  using Attribute = System.Attribute;
+  using Environment = System.Environment;
   
   [Guid("112DF642-4CE5-4399-AA0C-669F90319602")]
   public class InventorInterface : ApplicationAddInServer, AutomationInterface, IParameterVersionHandler

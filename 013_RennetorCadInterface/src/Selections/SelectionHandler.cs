@@ -67,8 +67,8 @@ namespace Rennetor.CadInterface.Selections
                 // We save rennetor selections data in the Inventor file
                 IntPtr ptr = IntPtr.Zero;
                 iStream.Write(arrayOfBytesInFile, arrayOfBytesInFile.Length, ptr);
-                iStream.Commit((int)STGC.STGC_OVERWRITE);
-                storage.Commit((uint)STGC.STGC_OVERWRITE);
+                iStream.Commit((int)tagSTGC.STGC_OVERWRITE);
+                storage.Commit((uint)tagSTGC.STGC_OVERWRITE);
             }
             catch (Exception)
             {
@@ -125,8 +125,8 @@ namespace Rennetor.CadInterface.Selections
 
                 IntPtr ptr = IntPtr.Zero;
                 iStream.Write(encodedBytes, encodedBytes.Length, ptr);
-                iStream.Commit((int)STGC.STGC_OVERWRITE);
-                storage.Commit((uint)STGC.STGC_OVERWRITE);
+                iStream.Commit((int)tagSTGC.STGC_OVERWRITE);
+                storage.Commit((uint)tagSTGC.STGC_OVERWRITE);
             }
             catch (Exception)
             {

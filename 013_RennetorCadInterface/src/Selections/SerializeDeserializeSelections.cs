@@ -5,6 +5,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization;
 using System.IO;
 using Inventor;
+using Rennetor.CadInterface.Associativity;
 
 
 namespace Rennetor.CadInterface.Selections
