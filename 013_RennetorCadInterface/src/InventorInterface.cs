@@ -104,7 +104,7 @@ namespace Rennetor.CadInterface
       {
       }
 
-      Marshal.ReleaseComObject(m_inventorApplication);
+      if (Marshal.IsComObject(m_inventorApplication)) Marshal.ReleaseComObject(m_inventorApplication);
       this.m_inventorApplication = null;
 
       GC.WaitForPendingFinalizers();

@@ -79,6 +79,7 @@ namespace Inventor
         readonly Dictionary<string, object> keyed = new Dictionary<string, object>();
         readonly Dictionary<string, Dictionary<string, byte[]>> privateStorages = new Dictionary<string, Dictionary<string, byte[]>>();
         int nextKey;
+        int nextTransientKey;
 
         internal Document(Application application, DocumentTypeEnum type, string extension)
         {
@@ -169,7 +170,7 @@ namespace Inventor
 
         internal IEnumerable<object> KeyedObjects { get { return keyed.Values; } }
 
-        internal int NewTransientKey() { return ++nextKey; }
+        internal int NewTransientKey() { return ++nextTransientKey; }
 
         internal string Register(string prefix, object item)
         {

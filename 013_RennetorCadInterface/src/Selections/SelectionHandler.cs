@@ -77,12 +77,12 @@ namespace Rennetor.CadInterface.Selections
             {
                 if (iStream != null)
                 {
-                    Marshal.ReleaseComObject(iStream);
+                    if (Marshal.IsComObject(iStream)) Marshal.ReleaseComObject(iStream);
                     iStream = null;
                 }
                 if (storage != null)
                 {
-                    Marshal.ReleaseComObject(storage);
+                    if (Marshal.IsComObject(storage)) Marshal.ReleaseComObject(storage);
                     storage = null;
                 }
                 fileStream.Close();
@@ -135,12 +135,12 @@ namespace Rennetor.CadInterface.Selections
             {
                 if (iStream != null)
                 {
-                    Marshal.ReleaseComObject(iStream);
+                    if (Marshal.IsComObject(iStream)) Marshal.ReleaseComObject(iStream);
                     iStream = null;
                 }
                 if (storage != null)
                 {
-                    Marshal.ReleaseComObject(storage);
+                    if (Marshal.IsComObject(storage)) Marshal.ReleaseComObject(storage);
                     storage = null;
                 }
             }
@@ -185,12 +185,12 @@ namespace Rennetor.CadInterface.Selections
             {
                 if (iStream != null)
                 {
-                    Marshal.ReleaseComObject(iStream);
+                    if (Marshal.IsComObject(iStream)) Marshal.ReleaseComObject(iStream);
                     iStream = null;
                 }
                 if (storage != null)
                 {
-                    Marshal.ReleaseComObject(storage);
+                    if (Marshal.IsComObject(storage)) Marshal.ReleaseComObject(storage);
                     storage = null;
                 }
             }

@@ -60,7 +60,8 @@ namespace Rennetor.CadInterface.TelvaDex {
 
 			int idx = 0;
 			foreach (var cellValue in values) {
-				if (idx == 0) {
+				// Mono's cell collection inserts on an indexed set: keep the column's tree cell already there
+				if (idx == 0 && !(tdvn.Cells[0] is TreeDataGridViewCell)) {
 					tdvn.Cells[idx] = new TreeDataGridViewCell();
 				}
 				tdvn.Cells[idx].Value = cellValue;
