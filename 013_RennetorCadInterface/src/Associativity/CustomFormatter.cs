@@ -12,6 +12,19 @@ namespace Rennetor.CadInterface.Associativity
     {
         public override Type BindToType(string assemblyName, string typeName)
         {
+            // The selections saved in the Inventor file are read with this binder too
+            if (typeName.Contains("SelectionEntityObject"))
+            {
+                return typeof(Rennetor.CadInterface.Selections.SelectionEntityObject);
+            }
+            if (typeName.Contains("SelectionsDictionary"))
+            {
+                return typeof(Rennetor.CadInterface.Selections.SelectionsDictionary);
+            }
+            if (typeName.Contains("DocumentDictionary"))
+            {
+                return typeof(Rennetor.CadInterface.Selections.DocumentDictionary);
+            }
             if (typeName.Contains("GeomContextDataDictionary"))
             {
                 return typeof(Rennetor.CadInterface.Associativity.GeomContextDataDictionary);
