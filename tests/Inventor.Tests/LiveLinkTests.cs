@@ -17,7 +17,7 @@ public class LiveLinkTests : IDisposable
 {
     readonly Inventor.Application inventor = new Inventor.Application();
     readonly InventorInterface server = new InventorInterface();
-    readonly ApplicationAddIn addIn;
+    readonly ApplicationAddIn addIn, oldOneWindow;
     readonly IBidirectionalService service;
     readonly string dir = Path.Combine(Path.GetTempPath(), "invtest_" + Guid.NewGuid().ToString("N"));
 
@@ -27,6 +27,9 @@ public class LiveLinkTests : IDisposable
         Directory.CreateDirectory(Path.Combine(root, "plugins"));
         Directory.CreateDirectory(Path.Combine(root, "lib"));
         Directory.CreateDirectory(dir);
+        // an older one-window add-in installed beside it (a file without version information)
+        System.IO.File.WriteAllText(Path.Combine(dir, "old.dll"), "");
+        oldOneWindow = inventor.ApplicationAddIns.Add(null, "One Window for Inventor 5.0", "{CA2DB7D3-0000-0000-0000-000000000000}", Path.Combine(dir, "old.dll"));
         addIn = inventor.ApplicationAddIns.Add(server, "RENNETOR LiveLink for Inventor", "{112DF642-4CE5-4399-AA0C-669F90319602}", root);
         addIn.Activate();
         service = (IBidirectionalService)typeof(InventorInterface).GetField("m_bidirectionalHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
@@ -72,9 +75,10 @@ public class LiveLinkTests : IDisposable
     }
 
     [Fact]
-    public void ActivateCreatesButtonsAndAutomationAndDeactivateLetsTheAddinStartAgain()
+    public void ActivateTurnsOffOlderOneWindowAndCreatesButtonsAndAutomation()
     {
         Assert.Same(server, ((AddinWrapper)addIn.Automation).Addin);
+        Assert.False(oldOneWindow.LoadAutomatically);
         RibbonPanel panel = inventor.UserInterfaceManager.Ribbons["Part"].RibbonTabs["id_TabTools"].RibbonPanels["Rennetor.LiveLinkPartPanel"];
         Assert.Equal(new[] { "Rennetor.ParametersPartButtonDefition", "Rennetor.SelectionsPartButtonDefition" },
             panel.CommandControls.Cast<CommandControl>().Select(c => c.ControlDefinition.InternalName));
