@@ -263,7 +263,7 @@ namespace Inventor
             Document = document;
             Parameters = new Parameters(document);
             SurfaceBodies = new SurfaceBodies();
-            Features = new PartFeatures();
+            Features = new PartFeatures(document);
             Sketches = new PlanarSketches();
             iMateDefinitions = new iMateDefinitions();
         }

@@ -8,7 +8,15 @@ namespace Inventor
 {
     public class PartFeatures : InventorCollection<PartFeature>
     {
-        public void Add(PartFeature feature) { AddItem(feature); }
+        readonly Document document;
+
+        internal PartFeatures(Document document) { this.document = document; }
+
+        public void Add(PartFeature feature)
+        {
+            feature.Key = document.Register("P", feature);
+            AddItem(feature);
+        }
     }
 
     public class PartFeature
@@ -20,6 +28,7 @@ namespace Inventor
             SurfaceBodies = new SurfaceBodies(bodies);
         }
 
+        internal string Key { get; set; }
         public string Name { get; set; }
         public ParametersEnumerator Parameters { get; private set; }
         public SurfaceBodies SurfaceBodies { get; private set; }
@@ -28,7 +37,7 @@ namespace Inventor
 
         public void GetReferenceKey(ref byte[] ReferenceKey, int KeyContext = 0)
         {
-            ReferenceKey = ReferenceKeyManager.MakeKey("Feature:" + Name);
+            ReferenceKey = ReferenceKeyManager.MakeKey(Key);
         }
     }
 
