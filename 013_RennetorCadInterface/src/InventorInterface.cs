@@ -16,6 +16,8 @@ namespace Rennetor.CadInterface
   using Rennetor.CadInterface.Selections;
   using Rennetor.CadInterface.CADParameters;
   using System.Runtime.InteropServices;
+  using Attribute = System.Attribute;
+  using Environment = System.Environment;
   
   [Guid("112DF642-4CE5-4399-AA0C-669F90319602")]
   public class InventorInterface : ApplicationAddInServer, AutomationInterface, IParameterVersionHandler
@@ -102,7 +104,7 @@ namespace Rennetor.CadInterface
       {
       }
 
-      Marshal.ReleaseComObject(m_inventorApplication);
+      if (Marshal.IsComObject(m_inventorApplication)) Marshal.ReleaseComObject(m_inventorApplication);
       this.m_inventorApplication = null;
 
       GC.WaitForPendingFinalizers();
