@@ -9,6 +9,7 @@ using Autodesk.Revit.DB.Architecture;
 using RENNETOR.LiveLink.Revit.Interfaces;
 using LiveLinkForRevitUtils.AssocHandling;
 using Point = System.Drawing.Point;
+using View = Autodesk.Revit.DB.View;
 
 namespace LiveLinkForRevitUtils
 {

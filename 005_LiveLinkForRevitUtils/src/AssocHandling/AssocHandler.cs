@@ -1,6 +1,5 @@
 using RENNETOR.LiveLink.Revit.Interfaces;
 using RENNETOR.LiveLink.Revit.Interfaces.VersionHandling;
-using LiveLinkForRevitUtils.HelperClasses;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using LiveLinkForRevitUtils.HelperClasses;
 using System;
 using System.Collections.Generic;
 using System.IO;

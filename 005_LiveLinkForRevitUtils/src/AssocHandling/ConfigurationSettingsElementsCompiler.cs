@@ -61,14 +61,14 @@ namespace LiveLinkForRevitUtils.AssocHandling
                 if (selectedCategories.Contains(categoryId))
                 {
                     containsElementsForSynchronization = true;
-                    DetailLevel detailLevel = DetailLevel.simplified;
+                    DetailLevel detailLevel = DetailLevel.BoundingBox;
                     if (elementDetailsDictionary.ContainsKey(selection))
                         detailLevel = elementDetailsDictionary[selection].Item2;
                     switch (detailLevel)
                     {
-                            case DetailLevel.simplified: boundingBoxSimplifiedElements.Add(element.Id);
+                            case DetailLevel.BoundingBox: boundingBoxSimplifiedElements.Add(element.Id);
                             break;
-                            case DetailLevel.non_simplified: nonSimplifiedElements.Add(element.Id);
+                            case DetailLevel.Original: nonSimplifiedElements.Add(element.Id);
                             break;
                     }
                     if (createCategorySelections.Contains(categoryId) && createElementSelections.Contains(selection))
