@@ -726,7 +726,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                             }
                         }
 
-                        FreeFormElement formWall = null;
+                        Form formWall = null;
 
                         if (!createSurface)
                         {

@@ -54,7 +54,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                             string text4 = text3.Replace(".sat", ".txt");
                             list2.Add(text4.Replace(".sat", ".txt"));
                             list2.Insert(list2.IndexOf(text3) + 1, text4);
-                            AssocOutputInfo assocOutputInfo = new AssocOutputInfo(AssocFileType.CurtainGeometry);
+                            AssocOutputInfo assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
                             ElementAssocInfo elementAssocInfo = new ElementAssocInfo(document.GetElement(item2.Key), null);
                             elementAssocInfo.UpdateOldLabels(AssocHandler.XMLAssocInformation);
                             AssocHandler.ElementAssocInfos.Add(elementAssocInfo.UniqueId, elementAssocInfo);
@@ -115,7 +115,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 List<Tuple<string, string>> list3 = new List<Tuple<string, string>>();
                 foreach (ElementAssocInfo nonSimplifiedSymbolElement3 in nonSimplifiedSymbolElements)
                 {
-                    assocOutputInfo = new AssocOutputInfo(AssocFileType.CurtainGeometry);
+                    assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
                     string symbolUniqueId2 = nonSimplifiedSymbolElement3.UniqueId;
                     nonSimplifiedSymbolElements.Where((ElementAssocInfo eai) => eai.UniqueId == symbolUniqueId2).FirstOrDefault().AddAssocMapping(assocOutputInfo);
                     string viewName2 = dictionary[symbolUniqueId2];
@@ -172,7 +172,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
             if (spatialElementsBoundaryAdjacency != null)
             {
-                allAdjacentCurtainWalls = spatialElementsBoundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.CurtainWall);
+                allAdjacentCurtainWalls = spatialElementsBoundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.CurtainWalls);
                 list3 = (from id in configurationSettingsElementsCompiler.NonSimplifiedElements
                          where allAdjacentCurtainWalls.Contains(id)
                          select id).ToList();
@@ -410,7 +410,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 return list;
             }
 
-            AssocOutputInfo assocOutputInfo = new AssocOutputInfo(AssocFileType.CurtainGeometry);
+            AssocOutputInfo assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
             string text2 = Path.Combine(SynchronizationOptions.ExportFolder, text + ".sat");
             foreach (ElementAssocInfo item6 in enumerable)
             {
@@ -443,7 +443,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 transaction.Commit();
             }
 
-            AssocOutputInfo assocOutputInfo = new AssocOutputInfo(AssocFileType.CurtainGeometry);
+            AssocOutputInfo assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
             FreeFormElement freeFormElement = null;
             using (Transaction transaction2 = new Transaction(document2, "SolidElementToMass"))
             {
@@ -558,7 +558,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 transaction.Commit();
             }
 
-            AssocOutputInfo assocOutputInfo = new AssocOutputInfo(AssocFileType.CurtainGeometry);
+            AssocOutputInfo assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
             for (int i = 0; i < solids.Count; i++)
             {
                 Solid solid = solids[i];
