@@ -86,3 +86,28 @@ namespace Autodesk.Revit.DB
         DUT_RADIANS,
     }
 }
+
+namespace Autodesk.Revit.DB
+{
+    public enum BuiltInParameterGroup
+    {
+        INVALID = -1,
+        PG_IDENTITY_DATA = -5000100,
+        PG_CONSTRAINTS,
+        PG_GEOMETRY,
+        PG_MATERIALS,
+        PG_PHASING,
+        PG_DATA,
+        PG_GENERAL,
+    }
+
+    public static class LabelUtils
+    {
+        /// <summary>The group's name in words, e.g. "Identity Data".</summary>
+        public static string GetLabelFor(BuiltInParameterGroup parameterGroup)
+        {
+            var words = parameterGroup.ToString().Replace("PG_", "").Split('_');
+            return string.Join(" ", System.Linq.Enumerable.Select(words, w => w.Substring(0, 1) + w.Substring(1).ToLowerInvariant()));
+        }
+    }
+}
