@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using SolidEdgeGeometry;
 
 namespace Rennetor.SolidEdgeAddIn
 {
@@ -44,6 +45,48 @@ namespace Rennetor.SolidEdgeAddIn
             return _assocBodyMaps.GetEnumerator();
         }
 
+        // Body of a document exported on its own
+        public AssocBodyMap getBodyAssocMap(Body body)
+        {
+            return getBodyAssocMap(body, null);
+        }
+
+        // Body of a document, placed by the occurrence with the given persistent id (null: exported on its own).
+        // A body not met before gets the next body label.
+        public AssocBodyMap getBodyAssocMap(Body body, Array occurrencePersistentId)
+        {
+            if (occurrencePersistentId != null)
+                return getAssocOccurrence(occurrencePersistentId).getBodyAssocMap(body.PersistentId, ref _NextAvailableLabelBody);
+
+            AssocBodyMap retVal = _assocBodyMaps.Retrieve(body.PersistentId);
+            if (retVal != null)
+                return retVal;
+
+            return AddBodyAssocMap(body, null);
+        }
+
+        public AssocBodyMap AddBodyAssocMap(Body body, Array occurrencePersistentId)
+        {
+            AssocBodyMap newBodyAssocMap = new AssocBodyMap(++_NextAvailableLabelBody);
+
+            if (occurrencePersistentId != null)
+                getAssocOccurrence(occurrencePersistentId).AddBodyAssocMap(body.PersistentId, newBodyAssocMap);
+            else
+                _assocBodyMaps.Add(body.PersistentId, newBodyAssocMap);
+
+            return newBodyAssocMap;
+        }
+
+        AssocOccurrence getAssocOccurrence(Array occurrencePersistentId)
+        {
+            AssocOccurrence assocOccurrence = _assocOccurrenceMap.Retrieve(occurrencePersistentId);
+            if (assocOccurrence == null)
+            {
+                assocOccurrence = new AssocOccurrence();
+                _assocOccurrenceMap.Add(occurrencePersistentId, assocOccurrence);
+            }
+            return assocOccurrence;
+        }
     }
 
 

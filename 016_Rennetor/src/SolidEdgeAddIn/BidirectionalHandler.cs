@@ -528,7 +528,7 @@ public partial class BidirectionalHandler : BidirectionalBase
             _lastErrorDetails = "An Exception occured in the LiveLink, the StackTrace has been saved to: " + _logOutputFolder + '\0' + '\0';
             _Application.Interactive = true;
             _Application.ScreenUpdating = true;
-            SetParasolidExportOptions(ref parasolidExportOptions, true);
+            try { SetParasolidExportOptions(ref parasolidExportOptions, true); } catch (Exception) { }
             return null;
         }
 
@@ -816,13 +816,13 @@ public partial class BidirectionalHandler : BidirectionalBase
         Array noTransform = Array.CreateInstance(typeof(System.Byte), 0);
 
         // Get the models and construction models depending on the document type
-        if (SolidEdgeDocument.Type == SolidEdgeFramework.DocumentTypeConstants.igPartDocument)
+        if (SolidEdgeDocument.Type == SolidEdgeFramework.DocumentTypeConstants.igPartDocument || SolidEdgeDocument.Type == SolidEdgeFramework.DocumentTypeConstants.igSyncPartDocument)
         {
             SolidEdgePart.PartDocument partDocument = (SolidEdgePart.PartDocument)SolidEdgeDocument;
             models = partDocument.Models;
             constructions = partDocument.Constructions;
         }
-        else if (SolidEdgeDocument.Type == SolidEdgeFramework.DocumentTypeConstants.igSheetMetalDocument)
+        else if (SolidEdgeDocument.Type == SolidEdgeFramework.DocumentTypeConstants.igSheetMetalDocument || SolidEdgeDocument.Type == SolidEdgeFramework.DocumentTypeConstants.igSyncSheetMetalDocument)
         {
             SolidEdgePart.SheetMetalDocument sheetMetalDocument = (SolidEdgePart.SheetMetalDocument)SolidEdgeDocument;
             models = sheetMetalDocument.Models;

@@ -126,13 +126,13 @@ namespace Rennetor.SolidEdgeAddIn
             {
                 // Drops one COM reference. Nulling the field afterwards keeps Dispose from
                 // releasing it a second time.
-                Marshal.ReleaseComObject(_Addin);
+                if (Marshal.IsComObject(_Addin)) Marshal.ReleaseComObject(_Addin);
                 _Addin = null;
             }
 
             if (_Application != null)
             {
-                Marshal.ReleaseComObject(_Application);
+                if (Marshal.IsComObject(_Application)) Marshal.ReleaseComObject(_Application);
                 _Application = null;
             } 
         }

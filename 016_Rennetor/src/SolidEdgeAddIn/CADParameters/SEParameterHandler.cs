@@ -224,7 +224,7 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters {
 
 				if (parameterFileName == "") {
 					parameterInfo = this.RetrieveParameterInfo(strippedParameterName, "", topLevelDoc);
-				} else if (this._ActiveDocFileNamePath.Equals(parameterFileName, StringComparison.OrdinalIgnoreCase)) {
+				} else if (topLevelDoc.Name.Equals(parameterFileName, StringComparison.OrdinalIgnoreCase)) {
 					parameterInfo = RetrieveParameterInfo(strippedParameterName, parameterFileName, topLevelDoc);
 				} else {
 					// Maybe it's an occurrence parameter.
@@ -822,11 +822,11 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters {
 				DebugMsgOutputer.writeExceptionToFile(ex, true);
 			} finally {
 				if (seStream != null) {
-					Marshal.ReleaseComObject(seStream);
+					if (Marshal.IsComObject(seStream)) Marshal.ReleaseComObject(seStream);
 					seStream = null;
 				}
 				if (seStorage != null) {
-					Marshal.ReleaseComObject(seStorage);
+					if (Marshal.IsComObject(seStorage)) Marshal.ReleaseComObject(seStorage);
 					seStorage = null;
 				}
 			}
@@ -864,11 +864,11 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters {
 				DebugMsgOutputer.writeExceptionToFile(ex, true);
 			} finally {
 				if (seStream != null) {
-					Marshal.ReleaseComObject(seStream);
+					if (Marshal.IsComObject(seStream)) Marshal.ReleaseComObject(seStream);
 					seStream = null;
 				}
 				if (seStorage != null) {
-					Marshal.ReleaseComObject(seStorage);
+					if (Marshal.IsComObject(seStorage)) Marshal.ReleaseComObject(seStorage);
 					seStorage = null;
 				}
 			}
@@ -926,12 +926,12 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters {
 				return new List<string>();
 			} finally {
 				if (seStream != null) {
-					Marshal.ReleaseComObject(seStream);
+					if (Marshal.IsComObject(seStream)) Marshal.ReleaseComObject(seStream);
 					seStream = null;
 				}
 
 				if (seStorage != null) {
-					Marshal.ReleaseComObject(seStorage);
+					if (Marshal.IsComObject(seStorage)) Marshal.ReleaseComObject(seStorage);
 					seStorage = null;
 				}
 			}
