@@ -1,0 +1,360 @@
+// Stand-in for the AutoCAD .NET API, namespaces Autodesk.AutoCAD.ApplicationServices(.Core): the application
+// with its system variables, quit and menu loading, and the document manager that opens, adds, activates and
+// closes drawings and raises the document events; documents run registered commands sent to them.
+// Written from the callers in this repository.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Runtime;
+using AcException = Autodesk.AutoCAD.Runtime.Exception;
+
+namespace Autodesk.AutoCAD.ApplicationServices.Core
+{
+    public static class Application
+    {
+        private static readonly DocumentCollection _DocumentManager = new DocumentCollection();
+        private static readonly Dictionary<string, object> _SystemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Windows.Window _MainWindow = new Windows.Window();
+
+        public static DocumentCollection DocumentManager { get { return _DocumentManager; } }
+
+        /// <summary>The version of the running host; the host program sets it.</summary>
+        public static Version Version { get; set; }
+
+        public static Windows.Window MainWindow { get { return _MainWindow; } }
+
+        public static event EventHandler BeginQuit;
+
+        public static event EventHandler<SystemVariableChangedEventArgs> SystemVariableChanged;
+
+        /// <summary>DBMOD follows the active drawing; other variables hold what was last set.</summary>
+        public static object GetSystemVariable(string name)
+        {
+            if (string.Equals(name, "DBMOD", StringComparison.OrdinalIgnoreCase))
+            {
+                var document = _DocumentManager.MdiActiveDocument;
+                return (short)(document != null && document.Database.IsModified ? 1 : 0);
+            }
+            object value;
+            if (!_SystemVariables.TryGetValue(name, out value)) throw new AcException(ErrorStatus.InvalidInput);
+            return value;
+        }
+
+        public static void SetSystemVariable(string name, object value)
+        {
+            _SystemVariables[name] = value;
+            var handler = SystemVariableChanged;
+            if (handler != null) handler(null, new SystemVariableChangedEventArgs(name, true));
+        }
+
+        /// <summary>Raises BeginQuit and terminates the loaded extensions.</summary>
+        public static void Quit()
+        {
+            var handler = BeginQuit;
+            if (handler != null) handler(null, EventArgs.Empty);
+            ExtensionLoader.TerminateAll();
+        }
+    }
+}
+
+namespace Autodesk.AutoCAD.ApplicationServices
+{
+    public static class Application
+    {
+        public static DocumentCollection DocumentManager { get { return Core.Application.DocumentManager; } }
+
+        public static void LoadPartialMenu(string fileName)
+        {
+            Console.WriteLine("Customization file loaded: {0}", fileName);
+        }
+
+        public static bool UnloadPartialMenu(string fileName)
+        {
+            Console.WriteLine("Customization file unloaded: {0}", fileName);
+            return true;
+        }
+    }
+
+    public class SystemVariableChangedEventArgs : EventArgs
+    {
+        public SystemVariableChangedEventArgs(string name, bool changed)
+        {
+            Name = name;
+            Changed = changed;
+        }
+
+        public string Name { get; private set; }
+        public bool Changed { get; private set; }
+    }
+
+    public class DocumentCollectionEventArgs : EventArgs
+    {
+        public DocumentCollectionEventArgs(Document document) { Document = document; }
+
+        public Document Document { get; private set; }
+    }
+
+    public class DocumentDestroyedEventArgs : EventArgs
+    {
+        public DocumentDestroyedEventArgs(string fileName) { FileName = fileName; }
+
+        public string FileName { get; private set; }
+    }
+
+    public class DocumentLockModeChangedEventArgs : EventArgs
+    {
+        public DocumentLockModeChangedEventArgs(Document document, string globalCommandName)
+        {
+            Document = document;
+            GlobalCommandName = globalCommandName;
+        }
+
+        public Document Document { get; private set; }
+        public string GlobalCommandName { get; private set; }
+        public bool IsVetoed { get; private set; }
+
+        public void Veto() { IsVetoed = true; }
+    }
+
+    public delegate void ExecuteInApplicationContextCallback(object userData);
+
+    public sealed class DocumentLock : IDisposable
+    {
+        public void Dispose() { }
+    }
+
+    public sealed class Document
+    {
+        private readonly Dictionary<Type, object> _CommandObjects = new Dictionary<Type, object>();
+
+        internal Document(Database database, bool isReadOnly)
+        {
+            Database = database;
+            IsReadOnly = isReadOnly;
+            Editor = new Editor(this);
+            CommandInProgress = string.Empty;
+        }
+
+        public string Name { get { return Database.Filename; } }
+
+        public Database Database { get; private set; }
+
+        public Editor Editor { get; private set; }
+
+        public bool IsReadOnly { get; private set; }
+
+        public bool IsActive { get { return Core.Application.DocumentManager.MdiActiveDocument == this; } }
+
+        public string CommandInProgress { get; private set; }
+
+        public DocumentLock LockDocument() { return new DocumentLock(); }
+
+        /// <summary>
+        /// Runs each registered command named in the string (a leading '.' or '_' is dropped) on this document,
+        /// leaving and entering the quiescent state around it; other words are not acted on.
+        /// </summary>
+        public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand)
+        {
+            foreach (var word in command.Split(new[] { ' ', '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var name = word.TrimStart('.', '_');
+                var method = ExtensionLoader.FindCommand(name);
+                if (method == null) continue;
+                object target = null;
+                if (!method.IsStatic && !_CommandObjects.TryGetValue(method.DeclaringType, out target))
+                {
+                    target = Activator.CreateInstance(method.DeclaringType);
+                    _CommandObjects[method.DeclaringType] = target;
+                }
+                var manager = Core.Application.DocumentManager;
+                var session = ((CommandMethodAttribute)method.GetCustomAttributes(typeof(CommandMethodAttribute), false)[0]).Flags.HasFlag(CommandFlags.Session);
+                Editor.OnLeavingQuiescentState();
+                CommandInProgress = name.ToUpperInvariant();
+                manager.IsApplicationContext = session;
+                try
+                {
+                    method.Invoke(target, null);
+                }
+                catch (TargetInvocationException e)
+                {
+                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
+                finally
+                {
+                    manager.IsApplicationContext = true;
+                    CommandInProgress = string.Empty;
+                    Editor.OnEnteringQuiescentState();
+                }
+            }
+        }
+
+        public void CloseAndDiscard()
+        {
+            Core.Application.DocumentManager.Close(this);
+        }
+    }
+
+    public sealed class DocumentCollection : IEnumerable
+    {
+        private readonly List<Document> _Documents = new List<Document>();
+        private Document _Active;
+        private int _DrawingCounter;
+
+        internal DocumentCollection()
+        {
+            IsApplicationContext = true;
+        }
+
+        public int Count { get { return _Documents.Count; } }
+
+        public bool IsApplicationContext { get; internal set; }
+
+        public Document MdiActiveDocument
+        {
+            get { return _Active; }
+            set { Activate(value); }
+        }
+
+        public event EventHandler<DocumentCollectionEventArgs> DocumentBecameCurrent;
+        public event EventHandler<DocumentCollectionEventArgs> DocumentToBeDeactivated;
+        public event EventHandler<DocumentCollectionEventArgs> DocumentToBeDestroyed;
+        public event EventHandler<DocumentDestroyedEventArgs> DocumentDestroyed;
+        public event EventHandler<DocumentLockModeChangedEventArgs> DocumentLockModeChanged;
+
+        /// <summary>A new, empty drawing named DrawingN.dwg in the current folder.</summary>
+        public Document Add(string templateFileName)
+        {
+            var database = new Database(true, false);
+            database.Filename = Path.GetFullPath(string.Format("Drawing{0}.dwg", ++_DrawingCounter));
+            return AddDocument(new Document(database, false));
+        }
+
+        public Document Open(string fileName, bool forReadOnly)
+        {
+            if (!File.Exists(fileName)) throw new AcException(ErrorStatus.FileNotFound);
+            return AddDocument(new Document(Database.Read(fileName), forReadOnly));
+        }
+
+        public void ExecuteInApplicationContext(ExecuteInApplicationContextCallback callback, object data)
+        {
+            callback(data);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _Documents.ToArray().GetEnumerator();
+        }
+
+        private Document AddDocument(Document document)
+        {
+            _Documents.Add(document);
+            Activate(document);
+            return document;
+        }
+
+        private void Activate(Document document)
+        {
+            if (document == _Active) return;
+            if (_Active != null) Raise(DocumentToBeDeactivated, new DocumentCollectionEventArgs(_Active));
+            _Active = document;
+            Raise(DocumentBecameCurrent, new DocumentCollectionEventArgs(document));
+            document.Editor.OnEnteringQuiescentState();
+        }
+
+        internal void Close(Document document)
+        {
+            Raise(DocumentToBeDestroyed, new DocumentCollectionEventArgs(document));
+            if (document == _Active)
+            {
+                Raise(DocumentToBeDeactivated, new DocumentCollectionEventArgs(document));
+                _Active = null;
+            }
+            _Documents.Remove(document);
+            Raise(DocumentDestroyed, new DocumentDestroyedEventArgs(document.Name));
+            if (_Active == null && _Documents.Count > 0) Activate(_Documents[_Documents.Count - 1]);
+        }
+
+        private void Raise<T>(EventHandler<T> handler, T e)
+        {
+            if (handler != null) handler(this, e);
+        }
+    }
+}
+
+namespace Autodesk.AutoCAD.EditorInput
+{
+    public enum PromptStatus { None, OK, Error, Cancel }
+
+    public sealed class SelectionSet
+    {
+        private readonly ObjectId[] _Ids;
+
+        internal SelectionSet(ObjectId[] ids) { _Ids = ids; }
+
+        public int Count { get { return _Ids.Length; } }
+
+        public ObjectId[] GetObjectIds() { return (ObjectId[])_Ids.Clone(); }
+    }
+
+    public sealed class PromptSelectionResult
+    {
+        internal PromptSelectionResult(PromptStatus status, SelectionSet value)
+        {
+            Status = status;
+            Value = value;
+        }
+
+        public PromptStatus Status { get; private set; }
+        public SelectionSet Value { get; private set; }
+    }
+
+    /// <summary>The command line of a document: messages go to the console.</summary>
+    public sealed class Editor
+    {
+        private readonly ApplicationServices.Document _Document;
+
+        internal Editor(ApplicationServices.Document document) { _Document = document; }
+
+        public ApplicationServices.Document Document { get { return _Document; } }
+
+        public event EventHandler EnteringQuiescentState;
+        public event EventHandler LeavingQuiescentState;
+
+        public void WriteMessage(string message)
+        {
+            Console.Write(message);
+        }
+
+        public void WriteMessage(string message, params object[] parameter)
+        {
+            Console.Write(message, parameter);
+        }
+
+        /// <summary>Every entity of the current space; Error when there is none.</summary>
+        public PromptSelectionResult SelectAll()
+        {
+            var database = _Document.Database;
+            var space = (IEnumerable<ObjectId>)database.CurrentSpaceId._Object;
+            var ids = space.ToArray();
+            return new PromptSelectionResult(ids.Length > 0 ? PromptStatus.OK : PromptStatus.Error, ids.Length > 0 ? new SelectionSet(ids) : null);
+        }
+
+        internal void OnEnteringQuiescentState()
+        {
+            var handler = EnteringQuiescentState;
+            if (handler != null) handler(this, EventArgs.Empty);
+        }
+
+        internal void OnLeavingQuiescentState()
+        {
+            var handler = LeavingQuiescentState;
+            if (handler != null) handler(this, EventArgs.Empty);
+        }
+    }
+}

@@ -1,0 +1,159 @@
+// Stand-in for the AutoCAD .NET API, associative framework in Autodesk.AutoCAD.DatabaseServices: the network of
+// a space, its variables (name, expression, value) and 2D constraint groups whose dimensional constraints hang
+// on variables through value dependencies. Written from the callers in this repository.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Autodesk.AutoCAD.Runtime;
+using AcException = Autodesk.AutoCAD.Runtime.Exception;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class AssocAction : DBObject { }
+
+    public class AssocNetwork : AssocAction
+    {
+        private readonly ObjectIdCollection _Actions = new ObjectIdCollection();
+
+        public ObjectIdCollection GetActions { get { return _Actions; } }
+
+        public void AddAction(ObjectId actionId, bool alsoSetAsDatabaseOwner)
+        {
+            _Actions.Add(actionId);
+            if (alsoSetAsDatabaseOwner) actionId._Object.OwnerId = ObjectId;
+        }
+
+        /// <summary>
+        /// The network kept under the key in the extension dictionary of the owner; made there when asked to
+        /// and missing, else ObjectId.Null.
+        /// </summary>
+        public static ObjectId GetInstanceFromObject(ObjectId owner, bool createIfDoesNotExist, bool addToTopLevelNetwork, string dictionaryKey)
+        {
+            var ownerObject = owner._Object;
+            if (ownerObject.ExtensionDictionary.IsNull)
+            {
+                if (!createIfDoesNotExist) return ObjectId.Null;
+                ownerObject.CreateExtensionDictionary();
+            }
+            var dictionary = (DBDictionary)ownerObject.ExtensionDictionary._Object;
+            if (dictionary.Contains(dictionaryKey)) return dictionary.GetAt(dictionaryKey);
+            if (!createIfDoesNotExist) return ObjectId.Null;
+            return dictionary.SetAt(dictionaryKey, new AssocNetwork());
+        }
+    }
+
+    public class AssocVariable : AssocAction
+    {
+        public string Name { get; private set; }
+
+        public string Expression { get; private set; }
+
+        public ResultBuffer Value { get; set; }
+
+        public void SetName(string newName, bool updateReferencingExpressions)
+        {
+            Name = newName;
+        }
+
+        public ErrorStatus SetExpression(string newExpression, string evaluatorId, bool checkForCyclicalDependencies, bool updateDependentActions, ref string errorMessage, bool silentMode)
+        {
+            Expression = newExpression;
+            return ErrorStatus.OK;
+        }
+
+        /// <summary>Evaluates a numeric expression; anything else is an invalid expression.</summary>
+        public ErrorStatus EvaluateExpression(ref ResultBuffer value)
+        {
+            double number;
+            if (!double.TryParse(Expression, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                throw new AcException(ErrorStatus.InvalidExpression);
+            }
+            value = new ResultBuffer(new TypedValue((int)DxfCode.Real, number));
+            return ErrorStatus.OK;
+        }
+    }
+
+    public class AssocDependency : DBObject
+    {
+        public ObjectId DependentOnObject { get; private set; }
+
+        public void AttachToObject(ObjectId objectId)
+        {
+            DependentOnObject = objectId;
+        }
+    }
+
+    public class AssocValueDependency : AssocDependency { }
+
+    public class AssocGeomDependency : AssocDependency { }
+
+    public class ConstrainedGeometry
+    {
+        public ConstrainedGeometry(ObjectId geomDependencyId)
+        {
+            GeomDependencyId = geomDependencyId;
+        }
+
+        public ObjectId GeomDependencyId { get; private set; }
+    }
+
+    public class GeometricalConstraint
+    {
+        private readonly List<ConstrainedGeometry> _Geometries = new List<ConstrainedGeometry>();
+
+        internal GeometricalConstraint(IEnumerable<ConstrainedGeometry> geometries)
+        {
+            _Geometries.AddRange(geometries);
+        }
+
+        public ConstrainedGeometry[] ConnectedGeometries { get { return _Geometries.ToArray(); } }
+    }
+
+    /// <summary>A dimensional constraint whose value comes from a variable through its value dependency.</summary>
+    public class ExplicitConstraint : GeometricalConstraint
+    {
+        internal ExplicitConstraint(ObjectId valueDependencyId, IEnumerable<ConstrainedGeometry> geometries) : base(geometries)
+        {
+            ValueDependencyId = valueDependencyId;
+        }
+
+        public ObjectId ValueDependencyId { get; private set; }
+
+        public virtual bool IsAngular { get { return false; } }
+    }
+
+    public class DistanceConstraint : ExplicitConstraint
+    {
+        internal DistanceConstraint(ObjectId valueDependencyId, IEnumerable<ConstrainedGeometry> geometries) : base(valueDependencyId, geometries) { }
+    }
+
+    public class AngleConstraint : ExplicitConstraint
+    {
+        internal AngleConstraint(ObjectId valueDependencyId, IEnumerable<ConstrainedGeometry> geometries) : base(valueDependencyId, geometries) { }
+
+        public override bool IsAngular { get { return true; } }
+    }
+
+    public class Assoc2dConstraintGroup : AssocAction
+    {
+        private readonly List<GeometricalConstraint> _Constraints = new List<GeometricalConstraint>();
+
+        public GeometricalConstraint[] Constraints { get { return _Constraints.ToArray(); } }
+
+        public DistanceConstraint AddDistanceConstraint(ObjectId valueDependencyId, params ConstrainedGeometry[] geometries)
+        {
+            var constraint = new DistanceConstraint(valueDependencyId, geometries);
+            _Constraints.Add(constraint);
+            return constraint;
+        }
+
+        public AngleConstraint AddAngleConstraint(ObjectId valueDependencyId, params ConstrainedGeometry[] geometries)
+        {
+            var constraint = new AngleConstraint(valueDependencyId, geometries);
+            _Constraints.Add(constraint);
+            return constraint;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for the AutoCAD .NET API, namespace Autodesk.AutoCAD.Colors: an index or RGB colour.
+// Written from the callers in this repository.
+namespace Autodesk.AutoCAD.Colors
+{
+    public enum ColorMethod { ByLayer = 192, ByBlock = 193, ByColor = 194, ByAci = 195 }
+
+    public sealed class Color
+    {
+        private Color() { }
+
+        public ColorMethod ColorMethod { get; private set; }
+        public short ColorIndex { get; private set; }
+        public byte Red { get; private set; }
+        public byte Green { get; private set; }
+        public byte Blue { get; private set; }
+
+        public static Color FromColorIndex(ColorMethod colorMethod, short colorIndex)
+        {
+            return new Color { ColorMethod = colorMethod, ColorIndex = colorIndex };
+        }
+
+        public static Color FromRgb(byte red, byte green, byte blue)
+        {
+            return new Color { ColorMethod = ColorMethod.ByColor, Red = red, Green = green, Blue = blue };
+        }
+    }
+}
