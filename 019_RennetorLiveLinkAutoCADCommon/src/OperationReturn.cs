@@ -28,7 +28,7 @@ namespace Rennetor.LiveLink.AutoCAD.Common  {
         /// </summary>
         public int ReturnCode { 
             get {
-                if (OperationCode == OperationCode.Successful) {
+                if (OperationCode == OperationCode.OperationSuccess) {
                     return 1;
                 }
                 return 0;
@@ -43,7 +43,7 @@ namespace Rennetor.LiveLink.AutoCAD.Common  {
         /// <summary>
         /// Gets or sets a copy of the exception that occurred when the operation was carried out.
         /// </summary>
-        public Exception Exception { get; set; }
+        public System.Exception Exception { get; set; }
 
         /// <summary>
         /// Gets or sets the description of the operation that was carried out.
@@ -56,7 +56,7 @@ namespace Rennetor.LiveLink.AutoCAD.Common  {
         /// </summary>
         public bool Success {
             get {
-                if (OperationCode == OperationCode.Successful) {
+                if (OperationCode == OperationCode.OperationSuccess) {
                     return true;
                 }
                 return false;

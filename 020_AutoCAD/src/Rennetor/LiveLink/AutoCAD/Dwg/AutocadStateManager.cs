@@ -258,7 +258,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             if (_DataBag.LastOperation == null) { _DataBag.LastOperation = new OperationReturn(); }
             _DataBag.LastOperation.LastError = _ErrorResources.GetResourceString("Error_quit_Failed");
             _DataBag.LastOperation.ErrorDescription = _ErrorResources.GetResourceString("Error_quit_Failed_Description");
-            _DataBag.LastOperation.OperationCode = OperationCode.Fail;
+            _DataBag.LastOperation.OperationCode = OperationCode.OperationError;
         }
 
         private void OnErrorCloseFailed(object sender, EventArgs e)
@@ -266,7 +266,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             if (_DataBag.LastOperation == null) { _DataBag.LastOperation = new OperationReturn(); }
             _DataBag.LastOperation.LastError = _ErrorResources.GetResourceString("Error_close_Failed");
             _DataBag.LastOperation.ErrorDescription = _ErrorResources.GetResourceString("Error_close_Failed_Description");
-            _DataBag.LastOperation.OperationCode = OperationCode.Fail;
+            _DataBag.LastOperation.OperationCode = OperationCode.OperationError;
         }
 
         private void OnErrorOpenFailed(object sender, EventArgs e)
@@ -274,7 +274,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             if (_DataBag.LastOperation == null) { _DataBag.LastOperation = new OperationReturn(); }
             _DataBag.LastOperation.LastError = _ErrorResources.GetResourceString("Error_openModel_Failed");
             _DataBag.LastOperation.ErrorDescription = _ErrorResources.GetResourceString("Error_openModel_Failed_Description");
-            _DataBag.LastOperation.OperationCode = OperationCode.Fail;
+            _DataBag.LastOperation.OperationCode = OperationCode.OperationError;
         }
 
         private void OnStopZeroDocumentsCommand(object sender, EventArgs e)

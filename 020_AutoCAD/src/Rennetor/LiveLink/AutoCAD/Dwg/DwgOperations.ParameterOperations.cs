@@ -140,12 +140,12 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                     operation.ErrorDescription = _ErrorMessageResources.GetResourceString("Error_getGeomUnit_Unsupported_Unit_Description");
                 }
 
-                operation.OperationCode = OperationCode.Success;
+                operation.OperationCode = OperationCode.OperationSuccess;
             }
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {
                 operation.Exception = e;
-                operation.OperationCode = OperationCode.GenericFailure;
+                operation.OperationCode = OperationCode.OperationError;
                 operation.LastError = _ErrorMessageResources.GetResourceString("Error_getGeomUnit_Failed");
                 operation.ErrorDescription = _ErrorMessageResources.GetResourceString("Error_getGeomUnit_Failed_Description");
                 _OperationsLog.AddToOperationsLog(operation);
@@ -177,7 +177,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {
                 operation.Exception = e;
-                operation.OperationCode = OperationCode.GenericFailure;
+                operation.OperationCode = OperationCode.OperationError;
                 operation.LastError = _ErrorMessageResources.GetResourceString("Error_exportModel2_No_File_Open");
                 operation.ErrorDescription = e.ToString();
                 _OperationsLog.AddToOperationsLog(operation);
@@ -207,7 +207,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             {
                 _OperationsLog.AddToLog("No solids found, exiting ExportGeometry");
                 operation.LastError = _ErrorMessageResources.GetResourceString("Error_exportModel_No_Geometry");
-                operation.OperationCode = OperationCode.NoGeometry;
+                operation.OperationCode = OperationCode.OperationErrorFileNoContent;
                 LastOperation = operation;
                 return;
             }
@@ -819,7 +819,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             
             _OperationsLog.AddToLog(string.Format("parameters found {0}",parameters.Count()));
             Parameters = parameters;
-            operation.OperationCode = OperationCode.Success;
+            operation.OperationCode = OperationCode.OperationSuccess;
             LastOperation = operation;
         }
 
@@ -1098,12 +1098,12 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
 
                                 retvalue = retvalues as IEnumerable<IDrawingEntity>;
                             });
-                operation.OperationCode = OperationCode.Success;
+                operation.OperationCode = OperationCode.OperationSuccess;
             }
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {
                 operation.Exception = e;
-                operation.OperationCode = OperationCode.GenericFailure;
+                operation.OperationCode = OperationCode.OperationError;
                 operation.ErrorDescription = e.ToString();
                 operation.LastError = e.Message;
                 _OperationsLog.AddToOperationsLog(operation);
@@ -1216,7 +1216,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                     {
 
                         operation.Exception = e;
-                        operation.OperationCode = OperationCode.GenericFailure;
+                        operation.OperationCode = OperationCode.OperationError;
                         operation.ErrorDescription = e.ToString();
                         operation.LastError = e.Message;
                         _OperationsLog.AddToOperationsLog(operation);
@@ -1310,7 +1310,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                                 }
                             }
                         }
-                        operation.OperationCode = OperationCode.Success;
+                        operation.OperationCode = OperationCode.OperationSuccess;
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception e)
                     {
@@ -1320,7 +1320,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                         e.Data.Add("extensiondictionary", targetExtensionDictionary);
 
                         operation.Exception = e;
-                        operation.OperationCode = OperationCode.GenericFailure;
+                        operation.OperationCode = OperationCode.OperationError;
                         operation.ErrorDescription = e.ToString();
                         operation.LastError = e.Message;
 
@@ -1386,7 +1386,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                     catch (Autodesk.AutoCAD.Runtime.Exception e)
                     {
                         operation.Exception = e;
-                        operation.OperationCode = OperationCode.GenericFailure;
+                        operation.OperationCode = OperationCode.OperationError;
                         operation.ErrorDescription = e.ToString();
                         operation.LastError = e.Message;
                         _OperationsLog.AddToOperationsLog(operation);
@@ -1574,7 +1574,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
 
                     _OperationsLog.AddToLog("DwgOperations.OpenFile, opening file");
 
-                    operation.OperationCode = OperationCode.Success;
+                    operation.OperationCode = OperationCode.OperationSuccess;
                 }
             }
             catch (Autodesk.AutoCAD.Runtime.Exception e)
@@ -1583,7 +1583,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                 e.Data.Add("model", model);
 
                 operation.Exception = e;
-                operation.OperationCode = OperationCode.GenericFailure;
+                operation.OperationCode = OperationCode.OperationError;
                 operation.LastError = _ErrorMessageResources.GetResourceString("Error_openModel_Failed");
                 operation.ErrorDescription = _ErrorMessageResources.GetResourceString("Error_openModel_Failed_Description");
                 _OperationsLog.AddToOperationsLog(operation);
@@ -1606,11 +1606,11 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                 CloseAllDocuments();
                 ShutdownAutocad();
 
-                operation.OperationCode = OperationCode.Success;
+                operation.OperationCode = OperationCode.OperationSuccess;
             }
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {
-                operation.OperationCode = OperationCode.GenericFailure;
+                operation.OperationCode = OperationCode.OperationError;
 
                 operation.Exception = e;
                 operation.LastError = _ErrorMessageResources.GetResourceString("Error_quit_Failed");
@@ -1634,12 +1634,12 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             {
                 Document doc = Active.ActiveDocument;
                 doc.Database.SaveAs(filename,true,DwgVersion.Current,doc.Database.SecurityParameters );
-                operation.OperationCode = OperationCode.Success;
+                operation.OperationCode = OperationCode.OperationSuccess;
             }
             catch(Autodesk.AutoCAD.Runtime.Exception e)
             {
                 operation.Exception = e;
-                operation.OperationCode = OperationCode.GenericFailure;
+                operation.OperationCode = OperationCode.OperationError;
                 operation.LastError = _ErrorMessageResources.GetResourceString("Error_saveModel_Failed");
                 operation.ErrorDescription = _ErrorMessageResources.GetResourceString("Error_saveModel_Failed_Description");
                 _OperationsLog.AddToOperationsLog(operation);
@@ -1691,13 +1691,13 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             if (Active.Documents.Count < 1)
             {
                 Active.ActiveDocument.SendStringToExecute("._quit ", true, true, true);
-                operation.OperationCode = OperationCode.Success;
+                operation.OperationCode = OperationCode.OperationSuccess;
             }
             else
             {
                 operation.LastError = _ErrorMessageResources.GetResourceString("Error_quit_Failed");
                 operation.ErrorDescription = _ErrorMessageResources.GetResourceString("Error_quit_Failed_Description");
-                operation.OperationCode = OperationCode.Failure;
+                operation.OperationCode = OperationCode.OperationError;
                 _OperationsLog.AddToOperationsLog(operation);
                 _OperationsLog.WriteLogsToFile();
             }
@@ -1716,7 +1716,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             try
             {
                 document.CloseAndDiscard();
-                operation.OperationCode = OperationCode.Success;
+                operation.OperationCode = OperationCode.OperationSuccess;
             }
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {
@@ -1725,7 +1725,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                 e.Data.Add("synccontext", Active.SyncContext.ToString());
 
                 operation.Exception = e;
-                operation.OperationCode = OperationCode.GenericFailure;
+                operation.OperationCode = OperationCode.OperationError;
                 operation.LastError = _ErrorMessageResources.GetResourceString("Error_close_Failed");
                 operation.ErrorDescription = _ErrorMessageResources.GetResourceString("Error_close_Failed_Description");
                 _OperationsLog.AddToOperationsLog(operation);
@@ -1740,7 +1740,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             OperationReturn operation = new OperationReturn()
             {
                 Operation = MethodBase.GetCurrentMethod().Name
-                ,OperationCode = OperationCode.Success};
+                ,OperationCode = OperationCode.OperationSuccess};
 
             _OperationsLog.AddToLog(operation.Operation);
 
@@ -1821,7 +1821,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                                         e.Data.Add("acaderrormessage", errormessage);
 
                                         operation.ErrorDescription = e.ToString();
-                                        operation.OperationCode = OperationCode.GenericFailure;
+                                        operation.OperationCode = OperationCode.OperationError;
                                         operation.LastError = _ErrorMessageResources.GetResourceString("Error_setEquations_Failed");
                                         operation.ErrorDescription = _ErrorMessageResources.GetResourceString("Error_setEquations_Failed_Description");
                                         operation.Exception = e;
@@ -1839,7 +1839,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                                         {
                                             resbuf.Dispose();
                                         }
-                                        operation.OperationCode = OperationCode.Success;
+                                        operation.OperationCode = OperationCode.OperationSuccess;
                                         LastOperation = operation;
                                     }
                                 }
@@ -1854,7 +1854,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             }
 
             operation.LastWarning = SetParametersNotFoundWarning (parametersNotFound);
-            operation.OperationCode = OperationCode.Success;
+            operation.OperationCode = OperationCode.OperationSuccess;
             LastOperation = operation;
         }
 
