@@ -168,7 +168,7 @@ namespace Rennetor.LiveLink.AutoCAD
             
             if (_TestCommands == null)
             {
-                opReturn.OperationCode = OperationCode.UndefinedClient;
+                opReturn.OperationCode = OperationCode.OperationErrorOperationUndefined;
                 opReturn.ErrorDescription = "Test Commands undefined";
                 this.DataBag.LastOperation = opReturn;
                 return this.DataBag.LastOperation;
@@ -185,7 +185,7 @@ namespace Rennetor.LiveLink.AutoCAD
 
             if (string.IsNullOrEmpty(opReturn.LastError))
             {
-                opReturn.OperationCode = OperationCode.Success;
+                opReturn.OperationCode = OperationCode.OperationSuccess;
                 this.DataBag.LastOperation = opReturn;
             }
 
@@ -207,7 +207,7 @@ namespace Rennetor.LiveLink.AutoCAD
 
             if (_TestCommands == null)
             {
-                opReturn.OperationCode = OperationCode.UndefinedClient;
+                opReturn.OperationCode = OperationCode.OperationErrorOperationUndefined;
                 opReturn.ErrorDescription = "Test Commands undefined";
                 this.DataBag.LastOperation = opReturn;
                 return this.DataBag.LastOperation;
@@ -229,7 +229,7 @@ namespace Rennetor.LiveLink.AutoCAD
             {
                 _OperationsLog.AddToLog( "TransactionManager.OpenFile, last operation is null");
             }
-            opReturn.OperationCode = OperationCode.Success;
+            opReturn.OperationCode = OperationCode.OperationSuccess;
             _OperationsLog.AddToLog("TransactionManager.OpenFile, returning");
             _AutocadFileCommandExecuting = false;
             this.DataBag.LastOperation = opReturn;
@@ -243,7 +243,7 @@ namespace Rennetor.LiveLink.AutoCAD
 
             if (_TestCommands == null)
             {
-                opReturn.OperationCode = OperationCode.UndefinedClient;
+                opReturn.OperationCode = OperationCode.OperationErrorOperationUndefined;
                 opReturn.ErrorDescription = "Test Commands undefined";
                 DataBag.LastOperation = opReturn;
                 return this.DataBag.LastOperation;
@@ -254,7 +254,7 @@ namespace Rennetor.LiveLink.AutoCAD
             _AutocadFileCommandExecuting = false;
             if (this.DataBag != null && this.DataBag.LastOperation != null && string.IsNullOrEmpty(this.DataBag.LastOperation.LastError))
             {
-                this.DataBag.LastOperation.OperationCode = OperationCode.Success;
+                this.DataBag.LastOperation.OperationCode = OperationCode.OperationSuccess;
             }
             
             return this.DataBag.LastOperation;
@@ -322,7 +322,7 @@ namespace Rennetor.LiveLink.AutoCAD
             Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument == null ||
             Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database == null)
             {
-                opReturn = new OperationReturn { OperationCode = OperationCode.ParameterMismatch, Operation = methodname, LastError = _ErrorResources.GetResourceString( "Error_exportModel_No_File_Open") };
+                opReturn = new OperationReturn { OperationCode = OperationCode.OperationErrorAutocadObjectNotFound, Operation = methodname, LastError = _ErrorResources.GetResourceString( "Error_exportModel_No_File_Open") };
             }
             return opReturn;
         }

@@ -4,6 +4,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
 	using System.Collections.Generic;
 	using System.IO;
 	using System.Diagnostics;
+	using Rennetor.LiveLink.AutoCAD.Interfaces;
 
 	public class BootLog : ILog
 	{

@@ -2,6 +2,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
 {
 	using System.Collections.Generic;
 	using System.Configuration;
+	using Rennetor.LiveLink.AutoCAD.Interfaces;
 	
 	public sealed class Constants
 	{

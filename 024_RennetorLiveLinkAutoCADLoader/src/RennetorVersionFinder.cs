@@ -6,6 +6,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
 	using System.Diagnostics;
 	using System.Linq;
 	using System.IO;
+	using Rennetor.LiveLink.AutoCAD.Interfaces;
 
 	public class RennetorVersionFinder
 	{

@@ -11,6 +11,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
     using System.Linq.Expressions;
     using System.Linq;
     using System.Reflection;
+    using Rennetor.LiveLink.AutoCAD.Interfaces;
 
     public class Bootstrapper
     {
