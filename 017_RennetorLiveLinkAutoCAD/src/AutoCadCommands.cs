@@ -23,7 +23,7 @@ namespace Rennetor.LiveLink.AutoCAD
             _OperationsLog.AddToLog("autocad commands setting the listener to this");
             _Listener = CommandListener.Instance;
             _Listener.Commands = this;
-            _TransactionManager = _Listener.Commands._TransactionManager;
+            _TransactionManager = _Listener.TransactionManager;
             if (_TransactionManager != null) _OperationsLog.AddToLog("transaction manager available");
         }
 

@@ -248,6 +248,8 @@ namespace Rennetor.LiveLink.AutoCAD.Common  {
 
         private string GetOperatingSystemInfo() {
             string result = string.Empty;
+            // Mono has no WMI: ManagementObjectSearcher.Get throws NotImplementedException there
+            if (Type.GetType("Mono.Runtime") != null) return string.Format("OS: {0}", Environment.OSVersion);
 
             using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("select * from Win32_OperatingSystem")) {
                 var valueCollection = searcher.Get().Cast<ManagementObject>().First();

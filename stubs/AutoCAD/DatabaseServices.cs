@@ -500,6 +500,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             blockTable.Add(new BlockTableRecord { Name = BlockTableRecord.PaperSpace });
             layerTable.Add(new LayerTableRecord { Name = "0" });
             regAppTable.Add(new RegAppTableRecord { Name = "ACAD" });
+            IsModified = false;
         }
 
         internal IEnumerable<DBObject> Objects { get { return _Objects; } }

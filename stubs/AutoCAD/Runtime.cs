@@ -77,13 +77,16 @@ namespace Autodesk.AutoCAD.Runtime
             AppDomain.CurrentDomain.GetAssemblies().ToList().ForEach(RegisterCommands);
         }
 
-        public static Assembly Load(string fileName)
+        /// <summary>Loads the assembly and returns the extension applications it initialized.</summary>
+        public static IExtensionApplication[] Load(string fileName)
         {
             var assembly = Assembly.LoadFrom(fileName);
+            var loaded = new List<IExtensionApplication>();
             foreach (var type in GetTypes(assembly).Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract))
             {
                 var application = (IExtensionApplication)Activator.CreateInstance(type);
                 _Applications.Add(application);
+                loaded.Add(application);
                 application.Initialize();
             }
             var document = ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
@@ -91,7 +94,7 @@ namespace Autodesk.AutoCAD.Runtime
             {
                 document.Editor.OnEnteringQuiescentState();
             }
-            return assembly;
+            return loaded.ToArray();
         }
 
         internal static void TerminateAll()

@@ -428,6 +428,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
         {
             InitializeSession();
             RegisterEvents();
+            RegisterCommandEvents();
             _Intializing = true;
             _OperationsLog.AddToLog("StateManager initialized");
         }

@@ -1690,7 +1690,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
 
             if (Active.Documents.Count < 1)
             {
-                Active.ActiveDocument.SendStringToExecute("._quit ", true, true, true);
+                Autodesk.AutoCAD.ApplicationServices.Core.Application.Quit();
                 operation.OperationCode = OperationCode.OperationSuccess;
             }
             else
