@@ -22,9 +22,10 @@ static class Program
         string folder = Path.Combine(Path.GetTempPath(), "AutoCADHost");
         Directory.CreateDirectory(folder);
         string drawing = Path.Combine(folder, "Bracket.dwg");
-        var document = Application.DocumentManager.Add("acad.dwt");
-        BuildDrawing(document.Database);
-        document.Database.SaveAs(drawing, true, DwgVersion.Current, null);
+        var database = new Database(true, true);
+        BuildDrawing(database);
+        database.SaveAs(drawing, true, DwgVersion.Current, null);
+        Application.DocumentManager.Open(drawing, false);
 
         // NETLOAD of the loader: its IExtensionApplication composes the LiveLink
         var loaded = ExtensionLoader.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Rennetor.LiveLink.AutoCAD.Loader.dll"));

@@ -136,12 +136,14 @@ namespace Autodesk.AutoCAD.ApplicationServices
         internal Document(Database database, bool isReadOnly)
         {
             Database = database;
+            Name = database.Filename;
             IsReadOnly = isReadOnly;
             Editor = new Editor(this);
             CommandInProgress = string.Empty;
         }
 
-        public string Name { get { return Database.Filename; } }
+        /// <summary>The file the document was opened or created as.</summary>
+        public string Name { get; private set; }
 
         public Database Database { get; private set; }
 

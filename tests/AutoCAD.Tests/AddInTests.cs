@@ -1,0 +1,102 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Autodesk.AutoCAD.ApplicationServices;
+using Rennetor.LiveLink.AutoCAD;
+using Rennetor.LiveLink.AutoCAD.Bridge;
+using Xunit;
+using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+
+public class AddInTests
+{
+    [Fact]
+    public void LoadComposesTheLiveLink()
+    {
+        var root = Host.Root;
+        Assert.IsType<BridgeOperations>(root._Bridges.Single());
+        Assert.IsType<TransactionManager>(root._TransactionManager);
+        Assert.NotNull(root._DwgOperations);
+        Assert.Contains("Initializing LiveLink for RENNETOR", Host.LoadOutput);
+        Assert.Contains("Customization file loaded", Host.LoadOutput);
+        var bootLog = File.ReadAllText(Path.Combine(Host.LogFolder, "BootLog.txt"));
+        Assert.Contains("Configured Rennetor versions: 5.0", bootLog);
+        Assert.Contains("parts composed, initializing further", bootLog);
+    }
+
+    [Fact]
+    public void SessionFollowsTheDocumentsAndQuitClosesTheBridge()
+    {
+        var stateManager = Host.Root._StateManager;
+        var first = Host.NewDrawing("First.dwg", true);
+        var second = Host.NewDrawing("Second.dwg", true);
+        Assert.Equal(second.Name, stateManager.ActiveDocumentName);
+        second.CloseAndDiscard();
+        Assert.Equal(first.Name, stateManager.ActiveDocumentName);
+        Assert.True(stateManager.IsReadyForExecution);
+
+        // closing the last drawing leaves a new empty one (zero document state stopped)
+        foreach (Document document in Application.DocumentManager) document.CloseAndDiscard();
+        Assert.Equal(1, Application.DocumentManager.Count);
+        Assert.StartsWith("Drawing", Path.GetFileName(stateManager.ActiveDocumentName));
+
+        var output = Host.Console(() => Host.Bridge.quit());
+        Assert.Equal(0, Application.DocumentManager.Count);
+        Assert.Contains("Customization file unloaded", output);
+        Assert.Contains("bridge closed", Host.OperationsLogText());
+        Assert.NotEmpty(Directory.GetFiles(Host.LogFolder, "LLfAcad_OLog_*.txt"));
+        Assert.Contains("OS: Unix", File.ReadAllText(Directory.GetFiles(Host.LogFolder, "LLfAcad_ORLog_*.txt").First()));
+    }
+
+    [Fact]
+    public void ParameterSelectionTagsAndUntagsParametersInTheDrawing()
+    {
+        var database = Host.NewDrawing("Palette.dwg", true).Database;
+        Assert.Same(Host.TransactionManager, new AutoCadCommands()._TransactionManager);
+
+        var grid = Host.SelectParameters(true, "width", "angle");
+        Assert.Equal(new[] { "angle 30 deg", "width 40 mm" }, grid.Select(x => string.Join(" ", x.Name, x.RennetorExpression, x.RennetorUnit)));
+        Assert.True(grid.All(x => x.IsSelectableForTransfer && x.ParameterType == "Model Parameter"));
+        Assert.Equal(new[] { "width", Host.Variable(database, "width").Handle.ToString(), "RENNETOR_Synchronize" }, Host.Tag(database, "width"));
+
+        Host.SelectParameters(true, "angle");
+        Assert.Null(Host.Tag(database, "width"));
+        Assert.NotNull(Host.Tag(database, "angle"));
+        var read = Host.TransactionManager.GetConstraintParameters().ToDictionary(x => x.Name);
+        Assert.True(read["angle"].HasSynchronizationTag && read["angle"].IsSelectedForTransfer);
+        Assert.False(read["width"].IsSelectedForTransfer);
+
+        Host.SelectParameters(false, "angle");
+        Assert.Null(Host.Tag(database, "angle"));
+    }
+
+    [Fact]
+    public void HelpCommandStartsTheHelpLocation()
+    {
+        Host.NewDrawing("Help.dwg", false);
+        var marker = Path.Combine(Host.Folder, "help-opened");
+        var script = Path.Combine(Host.Folder, "help.sh");
+        File.WriteAllText(script, "#!/bin/sh\ntouch " + marker + "\n");
+        Process.Start("chmod", "+x " + script).WaitForExit();
+
+        new AutoCadCommands { _OnlineHelp = script }.CMPH_HELP();
+
+        for (int i = 0; i < 50 && !File.Exists(marker); i++) Thread.Sleep(100);
+        Assert.True(File.Exists(marker));
+    }
+
+    [Fact]
+    public void TestCommandsOpenAndCloseDrawings()
+    {
+        var path = Host.NewDrawing("Opened.dwg", true).Name;
+        Assert.Equal(1, Host.Bridge.close());
+        Assert.DoesNotContain(Application.DocumentManager.Cast<Document>(), x => x.Name == path);
+
+        Assert.Equal(1, Host.Bridge.openModel(path));
+        Assert.Equal(path, Host.Bridge.queryFeatureType("fileName"));
+
+        Application.DocumentManager.MdiActiveDocument.SendStringToExecute("CMPH_CLOSE ", true, false, false);
+        Assert.DoesNotContain(Application.DocumentManager.Cast<Document>(), x => x.Name == path);
+    }
+}

@@ -1,0 +1,85 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Xunit;
+
+public class BridgeTests
+{
+    [Fact]
+    public void BridgeReadsUnitsAndParametersAndSetsEquations()
+    {
+        var database = Host.NewDrawing("Bridge.dwg", true).Database;
+        Host.SelectParameters(false, "width", "angle");
+        var bridge = Host.Bridge;
+        Assert.Equal("mm", bridge.getGeomUnit(1));
+        Assert.Equal("deg", bridge.getGeomUnit(2));
+        string warning = null;
+        Assert.Equal(new[] { "angle", "deg", "30", "width", "mm", "40" }, bridge.getParameterInfo(null, ref warning));
+
+        Assert.Equal(1, bridge.setEquations(1, new[] { "width" }, new[] { "55.5" }));
+        var width = Host.Variable(database, "width");
+        Assert.Equal("55.5", width.Expression);
+        Assert.Equal(55.5, (double)width.Value.AsArray()[0].Value);
+        Assert.Equal(new[] { "width", "mm", "55.5" }, bridge.getParameterInfo(new[] { "width" }, ref warning));
+    }
+
+    [Fact]
+    public void SetEquationsWarnsOfParametersNotInTheDrawing()
+    {
+        var database = Host.NewDrawing("Missing.dwg", true).Database;
+        Host.SelectParameters(false, "width");
+        Assert.Equal(1, Host.Bridge.setEquations(2, new[] { "width", "depth" }, new[] { "60", "5" }));
+        Assert.Equal("60", Host.Variable(database, "width").Expression);
+        Assert.EndsWith("depth", Host.Bridge.getLastWarnings().TrimEnd('\0'));
+    }
+
+    [Fact]
+    public void ExportWritesEachSolidAndItsDescription()
+    {
+        var database = Host.NewDrawing("Export.dwg", true).Database;
+        Host.Bridge.getGeomUnit(1);
+        var files = Host.Bridge.exportModel2(string.Empty);
+
+        Assert.Equal(new[] { "Export.dwg_0.txt", "Export.dwg_0.sat" }, files.Select(Path.GetFileName));
+        var handle = ((BlockTableRecord)database.TransactionManager.StartTransaction().GetObject(database.CurrentSpaceId, OpenMode.ForRead)).Cast<ObjectId>().Single().Handle.ToString();
+        var txt = File.ReadAllLines(files[0]);
+        Assert.Equal(new[] { "Version: 1", "LengthUnit: mm", "ColorAttribName: truecolor", "Transform: 1,0,0,0,0,1,0,0,0,0,1,0,0,0,0,1", "InstanceID: " + handle }, txt.Take(5));
+        Assert.Equal(6, txt.Count(x => x.StartsWith("FaceId: ")));
+        Assert.Equal("EdgeId: 12, 12, " + (-1040187392 + 12).ToString(CultureInfo.InvariantCulture), txt.Last());
+        Assert.Contains("body: Solid3d " + handle, File.ReadAllLines(files[1]));
+    }
+
+    [Fact]
+    public void ExportWithoutAnExportableSolidReportsNoGeometry()
+    {
+        Host.NewDrawing("Empty.dwg", false);
+        Assert.Empty(Host.Bridge.exportModel2(string.Empty));
+        Assert.Equal("No geometry has data to export.", Host.Bridge.getLastError());
+
+        Host.NewDrawing("Locked.dwg", true, "Locked");
+        Assert.Empty(Host.Bridge.exportModel3(string.Empty, 1));
+    }
+
+    [Fact]
+    public void UnsupportedAngularUnitIsReported()
+    {
+        Host.NewDrawing("Units.dwg", false).Database.Aunits = 7;
+        Assert.Equal(string.Empty, Host.Bridge.getGeomUnit(2));
+        Assert.Equal("The unit of the drawing is not supported.", Host.Bridge.getLastError());
+    }
+
+    [Fact]
+    public void SaveModelKeepsTheChangedDrawing()
+    {
+        Host.NewDrawing("Save.dwg", true);
+        Host.SelectParameters(false, "width");
+        Host.Bridge.setEquations(1, new[] { "width" }, new[] { "70" });
+        var path = Path.Combine(Host.Folder, "Saved.dwg");
+        Assert.Equal(1, Host.Bridge.saveModel(path));
+        Assert.Equal(1, Host.Bridge.close());
+        Assert.Equal(1, Host.Bridge.openModel(path));
+        Assert.Equal("12", Host.Bridge.queryFeatureType("objectType"));
+        Assert.Equal("70", Host.Variable(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database, "width").Expression);
+    }
+}
