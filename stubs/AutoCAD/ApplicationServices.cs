@@ -109,13 +109,11 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
     public class DocumentLockModeChangedEventArgs : EventArgs
     {
-        public DocumentLockModeChangedEventArgs(Document document, string globalCommandName)
+        public DocumentLockModeChangedEventArgs(string globalCommandName)
         {
-            Document = document;
             GlobalCommandName = globalCommandName;
         }
 
-        public Document Document { get; private set; }
         public string GlobalCommandName { get; private set; }
         public bool IsVetoed { get; private set; }
 
@@ -159,7 +157,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         /// <summary>
         /// Runs each registered command named in the string (a leading '.' or '_' is dropped) on this document,
-        /// leaving and entering the quiescent state around it; other words are not acted on.
+        /// unless a DocumentLockModeChanged handler vetoes it, leaving and entering the quiescent state around it;
+        /// other words are not acted on.
         /// </summary>
         public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand)
         {
@@ -175,6 +174,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
                     _CommandObjects[method.DeclaringType] = target;
                 }
                 var manager = Core.Application.DocumentManager;
+                if (manager.OnDocumentLockModeChanged(name.ToUpperInvariant())) continue;
                 var session = ((CommandMethodAttribute)method.GetCustomAttributes(typeof(CommandMethodAttribute), false)[0]).Flags.HasFlag(CommandFlags.Session);
                 Editor.OnLeavingQuiescentState();
                 CommandInProgress = name.ToUpperInvariant();
@@ -269,6 +269,14 @@ namespace Autodesk.AutoCAD.ApplicationServices
             document.Editor.OnEnteringQuiescentState();
         }
 
+        /// <summary>True when a handler vetoes the command.</summary>
+        internal bool OnDocumentLockModeChanged(string globalCommandName)
+        {
+            var e = new DocumentLockModeChangedEventArgs(globalCommandName);
+            Raise(DocumentLockModeChanged, e);
+            return e.IsVetoed;
+        }
+
         internal void Close(Document document)
         {
             Raise(DocumentToBeDestroyed, new DocumentCollectionEventArgs(document));
@@ -299,8 +307,6 @@ namespace Autodesk.AutoCAD.EditorInput
 
         internal SelectionSet(ObjectId[] ids) { _Ids = ids; }
 
-        public int Count { get { return _Ids.Length; } }
-
         public ObjectId[] GetObjectIds() { return (ObjectId[])_Ids.Clone(); }
     }
 
@@ -322,8 +328,6 @@ namespace Autodesk.AutoCAD.EditorInput
         private readonly ApplicationServices.Document _Document;
 
         internal Editor(ApplicationServices.Document document) { _Document = document; }
-
-        public ApplicationServices.Document Document { get { return _Document; } }
 
         public event EventHandler EnteringQuiescentState;
         public event EventHandler LeavingQuiescentState;

@@ -8,7 +8,6 @@ namespace Autodesk.AutoCAD.Colors
     {
         private Color() { }
 
-        public ColorMethod ColorMethod { get; private set; }
         public short ColorIndex { get; private set; }
         public byte Red { get; private set; }
         public byte Green { get; private set; }
@@ -16,12 +15,12 @@ namespace Autodesk.AutoCAD.Colors
 
         public static Color FromColorIndex(ColorMethod colorMethod, short colorIndex)
         {
-            return new Color { ColorMethod = colorMethod, ColorIndex = colorIndex };
+            return new Color { ColorIndex = colorIndex };
         }
 
         public static Color FromRgb(byte red, byte green, byte blue)
         {
-            return new Color { ColorMethod = ColorMethod.ByColor, Red = red, Green = green, Blue = blue };
+            return new Color { Red = red, Green = green, Blue = blue };
         }
     }
 }

@@ -61,8 +61,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Handle Handle { get { return _Object == null ? new Handle() : _Object.Handle; } }
 
-        public Database Database { get { return _Object == null ? null : _Object.Database; } }
-
         public static bool operator ==(ObjectId a, ObjectId b) { return ReferenceEquals(a._Object, b._Object); }
 
         public static bool operator !=(ObjectId a, ObjectId b) { return !(a == b); }
@@ -121,8 +119,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class DBObjectCollection : IEnumerable<DBObject>
     {
         private readonly List<DBObject> _Objects = new List<DBObject>();
-
-        public int Count { get { return _Objects.Count; } }
 
         public void Add(DBObject value) { _Objects.Add(value); }
 
@@ -199,7 +195,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
-    public class DBDictionary : DBObject, IEnumerable<KeyValuePair<string, ObjectId>>
+    public class DBDictionary : DBObject
     {
         private readonly Dictionary<string, ObjectId> _Entries = new Dictionary<string, ObjectId>(StringComparer.OrdinalIgnoreCase);
 
@@ -230,10 +226,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             _Entries.Remove(entryName);
             id._Object.Erase();
         }
-
-        public IEnumerator<KeyValuePair<string, ObjectId>> GetEnumerator() { return _Entries.GetEnumerator(); }
-
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class Xrecord : DBObject
@@ -246,7 +238,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string Name { get; set; }
     }
 
-    public abstract class SymbolTable : DBObject, IEnumerable<ObjectId>
+    public abstract class SymbolTable : DBObject
     {
         private readonly List<SymbolTableRecord> _Records = new List<SymbolTableRecord>();
 
@@ -269,10 +261,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             _Records.Add(value);
             return value.ObjectId;
         }
-
-        public IEnumerator<ObjectId> GetEnumerator() { return _Records.Select(x => x.ObjectId).GetEnumerator(); }
-
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class BlockTable : SymbolTable { }
@@ -478,7 +466,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Dispose() { Close(); }
     }
 
-    public class Database : IDisposable
+    public class Database
     {
         private static readonly Dictionary<string, Database> _Saved = new Dictionary<string, Database>(StringComparer.OrdinalIgnoreCase);
         private readonly List<DBObject> _Objects = new List<DBObject>();
@@ -564,7 +552,5 @@ namespace Autodesk.AutoCAD.DatabaseServices
             database.Filename = path;
             return database;
         }
-
-        public void Dispose() { }
     }
 }

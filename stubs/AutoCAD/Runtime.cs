@@ -17,7 +17,6 @@ namespace Autodesk.AutoCAD.Runtime
         NullObjectId,
         WasErased,
         InvalidExpression,
-        NoDocument,
         FileNotFound
     }
 
@@ -35,9 +34,6 @@ namespace Autodesk.AutoCAD.Runtime
     public enum CommandFlags
     {
         Modal = 0,
-        Transparent = 1,
-        UsePickSet = 2,
-        Redraw = 4,
         Session = 0x2000000
     }
 
@@ -169,8 +165,6 @@ namespace Autodesk.AutoCAD.Runtime
         }
 
         internal Type Type { get; private set; }
-
-        public string Name { get { return Type.Name; } }
 
         public bool IsDerivedFrom(RXClass other)
         {

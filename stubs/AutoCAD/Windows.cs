@@ -51,19 +51,13 @@ namespace Autodesk.AutoCAD.Windows
 
         public PaletteSet(string name) : this(name, Guid.Empty) { }
 
-        public PaletteSet(string name, Guid toolId)
-        {
-            Name = name;
-            Id = toolId;
-        }
+        public PaletteSet(string name, Guid toolId) { }
 
-        public string Name { get; set; }
-        public Guid Id { get; private set; }
         public PaletteSetStyles Style { get; set; }
         public Size MinimumSize { get; set; }
         public bool KeepFocus { get; set; }
         public DockSides DockEnabled { get; set; }
-        public Icon Icon { get; private set; }
+        private Icon _Icon;
 
         public bool Visible
         {
@@ -79,7 +73,7 @@ namespace Autodesk.AutoCAD.Windows
 
         public event EventHandler<PaletteSetStateEventArgs> StateChanged;
 
-        public void SetIcon(Icon icon) { Icon = icon; }
+        public void SetIcon(Icon icon) { _Icon = icon; }
 
         public void Add(string name, Control control) { _Palettes[name] = control; }
 

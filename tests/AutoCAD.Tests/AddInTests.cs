@@ -35,6 +35,7 @@ public class AddInTests
         second.CloseAndDiscard();
         Assert.Equal(first.Name, stateManager.ActiveDocumentName);
         Assert.True(stateManager.IsReadyForExecution);
+        Assert.Equal("mm", Host.Bridge.getGeomUnit(1));
 
         // closing the last drawing leaves a new empty one (zero document state stopped)
         foreach (Document document in Application.DocumentManager) document.CloseAndDiscard();
