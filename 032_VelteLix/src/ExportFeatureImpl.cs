@@ -1,5 +1,4 @@
 using System;
-using VelteLix.Communication;
 using VelteLix.Engine;
 using VelteLix.Util;
 

@@ -1,4 +1,3 @@
-using VelteLix.Communication;
 using VelteLix.Engine;
 using VelteLix.Util;
 

@@ -1,4 +1,3 @@
-using VelteLix.Services.Model;
 using VelteLix.Engine;
 using VelteLix.Util;
 

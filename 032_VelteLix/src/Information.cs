@@ -7,4 +7,7 @@ namespace VelteLix {
 		Information		title(String title);
 		Information		body(String text);
 	}
+
+	public interface InformationList : GenericModelEntityList<Information> {
+	}
 }

@@ -17,4 +17,7 @@ namespace VelteLix {
 	public interface IntRuleList : ModelEntityList<IntRule> {
 		IntRule create(String tag, String frameTag);
 	}
+
+	public interface IntRuleFeatureList : GenericModelEntityList<IntRuleFeature> {
+	}
 }

@@ -1,15 +1,9 @@
 using System;
 
 using VelteLix;
-using VelteLix.CoordinateSys;
 using VelteLix.Engine;
-using VelteLix.FunctionPkg;
-using VelteLix.MeshPkg;
 using VelteLix.PhysicsPkg;
 using VelteLix.Util;
-using VelteLix.Util.Location;
-using VelteLix.Util.Model.Variable;
-using VelteLix.View;
 
 
 namespace VelteLix

@@ -1,8 +1,6 @@
 using System;
 
 using VelteLix.Engine;
-using VelteLix.Util.Model;
-using VelteLix.Util.Location;
 
 
 namespace VelteLix

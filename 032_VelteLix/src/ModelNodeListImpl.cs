@@ -1,6 +1,4 @@
 using VelteLix.Engine;
-using VelteLix.Util.Model;
-using VelteLix.Util.Location;
 
 
 namespace VelteLix

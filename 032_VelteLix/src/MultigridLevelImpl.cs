@@ -1,5 +1,4 @@
 using VelteLix.Engine;
-using VelteLix.Util.Model;
 
 
 namespace VelteLix

@@ -3,7 +3,6 @@
  * Pair so settings chain, and each has a reader with no argument beside it. The name calls take a
  * direction flag, and swap takes no arguments and returns the Pair.
  */
-using rennetor.util;
 
 namespace VelteLix
 {

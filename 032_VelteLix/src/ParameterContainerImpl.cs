@@ -3,12 +3,12 @@ using System;
 
 namespace VelteLix
 {
-    public class ParameterContainerImpl : ParameterContainer
+    public class ParameterContainerImpl : PrimitiveModelEntityImpl, ParameterContainer
     {
         public int ModelID { get; private set; }
         public int ObjectID { get; private set; }
 
-        internal ParameterContainerImpl(int ModelID, int ObjectID)
+        internal ParameterContainerImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
         {
             this.ModelID = ModelID;
             this.ObjectID = ObjectID;

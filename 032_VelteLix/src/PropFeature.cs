@@ -6,7 +6,6 @@
  * including remove and move, returns the feature so edits chain. properties, hasProperty and
  * getValueType let a caller check a name before touching it.
  */
-using rennetor.util;
 
 namespace VelteLix
 {

@@ -3,13 +3,13 @@ using System;
 
 namespace VelteLix
 {
-	public class SelectionContainerImpl : SelectionContainer
+	public class SelectionContainerImpl : PrimitiveModelEntityImpl, SelectionContainer
 	{
 		public int ModelID {get; private set;}
 
 		public int ObjectID {get; private set;}
 
-		internal SelectionContainerImpl(int ModelID, int ObjectID)
+		internal SelectionContainerImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
 		{
 			this.ModelID = ModelID;
 			this.ObjectID = ObjectID;

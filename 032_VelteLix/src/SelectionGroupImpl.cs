@@ -3,13 +3,13 @@ using System;
 
 namespace VelteLix
 {
-	public class SelectionGroupImpl : SelectionGroup
+	public class SelectionGroupImpl : PrimitiveModelEntityImpl, SelectionGroup
 	{
 		public int ModelID {get; private set;}
 
 		public int ObjectID {get; private set;}
 
-		internal SelectionGroupImpl(int ModelID, int ObjectID)
+		internal SelectionGroupImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
 		{
 			this.ModelID = ModelID;
 			this.ObjectID = ObjectID;

@@ -1,16 +1,15 @@
-using VelteLix.Client;
 using VelteLix.Engine;
 
 
 namespace VelteLix
 {
-    public class StudyContainerImpl : StudyContainer
+    public class StudyContainerImpl : PrimitiveModelEntityImpl, StudyContainer
     {
         public int ModelID { get; private set; }
 
         public int ObjectID { get; private set; }
 
-        internal StudyContainerImpl(int ModelID, int ObjectID)
+        internal StudyContainerImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID)
         {
             this.ModelID = ModelID;
             this.ObjectID = ObjectID;

@@ -1,5 +1,4 @@
 using System;
-using VelteLix.Client;
 using VelteLix.Engine;
 
 

@@ -1,4 +1,3 @@
-using VelteLix.Client;
 using VelteLix.Engine;
 
 

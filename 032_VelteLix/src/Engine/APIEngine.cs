@@ -86,7 +86,7 @@ namespace VelteLix.Engine {
 			commandAnswerHandler.CommandManager = CommandManager;
 			fileManager.CommandManager = CommandManager;
 			cadOperation.CommandManager = CommandManager;
-			( (WebSocketBridgeCommandManager)CommandManager ).NewClient( host, port, encryption, ClientType );
+			( (WebSocketBridgeCommandManager)CommandManager ).NewClient( host, port, encryption, ClientType, null );
 			if ( modelChangedHandler != null ) {
 				return true;
 			}
@@ -114,9 +114,9 @@ namespace VelteLix.Engine {
 			CommandAnswer ca = CommandManager.RunAndWait( new ApiUtilCommand( method, args ) );
 			if ( ca.APIReturnValue == null ) {
 				switch ( ca.ServerAnswer() ) {
-					case ServerAnswerType.HostNotFound:
+					case ServerAnswerType.CONFLICT:
 						return RunUtil( method, args );
-					case ServerAnswerType.UnEqualLevel:
+					case ServerAnswerType.LOCKED:
 						commandAnswerHandler.WaitForServer( ca.ServerLockedInfo );
 						return RunUtil( method, args );
 				}
@@ -136,9 +136,9 @@ namespace VelteLix.Engine {
 			CommandAnswer ca = CommandManager.RunAndWait( new ApiMethodCommand( o_pMEI, method, args ) );
 			if ( ca.APIReturnValue == null ) {
 				switch ( ca.ServerAnswer() ) {
-					case ServerAnswerType.HostNotFound:
+					case ServerAnswerType.CONFLICT:
 						return RunMethod( o, method, args );
-					case ServerAnswerType.UnEqualLevel:
+					case ServerAnswerType.LOCKED:
 						commandAnswerHandler.WaitForServer( ca.ServerLockedInfo );
 						return RunMethod( o, method, args );
 				}
@@ -153,7 +153,7 @@ namespace VelteLix.Engine {
 			CommandAnswer ca = CommandManager.RunAndWait(
 				new ListIteratorCommand<T>( enumerator.List, enumerator.OrigSize, item ) );
 			if ( ( ca.APIReturnValue == null ) &&
-				( ca.ServerAnswer() == ServerAnswerType.HostNotFound ) ) {
+				( ca.ServerAnswer() == ServerAnswerType.CONFLICT ) ) {
 				return RunListIterator<T>( enumerator, item );
 			}
 			return getReturnValue( ca.APIReturnValue );

@@ -19,7 +19,7 @@ namespace VelteLix.Engine
 		/// <param name="args">
 		///   Arguments for the method call</param>
 		internal ApiMethodCommand(PrimitiveModelEntityImpl entity, string method, object[] args)
-			: base(CommandType.ApiMethod)
+			: base(CommandType.APIMETHOD)
 		{
 			AddParameter("ModelID", entity.ModelID);
 			AddParameter("ObjectID", entity.ObjectID);

@@ -9,7 +9,7 @@ namespace VelteLix.Engine
 	{
 		private readonly MemoryStream mem;
 
-		internal ApiUtilCommand(string method, object[] args) : base(CommandType.UtilMethod)
+		internal ApiUtilCommand(string method, object[] args) : base(CommandType.APIUTILMETHOD)
 		{
 			AddParameter("Method", method);
 			if (args.Length > 0)

@@ -10,7 +10,7 @@ namespace VelteLix.Engine
 	{
 		
 		internal ListIteratorCommand(ModelEntityListImpl<T> list, int origSize, int item)
-            : base(BridgeCommand.CommandType.METHOD)
+            : base(BridgeCommand.CommandType.LISTITERATORCSHARP)
 		{
 			AddParameter("ModelID", list.ModelID);
 			AddParameter("ObjectID", list.ObjectID);

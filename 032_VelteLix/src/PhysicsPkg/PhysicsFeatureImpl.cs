@@ -1,6 +1,4 @@
 using VelteLix.Engine;
-using com.rennetor.model;
-using com.rennetor.model.util;
 
 
 namespace VelteLix.PhysicsPkg
@@ -47,9 +45,9 @@ namespace VelteLix.PhysicsPkg
     }
 
 
-    public VelteLix.SelectionPkg.XDLocalSelection selection()
+    public VelteLix.XDLocalSelection selection()
     {
-      return (VelteLix.SelectionPkg.XDLocalSelection)APIEngine.RunMethod(this, "selection");
+      return (VelteLix.XDLocalSelection)APIEngine.RunMethod(this, "selection");
     }
 
 

@@ -1,6 +1,4 @@
 using VelteLix.Engine;
-using com.rennetor.model;
-using com.rennetor.model.util;
 
 
 namespace VelteLix.PhysicsPkg
@@ -68,9 +66,9 @@ namespace VelteLix.PhysicsPkg
     }
 
 
-    public VelteLix.DiagramPkg.Diagram diagram()
+    public VelteLix.Diagram diagram()
     {
-      return (VelteLix.DiagramPkg.Diagram)APIEngine.RunMethod(this, "diagram");
+      return (VelteLix.Diagram)APIEngine.RunMethod(this, "diagram");
     }
 
 

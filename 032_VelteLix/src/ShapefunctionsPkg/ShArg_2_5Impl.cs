@@ -1,6 +1,4 @@
 using VelteLix.Engine;
-using com.rennetor.model;
-using com.rennetor.model.util;
 
 
 namespace VelteLix.ShapefunctionsPkg

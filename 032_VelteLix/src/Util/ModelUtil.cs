@@ -167,10 +167,10 @@ public sealed class ModelUtil {
 
         commandMgr.RunAndWait(new InitializeSystemPropertiesCommand());
         commandMgr.RunAndWait(new InitializePreferencesCommand());
-        commandMgr.RunAndWait(new BasicInitializeCommand(BridgeCommand.CommandType.Initialize, false /*postpone */, new string[] { }, new string[] { } /*prefFiles, prefTags*/));
+        commandMgr.RunAndWait(new BasicInitializeCommand(BridgeCommand.CommandType.INITIALIZE, false /*postpone */, new string[] { }, new string[] { } /*prefFiles, prefTags*/));
 
 
-        commandMgr.RunAndWait(new BasicPostInitializeCommand(BridgeCommand.CommandType.PostInitialize));
+        commandMgr.RunAndWait(new BasicPostInitializeCommand(BridgeCommand.CommandType.POSTINITIALIZE));
         if (wasConnected) {
             commandMgr.RunAndWait(new ConflictNotificationCommand(true));
         }

@@ -1,0 +1,4 @@
+namespace VelteLix {
+	public interface GeomProblemFeatureList : GeomFeatureList {
+	}
+}

@@ -1,0 +1,4 @@
+namespace VelteLix.PhysicsPkg {
+	public interface PhysicsFieldList : ModelEntityList<PhysicsField> {
+	}
+}

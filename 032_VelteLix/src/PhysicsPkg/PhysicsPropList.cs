@@ -1,0 +1,4 @@
+namespace VelteLix.PhysicsPkg {
+	public interface PhysicsPropList : ModelEntityList<PhysicsProp> {
+	}
+}

@@ -1,0 +1,4 @@
+namespace VelteLix.ShapefunctionsPkg {
+	public interface ShArg_2_5 : ShapeFeature {
+	}
+}

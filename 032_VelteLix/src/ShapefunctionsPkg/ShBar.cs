@@ -1,0 +1,4 @@
+namespace VelteLix.ShapefunctionsPkg {
+	public interface ShBar : ShapeFeature {
+	}
+}

@@ -1,0 +1,4 @@
+namespace VelteLix.ShapefunctionsPkg {
+	public interface ShEulB3D : ShapeFeature {
+	}
+}
