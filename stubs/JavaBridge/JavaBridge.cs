@@ -1,21 +1,28 @@
-// Placeholder for the in-process JVM host JavaBridge.JavaBridge (it runs the server inside the desktop
-// process and talks to JavaBridgeCommandManager over two named pipes). It lets 001 compile; the host
-// itself is not written here and both members throw.
+// Stands in for the in-process JVM host JavaBridge.JavaBridge, which runs the server inside the desktop process
+// and talks to JavaBridgeCommandManager over two named pipes. Initialize starts the server stand-in
+// (stubs/Server: Server.exe, beside the client's assemblies in exeDir) in this process on the pipes of
+// pipeName; ExitJava stops it.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 
 namespace JavaBridge
 {
     public class JavaBridge
     {
+        private static Type server;
+
         public static void Initialize(string csRoot, string exeDir, string pipeName, List<string> jvmProperties, bool debug, bool devPlugins)
         {
-            throw new NotImplementedException("JavaBridge.Initialize");
+            server = Assembly.LoadFrom(Path.Combine(exeDir, "Server.exe")).GetType("Server.ServerHost", true);
+            server.GetMethod("StartPipes").Invoke(null, new object[] { pipeName });
         }
 
         public static void ExitJava()
         {
-            throw new NotImplementedException("JavaBridge.ExitJava");
+            if (server != null)
+                server.GetMethod("Stop").Invoke(null, null);
         }
     }
 }

@@ -27,15 +27,18 @@ namespace Rennetor.Communication
 		}
 		
 		public void StartPipeServer() {
+			BinaryReader reader = null;
 			while (true) {
 				try {
 					if (!pipeServer.IsConnected) {
 						pipeServer.WaitForConnection();
+			            BufferedStream bufferedStream = new BufferedStream(pipeServer, BUFSIZE);
+			            reader = new BinaryReader(bufferedStream);
 					}
-		            BufferedStream bufferedStream = new BufferedStream(pipeServer, BUFSIZE);
-		            BinaryReader reader = new BinaryReader(bufferedStream);
 		            int len = reader.ReadInt32();
 		            CommandManager.DataReceived(reader.ReadBytes(len));
+		        } catch (EndOfStreamException) {
+		        	pipeServer.Disconnect();
 		        } catch (Exception e) {
 		        	CommandManager.ReceiveExceptionOccurred(e);
 		        }
