@@ -590,7 +590,7 @@ namespace RENNETOR.LiveLink.Revit.WPF
             get {
                 if (selectElementsDetailLevelBoundingBoxCommand == null) {
                     selectElementsDetailLevelBoundingBoxCommand = new CommandHandler(
-                            parameter => SelectElemenetsDetailLevel(parameter, Interfaces.DetailLevel.Bounding),
+                            parameter => SelectElemenetsDetailLevel(parameter, Interfaces.DetailLevel.BoundingBox),
                             canExecute, GetCanExecute);
                 }
 
@@ -1167,7 +1167,7 @@ namespace RENNETOR.LiveLink.Revit.WPF
                         DisplayText = displayText,
                         CategoryId = elementInfo.CategoryId,
                         Category = categories[elementInfo.CategoryId],
-                        IsElement = true, IsVisible = true, DetailLevel = DetailLevel.Bounding,
+                        IsElement = true, IsVisible = true, DetailLevel = DetailLevel.BoundingBox,
                         Level = room.Level, Enabled = false, UniqueId = elementInfo.UniqueId,
                         LevelUniqueId = room.LevelUniqueId, RoomId = room.UniqueId, FromRoom = elementInfo.FromRoom, ToRoom = elementInfo.ToRoom
                     });
