@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using RENNETOR.LiveLink.Revit.Interfaces;
-using RENNETOR.LiveLink.Revit.Utils;
 using LLutil;
 
 namespace RENNETOR.LiveLink.Revit.UI

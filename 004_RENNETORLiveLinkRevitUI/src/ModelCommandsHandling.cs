@@ -98,8 +98,8 @@ namespace RENNETOR.LiveLink.Revit.UI
 			// gather info from the entire project, then use Levels and Categories per configurations
 			this.modelData = new ModelData(
 				rooms: rooms, // aka SpatialElements of Room type
-				l: levels,
-				elements: elements,
+				levels: levels,
+				elementInfos: elements,
 				categories: categories)
 			{
 				// capture the list of 3D views as part of the same background task which captured all other info
@@ -454,7 +454,7 @@ namespace RENNETOR.LiveLink.Revit.UI
 		void ApplyConfigurations()
 		{
 			modelDataProvider.SetConfigurationNodes(tempConfigurations);
-			Properties.Settings.Default.SaveSynchronizationSettings = configurationsViewModel.SaveSettings;
+			Properties.Settings.Default.SaveSelectedByDefault = configurationsViewModel.SaveSettings;
 			Properties.Settings.Default.Save();
 			this.configurationsWindow.DialogResult = true;
 			this.configurationsWindow.Close();

@@ -37,15 +37,15 @@ namespace RENNETOR.LiveLink.Revit.UI
 
 		internal static Result CreateAndShowSynchronizationWindow(Document document)
 		{
-			if (DialogsUtils != null && ExtensibleStorageHandler.DocumentContainsFutureVersionConfigurations(document)) {
-				DialogsUtils.ShowInfoDialog("RENNETOR", "The_project_contains_synchronization_configurations_of_a_version_that_cannot_be_loaded");
+			if (DialogsUtils != null && ExtensibleStorageHandler.DocumentContainsFutureVersionConfigurations(document, true)) {
+				DialogsUtils.ShowInfoDialog("RENNETOR", "The_project_contains_synchronization_configurations_of_a_version_that_cannot_be_loaded", false, null);
 			}
-			bool anySetting = ExtensibleStorageHandler.DocumentContainsConfigurations(document);
+			bool anySetting = ExtensibleStorageHandler.DocumentContainsConfigurations(document, true);
 			if (!userSetSaveSettings.ContainsKey(document)) {
 				if (anySetting) {
 					userSetSaveSettings.Add(document, true);
 				} else {
-					userSetSaveSettings.Add(document, Settings.Default.SaveSelectedByDefault);
+					userSetSaveSettings.Add(document, Properties.Settings.Default.SaveSelectedByDefault);
 				}
 			}
 
@@ -71,11 +71,11 @@ namespace RENNETOR.LiveLink.Revit.UI
 		{
 			if (saveSettings)
 			{
-				ExtensibleStorageHandler.StoreSynchronizationSettings(document);
+				ExtensibleStorageHandler.StoreSynchronizationSettings(document, true);
 			}
 			else
 			{
-				ExtensibleStorageHandler.ClearSynchronizationSettings(document);
+				ExtensibleStorageHandler.ClearSynchronizationSettings(document, true);
 			}
 		}
 	}
