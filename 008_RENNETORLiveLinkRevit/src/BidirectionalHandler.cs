@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Rennetor.Bidirectional.Base;
 using RENNETOR.LiveLink.Revit.Interfaces;
+using View = Autodesk.Revit.DB.View;
 
 namespace RENNETOR.LiveLink.Revit
 {
