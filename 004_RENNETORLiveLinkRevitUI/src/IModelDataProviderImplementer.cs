@@ -174,7 +174,8 @@ namespace RENNETOR.LiveLink.Revit.UI
             this.document = document;
         }
 
-        private readonly List<PreviewControl> previewControls = new List<PreviewControl>();
+        // Holds PreviewControls; typed IDisposable so that this class loads where WPF is missing (Mono)
+        private readonly List<IDisposable> previewControls = new List<IDisposable>();
 
         UserControl IModelDataProvider.GetPreviewContent(IConfigurationSettings configurationSettings)
         {
@@ -195,7 +196,7 @@ namespace RENNETOR.LiveLink.Revit.UI
 
         public void DeletePreview()
         {
-            foreach(var previewControl in previewControls)
+            foreach(PreviewControl previewControl in previewControls)
             {
                 document.Delete(previewControl.ViewId);
                 previewControl.Dispose();

@@ -1,11 +1,12 @@
 /*
- * Turns the add-in's bitmap resources into the image sources the ribbon buttons take.
+ * Turns the add-in's bitmap resources into the WPF image sources the ribbon buttons take. Where WPF is
+ * missing (Mono) the buttons get no image; the signatures name no WPF type, so the ribbon code that
+ * calls them still runs there.
  */
 using System;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Interop;
-using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 namespace RENNETOR.LiveLink.Revit.UI
@@ -15,7 +16,16 @@ namespace RENNETOR.LiveLink.Revit.UI
         [System.Runtime.InteropServices.DllImport("gdi32.dll")]
         private static extern bool DeleteObject(IntPtr hObject);
 
-        public static ImageSource ConertBitmapToSource(Bitmap bitmap)
+        public static object ConertBitmapToSource(Bitmap bitmap)
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                return null;
+            }
+            return CreateBitmapSource(bitmap);
+        }
+
+        private static object CreateBitmapSource(Bitmap bitmap)
         {
             var hBitmap = bitmap.GetHbitmap();
             try

@@ -56,7 +56,8 @@ namespace RENNETOR.LiveLink.Revit.UI
         /// so closing the window any other way returns Cancelled.
         /// </summary>
         Autodesk.Revit.UI.Result result;
-        System.Windows.Window window;
+        // dynamic (an object field), so the class loads where WPF is missing (Mono): the ribbon sets its statics at start-up
+        dynamic window;
         PreferencesViewModel preferencesViewModel;
 
         /// <summary>

@@ -115,6 +115,7 @@ namespace RENNETOR.LiveLink.Revit
 
             exportModelRequested = true;
             ExportModelAction = ExportModel;
+            SubscribeIdlingAction?.Invoke();
 
             var exportModelTimeout = (DateTime.Now.AddMilliseconds(2000).Ticks);
             needsToSwitchForSynchronizing = false;

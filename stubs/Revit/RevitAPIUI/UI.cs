@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Events;
@@ -156,8 +155,9 @@ namespace Autodesk.Revit.UI
     public class ButtonData : RibbonItemData
     {
         internal ButtonData(string name, string text) : base(name) { Text = text; }
-        public ImageSource Image { get; set; }
-        public ImageSource LargeImage { get; set; }
+        // The host takes a WPF ImageSource; object here, so the ribbon code runs where WPF is missing (Mono)
+        public object Image { get; set; }
+        public object LargeImage { get; set; }
     }
 
     public class PushButtonData : ButtonData
@@ -181,8 +181,8 @@ namespace Autodesk.Revit.UI
     public class RibbonButton : RibbonItem
     {
         internal RibbonButton(ButtonData data) : base(data) { Image = data.Image; LargeImage = data.LargeImage; }
-        public ImageSource Image { get; set; }
-        public ImageSource LargeImage { get; set; }
+        public object Image { get; set; }
+        public object LargeImage { get; set; }
     }
 
     public class PushButton : RibbonButton
