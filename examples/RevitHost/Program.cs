@@ -107,7 +107,7 @@ namespace RevitHost
             uiApp.ActiveUIDocument = new UIDocument(uiApp, doc);
             Console.WriteLine("Opened " + doc.Title + ": configurations " + string.Join(", ", AssocHandler.Configurations.Values.Select(c => c.Name + (c.Selected ? " (active)" : ""))));
 
-            // Help
+            // Help: opens the help desk page in the browser (Cancelled, and logged, where none can be started)
             string message = string.Empty;
             Console.WriteLine("Help: " + new ShowHelpViewCommand().Execute(new ExternalCommandData(uiApp), ref message, new ElementSet()));
 

@@ -60,14 +60,15 @@ namespace Autodesk.Revit.UI
         public UIApplication Application { get; }
         public Document Document { get; }
 
-        /// <summary>Setting another view raises ViewActivated.</summary>
+        /// <summary>Setting another view raises ViewActivated; the previous view is the one active in the session, of any document.</summary>
         public View ActiveView
         {
             get { return activeView; }
             set
             {
-                var previous = activeView;
+                var previous = Application.activeView;
                 activeView = value;
+                Application.activeView = value;
                 Document.ActiveView = value;
                 if (previous != value) Application.OnViewActivated(new ViewActivatedEventArgs(previous, value));
             }
@@ -79,6 +80,7 @@ namespace Autodesk.Revit.UI
         internal readonly Dictionary<Guid, DockablePane> panes = new Dictionary<Guid, DockablePane>();
         internal readonly List<RibbonPanel> panels = new List<RibbonPanel>();
         internal readonly List<string> tabs = new List<string>();
+        internal View activeView;
 
         public UIApplication(Application application) { Application = application; }
         public Application Application { get; }
