@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Rennetor.Bidirectional.Base;
 using RENNETOR.LiveLink.Revit.Interfaces;
+using View = Autodesk.Revit.DB.View;
 
 namespace RENNETOR.LiveLink.Revit
 {
@@ -114,6 +115,7 @@ namespace RENNETOR.LiveLink.Revit
 
             exportModelRequested = true;
             ExportModelAction = ExportModel;
+            SubscribeIdlingAction?.Invoke();
 
             var exportModelTimeout = (DateTime.Now.AddMilliseconds(2000).Ticks);
             needsToSwitchForSynchronizing = false;

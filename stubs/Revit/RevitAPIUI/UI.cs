@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Events;
@@ -61,14 +60,15 @@ namespace Autodesk.Revit.UI
         public UIApplication Application { get; }
         public Document Document { get; }
 
-        /// <summary>Setting another view raises ViewActivated.</summary>
+        /// <summary>Setting another view raises ViewActivated; the previous view is the one active in the session, of any document.</summary>
         public View ActiveView
         {
             get { return activeView; }
             set
             {
-                var previous = activeView;
+                var previous = Application.activeView;
                 activeView = value;
+                Application.activeView = value;
                 Document.ActiveView = value;
                 if (previous != value) Application.OnViewActivated(new ViewActivatedEventArgs(previous, value));
             }
@@ -80,6 +80,7 @@ namespace Autodesk.Revit.UI
         internal readonly Dictionary<Guid, DockablePane> panes = new Dictionary<Guid, DockablePane>();
         internal readonly List<RibbonPanel> panels = new List<RibbonPanel>();
         internal readonly List<string> tabs = new List<string>();
+        internal View activeView;
 
         public UIApplication(Application application) { Application = application; }
         public Application Application { get; }
@@ -156,8 +157,9 @@ namespace Autodesk.Revit.UI
     public class ButtonData : RibbonItemData
     {
         internal ButtonData(string name, string text) : base(name) { Text = text; }
-        public ImageSource Image { get; set; }
-        public ImageSource LargeImage { get; set; }
+        // The host takes a WPF ImageSource; object here, so the ribbon code runs where WPF is missing (Mono)
+        public object Image { get; set; }
+        public object LargeImage { get; set; }
     }
 
     public class PushButtonData : ButtonData
@@ -181,8 +183,8 @@ namespace Autodesk.Revit.UI
     public class RibbonButton : RibbonItem
     {
         internal RibbonButton(ButtonData data) : base(data) { Image = data.Image; LargeImage = data.LargeImage; }
-        public ImageSource Image { get; set; }
-        public ImageSource LargeImage { get; set; }
+        public object Image { get; set; }
+        public object LargeImage { get; set; }
     }
 
     public class PushButton : RibbonButton
