@@ -164,7 +164,7 @@ namespace Rennetor.FendaTix.AddIn {
           try {
             icon = Image.FromFile(fileInfo.FullName);
           } catch (OutOfMemoryException memEx) {
-            DebugMsgOut.writeExceptionToFile(memEx, LLutil.LogLevel.RELEASE);
+            DebugMsgOut.writeExceptionToFile(memEx, LogLevel.RELEASE);
           }
 
           if (icon != null && icon.Size.Height == 16) {
@@ -188,7 +188,7 @@ namespace Rennetor.FendaTix.AddIn {
           try {
             icon = Image.FromFile(fileInfo.FullName);
           } catch (OutOfMemoryException memEx) {
-            DebugMsgOut.writeExceptionToFile(memEx, LLutil.LogLevel.RELEASE);
+            DebugMsgOut.writeExceptionToFile(memEx, LogLevel.RELEASE);
           }
 
           if (icon != null && icon.Size.Height == 32) {
@@ -250,9 +250,9 @@ namespace Rennetor.FendaTix.AddIn {
 
           }
         } catch (OutOfMemoryException memEx) {
-          DebugMsgOut.writeExceptionToFile(memEx, LLutil.LogLevel.RELEASE);
+          DebugMsgOut.writeExceptionToFile(memEx, LogLevel.RELEASE);
         } catch (Exception ex) {
-          DebugMsgOut.writeExceptionToFile(ex, LLutil.LogLevel.RELEASE);
+          DebugMsgOut.writeExceptionToFile(ex, LogLevel.RELEASE);
         }
       }
     }

@@ -24,7 +24,7 @@ public static class PlatformHelperBase
 				compiledPlatform = CompiledPlatform.x64;
 				break;
 		}
-		DebugMsgOut.writeToFile("compiledPlatform = " + compiledPlatform, LLutil.LogLevel.DEBUG);
+		DebugMsgOut.writeToFile("compiledPlatform = " + compiledPlatform, LogLevel.DEBUG);
 		return compiledPlatform;
   }
   

@@ -101,18 +101,28 @@ namespace garlalia
                         PlotEvents.HandlePlotEvents(this.ManagedCommandsWrapper, mgdRendererEvent, eventTargetTag);
                     }
 
+                    if (MgdRendererEventType.CreatePlot.Equals(mgdRendererEvent.RendererEventType)
+                        || MgdRendererEventType.RemovePlot.Equals(mgdRendererEvent.RendererEventType)
+                        || MgdRendererEventType.FillPlot.Equals(mgdRendererEvent.RendererEventType)
+                        || MgdRendererEventType.FillPlotInteractive.Equals(mgdRendererEvent.RendererEventType)
+                        || MgdRendererEventType.PlotStyle.Equals(mgdRendererEvent.RendererEventType)
+                        || MgdRendererEventType.PlotGroupStyle.Equals(mgdRendererEvent.RendererEventType))
+                    {
+                        PlotEvents.HandlePlotEvents(this.ManagedCommandsWrapper, mgdRendererEvent, eventTargetTag);
+                    }
+
                     if (MgdRendererEventType.SceneAction.Equals(mgdRendererEvent.RendererEventType))
                     {
                         MgdEventSceneAction mgdEventSceneAction = mgdRendererEvent as MgdEventSceneAction;
 
                         if (mgdEventSceneAction != null)
                         {
-                            if (MgdSceneActionType.ClearScene.Equals(mgdEventSceneAction.SceneAction))
+                            if (MgdSceneActionType.MGD_SCENE_ACTION_CLEAR_SCENE.Equals(mgdEventSceneAction.SceneAction))
                             {
                                 ManagedCommandsWrapper.ManagedRenderCommands.ClearScene(mgdEventSceneAction.EventTargetTag);
                             }
 
-                            if (MgdSceneActionType.ClearViewGeom.Equals(mgdEventSceneAction.SceneAction))
+                            if (MgdSceneActionType.MGD_SCENE_ACTION_CLEAR_MESH.Equals(mgdEventSceneAction.SceneAction))
                             {
                                 ManagedCommandsWrapper.ManagedRenderCommands.ClearMesh();
                             }

@@ -4,6 +4,7 @@ namespace Rennetor.FendaTix.AddIn.UserControls
     {
         AllModelsContent = 0,
         LiveLinkForSolidWorksOneWindow = 1,
-        LiveLinkForInventorOneWindow = 2
+        LiveLinkForInventorOneWindow = 2,
+        IndividualLibrary = 3
     }
 }

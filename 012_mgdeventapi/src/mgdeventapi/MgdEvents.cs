@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
+#if NATIVE_RENDERER
 using fldatacarrier;
+#endif
 
 namespace mgdeventapi
 {
@@ -50,16 +52,17 @@ namespace mgdeventapi
 
     public class MgdRenderMesh
     {
-        private MgdRenderMeshType _propRenderMeshType;
+        internal MgdRenderMeshType _propRenderMeshType;
         public MgdRenderMeshType RenderMeshType { get { return _propRenderMeshType; } }
-        private int _propDomainGeomIdentity;
+        internal int _propDomainGeomIdentity;
         public int DomainGeomIdentity { get { return _propDomainGeomIdentity; } }
-        private int _propDimension;
+        internal int _propDimension;
         public int Dimension { get { return _propDimension; } }
 
-        private int _propEDimension;
+        internal int _propEDimension;
         public int EDimension { get { return _propEDimension; } }
 
+#if NATIVE_RENDERER
         protected unsafe MgdRenderMesh(RenderMesh* nativeMesh)
         {
             _propDimension = Module1.ahv(nativeMesh);
@@ -67,14 +70,19 @@ namespace mgdeventapi
             _propEDimension = Module1.ahw(nativeMesh);
             _propRenderMeshType = MgdEventUtil.toMgdRenderMeshType(Module1.ago(nativeMesh));
         }
+#else
+        internal MgdRenderMesh()
+        {
+        }
+#endif
 
     }
 
     public class MgdRendererEvent
     {
-        private string _propEventTargetTag;
-        private MgdEventTargetType _propEventTargetType;
-        private MgdRendererEventType _propRendererEventType;
+        internal string _propEventTargetTag;
+        internal MgdEventTargetType _propEventTargetType;
+        internal MgdRendererEventType _propRendererEventType;
         public MgdEventTargetType EventTargetType { get { return _propEventTargetType; } }
         public string EventTargetTag { get { return _propEventTargetTag; } }
         public MgdRendererEventType RendererEventType { get { return _propRendererEventType; } }
@@ -416,6 +424,7 @@ namespace mgdeventapi
         public int[] PointMap { get { return _propPointMap; } }
     }
 
+#if NATIVE_RENDERER
     partial class MgdDataCarrierFactory
     {
         private MgdDataCarrierFactory()
@@ -552,13 +561,15 @@ namespace mgdeventapi
             return createMgdDoubleArray2D(Module1.afl(native));
         }
     }
+#endif
 
     public class MgdRenderMeshBoundary3D : MgdRenderMesh
     {
-        private int[] _propQuadIndices;
-        private int[] _propTriangleIndices;
-        private double[] _propVertexes;
+        internal int[] _propQuadIndices;
+        internal int[] _propTriangleIndices;
+        internal double[] _propVertexes;
 
+#if NATIVE_RENDERER
         public unsafe MgdRenderMeshBoundary3D(RenderMeshBoundary3D* mesh)
             : base((RenderMesh*)mesh)
         {
@@ -566,6 +577,11 @@ namespace mgdeventapi
             _propTriangleIndices = MgdDataCarrierFactory.getInstance().createMgdTriangleArray(mesh);
             _propQuadIndices = MgdDataCarrierFactory.getInstance().createMgdQuadArray(mesh);
         }
+#else
+        internal MgdRenderMeshBoundary3D()
+        {
+        }
+#endif
 
         public double[] Vertexes { get { return _propVertexes; } }
         public int[] TriangleIndices { get { return _propTriangleIndices; } }
@@ -574,14 +590,20 @@ namespace mgdeventapi
 
     public class MgdRenderMeshEdge3D : MgdRenderMesh
     {
-        private double[] _propVertexes;
+        internal double[] _propVertexes;
         public double[] Vertexes { get { return _propVertexes; } }
 
+#if NATIVE_RENDERER
         public unsafe MgdRenderMeshEdge3D(RenderMeshEdge3D* mesh)
             : base((RenderMesh*)mesh)
         {
             _propVertexes = MgdDataCarrierFactory.getInstance().createMgdVertexArray(mesh);
         }
+#else
+        internal MgdRenderMeshEdge3D()
+        {
+        }
+#endif
     }
 
     public class MgdPlotStyleData
@@ -595,6 +617,12 @@ namespace mgdeventapi
     {
         public enum MgdSettingType
         {
+            AutoDataRange = 17,
+            ShowSolid = 16,
+            ColorArrowVectors = 15,
+            DrawColorAggregates = 14,
+            SpatialMesh = 13,
+            AutoScaleAxis = 12,
             MGD_Undefined = 11,
             MGD_SymmetrizeColorTable = 10,
             MGD_SphereWorldScaleUnits = 9,
@@ -619,6 +647,13 @@ namespace mgdeventapi
     {
         public enum MgdSettingType
         {
+            RelativeSize = 17,
+            MeshOffset = 16,
+            MeshDisplacement = 15,
+            MeshScale = 14,
+            ArrowLength = 13,
+            ArrowHeadScale = 12,
+            ArrowRelativeNorm = 11,
             MGD_Undefined = 10,
             MGD_TubeRadiusScale = 9,
             MGD_SphereRadiusScale = 8,
@@ -658,6 +693,15 @@ namespace mgdeventapi
     {
         public enum MgdSettingType
         {
+            FilterRange = 20,
+            ArrowColor = 19,
+            ColumnPosition = 18,
+            DrawAggregatesEdges = 17,
+            DrawAggregatesSurfaces = 16,
+            DrawAggregatesWireframe = 15,
+            UsingColorAggregates = 14,
+            ColorByColorTable = 13,
+            ArrowRelativeCutoff = 12,
             MGD_Undefined = 11,
             MGD_WireframeColor = 10,
             MGD_MeshColorSource = 9,
@@ -682,6 +726,7 @@ namespace mgdeventapi
     {
         public enum MgdSettingType
         {
+            ColorTable = 4,
             MGD_Undefined = 3,
             MGD_PlotTitle = 2,
             MGD_ArrowScalingType = 1,
@@ -698,6 +743,10 @@ namespace mgdeventapi
     {
         public enum MgdSettingType
         {
+            ColorList = 7,
+            DimensionTitles = 6,
+            ColorLegend = 5,
+            FieldTitles = 4,
             MGD_Undefined = 3,
             MGD_GraphLegend = 2,
             MGD_PointLabels = 1,
@@ -714,6 +763,7 @@ namespace mgdeventapi
     {
         public enum MgdSettingType
         {
+            ColorRange = 3,
             MGD_Undefined = 2,
             MGD_AutomaticDataRange = 1,
             MGD_AutomaticColorRange = 0,
@@ -744,6 +794,7 @@ namespace mgdeventapi
     {
         public enum MgdSettingType
         {
+            StreamMarkerScale = 2,
             MGD_Undefined = 1,
             MGD_InteractiveLineSolidFraction = 0,
         }
@@ -758,6 +809,7 @@ namespace mgdeventapi
     {
         public enum MgdSettingType
         {
+            UpdateStreamMarker = 3,
             MGD_Undefined = 2,
             MGD_InteractivePoints = 1,
             MGD_InteractiveLinePoints = 0,
@@ -773,6 +825,11 @@ namespace mgdeventapi
     {
         public enum MgdSettingType
         {
+            StreamInitStyle = 10,
+            StreamPlotMarkerStyle = 9,
+            StreamMarker = 8,
+            StreamplotMarker = 7,
+            StreamMarkerStyle = 6,
             MGD_Undefined = 5,
             PlotGroupTitle = 4,
             MGD_YLabel = 3,
@@ -791,6 +848,7 @@ namespace mgdeventapi
     {
         public enum MgdSettingType
         {
+            AddStreamMarker = 2,
             MGD_Undefined = 1,
             MGD_InteractiveClear = 0,
         }

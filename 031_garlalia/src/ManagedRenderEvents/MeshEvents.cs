@@ -26,13 +26,13 @@ namespace garlalia.ManagedRenderEvents
                             int renderMesh = 0;
                             foreach (MgdRenderMesh md in mgdEventRenderDataMesh.RenderMeshes)
                             {
-                                if (MgdRenderMeshType.RenderMeshEdge.Equals(md.RenderMeshType))
+                                if (MgdRenderMeshType.MeshTypeEdge3D.Equals(md.RenderMeshType))
                                 {
                                     var edgedata = md as MgdRenderMeshEdge3D;
                                     var coords = edgedata.Vertexes;
                                     managedRenderDataEventsHandler.AddRenderMeshEdges(renderMesh, edgedata.DomainGeomIdentity, coords);
                                 }
-                                else if (MgdRenderMeshType.RenderMeshBoundary.Equals(md.RenderMeshType))
+                                else if (MgdRenderMeshType.MeshTypeSurface3D.Equals(md.RenderMeshType))
                                 {
                                     var boundarydata = md as MgdRenderMeshBoundary3D;
                                     var coords = boundarydata.Vertexes;

@@ -42,7 +42,7 @@ namespace garlalia.ManagedRenderEvents
                 MgdEventSceneAction sceneActionEvent = mgdRendererEvent as MgdEventSceneAction;
                 if (sceneActionEvent != null)
                 {
-                    if (MgdSceneActionType.ClearScene.Equals(sceneActionEvent.SceneAction))
+                    if (MgdSceneActionType.MGD_SCENE_ACTION_CLEAR_SCENE.Equals(sceneActionEvent.SceneAction))
                     {
                         managedRenderDataEventsHandler.ClearScene("main_post_3d");
                     }
@@ -189,10 +189,10 @@ namespace garlalia.ManagedRenderEvents
                                     switch (mgdSettingType)
                                     {
                                         case MgdPlotStyleDataVoid.MgdSettingType.ColorRange: break;
-                                        case MgdPlotStyleDataVoid.MgdSettingType.AutoColorRange:
+                                        case MgdPlotStyleDataVoid.MgdSettingType.MGD_AutomaticColorRange:
                                             managedRenderDataEventsHandler.EnableAutomaticRange("color");
                                             break;
-                                        case MgdPlotStyleDataVoid.MgdSettingType.AutoDataRange:
+                                        case MgdPlotStyleDataVoid.MgdSettingType.MGD_AutomaticDataRange:
                                             managedRenderDataEventsHandler.EnableAutomaticRange("data");
                                             break;
                                         default:
@@ -225,13 +225,13 @@ namespace garlalia.ManagedRenderEvents
                                     switch (mgdSettingType)
                                     {
                                         case MgdPlotStyleDataString.MgdSettingType.ColorTable: break;
-                                        case MgdPlotStyleDataString.MgdSettingType.ArrowBase:
+                                        case MgdPlotStyleDataString.MgdSettingType.MGD_ArrowBase:
                                             managedRenderDataEventsHandler.SetArrowBase(StringData.SettingValue);
                                             break;
-                                        case MgdPlotStyleDataString.MgdSettingType.ArrowScalingType:
+                                        case MgdPlotStyleDataString.MgdSettingType.MGD_ArrowScalingType:
                                             managedRenderDataEventsHandler.SetArrowScalingType(StringData.SettingValue);
                                             break;
-                                        case MgdPlotStyleDataString.MgdSettingType.PlotTitle:
+                                        case MgdPlotStyleDataString.MgdSettingType.MGD_PlotTitle:
                                             managedRenderDataEventsHandler.SetTitle(StringData.SettingValue);
                                             break;
                                         default:
@@ -293,14 +293,14 @@ namespace garlalia.ManagedRenderEvents
                                 {
                                     switch (mgdSettingType)
                                     {
-                                        case MgdPlotStyleDataDoubleArray.MgdSettingType.Unknown: break;
-                                        case MgdPlotStyleDataDoubleArray.MgdSettingType.ColorRange:
+                                        case MgdPlotStyleDataDoubleArray.MgdSettingType.MGD_Undefined: break;
+                                        case MgdPlotStyleDataDoubleArray.MgdSettingType.MGD_ColorRange:
                                             managedRenderDataEventsHandler.SetColorRange(DoubleArrayData.SettingValue);
                                             break;
-                                        case MgdPlotStyleDataDoubleArray.MgdSettingType.DataRange:
+                                        case MgdPlotStyleDataDoubleArray.MgdSettingType.MGD_DataRange:
                                             managedRenderDataEventsHandler.SetDataRange(DoubleArrayData.SettingValue);
                                             break;
-                                        case MgdPlotStyleDataDoubleArray.MgdSettingType.IsoValues:
+                                        case MgdPlotStyleDataDoubleArray.MgdSettingType.MGD_IsoLevels:
                                             managedRenderDataEventsHandler.SetIsoLevels(DoubleArrayData.SettingValue);
                                             break;
                                         default:
@@ -331,23 +331,23 @@ namespace garlalia.ManagedRenderEvents
                                     switch (mgdSettingType)
                                     {
                                         case MgdPlotStyleDataBoolean.MgdSettingType.AutoScaleAxis: break;
-                                        case MgdPlotStyleDataBoolean.MgdSettingType.SymmetricColorRange:
+                                        case MgdPlotStyleDataBoolean.MgdSettingType.MGD_SymmetrizeColorTable:
                                             managedRenderDataEventsHandler.SymmetricColorTable(boolData.SettingValue);
                                             break;
                                         case MgdPlotStyleDataBoolean.MgdSettingType.SpatialMesh: break;
-                                        case MgdPlotStyleDataBoolean.MgdSettingType.DrawMeshWireFrame:
+                                        case MgdPlotStyleDataBoolean.MgdSettingType.MGD_ShowMeshWireframe:
                                             managedRenderDataEventsHandler.ShowMeshWireFrame(boolData.SettingValue);
                                             break;
-                                        case MgdPlotStyleDataBoolean.MgdSettingType.DrawMeshFaces:
+                                        case MgdPlotStyleDataBoolean.MgdSettingType.MGD_ShowMeshInterior:
                                             managedRenderDataEventsHandler.ShowMeshFaces(boolData.SettingValue);
                                             break;
-                                        case MgdPlotStyleDataBoolean.MgdSettingType.DrawColorLegend:
+                                        case MgdPlotStyleDataBoolean.MgdSettingType.MGD_ShowLegend:
                                             managedRenderDataEventsHandler.ShowLegend(boolData.SettingValue);
                                             break;
                                         case MgdPlotStyleDataBoolean.MgdSettingType.DrawColorAggregates: break;
                                         case MgdPlotStyleDataBoolean.MgdSettingType.ColorArrowVectors: break;
                                         case MgdPlotStyleDataBoolean.MgdSettingType.ShowSolid: break;
-                                        case MgdPlotStyleDataBoolean.MgdSettingType.ReverseColorTable:
+                                        case MgdPlotStyleDataBoolean.MgdSettingType.MGD_ReverseColorTable:
                                             managedRenderDataEventsHandler.ReverseColorTable(boolData.SettingValue);
                                             break;
                                         case MgdPlotStyleDataBoolean.MgdSettingType.AutoDataRange: break;
@@ -386,16 +386,16 @@ namespace garlalia.ManagedRenderEvents
                                         case MgdPlotStyleDataInteger.MgdSettingType.DrawAggregatesWireframe: break;
                                         case MgdPlotStyleDataInteger.MgdSettingType.DrawAggregatesSurfaces: break;
                                         case MgdPlotStyleDataInteger.MgdSettingType.DrawAggregatesEdges: break;
-                                        case MgdPlotStyleDataInteger.MgdSettingType.MeshElementColor:
+                                        case MgdPlotStyleDataInteger.MgdSettingType.MGD_Color:
                                             managedRenderDataEventsHandler.SetSolidColor(integerData.SettingValue);
                                             break;
                                         case MgdPlotStyleDataInteger.MgdSettingType.ColumnPosition: break;
                                         case MgdPlotStyleDataInteger.MgdSettingType.ArrowColor: break;
                                         case MgdPlotStyleDataInteger.MgdSettingType.FilterRange: break;
-                                        case MgdPlotStyleDataInteger.MgdSettingType.MeshColorSource:
+                                        case MgdPlotStyleDataInteger.MgdSettingType.MGD_MeshColorSource:
                                             managedRenderDataEventsHandler.SetMeshColorSource(integerData.SettingValue);
                                             break;
-                                        case MgdPlotStyleDataInteger.MgdSettingType.MeshWireFrameColor:
+                                        case MgdPlotStyleDataInteger.MgdSettingType.MGD_WireframeColor:
                                             managedRenderDataEventsHandler.SetWireFrameColor(integerData.SettingValue);
                                             break;
                                         default:
@@ -426,13 +426,13 @@ namespace garlalia.ManagedRenderEvents
                                     switch (mgdSettingType)
                                     {
                                         case MgdPlotStyleDataDouble.MgdSettingType.ArrowRelativeNorm: break;
-                                        case MgdPlotStyleDataDouble.MgdSettingType.ArrowVectorLogRange:
+                                        case MgdPlotStyleDataDouble.MgdSettingType.MGD_ArrowLogRange:
                                             managedRenderDataEventsHandler.SetArrowLogRange(doubleData.SettingValue);
                                             break;
-                                        case MgdPlotStyleDataDouble.MgdSettingType.ArrowVectorScale:
+                                        case MgdPlotStyleDataDouble.MgdSettingType.MGD_ArrowScale:
                                             managedRenderDataEventsHandler.SetAutomaticScale(doubleData.SettingValue);
                                             break;
-                                        case MgdPlotStyleDataDouble.MgdSettingType.CometTraceScale:
+                                        case MgdPlotStyleDataDouble.MgdSettingType.MGD_CometTailScale:
                                             managedRenderDataEventsHandler.SetCometTailScale(doubleData.SettingValue);
                                             break;
                                         case MgdPlotStyleDataDouble.MgdSettingType.ArrowHeadScale: break;
@@ -486,7 +486,7 @@ namespace garlalia.ManagedRenderEvents
                                     case MgdPlotGroupStyleDataString.MgdSettingType.StreamMarker: break;
                                     case MgdPlotGroupStyleDataString.MgdSettingType.StreamPlotMarkerStyle: break;
                                     case MgdPlotGroupStyleDataString.MgdSettingType.StreamInitStyle: break;
-                                    case MgdPlotGroupStyleDataString.MgdSettingType.PlotTitle:
+                                    case MgdPlotGroupStyleDataString.MgdSettingType.PlotGroupTitle:
                                         managedRenderDataEventsHandler.SetTitle(groupStringData.SettingValue);
                                         break;
                                     default:
@@ -511,7 +511,7 @@ namespace garlalia.ManagedRenderEvents
                                 switch (mgdSettingType)
                                 {
                                     case MgdPlotGroupStyleDataVoid.MgdSettingType.AddStreamMarker: break;
-                                    case MgdPlotGroupStyleDataVoid.MgdSettingType.InteractiveRemoveAll:
+                                    case MgdPlotGroupStyleDataVoid.MgdSettingType.MGD_InteractiveClear:
                                         managedRenderDataEventsHandler.InteractiveClear();
                                         break;
                                     default:
@@ -536,10 +536,10 @@ namespace garlalia.ManagedRenderEvents
                                 switch (mgdSettingType)
                                 {
                                     case MgdPlotGroupStyleDataDoubleMatrix.MgdSettingType.UpdateStreamMarker: break;
-                                    case MgdPlotGroupStyleDataDoubleMatrix.MgdSettingType.InteractiveLinePoints:
+                                    case MgdPlotGroupStyleDataDoubleMatrix.MgdSettingType.MGD_InteractiveLinePoints:
                                         managedRenderDataEventsHandler.InteractiveLinePoints(groupDoubleMatrixData.SettingValue);
                                         break;
-                                    case MgdPlotGroupStyleDataDoubleMatrix.MgdSettingType.InteractivePoints:
+                                    case MgdPlotGroupStyleDataDoubleMatrix.MgdSettingType.MGD_InteractivePoints:
                                         managedRenderDataEventsHandler.InteractivePoints(groupDoubleMatrixData.SettingValue);
                                         break;
                                     default:
@@ -563,7 +563,7 @@ namespace garlalia.ManagedRenderEvents
                             {
                                 switch (mgdSettingType)
                                 {
-                                    case MgdPlotGroupStyleDataDouble.MgdSettingType.StreamedMarkerScale:
+                                    case MgdPlotGroupStyleDataDouble.MgdSettingType.MGD_InteractiveLineSolidFraction:
                                         managedRenderDataEventsHandler.InteractiveLineSolidFraction(groupDoubleData.SettingValue);
                                         break;
                                     case MgdPlotGroupStyleDataDouble.MgdSettingType.StreamMarkerScale: break;
