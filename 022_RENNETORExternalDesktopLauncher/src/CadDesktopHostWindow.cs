@@ -35,6 +35,8 @@ namespace RENNETOR.External.DesktopLauncher
             cadEmbeddedDesktop.ClosingAction = ClosingAction;
             cadEmbeddedDesktop.CloseDesktopViewAction = CloseDesktopView;
 
+            m_renderApiHandler = CreateRenderApiHandler(ixteTiaDomain);
+
             // Initialize commands on the GUI-thread.
             m_CadEmbeddedDesktop.SynchronizationControl.InvokeIfNecessary(SetupCommands);
 

@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.AddIn;
-using Rennetor.FendaTix.Contract;
-using Rennetor.FendaTix.Contract.RenderView;
-using Rennetor.FendaTix.Contract.RenderEvents;
 using System.Windows.Forms;
 using System.Windows;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling.ManagedRenderEvents;
-using Rennetor.FendaTix.AddIn.DesktopHostHandling.RenderViewEvents;
 
 namespace RENNETOR.External.DesktopLauncher
 {
@@ -228,7 +224,7 @@ namespace RENNETOR.External.DesktopLauncher
         public void InteractivePoints(double[,] pointData)
         {
             m_cadEmbeddedDesktop.SynchronizationControl.InvokeIfNecessary(new MethodInvoker(
-                delegate { if (RenderEvents.InteractiveLinePointsCalled != null) RenderEvents.InteractiveLinePointsCalled(pointData); }
+                delegate { if (RenderEvents.InteractivePointsCalled != null) RenderEvents.InteractivePointsCalled(pointData); }
                 ));
         }
 

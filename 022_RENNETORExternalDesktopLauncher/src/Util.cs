@@ -110,56 +110,56 @@ namespace RENNETOR.External.DesktopLauncher
         /// </summary>
         public static RennetorView TranslateToRennetorView(string viewID)
         {
-            RennetorView view = RennetorView.CsWINDOW;
+            RennetorView view = RennetorView.Undefined;
             switch (viewID)
             {
                 case "canvasview":
-                    view = RennetorView.CANVASVIEW;
+                    view = RennetorView.Graphics;
                     break;
                 case "log":
-                    view = RennetorView.LOG;
+                    view = RennetorView.Log;
                     break;
                 case "message":
-                    view = RennetorView.MESSAGE;
+                    view = RennetorView.Message;
                     break;
                 case "results_table":
-                    view = RennetorView.RESULTS_TABLE;
+                    view = RennetorView.ResultsTable;
                     break;
                 case "settings":
-                    view = RennetorView.SETTINGS;
+                    view = RennetorView.Settings;
                     break;
                 case "modeltree":
-                    view = RennetorView.MODELTREE;
+                    view = RennetorView.ModelBuilder;
                     break;
                 case "progress":
-                    view = RennetorView.PROGRESS;
+                    view = RennetorView.Progress;
                     break;
                 case "builder_area":
-                    view = RennetorView.BUILDER_AREA;
+                    view = RennetorView.BuilderArea;
                     break;
                 case "external_process":
-                    view = RennetorView.EXTERNAL_PROCESS;
+                    view = RennetorView.ExternalProcess;
                     break;
                 case "fullwindow":
-                    view = RennetorView.FULLWINDOW;
+                    view = RennetorView.FullWindow;
                     break;
                 case "helpview":
-                    view = RennetorView.HELPVIEW;
+                    view = RennetorView.HelpView;
                     break;
                 case "material_picker":
-                    view = RennetorView.MATERIAL_PICKER;
+                    view = RennetorView.MaterialPicker;
                     break;
                 case "add_physics":
-                    view = RennetorView.ADD_PHYSICS;
+                    view = RennetorView.Add_Physics;
                     break;
                 case "add_study":
-                    view = RennetorView.ADD_STUDY;
+                    view = RennetorView.Add_Study;
                     break;
                 case "window":
-                    view = RennetorView.WINDOW;
+                    view = RennetorView.PlotWindowPrefix;
                     break;
                 case "reportpreview":
-                    view = RennetorView.REPORTPREVIEW;
+                    view = RennetorView.ReportPreview;
                     break;
             }
             return view;

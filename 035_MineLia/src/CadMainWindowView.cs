@@ -16,15 +16,13 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
-using Rennetor.Util.ViewUtil;
+using static Rennetor.Util.ViewUtil;
 using Cadcontext;
 using MineLia.Controls;
-using MineLia.Controls.PerspectiveUtil;
+using static MineLia.Controls.PerspectiveUtil;
 using Rennetor.Logging;
 using Rennetor.Util;
-using Rennetor.Xml;
 using System.Collections;
-using MineLia.Tips;
 
 namespace MineLia {
     public abstract class CadMainWindowView : IMainWindowView {

@@ -84,5 +84,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling
         void AddUser(string userName);
 
         void HideFullWindowView();
+
+        void OpenViewIfNecessary(string viewID);
     }
 }

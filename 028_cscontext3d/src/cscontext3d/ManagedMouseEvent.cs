@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace cscontext3d {
 	public class ManagedMouseEvent : IDisposable {
+#if NATIVE_RENDERER
 		unsafe private flboost.bg* m_mouseEvent = null;
 
 		unsafe private void Dispose_Internal () {
@@ -18,6 +19,7 @@ namespace cscontext3d {
 		unsafe public flgraphics3d.MouseEvent* getNativeMouseEvent () {
 				return Module1.nd(m_mouseEvent);
 		}
+#endif
 
 		private static int getKeyBoardModifier (ManagedKeyBoardModifier managedType_) {
 			int modifierType = 0;
@@ -27,6 +29,7 @@ namespace cscontext3d {
 			return (((((uint) managedType_) & ((uint) ManagedKeyBoardModifier.ModifierWindows)) == (uint) ManagedKeyBoardModifier.ModifierWindows) ? (modifierType | 8) : modifierType);
 		}
 
+#if NATIVE_RENDERER
 		private static flgraphics3d.MouseEventType getMouseEventType (ManagedMouseEventType eventType_) {
 			switch (eventType_)
 			{
@@ -55,8 +58,10 @@ namespace cscontext3d {
 			}
 			return flgraphics3d.MouseEventType.MOUSE_MOVE_EVENT;
 		}
+#endif
 
 		unsafe protected virtual void Dispose ([MarshalAs(UnmanagedType.U1)] Boolean p_) {
+#if NATIVE_RENDERER
 			if (p_)
 			{
 				flboost.bg* mouseEvent = m_mouseEvent;
@@ -67,6 +72,7 @@ namespace cscontext3d {
 				}
 				m_mouseEvent = null;
 			}
+#endif
 		}
 
 		public void Dispose () {

@@ -6,6 +6,7 @@ namespace cscontext3d
 {
     public class ManagedRendererEvent : IDisposable
     {
+#if NATIVE_RENDERER
         private readonly EventHandle m_event;
         private readonly DeserializationHandle m_deserialization;
         private void Dispose_Internal()
@@ -13,9 +14,11 @@ namespace cscontext3d
             m_event.reset();
             m_deserialization.reset();
         }
+#endif
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool p_)
         {
+#if NATIVE_RENDERER
             if (p_)
             {
                 try
@@ -34,6 +37,7 @@ namespace cscontext3d
                     }
                 }
             }
+#endif
         }
         public void Dispose()
         {

@@ -8,13 +8,17 @@ namespace cscontext3d
 {
     public partial class ManagedRendererEventClientPort : IDisposable
     {
+#if NATIVE_RENDERER
         private readonly EventPortHandle m_eventPort;
+#endif
         private RendererMessageHandler m_handler;
 
         /// <summary>
         /// The native receiving listener class.
         /// </summary>
+#if NATIVE_RENDERER
         private readonly MessageListenerHandle m_messageListener;
+#endif
 
         public event RendererMessageHandler RendererMessageListeners
         {
@@ -40,6 +44,7 @@ namespace cscontext3d
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean p_)
         {
+#if NATIVE_RENDERER
             if (p_)
             {
                 try
@@ -58,6 +63,7 @@ namespace cscontext3d
                     }
                 }
             }
+#endif
         }
         public void Dispose()
         {

@@ -6,14 +6,17 @@ namespace cscontext3d
 {
     public class ManagedRendererMessage : IDisposable
     {
+#if NATIVE_RENDERER
         private readonly MessageHandle m_message;
         private readonly SerializationHandle m_serialization;
+#endif
 	private void Dispose_Internal()
 	{
 	}
         [HandleProcessCorruptedStateExceptions]
 	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean p_)
 	{
+#if NATIVE_RENDERER
 		if (p_)
 		{
 			try
@@ -32,6 +35,7 @@ namespace cscontext3d
 				}
 			}
 		}
+#endif
 	}
 	public void Dispose()
 	{

@@ -10,9 +10,8 @@
  */
 namespace Cadcontext {
     using Rennetor.Logging;
-    using Rennetor.Results;
     using MineLia;
-    using MineLia.Controls.PerspectiveUtil;
+    using static MineLia.Controls.PerspectiveUtil;
     using cscontext3d;
     using cscadcontext3d;
     using mgdeventapi;
@@ -181,7 +180,7 @@ namespace Cadcontext {
                         // a single Repaint call.
                         if (rendererEvent.RendererEventType == mgdeventapi.MgdRendererEventType.FACE_DRAW_TEXTURED ||
                             (rendererEvent.RendererEventType == mgdeventapi.MgdRendererEventType.END_TRANSPARENCY_SORT) ||
-                            (rendererEvent.RendererEventType == mgdeventapi.MgdRendererEventType.RENDER_GEOM) ||
+                            (rendererEvent.RendererEventType == mgdeventapi.MgdRendererEventType.RenderDataGeom) ||
                             (rendererEvent.RendererEventType == mgdeventapi.MgdRendererEventType.RENDER_PARTITIONED_SCENE)
                             )
                         {
@@ -189,7 +188,7 @@ namespace Cadcontext {
                         }
                     }
 
-                    if ((m_callBack != null) && (rendererEvent.EventTargetType == MgdEventTargetType.CANVAS) && (rendererEvent.RendererEventType == mgdeventapi.MgdRendererEventType.END_RENDER_SCENE))
+                    if ((m_callBack != null) && (rendererEvent.EventTargetType == MgdEventTargetType.MGD_TARGET_CANVAS) && (rendererEvent.RendererEventType == mgdeventapi.MgdRendererEventType.END_RENDER_SCENE))
                     {
                         if (m_newDataToRender)
                         {
@@ -212,7 +211,7 @@ namespace Cadcontext {
             // Returns early only when there is no callback and the event targets neither this
             // desktop's canvas, the application nor the context. With a callback set, every event
             // is processed.
-            if (m_callBack == null && (renderEvent.EventTargetType != MgdEventTargetType.CANVAS || renderEvent.EventTargetTag != m_desktopTag) && renderEvent.EventTargetType != MgdEventTargetType.APP && renderEvent.EventTargetType != MgdEventTargetType.CONTEXT)
+            if (m_callBack == null && (renderEvent.EventTargetType != MgdEventTargetType.MGD_TARGET_CANVAS || renderEvent.EventTargetTag != m_desktopTag) && renderEvent.EventTargetType != MgdEventTargetType.MGD_TARGET_GLOBAL && renderEvent.EventTargetType != MgdEventTargetType.CONTEXT)
                 return;
             switch (renderEvent.RendererEventType)
             {
@@ -238,7 +237,7 @@ namespace Cadcontext {
                     }
                     break;
 
-                case mgdeventapi.MgdRendererEventType.SCENE_CONNECTED:
+                case mgdeventapi.MgdRendererEventType.ConnectScene:
                     mgdeventapi.MgdEventConnectScene connectedEvent = (mgdeventapi.MgdEventConnectScene)renderEvent;
                     m_currentScene = connectedEvent.SceneTag;
                     // An unknown tag leaves the previous mapping in place.
@@ -255,7 +254,7 @@ namespace Cadcontext {
                     {
                         // Mode by scene type: VOLUME gives 2, BOUNDARY gives 1 or 0 by the mesh
                         // flag, and anything else, including unknown tags, gives 0.
-                        MgdSceneType sceneType = MgdSceneType.UNDEFINED;
+                        MgdSceneType sceneType = MgdSceneType.MGD_SCENE_UNDEFINED;
                         if (m_sceneTypes.ContainsKey(connectedEvent.SceneTag))
                             sceneType = m_sceneTypes[connectedEvent.SceneTag];
                         m_connectedSceneType = sceneType;
@@ -282,7 +281,7 @@ namespace Cadcontext {
 
                     break;
 
-                case mgdeventapi.MgdRendererEventType.CREATE_SCENE:
+                case mgdeventapi.MgdRendererEventType.CreateScene:
                     mgdeventapi.MgdEventCreateScene createEvent = (mgdeventapi.MgdEventCreateScene)renderEvent;
                     // The first announced type for a tag wins. A repeated create keeps the
                     // existing maps and their contents.
@@ -318,19 +317,19 @@ namespace Cadcontext {
                         // Maps the pick target to the same dimension index used by the scene maps;
                         // any other target yields -1.
                         int domainLevel = -1;
-                        if (pickTarget == MgdPickTarget.DOMAIN)
+                        if (pickTarget == MgdPickTarget.MGD_PickSubdomain)
                         {
                             domainLevel = 3;
                         }
-                        else if (pickTarget == MgdPickTarget.BOUNDARY)
+                        else if (pickTarget == MgdPickTarget.MGD_PickBoundary)
                         {
                             domainLevel = 2;
                         }
-                        else if (pickTarget == MgdPickTarget.EDGE)
+                        else if (pickTarget == MgdPickTarget.MGD_PickEdge)
                         {
                             domainLevel = 1;
                         }
-                        else if (pickTarget == MgdPickTarget.POINT)
+                        else if (pickTarget == MgdPickTarget.MGD_PickPoint)
                         {
                             domainLevel = 0;
                         }
@@ -346,7 +345,7 @@ namespace Cadcontext {
                         break;
                     switch (markEvent.PartType)
                     {
-                        case mgdeventapi.MgdObjectPartType.GEOM:
+                        case mgdeventapi.MgdObjectPartType.MGD_ObjectOnlyPart:
                             // Whole-geometry marks apply to all four dimensions; through markAll
                             // they only ever produce clears.
                             for (int domain = 0; domain < c_nDomains; domain++)
@@ -354,7 +353,7 @@ namespace Cadcontext {
                                 markAll(markEvent.GetMarkType, markEvent.GetMarkFlag, domain);
                             }
                             break;
-                        case mgdeventapi.MgdObjectPartType.DOMAIN:
+                        case mgdeventapi.MgdObjectPartType.MGD_SubdomainPart:
                             if (markEvent.MarkAll)
                             {
                                 markAll(markEvent.GetMarkType, markEvent.GetMarkFlag, 3);
@@ -364,7 +363,7 @@ namespace Cadcontext {
                                 onSelectionChange(markEvent.GetMarkType, markEvent.GetPartIds, markEvent.GetMarkFlag, 3);
                             }
                             break;
-                        case mgdeventapi.MgdObjectPartType.BOUNDARY:
+                        case mgdeventapi.MgdObjectPartType.MGD_FacePart:
                             if (markEvent.MarkAll)
                             {
                                 markAll(markEvent.GetMarkType, markEvent.GetMarkFlag, 2);
@@ -374,7 +373,7 @@ namespace Cadcontext {
                                 onSelectionChange(markEvent.GetMarkType, markEvent.GetPartIds, markEvent.GetMarkFlag, 2);
                             }
                             break;
-                        case mgdeventapi.MgdObjectPartType.EDGE:
+                        case mgdeventapi.MgdObjectPartType.MGD_EdgePart:
                             if (markEvent.MarkAll)
                             {
                                 markAll(markEvent.GetMarkType, markEvent.GetMarkFlag, 1);
@@ -384,7 +383,7 @@ namespace Cadcontext {
                                 onSelectionChange(markEvent.GetMarkType, markEvent.GetPartIds, markEvent.GetMarkFlag, 1);
                             }
                             break;
-                        case mgdeventapi.MgdObjectPartType.POINT:
+                        case mgdeventapi.MgdObjectPartType.MGD_PointPart:
                             if (markEvent.MarkAll)
                             {
                                 markAll(markEvent.GetMarkType, markEvent.GetMarkFlag, 0);
@@ -404,7 +403,7 @@ namespace Cadcontext {
                         // solids and 2 curves give {0:0,1:1,2:2} at index 3 and {0:0,1:1} at index
                         // 1, with the boundary and point maps empty. A tag with no CREATE_SCENE
                         // throws KeyNotFoundException, which the empty catch absorbs.
-                        mgdeventapi.MgdEventRenderDataDraw hashedDrawEvent = (mgdeventapi.MgdEventRenderDataDraw)renderEvent;
+                        mgdeventapi.MgdEventRenderDataDrawGeom hashedDrawEvent = (mgdeventapi.MgdEventRenderDataDrawGeom)renderEvent;
                         for (int i = 0; i < c_nDomains; i++)
                         {
                             m_sceneMaps[hashedDrawEvent.EventTargetTag][i].Clear();
@@ -435,7 +434,7 @@ namespace Cadcontext {
                         m_callBack.SetRenderMode(m_desktopTag, 0);
                     break;
 
-                case mgdeventapi.MgdRendererEventType.RENDER_GEOM:
+                case mgdeventapi.MgdRendererEventType.RenderDataGeom:
                     try
                     {
                         // Each position i in a map array becomes virtual id i for real id map[i].
@@ -482,12 +481,12 @@ namespace Cadcontext {
 
                 case mgdeventapi.MgdRendererEventType.ENABLE_MOUSE_EVENTS:
                     // Other mouse-manager actions make no call.
-                    if (((MgdEventMouseManager)renderEvent).ActionType == MgdMouseManagerAction.ADD_LISTENER)
+                    if (((MgdEventMouseManager)renderEvent).ActionType == MgdMouseManagerAction.MGD_MOUSEBEHAVIOR_ADD)
                     {
                         m_callBack.ChangeMouseListener(m_desktopTag, "addlistener");
                     }
                     else if (((MgdEventMouseManager)renderEvent).ActionType ==
-                        MgdMouseManagerAction.DELETE_LISTENER)
+                        MgdMouseManagerAction.MGD_MOUSEBEHAVIOR_REMOVE)
                     {
                         m_callBack.ChangeMouseListener(m_desktopTag, "removelistener");
                     }
@@ -522,7 +521,7 @@ namespace Cadcontext {
         {
             // Negative dimensions and NONE marks are dropped.
             if ((changedDomain >= 0) &&
-                (markingType != MgdMarkType.NONE))
+                (markingType != MgdMarkType.MGD_MarkTypeUndefined))
             {
                 // An empty dictionary for the dimension means no geometry map has been received,
                 // so ids pass through unchanged.
@@ -551,7 +550,7 @@ namespace Cadcontext {
         private void clearMarking()
         {
             // Full clear: mark type NONE, ids {-1}, dimension -1 and clearAll true.
-            m_callBack.HighlightSelected(m_desktopTag, (int)MgdMarkType.NONE, new int[] { -1 }, false, -1, true);
+            m_callBack.HighlightSelected(m_desktopTag, (int)MgdMarkType.MGD_MarkTypeUndefined, new int[] { -1 }, false, -1, true);
         }
     }
 }

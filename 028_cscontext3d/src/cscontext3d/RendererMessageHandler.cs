@@ -1,0 +1,7 @@
+namespace cscontext3d
+{
+    /// <summary>
+    /// Listener of the messages a renderer event client port receives.
+    /// </summary>
+    public delegate void RendererMessageHandler(ManagedRendererMessage rendererMessage);
+}
