@@ -15,6 +15,17 @@ namespace cscontext3d
             return actualInitStatus;
         }
 
+        public static ManagedRendererInitStatus createFulfilled(String rendererType)
+        {
+            ManagedRendererInitStatus actualInitStatus = new ManagedRendererInitStatus();
+
+            actualInitStatus.m_typeString = rendererType;
+            actualInitStatus.m_missingRequirements = new string[0];
+            actualInitStatus.m_missingRequirementAction = MissingRequirementAction.Nothing;
+
+            return actualInitStatus;
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         public bool isRendererRequirementsFulfilled()
         {

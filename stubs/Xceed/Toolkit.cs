@@ -1,0 +1,31 @@
+// Stand-in for Xceed.Wpf.Toolkit's ColorPicker and ColorItem: a control keeping the selected color and
+// the available and standard color lists with their headers. Nothing is drawn.
+using System.Collections.ObjectModel;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace Xceed.Wpf.Toolkit
+{
+    public class ColorItem
+    {
+        public ColorItem(Color? color, string name)
+        {
+            Color = color;
+            Name = name;
+        }
+
+        public Color? Color { get; set; }
+        public string Name { get; set; }
+    }
+
+    public class ColorPicker : Control
+    {
+        public Color? SelectedColor { get; set; }
+        public ObservableCollection<ColorItem> AvailableColors { get; set; } = new ObservableCollection<ColorItem>();
+        public string AvailableColorsHeader { get; set; }
+        public bool ShowAvailableColors { get; set; } = true;
+        public ObservableCollection<ColorItem> StandardColors { get; set; } = new ObservableCollection<ColorItem>();
+        public string StandardColorsHeader { get; set; }
+        public bool ShowStandardColors { get; set; } = true;
+    }
+}
