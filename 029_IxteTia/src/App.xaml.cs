@@ -11,10 +11,7 @@ using System.Windows.Threading;
 using Rennetor.Logging;
 using Rennetor.Util;
 using MineLia;
-using RennetorConfig;
 using IxteTia.ControlsImpl;
-using IxteTia.Interaction.Ribbon;
-using IxteTia.Utilities;
 
 namespace IxteTia
 {

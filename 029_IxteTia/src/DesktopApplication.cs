@@ -12,10 +12,8 @@ using IxteTia.Util;
 using IxteTia.TextRenderer;
 using IxteTia.ControlsImpl;
 using IxteTia.Bridge;
-using Rennetor.Custom;
 using CsCustom;
 using Rennetor.Command;
-using IxteTia.Events;
 using Rennetor.NData;
 
 

@@ -3,9 +3,7 @@ using System.Text;
 using IxteTia.Bridge;
 using Rennetor.Command;
 using IxteTia.Controls;
-using IxteTia.Controls.Widget;
 using Rennetor.NData;
-using Rennetor.Message;
 using Rennetor.Util;
 
 namespace IxteTia {

@@ -14,7 +14,6 @@ using Xceed.Wpf.AvalonDock;
 using Xceed.Wpf.AvalonDock.Layout;
 using Xceed.Wpf.AvalonDock.Controls;
 using MineLia.Controls;
-using Rennetor.Version;
 using IxteTia.Controls;
 using System.Text;
 using IxteTia.ControlsImpl;

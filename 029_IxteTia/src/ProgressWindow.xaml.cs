@@ -10,7 +10,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using MineLia.Controls.GuiCanvas;
 using IxteTia.Bridge;
 using Rennetor.NData;
 

@@ -12,14 +12,11 @@ using System.Net.Sockets;
 using System.ServiceModel;
 
 
-using IxteTia.Util.Http;
 using Rennetor.Communication;
 using System.Security.Cryptography.X509Certificates;
 using IxteTia.Util;
 using IxteTia.Controls;
-using IxteTia.Util.ComServer;
 
-using Communication.ComServer;
 using Rennetor.Util;
 
 namespace IxteTia {

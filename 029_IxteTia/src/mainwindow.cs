@@ -12,14 +12,11 @@ using Rennetor.Logging;
 using Rennetor.NData;
 using MineLia;
 using MineLia.Controls;
-using MineLia.Controls.Document;
-using MineLia.Controls.MenuManager;
 using IxteTia;
 using IxteTia.Bridge;
 using IxteTia.Controls;
 using IxteTia.ControlsImpl;
 using XPlayer = IxteTia.XFiles.XPlayer;
-using IxteTia.Widgets;
 using IxteTia.XFiles;
 using IxteTia.TextRenderer;
 using Rennetor.Util;
@@ -1041,6 +1038,15 @@ namespace IxteTia
 				return;
 			}
 
+			InitializeSession(disconnectInfo, oldMgr, true, null);
+		}
+
+		/// <summary>
+		/// Initializes the server session of a connected command manager: system properties,
+		/// preferences, then graphics, windows and perspectives once the graphics are up.
+		/// </summary>
+		public void InitializeSession(NDisconnectInfo disconnectInfo, IBridgeCommandManager oldMgr, bool singleProcess, bool? singleDesktop)
+		{
 			foreach (MainWindow mainWindow in App.DesktopApplication.WindowManager)
 			{
 				mainWindow.PrepareConnectToServer();
@@ -1052,7 +1058,7 @@ namespace IxteTia
 			App.DesktopApplication.GraphicsInitEventHandlers += () =>
 			{
 				CommandManager.RunAndWait(new InitializeGraphicsCommand(InitializeGraphicsCommand.GraphicsInitPhase.SENT_SYSTEM_FONTS, CsTextRenderer.GetAllFontFamilyNames(), null, null, false));
-				var initialize = new InitializeCommand(true, null, new string[0], new string[0], disconnectInfo);
+				var initialize = new InitializeCommand(singleProcess, singleDesktop, new string[0], new string[0], disconnectInfo);
 
 				var answer = CommandManager.RunAndWait(initialize);
 				CommandManager.RunAndWait(new InitializeGraphicsCommand(InitializeGraphicsCommand.GraphicsInitPhase.READY_TO_SELECT_OBJECTS_AFTER_GRAPHICS_INIT, null, answer.ObjectToSelectAfterGraphicsInit, Tag, false));

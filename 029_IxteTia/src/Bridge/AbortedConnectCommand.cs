@@ -6,7 +6,7 @@ namespace IxteTia.Bridge
     public class AbortedConnectCommand : BridgeCommand
     {
         public AbortedConnectCommand(NDisconnectInfo disconnectInfo)
-            : base(CommandType.AbortedClientConnect)
+            : base(CommandType.ABORTEDCONNECT)
         {
             AddParameter("Licenses", disconnectInfo.Licenses);
             AddParameter("BlockedLicenses", disconnectInfo.BlockedLicenses);

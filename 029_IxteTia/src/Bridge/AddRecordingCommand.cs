@@ -16,7 +16,7 @@ namespace IxteTia.Bridge
         }
 
         public AddRecordingCommand(MainWindow mainWindow, XCommand xCommand, string viewTag, string identifier, string[] parameterValuePairs)
-            : base(mainWindow, CommandType.AddRecording)
+            : base(mainWindow, CommandType.ADDRECORDING)
         {
             AddParameter("XCommand", xCommand.ToString());
             if (viewTag != null)

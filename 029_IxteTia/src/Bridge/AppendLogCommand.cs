@@ -5,13 +5,13 @@ namespace IxteTia.Bridge
     public class AppendLogCommand : MainWindowCommand
     {
         public AppendLogCommand(MainWindow mainWindow, string message)
-            : base(mainWindow, CommandType.AppendLog)
+            : base(mainWindow, CommandType.APPENDLOG)
         {
             AddParameter("Message", message);
         }
 
         public AppendLogCommand(MainWindow mainWindow, CsTextRenderer.ErrorInfo errorInfo)
-            : base(mainWindow, CommandType.AppendLog)
+            : base(mainWindow, CommandType.APPENDLOG)
         {
             AddParameter("LogType", "TextRendererLog");
             AddParameter("ParseError", errorInfo.ParseError);

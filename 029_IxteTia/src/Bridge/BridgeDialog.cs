@@ -5,7 +5,6 @@ using Rennetor.Command;
 using Rennetor.NData;
 using Rennetor.Util;
 
-using IxteTia.Menubar;
 using IxteTia.Util;
 using IxteTia.XFiles;
 

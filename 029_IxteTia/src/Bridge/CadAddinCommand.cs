@@ -5,7 +5,7 @@ namespace IxteTia.Bridge
     public class CadAddinCommand : MainWindowCommand
     {
         public CadAddinCommand(MainWindow mainWindow, string command) :
-                base(mainWindow, CommandType.CadAddin)
+                base(mainWindow, CommandType.CADADDIN)
         {
             AddParameter("Command", command);
         }
@@ -14,7 +14,7 @@ namespace IxteTia.Bridge
     class CadAddinResponseCommand : MainWindowCommand
     {
         public CadAddinResponseCommand(MainWindow mainWindow) :
-                base(mainWindow, CommandType.CadAddinResponse)
+                base(mainWindow, CommandType.CADADDINRESPONSE)
         { }
 
         public override bool IsBlocking()

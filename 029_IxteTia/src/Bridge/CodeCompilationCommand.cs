@@ -3,7 +3,7 @@ namespace IxteTia.Bridge
     public class CodeCompilationCommand : MainWindowCommand
     {
         public CodeCompilationCommand(MainWindow mainWindow, string viewTag, string src) :
-                base(mainWindow, CommandType.CodeCompilationInitialization)
+                base(mainWindow, CommandType.CODECOMPILATION)
         {
             AddParameter("ViewTag", viewTag);
             AddParameter("SourceCode", src);

@@ -3,7 +3,7 @@ namespace IxteTia.Bridge
     public class CodeTooltipCommand : MainWindowCommand
     {
         public CodeTooltipCommand(MainWindow mainWindow, string src, int pos) :
-                base(mainWindow, CommandType.GetCodeTooltip)
+                base(mainWindow, CommandType.CODETOOLTIP)
         {
             AddParameter("SourceCode", src);
             AddParameter("Position", pos);

@@ -3,7 +3,7 @@ namespace IxteTia.Bridge
     public class ConflictRefreshCommand : MainWindowCommand
     {
         public ConflictRefreshCommand(MainWindow mainWindow) :
-                base(mainWindow, CommandType.ConflictRefresh)
+                base(mainWindow, CommandType.CONFLICTREFRESH)
         { }
     }
 }

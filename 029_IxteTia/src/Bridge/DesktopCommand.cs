@@ -3,7 +3,7 @@ namespace IxteTia.Bridge
     public class DesktopCommand : MainWindowCommand
     {
         public DesktopCommand(MainWindow mainWindow) :
-                base(mainWindow, CommandType.Desktop)
+                base(mainWindow, CommandType.DESKTOP)
         { }
     }
 }

@@ -1,6 +1,6 @@
 namespace IxteTia.Bridge {
 	public class DialogResponseCommand : MainWindowCommand {
-		public DialogResponseCommand(MainWindow mainWindow, string responseType, string response) : base(mainWindow, CommandType.DIALOG_RESPONSE) {
+		public DialogResponseCommand(MainWindow mainWindow, string responseType, string response) : base(mainWindow, CommandType.DIALOGRESPONSE) {
 			AddParameter("ResponseType", responseType);
 			AddParameter("Response", response);
 		}

@@ -1,5 +1,5 @@
 namespace IxteTia.Bridge {
 	public class DisconnectGraphicsCommand : Rennetor.Command.BridgeCommand {
-		public DisconnectGraphicsCommand() : base(Rennetor.Command.BridgeCommand.CommandType.DisconnectGraphicsCommand) { }
+		public DisconnectGraphicsCommand() : base(Rennetor.Command.BridgeCommand.CommandType.DISCONNECTGRAPHICS) { }
 	}
 }

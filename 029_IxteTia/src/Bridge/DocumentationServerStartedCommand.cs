@@ -7,7 +7,7 @@ namespace IxteTia.Bridge
     public class DocumentationServerStartedCommand : BridgeCommand
     {
         public DocumentationServerStartedCommand(string localIPAddress, string docPort, string errorMessage)
-                : base(CommandType.DocumentationServerStarted)
+                : base(CommandType.DOCUMENTATIONSERVERSTARTED)
         {
             Util.SetProperty("cs.solrhost", localIPAddress);
             AddParameter("ClientHost", localIPAddress);

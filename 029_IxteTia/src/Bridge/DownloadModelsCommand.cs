@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace IxteTia.Bridge {
 	public class DownloadModelsCommand : MainWindowCommand {
-		public DownloadModelsCommand(MainWindow mainWindow, string[] ids) : base(mainWindow, CommandType.DOWNLOAD_MODELS) {
+		public DownloadModelsCommand(MainWindow mainWindow, string[] ids) : base(mainWindow, CommandType.DOWNLOADMODELS) {
 			AddParameter("ViewTag", mainWindow.ViewManager.LatestShownViewTag);
 			AddParameter("ModelIDs", ids);
 		}

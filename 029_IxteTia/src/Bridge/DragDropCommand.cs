@@ -6,12 +6,12 @@ namespace IxteTia.Bridge {
 	/// </summary>
 	public class DragDropCommand : MainWindowCommand {
 		public DragDropCommand(MainWindow mainWindow, string method) :
-			base(mainWindow, BridgeCommand.CommandType.DragDropCommand) {
+			base(mainWindow, BridgeCommand.CommandType.DRAGDROP) {
 			base.AddParameter("Method", method);
 		}
 
 		public DragDropCommand(MainWindow mainWindow, string[] modelContext) :
-			base(mainWindow, BridgeCommand.CommandType.DragDropCommand) {
+			base(mainWindow, BridgeCommand.CommandType.DRAGDROP) {
 			base.AddParameter("Method", "DragStart");
 			if (modelContext != null) {
 				base.AddParameter("ModelContext", modelContext);

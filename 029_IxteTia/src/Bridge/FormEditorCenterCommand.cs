@@ -3,7 +3,7 @@ namespace IxteTia.Bridge
     public class FormEditorCenterCommand : MainWindowCommand
     {
         public FormEditorCenterCommand(MainWindow mainWindow, int x, int y) :
-                base(mainWindow, CommandType.FormEditorCenter)
+                base(mainWindow, CommandType.FORMEDITORCENTER)
         {
             AddParameter("EditorCenter", new int[] { x, y });
         }

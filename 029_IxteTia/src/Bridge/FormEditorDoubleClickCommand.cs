@@ -4,7 +4,7 @@ namespace IxteTia.Bridge
     {
         public FormEditorDoubleClickCommand(MainWindow mainWindow,
                 string entityPath, bool altClick, bool ctrlClick) :
-                base(mainWindow, CommandType.FormEditorDoubleClick)
+                base(mainWindow, CommandType.FORMEDITORDOUBLECLICK)
         {
             AddParameter("EntityPath", entityPath);
             AddParameter("AltClick", altClick);

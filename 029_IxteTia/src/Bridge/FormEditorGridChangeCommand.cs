@@ -19,8 +19,8 @@ namespace IxteTia.Bridge {
 			List<IxteTia.FormEditor.FormEditorWidget> widgets, int horizontalMargin, int verticalMargin,
 			bool leavingGridMode, bool addToUndo, string resizedWidgetHorizontally, string resizedWidgetVertically) :
 			base(mainWindow, leavingGridMode
-				? Rennetor.Command.BridgeCommand.CommandType.FormEditorGridChangeCommandLeavingGridMode
-				: Rennetor.Command.BridgeCommand.CommandType.FormEditorGridChangeCommand) {
+				? Rennetor.Command.BridgeCommand.CommandType.FORMEDITORLEAVEGRID
+				: Rennetor.Command.BridgeCommand.CommandType.FORMEDITORGRIDCHANGE) {
 			if (leavingGridMode) {
 				// Don't worry about the contents of the params - we know we are going to ignore the command - but
 				// catch exceptions in case any of the calls throw
@@ -151,7 +151,7 @@ namespace IxteTia.Bridge {
 		/// </summary>
 		/// <returns></returns>
 		public override bool IsBlocking() {
-			return CommandName != Rennetor.Command.BridgeCommand.CommandType.FormEditorGridChangeCommandLeavingGridMode;
+			return CommandName != Rennetor.Command.BridgeCommand.CommandType.FORMEDITORLEAVEGRID;
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace IxteTia.Bridge {
 			RECORD_TABLE_WIDTH, RECORD_TABLE_HEIGHT, RECORD_ROW_HEIGHT, RECORD_COL_WIDTH, RECORD_MOVE_WIDGET,
 			RECORD_WIDGET_WIDTH, RECORD_WIDGET_HEIGHT};
 		public FormEditorGridSelectCommand(MainWindow mainWindow, string viewID, Select select, int nr) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorGridSelectCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITORGRIDSELECT) {
 			base.AddParameter("ViewContainer", viewID);
 			base.AddParameter("Select", select.ToString());
 			if (select != Select.CLEAR && select != Select.CLEARROWCOL && select != Select.TABLE) {
@@ -26,7 +26,7 @@ namespace IxteTia.Bridge {
 		/// <param name="row"></param>
 		/// <param name="column"></param>
 		public FormEditorGridSelectCommand(MainWindow mainWindow, string viewID, Select select, int row, int column) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorGridSelectCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITORGRIDSELECT) {
 			base.AddParameter("ViewContainer", viewID);
 			base.AddParameter("Select", select.ToString());
 			base.AddParameter("Row", row);
@@ -40,7 +40,7 @@ namespace IxteTia.Bridge {
 		/// <param name="cellsToSelect"></param>
 		/// <param name="cellsToDeselect"></param>
 		public FormEditorGridSelectCommand(MainWindow mainWindow, string viewID, int[][] cellsToSelect, int[][] cellsToDeselect) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorGridSelectCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITORGRIDSELECT) {
 			base.AddParameter("ViewContainer", viewID);
 			base.AddParameter("Select", Select.ADDREMOVECELLS.ToString());
 			base.AddParameter("SelectCells", cellsToSelect);
@@ -54,7 +54,7 @@ namespace IxteTia.Bridge {
 		/// <param name="entityPath"></param>
 		/// <param name="size"></param>
 		public FormEditorGridSelectCommand(MainWindow mainWindow, string viewID, string entityPath, int size, Select select) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorGridSelectCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITORGRIDSELECT) {
 			base.AddParameter("ViewContainer", viewID);
 			base.AddParameter("Select", select.ToString());
 			base.AddParameter("EntityPath", entityPath);
@@ -62,7 +62,7 @@ namespace IxteTia.Bridge {
 		}
 		public FormEditorGridSelectCommand(MainWindow mainWindow, string viewID, string entityPath,
 				int row, int column) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorGridSelectCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITORGRIDSELECT) {
 			base.AddParameter("ViewContainer", viewID);
 			base.AddParameter("Select", Select.RECORD_MOVE_WIDGET.ToString());
 			base.AddParameter("EntityPath", entityPath);

@@ -4,7 +4,7 @@ namespace IxteTia.Bridge
     {
         public FormEditorGridWidthHeightCommand(MainWindow mainWindow,
                 string viewID, bool width, int size) :
-                base(mainWindow, CommandType.FormEditorGridWidthHeight)
+                base(mainWindow, CommandType.FORMEDITORGRIDWIDTHHEIGHT)
         {
             AddParameter("ViewContainer", viewID);
             AddParameter("IsWidth", width);

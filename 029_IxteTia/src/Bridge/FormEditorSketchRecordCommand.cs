@@ -19,7 +19,7 @@ namespace IxteTia.Bridge {
 		/// <param name="type"></param>
 		public FormEditorSketchRecordCommand(MainWindow mainWindow, ICollection<SelectedControl> controls,
 				Type type) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorSketchRecordCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITORSKETCH) {
 			List<string> entityPaths = new List<string>();
 			List<int> left = new List<int>();
 			List<int> top = new List<int>();
@@ -41,7 +41,7 @@ namespace IxteTia.Bridge {
 		/// <param name="delta"></param>
 		/// <param name="type"></param>
 		public FormEditorSketchRecordCommand(MainWindow mainWindow, int delta, Type type) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorSketchRecordCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITORSKETCH) {
 			AddParameter("Delta", delta);
 			AddParameter("Type", type.ToString());
 		}
@@ -54,7 +54,7 @@ namespace IxteTia.Bridge {
 		/// <param name="clearOthers"></param>
 		public FormEditorSketchRecordCommand(MainWindow mainWindow, IxteTia.FormEditor.FormEditorWidget widget,
 						bool select, bool clearOthers, Type type) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorSketchRecordCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITORSKETCH) {
 			AddParameter("EntityPath", widget.EntityPath);
 			AddParameter("Select", select);
 			AddParameter("Clear", clearOthers);
@@ -68,7 +68,7 @@ namespace IxteTia.Bridge {
 		/// <param name="type"></param>
 		public FormEditorSketchRecordCommand(MainWindow mainWindow,
 				ICollection<IxteTia.FormEditor.FormEditorWidget> controls, Type type) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorSketchRecordCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITORSKETCH) {
 			List<string> entityPaths = new List<string>();
 			foreach (var control in controls) {
 				entityPaths.Add(control.EntityPath);
@@ -84,7 +84,7 @@ namespace IxteTia.Bridge {
 		/// <param name="horizontal"></param>
 		/// <param name="type"></param>
 		public FormEditorSketchRecordCommand(MainWindow mainWindow, int newMargin, bool horizontal, Type type) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorSketchRecordCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITORSKETCH) {
 			AddParameter("Margin", newMargin);
 			AddParameter("Horizontal", horizontal);
 			AddParameter("Type", type.ToString());

@@ -23,7 +23,7 @@ namespace IxteTia.Bridge {
 				FormEditorWidget lastClickedWidget,
 				bool hasResizedWidgetHorizontally, bool hasResizedWidgetVertically, bool addToUndoStack,
 				bool updateTreeSelect) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FormEditorWidgetChangeCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.FORMEDITOR) {
 			// Re-z-order the widgets
 			if (selectedEditorWidgets.Contains(lastClickedWidget)) {
 				editorWidgets.Remove(lastClickedWidget);

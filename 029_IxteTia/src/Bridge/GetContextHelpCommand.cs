@@ -17,7 +17,7 @@ namespace IxteTia.Bridge {
         /// <param name="synchWithHelpInThisWindow">Name of MainWindow to synchronize toc position (in desktop mode)</param>
         public GetContextHelpCommand(MainWindow mainWindow, GUIContext guiContext, string docMarker, 
                                      bool refreshOnly, bool focusChanged, string synchWithHelpInThisWindow)
-            : base(mainWindow, CommandType.GET_CONTEXT_HELP) {
+            : base(mainWindow, CommandType.GETCONTEXTHELP) {
 
             AddParameter("GUIContext", guiContext.ToString().ToUpperInvariant());
             AddParameter("DocMarker", docMarker);

@@ -1,19 +1,18 @@
 using Rennetor.NData;
-using IxteTia.Controls.Model.Menu;
 
 namespace IxteTia.Bridge {
     public class GetContextMenuCommand : MainWindowCommand {
         public bool isBlocking;
 
         public GetContextMenuCommand(MainWindow mainWindow)
-            : base(mainWindow, CommandType.GET_CONTEXT_MENU) {
+            : base(mainWindow, CommandType.GETCONTEXTMENU) {
             this.isBlocking = true;
             AddClipBoardText();
             AddParameter("UseContext", true);
         }
         
         public GetContextMenuCommand(MainWindow mainWindow, string[] modelBuilderSelection)
-            : base(mainWindow, CommandType.GET_CONTEXT_MENU) {
+            : base(mainWindow, CommandType.GETCONTEXTMENU) {
             this.isBlocking = true;
             AddClipBoardText();
             AddParameter("ModelEntityTags", modelBuilderSelection);
@@ -29,7 +28,7 @@ namespace IxteTia.Bridge {
 
         public GetContextMenuCommand(MainWindow mainWindow, string tag, string viewContainer, string viewTag,
             string contextTag, string actionContext, string manager, string fullName, bool isBlocking)
-            : base(mainWindow, CommandType.GET_CONTEXT_MENU) {
+            : base(mainWindow, CommandType.GETCONTEXTMENU) {
             this.isBlocking = isBlocking;
             AddClipBoardText();
             AddParameter("Tag", tag);

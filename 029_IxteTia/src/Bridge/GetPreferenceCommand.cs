@@ -1,6 +1,6 @@
 namespace IxteTia.Bridge {
 	public class GetPreferenceCommand : Rennetor.Command.BridgeCommand {
-		public GetPreferenceCommand(string name) : base(CommandType.GET_PREFERENCE) {
+		public GetPreferenceCommand(string name) : base(CommandType.GETPREFERENCE) {
 			AddParameter("Name", name);
 		}
 	}

@@ -7,7 +7,7 @@ namespace IxteTia.Bridge {
 		/// <param name="tag">the tag identifying the required information</param>
 		/// <param name="viewTag">the tag of the View containing the tree view, null if this is the original tree view</param>
 		public GetTextFieldCommand(MainWindow mainWindow, string tag, string viewTag) :
-				base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.GetTextFieldCommand) {
+				base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.GETTEXTFIELD) {
 			base.AddParameter("Tag", tag);
 			base.AddParameter("View", viewTag);
 		}

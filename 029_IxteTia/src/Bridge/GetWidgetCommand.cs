@@ -1,7 +1,7 @@
 namespace IxteTia.Bridge {
     public class GetWidgetCommand : MainWindowCommand {
         public GetWidgetCommand(MainWindow mainWindow, string pathTag, string viewTag)
-            : base(mainWindow, CommandType.GET_WIDGET) {
+            : base(mainWindow, CommandType.GETWIDGET) {
             AddParameter("PathTag", pathTag);
             AddParameter("ViewTag", viewTag);
         }

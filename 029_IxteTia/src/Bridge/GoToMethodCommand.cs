@@ -4,7 +4,7 @@ namespace IxteTia.Bridge
     {
         public GoToMethodCommand(
                 MainWindow mainWindow, string src, int pos) :
-                base(mainWindow, CommandType.GoToMethod)
+                base(mainWindow, CommandType.GOTOMETHOD)
         {
             AddParameter("SourceCode", src);
             AddParameter("Position", pos);

@@ -5,7 +5,7 @@ namespace IxteTia.Bridge {
 	 * Use this command to transmit a go to pane command.
 	 */
 	class GoToPaneCommand : MainWindowCommand {
-		public GoToPaneCommand(MainWindow mainWindow, string viewTag, int pane) : base(mainWindow, CommandType.GO_TO_PANE) {
+		public GoToPaneCommand(MainWindow mainWindow, string viewTag, int pane) : base(mainWindow, CommandType.GOTOPANE) {
 			AddParameter("ViewTag", viewTag);
 			AddParameter("Pane", pane);
 		}

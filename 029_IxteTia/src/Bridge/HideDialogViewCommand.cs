@@ -10,7 +10,7 @@ namespace IxteTia.Bridge {
 		/// <param name="hideView">the tag of the view currently being shown by the containing dialog
 		/// from which the command is sent</param>
 		public HideDialogViewCommand(MainWindow mainWindow, string hideView) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.HideDialogViewCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.HIDEDIALOGVIEW) {
 			AddParameter("HideView", hideView);
 		}
 	}

@@ -12,7 +12,7 @@ namespace IxteTia.Bridge {
 		/// <param name="isBlocking">true if the command blocks other commands until it has finished executing in
 		///				Java, false if it can be executed asynchronously.</param>
 		public KeyboardAcceleratorCommand(MainWindow mainWindow, bool isBlocking) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.KeyboardAcceleratorCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.KEYBOARDACCELERATOR) {
 			this.isBlocking = isBlocking;
 		}
 

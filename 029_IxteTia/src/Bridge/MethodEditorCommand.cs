@@ -12,7 +12,7 @@ namespace IxteTia.Bridge {
 		public MethodEditorCommand(MainWindow mainWindow, string viewTag, bool? focus = null, string code = null,
 				Tuple<int, int> selection = null, Tuple<int, int> displayInterval = null, int[] breakpoints = null,
 				bool isBlocking = true, IEnumerable<Tuple<int, int>> foldedRanges = null) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.MethodEditorCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.METHODEDITOR) {
 			this.isBlocking = isBlocking; // Need to wait for reply if isBlocking is true
 			AddParameter("ViewTag", viewTag);
 

@@ -3,7 +3,7 @@ namespace IxteTia.Bridge
     public class MethodEditorOpenCommand : MainWindowCommand
     {
         public MethodEditorOpenCommand(MainWindow mainWindow, string entityPath, string line) :
-                base(mainWindow, CommandType.OpenMethodEditor)
+                base(mainWindow, CommandType.METHODEDITOROPEN)
         {
             AddParameter("EntityPath", entityPath);
             AddParameter("Line", line);

@@ -4,7 +4,7 @@ namespace IxteTia.Bridge
     {
         public MethodEditorUndoStackCommand(
                 MainWindow mainWindow, string viewTag, bool canUndo, bool canRedo) :
-                base(mainWindow, CommandType.MethodEditorUndoStack)
+                base(mainWindow, CommandType.METHODEDITORUNDOCHANGE)
         {
             AddParameter("ViewTag", viewTag);
             AddParameter("CanUndo", canUndo);

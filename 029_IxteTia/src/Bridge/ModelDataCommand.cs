@@ -5,13 +5,13 @@ namespace IxteTia.Bridge {
     public class ModelDataCommand : MainWindowCommand {
         /// <param name="mainWindow">The current main window</param>
         public ModelDataCommand(MainWindow mainWindow)
-            : base(mainWindow, CommandType.MODEL_DATA) {
+            : base(mainWindow, CommandType.MODELDATA) {
         }
 
         /// <param name="mainWindow">The current main window</param>
         /// <param name="method">The mode data command to use</param>
         public ModelDataCommand(MainWindow mainWindow, string method)
-            : base(mainWindow, CommandType.MODEL_DATA) {
+            : base(mainWindow, CommandType.MODELDATA) {
             AddParameter("Method", method);
         }
 
@@ -19,7 +19,7 @@ namespace IxteTia.Bridge {
         /// <param name="method">The mode data command to use</param>
         /// <param name="modelPath">The current model path</param>
         public ModelDataCommand(MainWindow mainWindow, string method, string modelPath)
-            : base(mainWindow, CommandType.MODEL_DATA) {
+            : base(mainWindow, CommandType.MODELDATA) {
             AddParameter("Method", method);
             AddParameter("ModelPath", modelPath);
         }
@@ -29,7 +29,7 @@ namespace IxteTia.Bridge {
         /// <param name="modelPath">The current model path</param>
         /// <param name="property">The property</param>
         public ModelDataCommand(MainWindow mainWindow, string method, string modelPath, string property)
-            : base(mainWindow, CommandType.MODEL_DATA) {
+            : base(mainWindow, CommandType.MODELDATA) {
             AddParameter("Method", method);
             AddParameter("ModelPath", modelPath);
             AddParameter("Property", property);
@@ -40,7 +40,7 @@ namespace IxteTia.Bridge {
         /// <param name="modelPath">The current model path</param>
         /// <param name="property">The property</param>
         public ModelDataCommand(MainWindow mainWindow, string method, string modelPath, string property, string value)
-            : base(mainWindow, CommandType.MODEL_DATA) {
+            : base(mainWindow, CommandType.MODELDATA) {
             AddParameter("Method", method);
             AddParameter("ModelPath", modelPath);
             AddParameter("Property", property);

@@ -5,7 +5,7 @@ namespace IxteTia.Bridge
     class ModelReplacedCommand : MainWindowCommand
     {
         public ModelReplacedCommand(MainWindow mainWindow) :
-                base(mainWindow, CommandType.ModelReplaced)
+                base(mainWindow, CommandType.MODELREPLACED)
         { }
     }
 }

@@ -23,7 +23,7 @@ namespace IxteTia.Bridge {
 		/// <param name="windowType">the string identifier of the window type</param>
 		/// <param name="openViews">optional list of views to open in the new desktop window</param>
 		public NewSecondaryWindowCommand(MainWindow mainWindow, string windowType, List<string> openViews) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.NewWindowCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.NEWSECONDARYWINDOW) {
 			AddParameter("WindowType", windowType);
 			if (openViews != null) {
 				AddParameter("OpenViews", openViews.ToArray());

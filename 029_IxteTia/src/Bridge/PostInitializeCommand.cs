@@ -6,7 +6,7 @@ namespace IxteTia.Bridge {
 	/// </summary>
 	public class PostInitializeCommand : BasicPostInitializeCommand {
 		public PostInitializeCommand(MainWindow mainWindow, bool allowInitialModelWizard) :
-			base(Rennetor.Command.BridgeCommand.CommandType.PostInitializeCommand) {
+			base(Rennetor.Command.BridgeCommand.CommandType.POSTINITIALIZE) {
 			base.AddParameter("DesktopTag", mainWindow.Tag);
 			base.AddParameter("AllowInitialModelWizard", allowInitialModelWizard);
 		}

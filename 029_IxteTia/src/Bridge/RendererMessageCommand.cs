@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using System.Windows;
+using CsCustom;
 using Rennetor.Util;
 
 
@@ -8,7 +9,7 @@ namespace IxteTia.Bridge {
 		private byte[] bytes;
 		private bool isBlocking = false;
 
-		public RendererMessageCommand(MainWindow mainWindow, RendererMessage msg) : base(mainWindow, msg.isBlocking() ? CommandType.RENDERER_MESSAGE : CommandType.NON_BLOCKING_RENDERER_MESSAGE) {
+		public RendererMessageCommand(MainWindow mainWindow, RendererMessage msg) : base(mainWindow, msg.isBlocking() ? CommandType.RENDERERMESSAGE : CommandType.NON_BLOCKING_RENDERER_MESSAGE) {
 			AddParameter("MessageType", msg.MessageType);
 			AddAttachment("Bytes");
 			isBlocking = msg.isBlocking();

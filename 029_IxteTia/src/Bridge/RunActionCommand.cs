@@ -1,4 +1,3 @@
-using IxteTia.Controls.Model.Ribbon;
 
 namespace IxteTia.Bridge {
     public class RunActionCommand : MainWindowCommand {
@@ -7,7 +6,7 @@ namespace IxteTia.Bridge {
         public RunActionCommand(MainWindow mainWindow, string actionTag, string viewTag, string context,
                                 string widgetTag, string menuContext, bool isBlocking, string[] arguments,
                                 bool isX)
-            : base(mainWindow, CommandType.RUN_ACTION) {
+            : base(mainWindow, CommandType.RUNACTION) {
             this.isBlocking = isBlocking;
             AddParameter("Tag", actionTag);
             if (viewTag != null)

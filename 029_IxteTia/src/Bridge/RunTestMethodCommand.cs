@@ -8,7 +8,7 @@ namespace IxteTia.Bridge {
         /// <param name="testClass">The class name</param>
         /// <param name="testMethod">The method name</param>
         public RunTestMethodCommand(string testClass, string testMethod)
-            : base(CommandType.RUN_TEST_METHOD) {
+            : base(CommandType.RUNTESTMETHOD) {
             AddParameter("TestClass", testClass);
             AddParameter("TestMethod", testMethod);
         }
@@ -17,14 +17,14 @@ namespace IxteTia.Bridge {
         /// <param name="testMethod">The method name</param>
         /// <param name="argument">the argument name/value</param>
         public RunTestMethodCommand(string testClass, string testMethod, string argument)
-            : base(CommandType.RUN_TEST_METHOD) {
+            : base(CommandType.RUNTESTMETHOD) {
             AddParameter("TestClass", testClass);
             AddParameter("TestMethod", testMethod);
             AddParameter("Argument", argument);
         }
 
         public RunTestMethodCommand(string testClass, string testMethod, object[] args)
-            : base(CommandType.RUN_TEST_METHOD) {
+            : base(CommandType.RUNTESTMETHOD) {
             AddParameter("TestClass", testClass);
             AddParameter("TestMethod", testMethod);
             int length = 0;

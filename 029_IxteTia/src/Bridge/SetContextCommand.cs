@@ -1,11 +1,10 @@
 using Rennetor.NData;
-using IxteTia.Controls.Model.Menu;
 
 namespace IxteTia.Bridge {
     public class SetContextCommand : MainWindowCommand {
 
         public SetContextCommand(MainWindow mainWindow, string[] modelEntityTags)
-            : base(mainWindow, CommandType.SET_CONTEXT) {
+            : base(mainWindow, CommandType.SETCONTEXT) {
             this.AddParameter("ModelEntityTags", modelEntityTags);
 
         }

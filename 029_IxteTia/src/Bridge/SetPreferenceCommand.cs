@@ -7,17 +7,17 @@ namespace IxteTia.Bridge {
 	 */
 	public class SetPreferenceCommand : Rennetor.Command.BridgeCommand {
 
-		public SetPreferenceCommand(string name, string value) : base(CommandType.SET_PREFERENCE) {
+		public SetPreferenceCommand(string name, string value) : base(CommandType.SETPREFERENCE) {
 			AddParameter("Name", name);
 			AddParameter("String", value);
 		}
 
-		public SetPreferenceCommand(string name, bool value) : base(CommandType.SET_PREFERENCE) {
+		public SetPreferenceCommand(string name, bool value) : base(CommandType.SETPREFERENCE) {
 			AddParameter("Name", name);
 			AddParameter("Boolean", value);
 		}
 
-		public SetPreferenceCommand(string name, string[] value) :  base(CommandType.SET_PREFERENCE) {
+		public SetPreferenceCommand(string name, string[] value) :  base(CommandType.SETPREFERENCE) {
 			AddParameter("Name", name);
 			AddParameter("StringArray", value);
 		}

@@ -11,7 +11,7 @@ namespace IxteTia.Bridge
         }
 
         public TestRunApplicationCommand(MainWindow mainWindow) :
-                base(mainWindow, CommandType.TestRunApplication)
+                base(mainWindow, CommandType.TESTRUNAPPLICATION)
         { }
     }
 }

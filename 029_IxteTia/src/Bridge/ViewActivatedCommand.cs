@@ -4,7 +4,7 @@ namespace IxteTia.Bridge {
 	/// </summary>
 	public class ViewActivatedCommand : MainWindowCommand {
 		public ViewActivatedCommand(MainWindow mainWindow, string viewContainer, bool active) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.ViewActivatedCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.ACTIVATEVIEW) {
 			base.AddParameter("ViewContainer", viewContainer);
 			base.AddParameter("Active", active);
 		}

@@ -4,7 +4,7 @@ namespace IxteTia.Bridge {
 	/// </summary>
 	class ViewShownCommand : MainWindowCommand {
 		public ViewShownCommand(MainWindow mainWindow, string viewTag) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.ViewShownCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.VIEWSHOWN) {
 			base.AddParameter("ViewTag", viewTag);
 		}
 	}

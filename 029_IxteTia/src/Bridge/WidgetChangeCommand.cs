@@ -26,9 +26,9 @@ namespace IxteTia.Bridge {
 		}
 
 		public WidgetChangeCommand(MainWindow mainWindow, string tag, string viewTag, ChangeWidgetType type) : this(mainWindow, tag, viewTag, type, new string[] {}) { }
-		public WidgetChangeCommand(MainWindow mainWindow, string tag, string viewTag, ChangeWidgetType type, string value) : this(mainWindow, tag, viewTag, type, CommandType.WIDGET_CHANGE, new string[] {value}) { }
-		public WidgetChangeCommand(MainWindow mainWindow, string tag, string viewTag, ChangeWidgetType type, string[] value) : this(mainWindow, tag, viewTag, type, CommandType.WIDGET_CHANGE, value) { }
-		public WidgetChangeCommand(MainWindow mainWindow, string tag, string viewTag, ChangeWidgetType type, int[] value) : base(mainWindow, CommandType.WIDGET_CHANGE) {
+		public WidgetChangeCommand(MainWindow mainWindow, string tag, string viewTag, ChangeWidgetType type, string value) : this(mainWindow, tag, viewTag, type, CommandType.WIDGETCHANGE, new string[] {value}) { }
+		public WidgetChangeCommand(MainWindow mainWindow, string tag, string viewTag, ChangeWidgetType type, string[] value) : this(mainWindow, tag, viewTag, type, CommandType.WIDGETCHANGE, value) { }
+		public WidgetChangeCommand(MainWindow mainWindow, string tag, string viewTag, ChangeWidgetType type, int[] value) : base(mainWindow, CommandType.WIDGETCHANGE) {
 			AddParameter("Tag", tag);
 			AddParameter("View", viewTag);
 			AddParameter("Type", type.ToString());

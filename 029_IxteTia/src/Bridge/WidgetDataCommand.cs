@@ -9,7 +9,7 @@ namespace IxteTia.Bridge {
 	public class WidgetDataCommand : MainWindowCommand {
 		public WidgetDataCommand(MainWindow mainWindow, List<string> tags, List<int> left, List<int> top,
 				List<int> width, List<int> height, string error) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.WidgetDataCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.WIDGETDATA) {
 			if (error != null) {
 				AddParameter("Error", error);
 			}
@@ -27,7 +27,7 @@ namespace IxteTia.Bridge {
 		/// <param name="openEditors"></param>
 		/// <param name="error"></param>
 		public WidgetDataCommand(MainWindow mainWindow, IEnumerable<string> openEditors, string error) :
-				base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.WidgetDataCommand) {
+				base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.WIDGETDATA) {
 			if (error != null) {
 				AddParameter("Error", error);
 			}

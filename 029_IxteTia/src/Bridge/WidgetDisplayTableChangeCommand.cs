@@ -11,7 +11,7 @@ namespace IxteTia.Bridge {
 
 		public WidgetDisplayTableChangeCommand(MainWindow mainWindow, string tag, string viewTag, ChangeType changeType, List<int> rows, string value, bool isBlocking)
 			: 
-			base(mainWindow, tag, viewTag, WidgetChangeCommand.ChangeWidgetType.TABLE, CommandType.WIDGET_DISPLAY_TABLE, new string[] { value })
+			base(mainWindow, tag, viewTag, WidgetChangeCommand.ChangeWidgetType.TABLE, CommandType.WIDGETDISPLAYTABLECHANGE, new string[] { value })
 		{
 			this.isBlocking = isBlocking;
 
@@ -21,7 +21,7 @@ namespace IxteTia.Bridge {
 
 		public WidgetDisplayTableChangeCommand(MainWindow mainWindow, string tag, string viewTag, int columnIndex)
 			: 
-			base(mainWindow, tag, viewTag, WidgetChangeCommand.ChangeWidgetType.TABLE, CommandType.WIDGET_DISPLAY_TABLE, new string[1])
+			base(mainWindow, tag, viewTag, WidgetChangeCommand.ChangeWidgetType.TABLE, CommandType.WIDGETDISPLAYTABLECHANGE, new string[1])
 		{
 			isBlocking = true;
 			

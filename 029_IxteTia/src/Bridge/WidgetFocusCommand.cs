@@ -7,7 +7,7 @@ namespace IxteTia.Bridge {
 	/// </summary>
 	public class WidgetFocusCommand : MainWindowCommand {
 		public WidgetFocusCommand(MainWindow mainWindow, string tag, string viewTag, bool focusGained) :
-				base(mainWindow, BridgeCommand.CommandType.WidgetFocusCommand) {
+				base(mainWindow, BridgeCommand.CommandType.WIDGETFOCUS) {
 			base.AddParameter("Tag", tag);
 			base.AddParameter("View", viewTag);
 			base.AddParameter("FocusGained", focusGained);

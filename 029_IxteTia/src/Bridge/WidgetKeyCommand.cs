@@ -2,7 +2,7 @@ namespace IxteTia.Bridge {
     public class WidgetKeyCommand : MainWindowCommand {
 
         public WidgetKeyCommand(MainWindow mainWindow, string tag, string viewTag, int key, bool pressed)
-            : base(mainWindow, CommandType.WIDGET_KEY) {
+            : base(mainWindow, CommandType.WIDGETKEY) {
             AddParameter("Tag", tag);
             AddParameter("View", viewTag);
             AddParameter("Key", key);

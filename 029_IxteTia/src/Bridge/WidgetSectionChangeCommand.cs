@@ -1,6 +1,4 @@
-using IxteTia.Controls.Widget.Section;
 using Rennetor.NData;
-using IxteTia.Controls.Widget;
 
 namespace IxteTia.Bridge {
     public class WidgetSectionChangeCommand : WidgetChangeCommand {

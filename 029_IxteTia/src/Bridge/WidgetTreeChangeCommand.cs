@@ -9,7 +9,7 @@ namespace IxteTia.Bridge {
         public WidgetTreeChangeCommand(MainWindow mainWindow, string tag, string viewTag, ChangeType changeType, String value)
             : this(mainWindow, tag, viewTag, changeType, new string[] { value }) { }
         public WidgetTreeChangeCommand(MainWindow mainWindow, string tag, string viewTag, ChangeType changeType, String[] value)
-            : base(mainWindow, tag, viewTag, ChangeWidgetType.TREE, CommandType.WIDGET_TREE_CHANGE, value) {
+            : base(mainWindow, tag, viewTag, ChangeWidgetType.TREE, CommandType.WIDGETTREECHANGE, value) {
             AddParameter("ChangeType", changeType.ToString());
         }
         

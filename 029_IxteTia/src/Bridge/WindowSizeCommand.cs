@@ -4,7 +4,7 @@ namespace IxteTia.Bridge {
 	/// </summary>
 	public class WindowSizeCommand : MainWindowCommand {
 		public WindowSizeCommand(MainWindow mainWindow, int width, int height) :
-			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.WindowSizeCommand) {
+			base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.WINDOWSIZE) {
 			AddParameter("Width", width);
 			AddParameter("Height", height);
 		}

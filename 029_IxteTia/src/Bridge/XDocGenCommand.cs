@@ -7,14 +7,14 @@ namespace IxteTia.Bridge {
 		/// Command handling XDocGen
 		/// </summary>
 		/// <param name="mainWindow"></param>
-		public XDocGenCommand(MainWindow mainWindow) : base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.XDocGenPerformCommand) {
+		public XDocGenCommand(MainWindow mainWindow) : base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.XDOCGEN) {
 		}
 		/// <summary>
 		/// Command handling XDocGen
 		/// </summary>
 		/// <param name="mainWindow"></param>
 		/// <param name="method"></param>
-		public XDocGenCommand(MainWindow mainWindow, string method) : base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.XDocGenPerformCommand) {
+		public XDocGenCommand(MainWindow mainWindow, string method) : base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.XDOCGEN) {
 			AddParameter("Method", method);
 		}
 		/// <summary>
@@ -23,7 +23,7 @@ namespace IxteTia.Bridge {
 		/// <param name="mainWindow"></param>
 		/// <param name="method"></param>
 		/// <param name="inDialog"></param>
-		public XDocGenCommand(MainWindow mainWindow, string method, bool inDialog) : base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.XDocGenPerformCommand) {
+		public XDocGenCommand(MainWindow mainWindow, string method, bool inDialog) : base(mainWindow, Rennetor.Command.BridgeCommand.CommandType.XDOCGEN) {
 			AddParameter("Method", method);
 			if (inDialog) AddParameter("InDialog", true); // Only used in tests
 		}

@@ -18,7 +18,7 @@ namespace IxteTia.Bridge {
 		}
 
 		public XSelectCommand(MainWindow mainWindow, int eDim, int[] select, int[] confirm, string targetAxis) 
-							: base(mainWindow, CommandType.X_SELECT) {
+							: base(mainWindow, CommandType.XSELECT) {
 			AddParameter("Operation", SelectionOperation.SELECTCONFIRM.ToString());
 			AddParameter("Selection", select);   // select is selection vs. confirm which is user input
 			AddParameter("Confirm", confirm);
@@ -29,7 +29,7 @@ namespace IxteTia.Bridge {
 		}
 
 		public XSelectCommand(MainWindow mainWindow, int eDim, int[] entities, string targetAxis)
-							: base(mainWindow, CommandType.X_SELECT) {
+							: base(mainWindow, CommandType.XSELECT) {
 			AddParameter("Operation", SelectionOperation.CONFIRM.ToString());
 			AddParameter("Selection", entities);
 			AddParameter("SelectionType", SelectionType.GEOMENTITY.ToString());
@@ -39,7 +39,7 @@ namespace IxteTia.Bridge {
 		}
 
 		public XSelectCommand(MainWindow mainWindow, int eDim, int[] entities, bool confirm, string targetAxis)
-							: base(mainWindow, CommandType.X_SELECT) {
+							: base(mainWindow, CommandType.XSELECT) {
 			AddParameter("Operation", SelectionOperation.SELECT.ToString());
 			AddParameter("SelectionType", SelectionType.GEOMENTITY.ToString());
 			AddParameter("Selection", entities);
@@ -52,7 +52,7 @@ namespace IxteTia.Bridge {
 		}
 
 		public XSelectCommand(MainWindow mainWindow, string[] objects, bool confirm, string targetAxis)
-							: base(mainWindow, CommandType.X_SELECT) {
+							: base(mainWindow, CommandType.XSELECT) {
 			AddParameter("Operation", SelectionOperation.SELECT.ToString());
 			AddParameter("SelectionType", SelectionType.OBJECT.ToString());
 			AddParameter("Selection", objects);
@@ -63,7 +63,7 @@ namespace IxteTia.Bridge {
 		}
 
 		public XSelectCommand(MainWindow mainWindow, string[] objects, string targetAxis)
-							: base(mainWindow, CommandType.X_SELECT) {
+							: base(mainWindow, CommandType.XSELECT) {
 			AddParameter("Operation", SelectionOperation.CONFIRM.ToString());
 			AddParameter("SelectionType", SelectionType.OBJECT.ToString());
 			AddParameter("Selection", objects);
@@ -72,7 +72,7 @@ namespace IxteTia.Bridge {
 		}
 
 		public XSelectCommand(MainWindow mainWindow, string[] select, string[] confirm, string targetAxis)
-							: base(mainWindow, CommandType.X_SELECT) {
+							: base(mainWindow, CommandType.XSELECT) {
 			AddParameter("Operation", SelectionOperation.SELECTCONFIRM.ToString());
 			AddParameter("Selection", select);   // select is selection vs. confirm which is user input
 			AddParameter("Confirm", confirm);
@@ -83,7 +83,7 @@ namespace IxteTia.Bridge {
 
 
 		public XSelectCommand(MainWindow mainWindow, int eDim, string[][] objects, bool confirm, string targetAxis)
-							: base(mainWindow, CommandType.X_SELECT) {
+							: base(mainWindow, CommandType.XSELECT) {
 			AddParameter("Operation", SelectionOperation.SELECT.ToString());
 			AddParameter("SelectionType", SelectionType.OBJECTENTITY.ToString());
 			AddParameter("Selection", objects);
@@ -95,7 +95,7 @@ namespace IxteTia.Bridge {
 		}
 
 		public XSelectCommand(MainWindow mainWindow, string[][] objects, bool confirm, string targetAxis)
-							: base(mainWindow, CommandType.X_SELECT) {
+							: base(mainWindow, CommandType.XSELECT) {
 			AddParameter("Operation", SelectionOperation.SELECT.ToString());
 			AddParameter("SelectionType", SelectionType.OBJECTENTITY.ToString());
 			AddParameter("Selection", objects);
@@ -106,7 +106,7 @@ namespace IxteTia.Bridge {
 		}
 
 		public XSelectCommand(MainWindow mainWindow, int eDim, string[][] objects, string targetAxis)
-							: base(mainWindow, CommandType.X_SELECT) {
+							: base(mainWindow, CommandType.XSELECT) {
 			AddParameter("Operation", SelectionOperation.CONFIRM.ToString());
 			AddParameter("Selection", objects);
 			AddParameter("SelectionType", SelectionType.OBJECTENTITY.ToString());
@@ -117,7 +117,7 @@ namespace IxteTia.Bridge {
 		}
 
 		public XSelectCommand(MainWindow mainWindow, int eDim, string[][] select, string[][] confirm, string targetAxis)
-							: base(mainWindow, CommandType.X_SELECT) {
+							: base(mainWindow, CommandType.XSELECT) {
 			AddParameter("Operation", SelectionOperation.SELECTCONFIRM.ToString());
 			AddParameter("Selection", select);   // select is selection vs. confirm which is user input
 			AddParameter("Confirm", confirm);

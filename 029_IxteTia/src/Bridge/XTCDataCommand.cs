@@ -4,12 +4,12 @@ namespace IxteTia.Bridge {
     /// </summary>
     public class XTCDataCommand : XDataCommand {
         /// <param name="mainWindow">The current main window</param>
-        public XTCDataCommand(MainWindow mainWindow) : base(mainWindow, CommandType.X_TC_DATA) { }
+        public XTCDataCommand(MainWindow mainWindow) : base(mainWindow, CommandType.XTCDATA) { }
 
         /// <param name="mainWindow">The current main window</param>
         /// <param name="method">The method key</param>
         public XTCDataCommand(MainWindow mainWindow, string method)
-            : base(mainWindow, CommandType.X_TC_DATA) {
+            : base(mainWindow, CommandType.XTCDATA) {
             AddParameter("Method", method);
         }
     }

@@ -8,7 +8,6 @@ using System.Windows.Media.Imaging;
 using cstextrenderer;
 using Rennetor.NData;
 using Rennetor.Util;
-using IxteTia.Extension.Utility;
 using IxteTia.TextRenderer;
 using MineLia.Util;
 

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using ExpressionWpf;
-using IxteTia.Model;
 using IxteTia.Bridge;
 
 namespace IxteTia.Controls

@@ -6,7 +6,6 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using IxteTia.Util;
 using Rennetor.NData;
-using CsCustomLib.Util;
 using Util = IxteTia.Util;
 using IxteTia;
 

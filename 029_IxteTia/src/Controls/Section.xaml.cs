@@ -41,7 +41,7 @@ namespace IxteTia.Controls
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (e.Key == Key.Tab && KeyStrokeEventHandler.KeyStroke.GetCurrentPressedKeyboardModifiers() == ModifierKeys.None)
+            if (e.Key == Key.Tab && KeyStrokeEventHandler.KeyStroke.GetCurrentPressedKeyboardModifiers() == 0)
             {
                 FrameworkElement elm = Keyboard.FocusedElement as FrameworkElement;
                 if (elm == SectionExpander || "HeaderSite".Equals(elm.Name))

@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using com.rennetor.util;
 using IxteTia.Bridge;
 using System.Windows.Data;
 

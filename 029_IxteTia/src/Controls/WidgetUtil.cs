@@ -11,7 +11,6 @@ using Rennetor.NData;
 using Rennetor.Util;
 using Rennetor.Command;
 using IxteTia.TextRenderer;
-using Rennetor.CommandInterface;
 using Rennetor.Communication;
 using System.Collections;
 using MineLia.Util;
@@ -22,9 +21,6 @@ using System.IO;
 using MineLia.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls.Ribbon;
-using Rennetor.Xml.Serialization;
-using Rennetor.Util.IF;
-using com.rennetor.spi;
 
 
 namespace IxteTia.Controls

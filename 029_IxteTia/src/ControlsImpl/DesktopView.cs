@@ -1,7 +1,6 @@
 using Rennetor.Util;
 using MineLia;
 using MineLia.Controls;
-using MineLia.Logger;
 using MineLia.Util;
 using IxteTia.Bridge;
 using IxteTia.Controls;

@@ -62,7 +62,7 @@ namespace IxteTia.ControlsImpl {
 
         public RibbonManager RibbonManager { get; set; }
 
-        public IxteTia.StatusBar StatusBar { get; protected set; }
+        public IxteTia.ControlsImpl.StatusBar StatusBar { get; protected set; }
 
         internal bool IsForceClosing { get; private set; }
 
@@ -121,7 +121,7 @@ namespace IxteTia.ControlsImpl {
             DockingManagerGrid.Loaded += dockManagerGridLoadedHandler;
             // end of special order
 
-            StatusBar = new IxteTia.StatusBar(this, mainWindow);
+            StatusBar = new IxteTia.ControlsImpl.StatusBar(this, mainWindow);
             ReadAccelerators();
 
             // Get the transform to device units.

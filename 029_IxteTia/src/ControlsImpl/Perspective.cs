@@ -1,10 +1,8 @@
 using MineLia.Controls;
-using MineLia.Controls.PerspectiveUtil;
-using IxteTia.Interface;
+using static MineLia.Controls.PerspectiveUtil;
 using Xceed.Wpf.AvalonDock;
 using Xceed.Wpf.AvalonDock.Layout;
 using Xceed.Wpf.AvalonDock.Layout.Serialization;
-using Xceed.Wpf.AvalonDock.Themes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,12 +11,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.IO;
 using MineLia;
-using IxteTia.Interface.Controller;
-using MineLia.Commands;
-using MineLia.Controls.UI;
 using Xceed.Wpf.Toolkit;
 using IxteTia.Controls;
-using IxteTia.Interface.Model;
 
 namespace IxteTia.ControlsImpl {
     public class Perspective {

@@ -5,7 +5,7 @@ using Rennetor.NData;
 using MineLia.Controls;
 using System.Linq;
 using System.Windows;
-using MineLia.Controls.PerspectiveUtil;
+using static MineLia.Controls.PerspectiveUtil;
 using Xceed.Wpf.AvalonDock;
 using System.Windows.Controls;
 using Xceed.Wpf.AvalonDock.Layout;

@@ -27,6 +27,8 @@ namespace IxteTia.ControlsImpl
             mainView = view;
             this.mainWindow = mainWindow;
             mainView.ProgressViewButton.Content = WidgetUtil.GetImage("window_progress.png");
+            mainView.CancelButton.Click += (s, e) => Cancel();
+            mainView.ProgressViewButton.Click += (s, e) => GoToView();
         }
 
 

@@ -21,10 +21,10 @@ namespace IxteTia.FormEditor {
         public virtual void AddSnapPositions(List<SnapPosition> xSnapGrid, List<SnapPosition> ySnapGrid) {
             double x = Canvas.GetLeft(Widget);
             double y = Canvas.GetTop(Widget);
-            xSnapGrid.Add(new SnapPosition() { PositionLocation = SnapPositionLocation.BASE, Coord = x, Control = Widget });
+            xSnapGrid.Add(new SnapPosition() { PositionLocation = SnapPositionLocation.LEFT_TOP, Coord = x, Control = Widget });
             xSnapGrid.Add(new SnapPosition() { PositionLocation = SnapPositionLocation.CENTER, Coord = x + Widget.ActualWidth / 2, Control = Widget });
             xSnapGrid.Add(new SnapPosition() { PositionLocation = SnapPositionLocation.OPPOSITE, Coord = x + Widget.ActualWidth, Control = Widget });
-            ySnapGrid.Add(new SnapPosition() { PositionLocation = SnapPositionLocation.BASE, Coord = y, Control = Widget });
+            ySnapGrid.Add(new SnapPosition() { PositionLocation = SnapPositionLocation.LEFT_TOP, Coord = y, Control = Widget });
             ySnapGrid.Add(new SnapPosition() { PositionLocation = SnapPositionLocation.CENTER, Coord = y + Widget.ActualHeight / 2, Control = Widget });
             ySnapGrid.Add(new SnapPosition() { PositionLocation = SnapPositionLocation.OPPOSITE, Coord = y + Widget.ActualHeight, Control = Widget });
         }

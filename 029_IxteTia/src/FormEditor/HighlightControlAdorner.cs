@@ -4,18 +4,13 @@ using System.Linq;
 using Rennetor;
 using System.Windows.Documents;
 using System.Windows;
-using IxteTia.Utils;
 using System.Windows.Media;
 using System.Windows.Controls;
-using IxteTia.MainPanels;
-using RennetorToAvalonUtil;
 using System.Windows.Input;
 using IxteTia.Bridge;
-using IxteTia.Main;
 using System.Threading;
 using IxteTia.Controls;
 using MineLia.Util;
-using Rennetor.Types;
 
 namespace IxteTia.FormEditor
 {

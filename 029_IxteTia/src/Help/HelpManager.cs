@@ -9,9 +9,8 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Media;
-using MineLia.Controls.PerspectiveUtil;
+using static MineLia.Controls.PerspectiveUtil;
 using IxteTia.Controls;
-using MineLia.Controls.ViewBarUtil;
 
 namespace IxteTia.Help
 {

@@ -8,7 +8,6 @@ using Microsoft.Win32;
 using Rennetor.Util;
 using Rennetor.NData;
 
-using Rennetor.CsWinForm;
 
 namespace IxteTia.Util
 {

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using Rennetor;
 using Rennetor.NData;
 using Rennetor.Util;
-using Rennetor.CsWinForm;
 
 namespace IxteTia.Util
 {

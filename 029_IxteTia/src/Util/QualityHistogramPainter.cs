@@ -6,18 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 
-using Rennetor.NJava;
 using Rennetor.NData;
-using Rennetor.NGui;
-using Rennetor.NToolbar;
-using Rennetor.NRepository;
-using Rennetor.NControl;
-using Rennetor.NGeneric;
-using ce.csg.Rendering;
-using ce.Proxy;
-using ce.rmi;
-using ce.rmi.hosts;
-using CsWPF;
 
 namespace IxteTia.Util
 {

@@ -1,13 +1,11 @@
-using Rennetor.Bridge;
 using Rennetor.Command;
 using Rennetor.NData;
 using MineLia;
-using MineLia.Controls.PerspectiveUtil;
+using static MineLia.Controls.PerspectiveUtil;
 using IxteTia.Bridge;
 using IxteTia.Controls;
-using IxteTia.Controls.KeyStrokeEventHandler;
+using static IxteTia.Controls.KeyStrokeEventHandler;
 using IxteTia.ControlsImpl;
-using IxteTia.XStudioLibrary;
 using System;
 using System.Collections.Generic;
 using System.IO;

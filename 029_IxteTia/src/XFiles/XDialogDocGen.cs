@@ -1,6 +1,5 @@
 using Rennetor.Command;
 using IxteTia.Bridge;
-using IxteTia.UI;
 using System;
 using System.Windows.Controls;
 

@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Input;
 using IxteTia;
 using System.Windows.Media;
-using IxteTia.Player;
 using System.Threading;
 using Rennetor.Command;
 using IxteTia.Controls;

@@ -1,5 +1,3 @@
-using com.rennetor.util;
-using com.rennetor.util.exceptions;
 
 namespace IxteTia.XFiles {
 

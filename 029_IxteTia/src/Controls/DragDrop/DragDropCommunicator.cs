@@ -1,4 +1,3 @@
-using Rennetor.Bridge.com.rennetor.model.util;
 using Rennetor.Command;
 using Rennetor.NData;
 

@@ -4,7 +4,7 @@ namespace Rennetor.Command
 {
     public class ClipboardImageResponseCommand : BridgeCommand
     {
-        public ClipboardImageResponseCommand(bool tempImgSuccess, string imgPath) : base(CommandType.ClipboardImageReply)
+        public ClipboardImageResponseCommand(bool tempImgSuccess, string imgPath) : base(CommandType.CLIPBOARDIMAGERESPONSE)
         {
             AddParameter("TempImgSuccess", tempImgSuccess);
             AddParameter("ImgPath", imgPath);

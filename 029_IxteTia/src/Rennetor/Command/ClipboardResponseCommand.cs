@@ -4,7 +4,7 @@ namespace Rennetor.Command
 {
     public class ClipboardResponseCommand : BridgeCommand
     {
-        public ClipboardResponseCommand(string text) : base(CommandType.ClipboardReply)
+        public ClipboardResponseCommand(string text) : base(CommandType.CLIPBOARDRESPONSE)
         {
             AddParameter("Text", text);
         }

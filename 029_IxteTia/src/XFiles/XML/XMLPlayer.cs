@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using System.Windows;
-using Rennetor.Bridge;
 using Rennetor.Util;
 
 namespace IxteTia.XFiles.XML {

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Linq;
-using Rennetor.Form;
 
 namespace IxteTia.XFiles.XML {
 	/// <summary>

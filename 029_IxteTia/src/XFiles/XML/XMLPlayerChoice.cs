@@ -1,7 +1,5 @@
 namespace IxteTia.XFiles.XML {
     using System;
-    using Rennetor.MineLia;
-    using Rennetor.Services.Communication.XDebug.XBeans;
     using System.Xml.Linq;
 
     //-------------------------------------

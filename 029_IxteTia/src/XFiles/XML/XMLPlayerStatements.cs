@@ -1,12 +1,9 @@
 using System;
 using System.Xml.Linq;
 
-using Rennetor.Model;
-using Rennetor.Form;
 using Rennetor.Util;
 
 using IxteTia.Controls;
-using IxteTia.Widgets;
 using IxteTia.XFiles;
 
 namespace IxteTia.XFiles.XML {

@@ -1,7 +1,5 @@
 namespace IxteTia.XFiles.XML {
     using System;
-    using Rennetor.Services.Communication.XDebug;
-    using Rennetor.Services.Communication.XDebug.XBeans;
     using System.Xml.Linq;
 
     public class XMLPlayerXFile : XMLPlayerStatement {

@@ -1,0 +1,12 @@
+using Rennetor.NData;
+
+namespace IxteTia
+{
+    /// <summary>
+    /// Gets each progress update the server sends.
+    /// </summary>
+    public interface IProgressListener
+    {
+        void ProgressUpdate(NProgressInfo info);
+    }
+}
