@@ -1,6 +1,7 @@
 using Rennetor.Command;
 using Rennetor.NData;
 using Rennetor.Communication;
+using Rennetor.Util;
 using IxteTia.Bridge;
 
 namespace IxteTia
@@ -34,7 +35,7 @@ namespace IxteTia
                 }
                 return ApplyResult.CLOSEDIALOG;
             }
-            if (answer.ServerAnswer() == ServerAnswerType.SERVERANSWER_SERVERBUSY)
+            if (answer.ServerAnswer() == ServerAnswerType.LOCKED)
             {
                 return ApplyResult.SERVER_BUSY;
             }
@@ -48,7 +49,7 @@ namespace IxteTia
                 App.ShowErrorDialog(new CsException("The_license_has_expired"));
                 return ApplyResult.CLOSEDIALOG;
             }
-            if (answer.ServerAnswer() == ServerAnswerType.SERVERANSWER_SERVERBUSY)
+            if (answer.ServerAnswer() == ServerAnswerType.LOCKED)
             {
                 return ApplyResult.SERVER_BUSY;
             }

@@ -132,14 +132,14 @@ namespace IxteTia {
                 string warningTitle = null;
                 bool quitOnOkay = false;
                 switch (Canvas3D.RendererInitStatus.getMissingRequirementAction()) {
-                    case cscontext3d.MissingRequirementAction.ContinueAnyway:
+                    case cscontext3d.MissingRequirementAction.Warning:
                         warningTitle = FlLocale.getString("Problems_when_initializing_graphics_Tries_to_start_anyway");
                         break;
-                    case cscontext3d.MissingRequirementAction.Quit:
+                    case cscontext3d.MissingRequirementAction.Restart:
                         warningTitle = FlLocale.getString("Could_not_initialize_3D_graphics");
                         quitOnOkay = true;
                         break;
-                    case cscontext3d.MissingRequirementAction.FallbackRenderer:
+                    case cscontext3d.MissingRequirementAction.RestartSW:
                         if (rendType != "sw") {
                             // should always have sw and warned above
                             warningTitle = FlLocale.getString("Could_not_initialize_3D_graphics") + " " + FlLocale.getString("When_you_restart_software_rendering_will_be_used");
@@ -150,7 +150,7 @@ namespace IxteTia {
                         }
                         quitOnOkay = true;
                         break;
-                    case cscontext3d.MissingRequirementAction.NoAction:
+                    case cscontext3d.MissingRequirementAction.Nothing:
                         break;
                     default:
                         warningTitle = FlLocale.getString("Could_not_initialize_3D_graphics");

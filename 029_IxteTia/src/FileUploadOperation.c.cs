@@ -36,7 +36,7 @@ namespace IxteTia
           if (answer == null || answer.Exception != null) {
             return ApplyResult.CLOSEDIALOG;
           }
-          if (answer.ServiceAnswer.Equals(ServiceAnswerType.SERVICEANSWER_FAILED))
+          if (answer.ServiceAnswer.Equals(ServiceAnswerType.FAILURE))
           {
             return ApplyResult.CLOSEDIALOG;
           }

@@ -1380,7 +1380,7 @@ namespace IxteTia
 			var answer = MainWindow.CommandManager.RunAndWait(new GetContextMenuCommand(this.MainWindow));
 			if (answer.Menu != null)
 			{
-				var open = WidgetUtil.GetContextMenu(MainWindow, LayoutPanel.ContextMenu, answer.Menu);
+				var open = WidgetUtil.GetContextMenu(MainWindow, LayoutPanel.ContextMenu, answer.Menu, ViewID);
 				LayoutPanel.ContextMenu.Visibility = Visibility.Visible;
 				LayoutPanel.ContextMenu.IsOpen = open;
 				e.Handled = true;

@@ -5,6 +5,7 @@ using Rennetor.Command;
 using IxteTia.Controls;
 using Rennetor.NData;
 using Rennetor.Util;
+using Rennetor.Communication;
 
 namespace IxteTia {
     public class IxteTiaUtils : MineLia.IDesktopUtils {
@@ -18,12 +19,12 @@ namespace IxteTia {
         }
 
         public void LeaveFullWindowMode() {
-            CommandManager cmdMgr = mainWindow.CommandManager;
+            IBridgeCommandManager cmdMgr = mainWindow.CommandManager;
             cmdMgr.Run(new LeaveFullWindowModeCommand(mainWindow));
         }
 
         public void RunBridgeCommand(string commandName, params string[] args) {
-            CommandManager cmdMgr = mainWindow.CommandManager;
+            IBridgeCommandManager cmdMgr = mainWindow.CommandManager;
 
             CadAddinCommand cmd = new CadAddinCommand(mainWindow, commandName);
             for (int i = 0; i < args.Length; i += 2) {
@@ -33,7 +34,7 @@ namespace IxteTia {
         }
 
         public void RunBridgeCommand(string commandName, string arrayArgName, string[] arrayArg, params string[] args) {
-            CommandManager cmdMgr = mainWindow.CommandManager;
+            IBridgeCommandManager cmdMgr = mainWindow.CommandManager;
 
             CadAddinCommand cmd = new CadAddinCommand(mainWindow, commandName);
             cmd.AddParameter(arrayArgName, arrayArg);
@@ -44,7 +45,7 @@ namespace IxteTia {
         }
 
         public string RunBridgeCommandAndWait(string commandName, params string[] args) {
-            CommandManager cmdMgr = mainWindow.CommandManager;
+            IBridgeCommandManager cmdMgr = mainWindow.CommandManager;
 
             CadAddinCommand cmd = new CadAddinCommand(mainWindow, commandName);
             for (int i = 0; i < args.Length; i += 2) {
@@ -55,7 +56,7 @@ namespace IxteTia {
         }
 
         public string RunBridgeCommandAndWait(string commandName, string arrayArgName, string[] arrayArg, params string[] args) {
-            CommandManager cmdMgr = mainWindow.CommandManager;
+            IBridgeCommandManager cmdMgr = mainWindow.CommandManager;
 
             CadAddinCommand cmd = new CadAddinCommand(mainWindow, commandName);
             cmd.AddParameter(arrayArgName, arrayArg);

@@ -525,7 +525,7 @@ internal class PerspectiveHandler: IPerspectiveDefinitionContainer {
             return;
         }
 
-        if (CurrentPerspective.Type == PerspectiveUtil.PerspectiveType.WINDOW) {
+        if (CurrentPerspective.Type == PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE) {
             mainWindow.LeaveFullWindowMode(LatestNonFullWindowPerspectiveType);
         }
 
@@ -625,10 +625,10 @@ internal class PerspectiveHandler: IPerspectiveDefinitionContainer {
         try {
             saveAndSetClientPerspectiveRunning = true;
             if (CurrentPerspective != null) CurrentPerspective.Save();
-            if (type != PerspectiveUtil.PerspectiveType.WINDOW) {
+            if (type != PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE) {
                 LatestNonFullWindowPerspectiveType = type;
             } else if (CurrentPerspective != null && CurrentPerspective.Type !=
-                PerspectiveUtil.PerspectiveType.WINDOW) {
+                PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE) {
                 openOptionalViewsInLatestNonFullWindowPerspective =
                     mainWindowView.GetOpenOptionalViews();
                 if (!isSaveAndSetClientPerspectiveRecursion) {
@@ -685,7 +685,7 @@ internal class PerspectiveHandler: IPerspectiveDefinitionContainer {
             // restore focus to the client
             if (!isSaveAndSetClientPerspectiveRecursion) {
                 {
-                    if (CurrentPerspective.Type == PerspectiveUtil.PerspectiveType.WINDOW) {
+                    if (CurrentPerspective.Type == PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE) {
                         viewTag = "";
                     } else {
                         if (activeViewInLatestNonFullWindowPerspective.Length > 0) {

@@ -110,7 +110,7 @@ namespace IxteTia
                                         info.ProgressTooltip);
                 }
             }
-            else if (info.ProgressTarget() == ProgressTarget.app)//#Active
+            else if (info.ProgressTarget() == ProgressTarget.PROGRESS_VIEW)//#Active
             {
                 message.Content = info.Message;
 

@@ -26,7 +26,7 @@ namespace IxteTia
           {
             return ApplyResult.CLOSEDIALOG;
           }
-          if (answer.ServerAnswer() == ServerAnswerType.SERVERANSWER_SERVERBUSY)
+          if (answer.ServerAnswer() == ServerAnswerType.LOCKED)
           {
             return ApplyResult.SERVER_BUSY;
           }

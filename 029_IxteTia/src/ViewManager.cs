@@ -685,7 +685,7 @@ namespace IxteTia
             if (formEditorPanel == null)
             {
                 // Special case -- queue a request to center view
-                if ((formEditorChange.GetChangeType()) == NWidgetChange.ChangeType.SETVIEW)
+                if ((formEditorChange.GetChangeType()) == NWidgetChange.ChangeType.GET_EDITOR_CENTER)
                 {
                     this.mainWindow.CommandManager.Run(new FormEditorCenterCommand(this.mainWindow, 0, 0));
                 }
@@ -712,10 +712,10 @@ namespace IxteTia
                         }
                     }
                     break;
-                case NWidgetChange.ChangeType.DESIGNERSTATE:
+                case NWidgetChange.ChangeType.LEAVE_TABLE_GRID_MODE:
                     formEditorPanel.EditorManager.TableLayoutManager.UpdateViewModelFromGrid(true, false, null, null);
                     break;
-                case NWidgetChange.ChangeType.SETVIEW:
+                case NWidgetChange.ChangeType.GET_EDITOR_CENTER:
                     this.mainWindow.CommandManager.Run(new FormEditorCenterCommand(this.mainWindow, (int)(formEditorPanel.ViewportWidth / 2 + formEditorPanel.HorizontalOffset), (int)(formEditorPanel.ViewportHeight / 2 + formEditorPanel.VerticalOffset)));
                     break;
                 case NWidgetChange.ChangeType.WIDGETSTATE:

@@ -73,9 +73,9 @@ namespace IxteTia
 			{
 				if ("maincoretoolbar".Equals(change.ViewTag))
 				{
-					if (NWidgetChange.WidgetType.Radio.Equals(change.GetWidgetType()))
+					if (NWidgetChange.WidgetType.RADIO.Equals(change.GetWidgetType()))
 					{
-						if (NWidgetChange.ChangeType.Select.Equals(change.GetChangeType()))
+						if (NWidgetChange.ChangeType.SELECT.Equals(change.GetChangeType()))
 						{
 							mainWindow.MainView.ExternalBridge.ToolBarContextChanged(change.Tag);
 						}
@@ -93,23 +93,23 @@ namespace IxteTia
 			foreach (NWidgetChange change in list)
 			{
 				// First handle changes that are processed by the NOS.
-				if (NWidgetChange.ChangeType.DesktopVisible.Equals(change.GetChangeType()))
+				if (NWidgetChange.ChangeType.DESKTOP_VISIBLE.Equals(change.GetChangeType()))
 				{
 					mainWindow.MainView.SetVisible(change.GetValue() == "True");
 				}
-				else if (NWidgetChange.ChangeType.Title.Equals(change.GetChangeType()))
+				else if (NWidgetChange.ChangeType.DESKTOP_TITLE.Equals(change.GetChangeType()))
 				{
 					mainWindow.MainView.SetTitle(change.GetValue());
 				}
-				else if (NWidgetChange.ChangeType.DesktopIcon.Equals(change.GetChangeType()))
+				else if (NWidgetChange.ChangeType.DESKTOP_ICON.Equals(change.GetChangeType()))
 				{
 					mainWindow.MainView.SetIcon(change.GetValue());
 				}
-				else if (NWidgetChange.ChangeType.RevertFactorySettings.Equals(change.GetChangeType()))
+				else if (NWidgetChange.ChangeType.FACTORY_SETTINGS.Equals(change.GetChangeType()))
 				{
 					mainWindow.RevertToFactorySettings();
 				}
-				else if (NWidgetChange.ChangeType.RecordingCode.Equals(change.GetChangeType()))
+				else if (NWidgetChange.ChangeType.IS_RECORDING_CODE.Equals(change.GetChangeType()))
 				{
 					if (change.GetValue().Equals("True"))
 					{
@@ -122,9 +122,9 @@ namespace IxteTia
 				}
 
 				// Then handles changes that are processed by the GUI.
-				else if (NWidgetChange.WidgetType.FormEditor.Equals(change.GetWidgetType()))
+				else if (NWidgetChange.WidgetType.FORMEDITOR.Equals(change.GetWidgetType()))
 				{
-					if (change.GetChangeType().Equals(NWidgetChange.ChangeType.Edit))
+					if (change.GetChangeType().Equals(NWidgetChange.ChangeType.GET_OPEN_EDITORS))
 					{
 						// Open the form editor
                         var mainWindowView = mainWindow.MainView as MainWindowView;
@@ -143,41 +143,41 @@ namespace IxteTia
 						mainWindow.ViewManager.ApplyFormEditorChanges(change);
 					}
 				}
-				else if (NWidgetChange.ChangeType.MethodEditorChange.Equals(change.GetChangeType()))
+				else if (NWidgetChange.ChangeType.METHODEDITOR.Equals(change.GetChangeType()))
 				{
 					mainWindow.CodeEditorModel.ApplyChanges(change.MethodEditor);
 				}
-				else if (NWidgetChange.ChangeType.MethodEditorCommand.Equals(change.GetChangeType()))
+				else if (NWidgetChange.ChangeType.METHODEDITORCOMMAND.Equals(change.GetChangeType()))
 				{
 					mainWindow.CodeEditorModel.ApplyCommand(change.ViewTag, change.PathTag, change.GetValue());
 				}
-				else if (NWidgetChange.ChangeType.PlaceChangePerspective.Equals(change.GetChangeType()))
+				else if (NWidgetChange.ChangeType.PERSPECTIVE.Equals(change.GetChangeType()))
 				{
 					widgetChangePerspective = PerspectiveUtil.String2Type(change.GetValue());
 				}
-				else if (NWidgetChange.ChangeType.ResetDesktop.Equals(change.GetChangeType()))
+				else if (NWidgetChange.ChangeType.RESET_DESKTOP.Equals(change.GetChangeType()))
 				{
 					// Defer reset desktop until the change of perspective is done
 					resetDesktop = true;
 				}
-				else if (NWidgetChange.ChangeType.ResetPlace.Equals(change.GetChangeType()))
+				else if (NWidgetChange.ChangeType.CLOSE_TEMPORARY_VIEWS.Equals(change.GetChangeType()))
 				{
 				    closeTemporaryWindows = true;
 				}
 				else
 				{
 					// View
-					if (NWidgetChange.WidgetType.View.Equals(change.GetWidgetType()))
+					if (NWidgetChange.WidgetType.DESKTOP.Equals(change.GetWidgetType()))
 					{
-						if (NWidgetChange.ChangeType.CycleUp.Equals(change.GetChangeType()))
+						if (NWidgetChange.ChangeType.CYCLE_TO_PREVIOUS.Equals(change.GetChangeType()))
 						{
 							mainWindow.MainView.CycleView(true);
 						}
-						else if (NWidgetChange.ChangeType.CycleDown.Equals(change.GetChangeType()))
+						else if (NWidgetChange.ChangeType.CYCLE_TO_NEXT.Equals(change.GetChangeType()))
 						{
 							mainWindow.MainView.CycleView(false);
 						}
-						else if (NWidgetChange.ChangeType.Show.Equals(change.GetChangeType()))
+						else if (NWidgetChange.ChangeType.ACTIVATE.Equals(change.GetChangeType()))
 						{
 							mainWindow.MainView.Activate();
 						}
@@ -185,18 +185,18 @@ namespace IxteTia
 					}
 
 					// NView
-					if (NWidgetChange.WidgetType.Window.Equals(change.GetWidgetType()))
+					if (NWidgetChange.WidgetType.VIEW.Equals(change.GetWidgetType()))
 					{
-						if (NWidgetChange.ChangeType.Hide.Equals(change.GetChangeType()) && "fullwindow".Equals(change.ViewContainer))
+						if (NWidgetChange.ChangeType.HIDE.Equals(change.GetChangeType()) && "fullwindow".Equals(change.ViewContainer))
 						{
 						    continue;
 						}
 
 						switch (change.GetChangeType())
 						{
-							case NWidgetChange.ChangeType.Show:
+							case NWidgetChange.ChangeType.ACTIVATE:
 							{
-								mainWindow.MainView.ActivateView(change.ViewContainer, ViewUtil.ShowViewOperation.NORMAL);
+								mainWindow.MainView.ActivateView(change.ViewContainer, ViewUtil.ShowViewOperation.NORMAL, null);
 
 								// Activate any associated dialogs
 								if (mainWindow.DialogViewManager.NonModalWindows.ContainsKey(change.ViewContainer))
@@ -206,12 +206,12 @@ namespace IxteTia
 								}
 								break;
 							}
-                            case NWidgetChange.ChangeType.Flash:
+                            case NWidgetChange.ChangeType.ACTIVATE_NOFOCUS:
 							{
-								mainWindow.MainView.ActivateView(change.ViewContainer, ViewUtil.ShowViewOperation.FLASH);
+								mainWindow.MainView.ActivateView(change.ViewContainer, ViewUtil.ShowViewOperation.FLASH, null);
 								break;
 							}
-							case NWidgetChange.ChangeType.Close:
+							case NWidgetChange.ChangeType.HIDE_CONTAINER:
 							{
 								// The full window may be currently closed and thus doesn't exist
 								if (mainWindow.MainView.IsCadWindowView() &&
@@ -221,8 +221,8 @@ namespace IxteTia
 								}
 								break;
 							}
-							case NWidgetChange.ChangeType.KillViews:
-							case NWidgetChange.ChangeType.RemoveViews:
+							case NWidgetChange.ChangeType.KILL:
+							case NWidgetChange.ChangeType.REMOVE_VIEW:
 							{
 								IDesktopView view = mainWindow.MainView.GetView(change.ViewContainer);
 								if (view == null)
@@ -232,7 +232,7 @@ namespace IxteTia
 								mainWindow.DisposeCanvases(view, change.ViewTag);
 								break;
 							}
-							case NWidgetChange.ChangeType.Hide:
+							case NWidgetChange.ChangeType.HIDE:
 							{
 								if ("dialog".Equals(change.ViewContainer))
 								{
@@ -252,7 +252,7 @@ namespace IxteTia
 								}
 								break;
 							}
-							case NWidgetChange.ChangeType.Icon:
+							case NWidgetChange.ChangeType.ICON:
 							{
 								IDesktopView localView = mainWindow.MainView.GetView(change.ViewContainer);
 								if (localView == null)
@@ -262,12 +262,12 @@ namespace IxteTia
 								localView.SetIcon(change.GetValue());
 								break;
 							}
-							case NWidgetChange.ChangeType.MoveViewBefore:
+							case NWidgetChange.ChangeType.MOVE_TO_VIEW:
 							{
 								mainWindow.MainView.MoveViewToView(change.ViewTag, change.GetValue());
 								break;
 							}
-							case NWidgetChange.ChangeType.Text:
+							case NWidgetChange.ChangeType.TEXT:
 							{
 								IDesktopView titleView = mainWindow.MainView.GetView(change.ViewContainer);
 								if (titleView == null)
@@ -277,7 +277,7 @@ namespace IxteTia
 								titleView.SetTitle(change.GetValue());
 								break;
 							}
-							case NWidgetChange.ChangeType.SetViewFocus:
+							case NWidgetChange.ChangeType.SET_VIEW_FOCUS:
 							{
 								IDesktopView focusView = mainWindow.MainView.GetView(change.ViewContainer);
 								if (focusView == null)
@@ -287,22 +287,22 @@ namespace IxteTia
 								focusView.SetFocus();
 								break;
 							}
-							case NWidgetChange.ChangeType.OpenView:
+							case NWidgetChange.ChangeType.SEND_SHOW_COMMAND:
 							{
 								mainWindow.CommandManager.Run(new OpenCloseViewCommand(mainWindow, new string[] { change.ViewTag }, new string[0]));
 								break;
 							}
-							case NWidgetChange.ChangeType.StackViews:
+							case NWidgetChange.ChangeType.STACK:
 							{
 								mainWindow.MainView.StackViews(change.ViewTag);
 								break;
 							}
-							case NWidgetChange.ChangeType.TileHorizontal:
+							case NWidgetChange.ChangeType.TILE_HORIZONTALLY:
 							{
 								mainWindow.MainView.TileView(change.ViewTag, false);
 								break;
 							}
-							case NWidgetChange.ChangeType.TileVertical:
+							case NWidgetChange.ChangeType.TILE_VERTICALLY:
 							{
 								mainWindow.MainView.TileView(change.ViewTag, true);
 								break;
@@ -326,29 +326,29 @@ namespace IxteTia
 					{
 						switch (change.GetChangeType())
 						{
-							case NWidgetChange.ChangeType.List:
-							case NWidgetChange.ChangeType.MoreListItems:
+							case NWidgetChange.ChangeType.LISTITEMS:
+							case NWidgetChange.ChangeType.LISTBOX_DELTA:
 							{
 								UpdateListItems(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Background:
+							case NWidgetChange.ChangeType.BACKGROUND:
 							{
 								UpdateBackground(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Editable:
+							case NWidgetChange.ChangeType.EDITABLE:
 							{
 								bool editable = value.Equals("True");
 								SetWidgetEditable(control, editable);
 								break;
 							}
-							case NWidgetChange.ChangeType.Enabled:
+							case NWidgetChange.ChangeType.ENABLE:
 							{
 								bool enabled = value.Equals("True");
 								mainWindow.UpdateRibbonTabEnableMap(control, enabled);
 
-								if (control.Name != null && control.Name.StartsWith(NAction.ActionContextType.global.ToString() + "quickmenu"))
+								if (control.Name != null && control.Name.StartsWith(NAction.ActionContextType.DEFAULT.ToString() + "quickmenu"))
 								{
 									mainWindow.MainView.SetQuickAccessMenuItemEnable(control, enabled);
 								}
@@ -361,7 +361,7 @@ namespace IxteTia
 								}
 								break;
 							}
-							case NWidgetChange.ChangeType.Focus:
+							case NWidgetChange.ChangeType.FOCUS:
 							{
 								if (!mainWindow.MainView.GetActiveView().Equals(change.ViewContainer) && !"dialog".Equals(change.ViewContainer))
 								{
@@ -373,7 +373,7 @@ namespace IxteTia
 									mainWindow.SetFocus(control);
 								}
 
-								if (NWidgetChange.WidgetType.Table.Equals(change.GetWidgetType()))
+								if (NWidgetChange.WidgetType.TABLE.Equals(change.GetWidgetType()))
 								{
 									Table table =(Table) control;
 								    // First part of workaround for bug introduced in 4.3, but exposed in XT642
@@ -382,72 +382,72 @@ namespace IxteTia
 								}
 								break;
 							}
-							case NWidgetChange.ChangeType.Foreground:
+							case NWidgetChange.ChangeType.FOREGROUND:
 							{
 								UpdateForeground(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Icon:
+							case NWidgetChange.ChangeType.ICON:
 							{
 								UpdateIcon(control, value, change.ValueIcon);
 								break;
 							}
-							case NWidgetChange.ChangeType.MaxChars:
+							case NWidgetChange.ChangeType.MAX_CHARS:
 							{
 								UpdateMaxChars(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Menu:
+							case NWidgetChange.ChangeType.MENU:
 							{
 								UpdateMenu(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.CheckBorderText:
+							case NWidgetChange.ChangeType.BORDER_TEXT:
 							{
 								UpdateCheckBorderText(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Text:
+							case NWidgetChange.ChangeType.TEXT:
 							{
 								UpdateText(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.MethodErrors:
+							case NWidgetChange.ChangeType.COMPILE_ERRORS:
 							{
 								UpdateCodeAreaSetErrors(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.RefreshWidgetWithMenuData:
+							case NWidgetChange.ChangeType.REFRESH:
 							{
 								UpdateRefresh(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.AppendText:
+							case NWidgetChange.ChangeType.APPEND:
 							{
 								UpdateAppendText(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Insert:
+							case NWidgetChange.ChangeType.INSERT:
 							{
 								UpdateInsertText(change, control, mainWindow);
 								break;
 							}
-							case NWidgetChange.ChangeType.EncloseText:
+							case NWidgetChange.ChangeType.TEXT_ENCLOSE:
 							{
 								UpdateEncloseText(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.ToolBar:
+							case NWidgetChange.ChangeType.TOOLBAR:
 							{
 								UpdateToolBar(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Tooltip:
+							case NWidgetChange.ChangeType.TOOLTIP:
 							{
 								UpdateToolTip(control, value);
 								break;
 							}
-							case NWidgetChange.ChangeType.Visible:
+							case NWidgetChange.ChangeType.VISIBLE:
 							{
 								bool visible = value.Equals("True");
 								if (visible)
@@ -471,93 +471,93 @@ namespace IxteTia
 								}
 								break;
 							}
-							case NWidgetChange.ChangeType.Value:
+							case NWidgetChange.ChangeType.VALUE:
 							{
 								UpdateValue(change, control, value);
 								break;
 							}
-							case NWidgetChange.ChangeType.Scroll:
+							case NWidgetChange.ChangeType.SCROLL_TO_END:
 							{
 								UpdateScrollToEnd(control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Select:
+							case NWidgetChange.ChangeType.SELECT:
 							{
 								UpdateSelect(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Min:
+							case NWidgetChange.ChangeType.SLIDER_MIN:
 							{
 								UpdateSliderLimit(change, control, false);
 								break;
 							}
-							case NWidgetChange.ChangeType.Max:
+							case NWidgetChange.ChangeType.SLIDER_MAX:
 							{
 								UpdateSliderLimit(change, control, true);
 								break;
 							}
-							case NWidgetChange.ChangeType.Sort:
+							case NWidgetChange.ChangeType.SORTING:
 							{
 								UpdateSorting(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Tab:
+							case NWidgetChange.ChangeType.TAB:
 							{
 								UpdateTab(change, control, mainWindow.ViewManager.IsDialogContainer(change.ViewContainer));
 								break;
 							}
-							case NWidgetChange.ChangeType.Toolbar:
+							case NWidgetChange.ChangeType.TOOLITEMS:
 							{
 								UpdateToolItems(change, control, mainWindow.ViewManager.IsDialogContainer(change.ViewContainer));
 								break;
 							}
-							case NWidgetChange.ChangeType.StructDelta:
+							case NWidgetChange.ChangeType.TREE_DELTA:
 							{
 								UpdateTreeDelta(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.TableDelta:
+							case NWidgetChange.ChangeType.TABLE_DELTA:
 							{
 								UpdateTableDelta(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.AddRow:
+							case NWidgetChange.ChangeType.ADD_ROW:
 							{
 								AddRow(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.SetRow:
+							case NWidgetChange.ChangeType.SET_ROW:
 							{
 								SetRow(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.RemoveRow:
+							case NWidgetChange.ChangeType.REMOVE_ROW:
 							{
 								RemoveRow(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.AddColumns:
+							case NWidgetChange.ChangeType.ADD_COLUMNS:
 							{
 								AddColumns(change, control);
 								break;
 							}
-							case NWidgetChange.ChangeType.Navigate:
+							case NWidgetChange.ChangeType.SETLOCATION:
 							{
 								BrowserUtil.NavigateToURI(unWrapBrowserWidget(control), value);
 								break;
 							}
-							case NWidgetChange.ChangeType.NavigateRawUrl:
+							case NWidgetChange.ChangeType.SETURLSTRING:
 							{
 								unWrapBrowserWidget(control).Navigate(value);
 								break;
 							}
-							case NWidgetChange.ChangeType.NavigateRawString:
+							case NWidgetChange.ChangeType.SETPAGE:
 							{
 								BrowserUtil.NavigateToStringSafe(
 										unWrapBrowserWidget(control), value);
 								break;
 							}
-							case NWidgetChange.ChangeType.Back:
+							case NWidgetChange.ChangeType.BACK:
 							{
 								WebBrowser browser = unWrapBrowserWidget(control);
 								if (browser.CanGoBack)
@@ -566,7 +566,7 @@ namespace IxteTia
 								}
 								break;
 							}
-							case NWidgetChange.ChangeType.Forward:
+							case NWidgetChange.ChangeType.FORWARD:
 							{
 								WebBrowser browser = unWrapBrowserWidget(control);
 								if (browser.CanGoForward)
@@ -575,7 +575,7 @@ namespace IxteTia
 								}
 								break;
 							}
-							case NWidgetChange.ChangeType.SetCookie:
+							case NWidgetChange.ChangeType.COOKIE:
 							{
 								BrowserUtil.setCookie(unWrapBrowserWidget(control), change.ValueArray);
 								break;
@@ -602,11 +602,11 @@ namespace IxteTia
                     {
                         oldPerspective = (PerspectiveUtil.PerspectiveType) mainWindow.MainView.GetPerspective();
                     }
-                    if (widgetChangePerspective == PerspectiveUtil.PerspectiveType.SINGLE)
+                    if (widgetChangePerspective == PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE)
                     {
                         mainWindow.EnterFullWindowMode();
                     }
-                    else if (oldPerspective == PerspectiveUtil.PerspectiveType.SINGLE)
+                    else if (oldPerspective == PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE)
                     {
                         mainWindow.LeaveFullWindowMode(widgetChangePerspective);
                     }
@@ -744,7 +744,7 @@ namespace IxteTia
 		private void UpdateSelect(NWidgetChange change, FrameworkElement control)
 		{
 			NWidgetChange.WidgetType widgetType = change.GetWidgetType();
-			if (NWidgetChange.WidgetType.Tab.Equals(widgetType))
+			if (NWidgetChange.WidgetType.TABBEDPANE.Equals(widgetType))
 			{
 				TabPane tabPane = control as TabPane;
 				if (tabPane != null)
@@ -759,7 +759,7 @@ namespace IxteTia
 					}
 				}
 			}
-			else if (NWidgetChange.WidgetType.Tree.Equals(widgetType))
+			else if (NWidgetChange.WidgetType.TREE.Equals(widgetType))
 			{
 				MultiTreeView multiTree = (MultiTreeView) control;
 				MultiTreeViewModel multiTreeData = (MultiTreeViewModel) multiTree.DataContext;
@@ -773,7 +773,7 @@ namespace IxteTia
 					multiTreeData.Mute = false;
 				}
 			}
-			else if (NWidgetChange.WidgetType.Option.Equals(widgetType))
+			else if (NWidgetChange.WidgetType.TOGGLE_BUTTON.Equals(widgetType))
 			{
 				if (control is ToolBarButton)
 				{
@@ -791,7 +791,7 @@ namespace IxteTia
 					trb.IsChecked = change.GetValue().Equals("True");
 				}
 			}
-			else if (NWidgetChange.WidgetType.Radio.Equals(widgetType))
+			else if (NWidgetChange.WidgetType.RADIO.Equals(widgetType))
 			{
 				if ("maincoretoolbar" == change.ViewTag)
 				{
@@ -1123,7 +1123,7 @@ namespace IxteTia
 
 		private void UpdateForeground(NWidgetChange change, FrameworkElement control)
 		{
-			if (NWidgetChange.WidgetType.DisplayTable.Equals(change.GetWidgetType()))
+			if (NWidgetChange.WidgetType.DISPLAYTABLE.Equals(change.GetWidgetType()))
 			{
 				Table table = (Table) control;
 				TableModel tableModel = (TableModel) table.DataContext;
@@ -1168,7 +1168,7 @@ namespace IxteTia
 		{
 			switch (change.GetWidgetType())
 			{
-				case NWidgetChange.WidgetType.ComboBox:
+				case NWidgetChange.WidgetType.COMBOBOX:
 				{
 					ComboBox cb = control as ComboBox;
 					if (cb != null)
@@ -1177,7 +1177,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.List:
+				case NWidgetChange.WidgetType.LISTBOX:
 				{
 					ListBox listBox = control as ListBox;
 					if (listBox != null)
@@ -1213,13 +1213,13 @@ namespace IxteTia
 		{
 			switch (change.GetWidgetType())
 			{
-				case NWidgetChange.WidgetType.ColorChooser:
+				case NWidgetChange.WidgetType.COLOR:
 				{
 					ColorPicker c = control as ColorPicker;
 					c.SelectedColor = NWidgetToWpf.GetColor(change.ValueColor);
 					break;
 				}
-				case NWidgetChange.WidgetType.ComboBox:
+				case NWidgetChange.WidgetType.COMBOBOX:
 				{
 					ComboBox c = control as ComboBox;
 					if (c != null)
@@ -1233,7 +1233,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.CheckBorderPanel:
+				case NWidgetChange.WidgetType.CHECKBORDERPANEL:
 				{
 					CheckBorderPanel c = control as CheckBorderPanel;
 					if (c != null)
@@ -1242,7 +1242,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.PaintPanel:
+				case NWidgetChange.WidgetType.PAINTPANEL:
 				{
 					PaintPanel c = control as PaintPanel;
 					String type = change.DescriptionArray[0];
@@ -1264,9 +1264,9 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.RadioButton:
-				case NWidgetChange.WidgetType.CheckBox:
-				case NWidgetChange.WidgetType.Reenter:
+				case NWidgetChange.WidgetType.RADIO:
+				case NWidgetChange.WidgetType.CHECKBOX:
+				case NWidgetChange.WidgetType.TOGGLE_BUTTON:
 				{
 					ToggleButton t = control as ToggleButton;
 					if (t != null)
@@ -1275,7 +1275,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.Label:
+				case NWidgetChange.WidgetType.LABEL:
 				{
 					TextBlock label = control as TextBlock;
 					if (label != null)
@@ -1284,7 +1284,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.List:
+				case NWidgetChange.WidgetType.LISTBOX:
 				{
 					ListBox listBox = control as ListBox;
 					if (listBox != null)
@@ -1304,7 +1304,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.Section:
+				case NWidgetChange.WidgetType.SECTION:
 				{
 					Section s = control as Section;
 					if (s != null)
@@ -1313,7 +1313,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.Slider:
+				case NWidgetChange.WidgetType.SLIDER:
 				{
 					Slider slider = control as Slider;
 					if (slider != null)
@@ -1327,7 +1327,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.Method:
+				case NWidgetChange.WidgetType.CODEAREA:
 				{
 					ICodeArea codeArea = control as ICodeArea;
 					if (codeArea != null)
@@ -1336,7 +1336,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.TextArea:
+				case NWidgetChange.WidgetType.TEXTAREA:
 				{
 					if (control is StyledTextArea)
 					{
@@ -1355,7 +1355,7 @@ namespace IxteTia
 
 					break;
 				}
-				case NWidgetChange.WidgetType.TextField:
+				case NWidgetChange.WidgetType.TEXTFIELD:
 				{
 					TextBox textField = control as TextBox;
 					if (textField != null)
@@ -1386,7 +1386,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.Group:
+				case NWidgetChange.WidgetType.CARDPANEL:
 				{
 					Panel p = (Panel) control;
 					foreach (FrameworkElement element in p.Children)
@@ -1410,7 +1410,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.Tab:
+				case NWidgetChange.WidgetType.TABBEDPANE:
 				{
 					TabPane t = (TabPane) control;
 					int deleteIndx = -1;
@@ -1428,7 +1428,7 @@ namespace IxteTia
 					}
 					break;
 				}
-				case NWidgetChange.WidgetType.DisplayTable:
+				case NWidgetChange.WidgetType.DISPLAYTABLE:
 				{
 					Table table = (Table) control;
 					TableModel tableModel = (TableModel) table.DataContext;
@@ -1607,10 +1607,10 @@ namespace IxteTia
 
 			foreach (NWidgetChange change in list)
 			{
-				if (change.GetChangeType() == NWidgetChange.ChangeType.Value ||
-						change.GetChangeType() == NWidgetChange.ChangeType.AddWidgets)
+				if (change.GetChangeType() == NWidgetChange.ChangeType.VALUE ||
+						change.GetChangeType() == NWidgetChange.ChangeType.CARD)
 				{
-					if (NWidgetChange.WidgetType.Group.Equals(change.GetWidgetType()))
+					if (NWidgetChange.WidgetType.CARDPANEL.Equals(change.GetWidgetType()))
 					{
 						if (!mainWindow.IsViewKilled(change.ViewContainer))
 						{
@@ -1619,7 +1619,7 @@ namespace IxteTia
 							if (control != null)
 							{
 								Panel cardPanel = (Panel) control;
-								if (change.GetChangeType() == NWidgetChange.ChangeType.Value)
+								if (change.GetChangeType() == NWidgetChange.ChangeType.VALUE)
 								{
 									// Flag to check if the card that is about to switch to visible has already been added or not. 
 									// Every time we switch the current card, we check if its widgets are in our panel.
@@ -1689,9 +1689,9 @@ namespace IxteTia
 		{
 			foreach (NWidgetChange change in list)
 			{
-				if (change.GetChangeType() == NWidgetChange.ChangeType.Value)
+				if (change.GetChangeType() == NWidgetChange.ChangeType.VALUE)
 				{
-					if (NWidgetChange.WidgetType.Stack.Equals(change.GetWidgetType()) || NWidgetChange.WidgetType.CardSection.Equals(change.GetWidgetType()))
+					if (NWidgetChange.WidgetType.CARDREMOVED.Equals(change.GetWidgetType()) || NWidgetChange.WidgetType.CARDDISPOSED.Equals(change.GetWidgetType()))
 					{
 						FrameworkElement control = mainWindow.ViewManager.GetLogicalControl(change.PathTag, change.ViewContainer);
 						if (control != null)
@@ -1717,7 +1717,7 @@ namespace IxteTia
 			IEnumerable<NWidgetChange> processedChanges = new List<NWidgetChange>(list);
 			foreach (NWidgetChange change in list)
 			{
-				if (change.GetChangeType() == NWidgetChange.ChangeType.Visible && NWidgetChange.WidgetType.Section.Equals(change.GetWidgetType()))
+				if (change.GetChangeType() == NWidgetChange.ChangeType.VISIBLE && NWidgetChange.WidgetType.SECTION.Equals(change.GetWidgetType()))
 				{
 					if (mainWindow.ViewManager.GetLogicalControl(change.PathTag, change.ViewContainer) == null)
 					{
@@ -1738,7 +1738,7 @@ namespace IxteTia
         {
             foreach (NWidgetChange change in list)
             {
-                if (NWidgetChange.WidgetType.Form.Equals(change.GetWidgetType()))
+                if (NWidgetChange.WidgetType.FORM.Equals(change.GetWidgetType()))
                 {
                     FrameworkElement view = mainWindow.ViewManager.GetLogicalControl(change.ViewTag, change.ViewContainer);
                     if (view != null)
@@ -1746,11 +1746,11 @@ namespace IxteTia
                         StackPanel formStack =
                             (StackPanel) LogicalTreeHelper.FindLogicalNode(view,  "wpf_form_panel");
 
-                        if (NWidgetChange.ChangeType.CycleUp.Equals(change.GetChangeType()))
+                        if (NWidgetChange.ChangeType.CYCLE_TO_PREVIOUS.Equals(change.GetChangeType()))
                         {
                             CycleSection(formStack, true);
                         }
-                        else if (NWidgetChange.ChangeType.CycleDown.Equals(change.GetChangeType()))
+                        else if (NWidgetChange.ChangeType.CYCLE_TO_NEXT.Equals(change.GetChangeType()))
                         {
                             CycleSection(formStack, false);
                         }

@@ -480,7 +480,7 @@ namespace IxteTia
 					// Update Headless
 					foreach (NWidgetChange change in nMainWindow.WidgetChanges)
 					{
-						if (change.GetChangeType() == NWidgetChange.ChangeType.CHANGE_PERSPECTIVE)
+						if (change.GetChangeType() == NWidgetChange.ChangeType.PERSPECTIVE)
 						{
 							var type = PerspectiveUtil.String2Type(change.GetValue());
 							switch (type)
@@ -900,7 +900,7 @@ namespace IxteTia
 
 		private void UpdateProgressWindow(NProgressInfo info)
 		{
-			if (info.ProgressTarget() == ProgressTarget.USER || info.ProgressTarget() == ProgressTarget.RENNETOR)
+			if (info.ProgressTarget() == ProgressTarget.USER_PROGRESS_WINDOW || info.ProgressTarget() == ProgressTarget.PROGRESS_WINDOW)
 			{
 				if (this.ProgressWindow != null)
 				{
@@ -933,7 +933,7 @@ namespace IxteTia
 						ProgressWindow.Cancel.Visibility = cancelVisible ? Visibility.Visible : Visibility.Collapsed;
 						ProgressWindow.Cancel.Content = info.CancelTooltip;
 						ProgressWindow.CurrentTarget = info.ProgressTarget();
-						if (info.ProgressTarget() == ProgressTarget.RENNETOR)
+						if (info.ProgressTarget() == ProgressTarget.PROGRESS_WINDOW)
 						{
 							var detailLevelsEnabled = info.DetailLevelEnabled;
 							int cctr = 0;
@@ -951,7 +951,7 @@ namespace IxteTia
 					else
 					{
 						{
-							if (info.ProgressTarget() == ProgressTarget.RENNETOR)
+							if (info.ProgressTarget() == ProgressTarget.PROGRESS_WINDOW)
 							{
 								ProgressWindow.Progress.IsIndeterminate = (info.Work < 0);
 								if (info.Work >= 0)
@@ -977,7 +977,7 @@ namespace IxteTia
 					}
 				}
 			}
-			else if (info.ProgressTarget() == ProgressTarget.BACKGROUND)
+			else if (info.ProgressTarget() == ProgressTarget.PROGRESS_WIDGET)
 			{
 				var p = this.ViewManager.GetLogicalControl(info.PWPathTag, info.PWViewContainer);
 				var progressBar = p as ProgressBar; // Any WPF object derived from ProgressBar
@@ -997,7 +997,7 @@ namespace IxteTia
 			}
 			else
 			{
-				if (this.ProgressWindow != null && this.ProgressWindow.CurrentTarget != ProgressTarget.RENNETOR)
+				if (this.ProgressWindow != null && this.ProgressWindow.CurrentTarget != ProgressTarget.PROGRESS_WINDOW)
 				{
 					ProgressWindow.AllowClose = true;
 					ProgressWindow.Close();
@@ -1478,7 +1478,7 @@ namespace IxteTia
 			}
 			public void ProgressUpdate(NProgressInfo info)
 			{
-				if (toUpd != null && toUpd.IsLoaded && info.ProgressTarget() == ProgressTarget.STATUS_BAR && info.DetailLevelEnabled.Length > progLevel && info.DetailLevelEnabled[progLevel] && info.DetailLevels.Count > progLevel)
+				if (toUpd != null && toUpd.IsLoaded && info.ProgressTarget() == ProgressTarget.PROGRESS_VIEW && info.DetailLevelEnabled.Length > progLevel && info.DetailLevelEnabled[progLevel] && info.DetailLevels.Count > progLevel)
 				{
 					// This code calculates the percentage value based on "progress info" which is supplied by the server
 					// Setting: progress percent

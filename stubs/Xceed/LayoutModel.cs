@@ -247,6 +247,10 @@ namespace Xceed.Wpf.AvalonDock.Layout
         public object Content { get; set; }
         public bool CanClose { get; set; } = true;
         public bool CanFloat { get; set; } = true;
+        public double FloatingWidth { get; set; }
+        public double FloatingHeight { get; set; }
+        public double FloatingLeft { get; set; }
+        public double FloatingTop { get; set; }
 
         public event EventHandler<CancelEventArgs> Closing;
         public event EventHandler Closed;
@@ -288,6 +292,8 @@ namespace Xceed.Wpf.AvalonDock.Layout
                         }
                     }
                     IsSelected = true;
+                    if (this is LayoutDocument && root is LayoutRoot)
+                        ((LayoutRoot)root).LastFocusedDocument = (LayoutDocument)this;
                 }
                 isActive = value;
                 IsActiveChanged?.Invoke(this, EventArgs.Empty);
@@ -378,6 +384,11 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
     public class LayoutDocument : LayoutContent
     {
+        /// <summary>Whether this is the document that was active last.</summary>
+        public bool IsLastFocusedDocument
+        {
+            get { LayoutRoot root = Root as LayoutRoot; return root != null && root.LastFocusedDocument == this; }
+        }
     }
 
     /// <summary>A tool view: can be hidden (kept in the root's Hidden list) and auto-hidden.</summary>
@@ -465,6 +476,8 @@ namespace Xceed.Wpf.AvalonDock.Layout
         }
 
         public DockingManager Manager { get; internal set; }
+
+        internal LayoutDocument LastFocusedDocument { get; set; }
 
         public LayoutPanel RootPanel
         {

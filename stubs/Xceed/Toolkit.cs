@@ -1,6 +1,7 @@
 // Stand-in for Xceed.Wpf.Toolkit's ColorPicker and ColorItem: a control keeping the selected color and
 // the available and standard color lists with their headers. Nothing is drawn.
 using System.Collections.ObjectModel;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
@@ -20,7 +21,26 @@ namespace Xceed.Wpf.Toolkit
 
     public class ColorPicker : Control
     {
-        public Color? SelectedColor { get; set; }
+        private Color selectedColor;
+
+        /// <summary>Raised when the selected color changes.</summary>
+        public event RoutedPropertyChangedEventHandler<Color> SelectedColorChanged;
+
+        public Color SelectedColor
+        {
+            get { return selectedColor; }
+            set
+            {
+                Color old = selectedColor;
+                selectedColor = value;
+                if (old != value && SelectedColorChanged != null)
+                    SelectedColorChanged(this, new RoutedPropertyChangedEventArgs<Color>(old, value));
+            }
+        }
+
+        /// <summary>Whether the color drop-down is open.</summary>
+        public bool IsOpen { get; set; }
+
         public ObservableCollection<ColorItem> AvailableColors { get; set; } = new ObservableCollection<ColorItem>();
         public string AvailableColorsHeader { get; set; }
         public bool ShowAvailableColors { get; set; } = true;

@@ -10,7 +10,8 @@ namespace Rennetor.NData
 			SECTION,
 			FORM,
 			WIDGET,
-			WINDOW
+			WINDOW,
+			APPLICATION
 		}
 
 		public enum ActionType
@@ -18,7 +19,8 @@ namespace Rennetor.NData
 			ARROW,
 			PUSH,
 			TOGGLE,
-			RADIO
+			RADIO,
+			RADIO_GROUP
 		}
 
 		public const int SELECTED_TABLE_COLUMN = 1;

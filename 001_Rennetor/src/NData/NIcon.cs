@@ -16,7 +16,7 @@ namespace Rennetor.NData {
         public enum Decoration { AFTER_CURRENT, ANALYSIS_CASE_DISABLED, ANALYSIS_CASE_DOF, ANALYSIS_CASE_SOLVE_FOR,
             COMPUTE, CONSTRAINT_GROUP, CONTEXT_ADD, CONTRIBUTES, CURRENT, CURRENT_NOT_BUILT, DISABLED, DISABLED_TREE,
             EDITED, ENABLED_TREE, ERROR, FALLBACK, HARMONIC_PERTURBATION, LOAD_GROUP, LOCKED, NEEDS_REBUILD, OVERRIDDEN,
-            OVERRIDES, PHYSICS_DEFAULT, SKIP, USE_AS_SOURCE, WARNING
+            OVERRIDES, PHYSICS_DEFAULT, SKIP, USE_AS_SOURCE, WARNING, UNDECORATED
         }
 
         /// <summary>
@@ -100,6 +100,7 @@ namespace Rennetor.NData {
                 case Decoration.PHYSICS_DEFAULT:
                     return "phys_default_overlay.png";
                 case Decoration.SKIP:
+                case Decoration.UNDECORATED:
                     return null;
                 case Decoration.USE_AS_SOURCE:
                     return "app_use_as_source_overlay.png";

@@ -12,6 +12,7 @@ namespace Rennetor.NData
 		{
 			ACTIVATE,
 			ACTIVATE_NOFOCUS,
+			ADD_CHILDREN,
 			ADD_COLUMNS,
             ADD_ROW,
             APPEND,
@@ -19,6 +20,7 @@ namespace Rennetor.NData
 			BACKGROUND,
 			BORDER_TEXT,
 			CARD,
+			CLEAR_CHILDREN,
 			CLOSE_TEMPORARY_VIEWS,
 			COMPILE_ERRORS,
 			COOKIE,
@@ -53,6 +55,8 @@ namespace Rennetor.NData
 			MOVE_TO_VIEW,
 			PERSPECTIVE,
 			REFRESH,
+			REMOVE_ALL,
+			REMOVE_CHILD,
 			REMOVE_ROW,
 			REMOVE_VIEW,
 			RESET_DESKTOP,
@@ -64,6 +68,7 @@ namespace Rennetor.NData
 			SETPAGE,
 			SET_ROW,
 			SET_VIEW_FOCUS,
+			SHOW_MODAL,
 			SLIDER_MAX,
 			SLIDER_MIN,
 			SORTING,
@@ -79,7 +84,8 @@ namespace Rennetor.NData
 			TOOLTIP,
 			TREE_DELTA,
 			VALUE,
-			VISIBLE
+			VISIBLE,
+			WIDGETSTATE
 		}
 
 		#endregion

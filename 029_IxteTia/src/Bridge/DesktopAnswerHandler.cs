@@ -12,6 +12,7 @@ using Rennetor.Logging;
 using Rennetor.Util;
 
 using IxteTia.Util;
+using CsCustom;
 
 namespace IxteTia.Bridge {
 	public class DesktopAnswerHandler : ICommandAnswerHandler {
@@ -134,12 +135,12 @@ namespace IxteTia.Bridge {
 
 		public void HandleServerCommand(CommandAnswer data) {
 			switch (data.ServerCommand()) {
-				case ServerCommandType.CLOSE_DESKTOP:
+				case ServerCommandType.GUI:
 					desktopApp.WindowManager.GetDispatcher().BeginInvoke(
 						(Action) (() => doHandleEventData(data))
 					);
 					break;
-				case ServerCommandType.LAST_MODEL_CLOSED:
+				case ServerCommandType.BACKGROUND:
 					BackgroundWorker worker = new BackgroundWorker();
 					worker.DoWork +=
 						(object s, DoWorkEventArgs e) => {

@@ -9,7 +9,7 @@ namespace IxteTia.Bridge
         public DocumentationServerStartedCommand(string localIPAddress, string docPort, string errorMessage)
                 : base(CommandType.DOCUMENTATIONSERVERSTARTED)
         {
-            Util.SetProperty("cs.solrhost", localIPAddress);
+            Rennetor.Util.SystemUtil.SetProperty("cs.solrhost", localIPAddress);
             AddParameter("ClientHost", localIPAddress);
             AddParameter("DocPort", docPort);
             if (errorMessage != null)

@@ -27,5 +27,12 @@ namespace IxteTia.Bridge {
 			AddParameter("Method", method);
 			if (inDialog) AddParameter("InDialog", true); // Only used in tests
 		}
+		/// <summary>
+		/// Adds the arguments of the X-file method, each with its type name
+		/// </summary>
+		/// <param name="args"></param>
+		public void AddObjectArguments(params object[] args) {
+			global::Communication.Util.CommunicationUtil.AddObjectArguments(this, args);
+		}
 	}
 }

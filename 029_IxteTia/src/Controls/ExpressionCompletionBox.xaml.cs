@@ -133,7 +133,7 @@ namespace IxteTia.Controls
 
         private String GetSearchString()
         {
-            if (expressionCompletionType == Rennetor.NData.NTextField.ExpressionCompletionType.FULL_EDIT)
+            if (expressionCompletionType == Rennetor.NData.NTextField.ExpressionCompletionType.FULL)
             {
                 return "";
             }
@@ -155,7 +155,7 @@ namespace IxteTia.Controls
 
         private void SelectReplacePart()
         {
-            if (expressionEdit.SelectionLength > 0 || expressionCompletionType == Rennetor.NData.NTextField.ExpressionCompletionType.FULL_EDIT)
+            if (expressionEdit.SelectionLength > 0 || expressionCompletionType == Rennetor.NData.NTextField.ExpressionCompletionType.FULL)
             {
                 return;
             }

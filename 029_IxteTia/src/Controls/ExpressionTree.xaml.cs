@@ -212,7 +212,7 @@ namespace IxteTia.Controls
         public void AddSelectedExpression()
         {
             MultiTreeViewModel tree = (MultiTreeViewModel)treeView.DataContext;
-            IList selectedItems = tree.SelectedItems;
+            var selectedItems = tree.SelectedItems;
             if (tree.SelectedItems.Count > 0)
             {
                 TreeViewItemModel treeViewItem = tree.SelectedItems.ElementAt(0);
@@ -383,7 +383,7 @@ namespace IxteTia.Controls
         public void SelectNextExpression()
         {
             MultiTreeViewModel tree = (MultiTreeViewModel)treeView.DataContext;
-            IList selectedItems = tree.SelectedItems;
+            var selectedItems = tree.SelectedItems;
             if (tree.SelectedItems.Count == 0)
             {
                 SelectFirstLeafNode(tree.Children);
@@ -443,7 +443,7 @@ namespace IxteTia.Controls
         public void SelectPreviousExpression()
         {
             MultiTreeViewModel tree = (MultiTreeViewModel)treeView.DataContext;
-            IList selectedItems = tree.SelectedItems;
+            var selectedItems = tree.SelectedItems;
             if (tree.SelectedItems.Count == 0)
             {
                 SelectFirstLeafNode(tree.Children);
@@ -495,7 +495,7 @@ namespace IxteTia.Controls
         public void ExpandExpressionNode()
         {
             MultiTreeViewModel tree = (MultiTreeViewModel)treeView.DataContext;
-            IList selectedItems = tree.SelectedItems;
+            var selectedItems = tree.SelectedItems;
             if (tree.SelectedItems.Count == 0)
             {
                 SelectFirstLeafNode(tree.Children);
@@ -508,7 +508,7 @@ namespace IxteTia.Controls
         public void CollapseExpressionNode()
         {
             MultiTreeViewModel tree = (MultiTreeViewModel)treeView.DataContext;
-            IList selectedItems = tree.SelectedItems;
+            var selectedItems = tree.SelectedItems;
             if (tree.SelectedItems.Count == 0)
             {
                 SelectFirstLeafNode(tree.Children);

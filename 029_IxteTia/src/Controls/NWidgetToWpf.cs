@@ -775,7 +775,7 @@ namespace IxteTia.Controls
             else
             {
                 Label label = new Label();
-                BitmapImage icon = WidgetUtil.GetImageSource(nLabel.Icon);
+                BitmapSource icon = WidgetUtil.GetImageSource(nLabel.Icon);
                 if (nLabel.StretchIcon)
                 {
                     label.Background = new ImageBrush(icon)
@@ -898,7 +898,7 @@ namespace IxteTia.Controls
             }
             if (nLabel.Foreground != null)
             {
-                color = this.GetColor(nLabel.Foreground);
+                color = GetColor(nLabel.Foreground);
             }
 
             EquationLabel result = new EquationLabel(nLabel.Equation, color, font, nLabel.IsLoggingEnabled,
@@ -1688,10 +1688,10 @@ namespace IxteTia.Controls
 
             switch (nListBox.getSelectionMode())
             {
-                case NListBox.ListSelectionMode.SINGLE_SELECTION:
+                case NListBox.ListSelectionMode.Single:
                     listBox.SelectionMode = SelectionMode.Single;
                     break;
-                case NListBox.ListSelectionMode.MULTIPLE_INTERVAL_SELECTION:
+                case NListBox.ListSelectionMode.Extended:
                     listBox.SelectionMode = SelectionMode.Extended;
                     break;
             }
@@ -2069,7 +2069,7 @@ namespace IxteTia.Controls
                         widgetPath.PathTag,
                         widgetPath.ViewTag,
                         WidgetDisplayTableChangeCommand.ChangeType.SELECT,
-                        selected));
+                        selected, null, false));
                 };
 
                 table.TableColumnHeaderClicked += delegate (TableColumnHeaderClickEventArgs ce) {
@@ -2211,7 +2211,7 @@ namespace IxteTia.Controls
                         widgetPath.PathTag,
                         widgetPath.ViewTag,
                         WidgetTableChangeCommand.ChangeType.SELECT,
-                        rowPos, colPos));
+                        rowPos, colPos, null));
                 };
 
                 table.TableColumnHeaderClicked += delegate(TableColumnHeaderClickEventArgs ce) {
@@ -2266,7 +2266,7 @@ namespace IxteTia.Controls
 
             switch (nCol.DataType())
             {
-                case NTableColumn.Type.CHECKBOX:
+                case NTableColumn.Type.BOOLEAN:
                     col = new DataGridTemplateColumn();
 
                     Style checkboxCellStyle = new Style(typeof(DataGridCell));
@@ -2329,7 +2329,7 @@ namespace IxteTia.Controls
                     }
                     break;
 
-                case NTableColumn.Type.COMBO:
+                case NTableColumn.Type.CHOICE:
                     col = new DataGridTemplateColumn();
 
                     Style comboBoxCellStyle = new Style(typeof(DataGridCell));
@@ -2532,7 +2532,7 @@ namespace IxteTia.Controls
             switch (nCol.DataType())
             {
                 case NTableColumn.Type.TEXT:
-                case NTableColumn.Type.COMBO:
+                case NTableColumn.Type.CHOICE:
                     col.CanUserResize = nCol.Resizable;
                     if (!nCol.AutoSize)
                     {
@@ -3041,10 +3041,10 @@ namespace IxteTia.Controls
             System.Windows.Controls.Orientation barOrientation = Orientation.Horizontal;
             switch (toolBar.getOrientation())
             {
-                case NToolBar.ToolbarOrientation.LEFT:
+                case NToolBar.ToolbarOrientation.Horizontal:
                     barOrientation = Orientation.Horizontal;
                     break;
-                case NToolBar.ToolbarOrientation.TOP:
+                case NToolBar.ToolbarOrientation.Vertical:
                     barOrientation = Orientation.Vertical;
                     break;
             }
@@ -3395,10 +3395,10 @@ namespace IxteTia.Controls
 
             switch (nTree.GetSelectionMode())
             {
-                case NTree.TreeSelectionMode.SINGLE_SELECTION:
+                case NTree.TreeSelectionMode.Single:
                     tree.SelectionMode = MultiTreeView.SelMode.Single;
                     break;
-                case NTree.TreeSelectionMode.MULTI_SELECTION:
+                case NTree.TreeSelectionMode.Multiple:
                     tree.SelectionMode = MultiTreeView.SelMode.Multiple;
                     break;
             }
@@ -3690,9 +3690,9 @@ namespace IxteTia.Controls
             {
                 switch (color.SystemColorType())
                 {
-                    case NColor.SystemType.TYPE_TEXT_FOREGROUND:
+                    case NColor.SystemType.TEXT_FOREGROUND:
                         return SystemColors.ControlTextBrush;
-                    case NColor.SystemType.TYPE_TEXT_INACTIVE_TEXT:
+                    case NColor.SystemType.TEXT_DISABLED_FOREGROUND:
                         {
                             return mainWindow.MainView.FindResource("TextDisabledForegroundColor") as Brush;
                         }
@@ -3884,13 +3884,13 @@ namespace IxteTia.Controls
                 control.HorizontalAlignment = HorizontalAlignment.Stretch;
             } else { // Alignment
                 switch (widget.LayoutInfo.getHorizontalAlignment()) {
-                    case NLayoutInfo.HorizontalAlignment.LEFT:
+                    case NLayoutInfo.HorizontalAlignment.Left:
                         control.HorizontalAlignment = HorizontalAlignment.Left;
                         break;
-                    case NLayoutInfo.HorizontalAlignment.CENTER:
+                    case NLayoutInfo.HorizontalAlignment.Center:
                         control.HorizontalAlignment = HorizontalAlignment.Center;
                         break;
-                    case NLayoutInfo.HorizontalAlignment.RIGHT:
+                    case NLayoutInfo.HorizontalAlignment.Right:
                         control.HorizontalAlignment = HorizontalAlignment.Right;
                         break;
                 }
@@ -3900,13 +3900,13 @@ namespace IxteTia.Controls
                 control.VerticalAlignment = VerticalAlignment.Stretch;
             } else { // Alignment
                 switch (widget.LayoutInfo.getVerticalAlignment()) {
-                    case NLayoutInfo.VerticalAlignment.TOP:
+                    case NLayoutInfo.VerticalAlignment.Top:
                         control.VerticalAlignment = VerticalAlignment.Top;
                         break;
-                    case NLayoutInfo.VerticalAlignment.CENTER:
+                    case NLayoutInfo.VerticalAlignment.Center:
                         control.VerticalAlignment = VerticalAlignment.Center;
                         break;
-                    case NLayoutInfo.VerticalAlignment.BOTTOM:
+                    case NLayoutInfo.VerticalAlignment.Bottom:
                         control.VerticalAlignment = VerticalAlignment.Bottom;
                         break;
                 }

@@ -245,7 +245,7 @@ namespace IxteTia.Controls
             // one addresses a cell by row and column.
             foreach (NTableCellForeground nTableCellForeground in nTableContent.Foregrounds)
             {
-                Rows.ElementAt(nTableCellForeground.Row).Data.ElementAt(nTableCellForeground.Column).Foreground = mainWindow.GetColorBrush(nTableCellForeground.Color);
+                Rows.ElementAt(nTableCellForeground.Row).Data.ElementAt(nTableCellForeground.Column).Foreground = NWidgetToWpf.GetColorBrush(mainWindow, nTableCellForeground.Color);
             }
 
             foreach (NTableCellToolTip nTableCellToolTip in nTableContent.ToolTips)
@@ -376,8 +376,8 @@ namespace IxteTia.Controls
                     // Each moved column is appended at the current end of TableGrid, so they are
                     // rebuilt in the order listed; PopupTable gets the same index.
                     int columnIndex = table.TableGrid.Columns.Count;
-                    mainWindow.AddATableColumn(movedColumn, columnIndex, table, table.TableGrid, this);
-                    mainWindow.AddATableColumn(movedColumn, columnIndex, table, table.PopupTable, this);
+                    NWidgetToWpf.AddATableColumn(mainWindow, movedColumn, columnIndex, table, table.TableGrid, this);
+                    NWidgetToWpf.AddATableColumn(mainWindow, movedColumn, columnIndex, table, table.PopupTable, this);
                 }
 
             }
@@ -399,8 +399,8 @@ namespace IxteTia.Controls
             foreach (NTableColumn nTableColumn in nTableDelta.AddedColumns)
             {
                 int columnIndex = ColumnInfo.Count;
-                mainWindow.AddATableColumn(nTableColumn, columnIndex, table, table.TableGrid, this);
-                mainWindow.AddATableColumn(nTableColumn, columnIndex, table, table.PopupTable, this);
+                NWidgetToWpf.AddATableColumn(mainWindow, nTableColumn, columnIndex, table, table.TableGrid, this);
+                NWidgetToWpf.AddATableColumn(mainWindow, nTableColumn, columnIndex, table, table.PopupTable, this);
 
                 ColumnInfo.Add(new TableColumnInfo(GetColumnType(nTableColumn), nTableColumn.CheckedIcon, nTableColumn.UncheckedIcon));
 
@@ -476,7 +476,7 @@ namespace IxteTia.Controls
                     // cells by row and column.
                     foreach (NTableCellForeground nTableCellForeground in newColumnData.Foregrounds)
                     {
-                        Rows.ElementAt(nTableCellForeground.Row).Data.ElementAt(nTableCellForeground.Column).Foreground = mainWindow.GetColorBrush(nTableCellForeground.Color);
+                        Rows.ElementAt(nTableCellForeground.Row).Data.ElementAt(nTableCellForeground.Column).Foreground = NWidgetToWpf.GetColorBrush(mainWindow, nTableCellForeground.Color);
                     }
                     foreach (NTableCellToolTip nTableCellToolTip in newColumnData.ToolTips)
                     {
@@ -572,7 +572,7 @@ namespace IxteTia.Controls
                 // column.
                 foreach (NTableCellForeground nTableCellForeground in newRow.Foregrounds)
                 {
-                    rowModel.Data.ElementAt(nTableCellForeground.Column).Foreground = mainWindow.GetColorBrush(nTableCellForeground.Color);
+                    rowModel.Data.ElementAt(nTableCellForeground.Column).Foreground = NWidgetToWpf.GetColorBrush(mainWindow, nTableCellForeground.Color);
                 }
                 foreach (NTableCellToolTip nTableCellToolTip in newRow.ToolTips)
                 {
@@ -685,7 +685,7 @@ namespace IxteTia.Controls
 
         internal Brush GetColorBrush(NColor nColor)
         {
-            return GetMainWindow().GetColorBrush(nColor);
+            return NWidgetToWpf.GetColorBrush(GetMainWindow(), nColor);
         }
 
         /// <summary>

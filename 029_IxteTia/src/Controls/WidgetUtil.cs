@@ -98,10 +98,10 @@ namespace IxteTia.Controls
                     case NIcon.Decoration.DISABLED:
                         source = ControlsUtil.GetDisabledImage(source);
                         break;
-                    case NIcon.Decoration.MODIFIED:
+                    case NIcon.Decoration.EDITED:
                         source = ControlsUtil.GetDisabledImage(source);
                         break;
-                    case NIcon.Decoration.ADD:
+                    case NIcon.Decoration.CONTEXT_ADD:
                         break;
                     case NIcon.Decoration.UNDECORATED:
                         break;
@@ -311,7 +311,7 @@ namespace IxteTia.Controls
         public static Image GetImage(NIcon icon)
         {
             int width = 16;
-            if (icon.Name.EndsWith("_add.png") || icon.Decorations().Contains(NIcon.Decoration.ADD))
+            if (icon.Name.EndsWith("_add.png") || icon.Decorations().Contains(NIcon.Decoration.CONTEXT_ADD))
             {
                 width = 24;
             }
@@ -428,7 +428,7 @@ namespace IxteTia.Controls
                 bgImg.HorizontalAlignment = HorizontalAlignment.Center;
             } else if (horMode == BgImageHorizontalMode.RIGHT) {
                 bgImg.HorizontalAlignment = HorizontalAlignment.Right;
-            } else if (horMode == BgImageHorizontalMode.STRETCH) {
+            } else if (horMode == BgImageHorizontalMode.FILL) {
                 bgImg.ClearValue(FrameworkElement.WidthProperty);
                 bgImg.HorizontalAlignment = HorizontalAlignment.Stretch;
             }
@@ -439,7 +439,7 @@ namespace IxteTia.Controls
                 bgImg.VerticalAlignment = VerticalAlignment.Center;
             } else if (verMode == BgImageVerticalMode.BOTTOM) {
                 bgImg.VerticalAlignment = VerticalAlignment.Bottom;
-            } else if (verMode == BgImageVerticalMode.STRETCH) {
+            } else if (verMode == BgImageVerticalMode.FILL) {
                 bgImg.ClearValue(FrameworkElement.HeightProperty);
                 bgImg.VerticalAlignment = VerticalAlignment.Stretch;
             }
@@ -457,10 +457,10 @@ namespace IxteTia.Controls
             brush.ViewportUnits = BrushMappingMode.Absolute;
 
             Action<double,double> resizeAction = delegate (double width, double height) {
-                if (horMode != BgImageHorizontalMode.NONE) {
+                if (horMode != BgImageHorizontalMode.REPEAT) {
                     bgBase.Width = width;
                 }
-                if (verMode != BgImageVerticalMode.NONE) {
+                if (verMode != BgImageVerticalMode.REPEAT) {
                     bgBase.Height = height;
                 }
                 brush.Viewport = new Rect(0, 0, bgBase.Width, bgBase.Height);

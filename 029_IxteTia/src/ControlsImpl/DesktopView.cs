@@ -61,7 +61,7 @@ namespace IxteTia.ControlsImpl
             this.IsTemporary = true;
             this.SiblingViewsOrHomePanes = siblingViewsOrHomePanes.ToArray<String>();
 
-            if (type == ContentType.PANEL)
+            if (type == ContentType.NONE)
             {
                 this.MainGrid = content is System.Windows.Controls.Grid ? (content as System.Windows.Controls.Grid) : content.FindLogicalChildren<System.Windows.Controls.Grid>().First();
                 this.Content = content;
@@ -80,7 +80,7 @@ namespace IxteTia.ControlsImpl
             this.MainWindowView = mainWindowView;
             this.SiblingViewsOrHomePanes = null;
 
-            if (type == ContentType.PANEL)
+            if (type == ContentType.NONE)
             {
                 this.MainGrid = null;
                 this.Content = null;
@@ -97,7 +97,7 @@ namespace IxteTia.ControlsImpl
 
             switch (type)
             {
-                case ContentType.MODEL:
+                case ContentType.CANVAS_VIEW:
                     System.Windows.Controls.Grid mg = new System.Windows.Controls.Grid();
 
                     RowDefinition mgrd = new RowDefinition();
@@ -118,7 +118,7 @@ namespace IxteTia.ControlsImpl
                     this.Content = mg;
                     break;
 
-                case ContentType.TABLE:
+                case ContentType.GRID_VIEW:
                     System.Windows.Controls.Grid g = new System.Windows.Controls.Grid();
                     g.HorizontalAlignment = HorizontalAlignment.Stretch;
                     g.Visibility = Visibility.Visible;
@@ -127,13 +127,13 @@ namespace IxteTia.ControlsImpl
                     this.Content = g;
                     break;
 
-                case ContentType.PROGRESS:
+                case ContentType.PROGRESS_VIEW:
                     ProgressPanel pp = new ProgressPanel();
                     this.MainGrid = pp.MainPanel;
                     this.Content = pp;
                     break;
 
-                case ContentType.GRID_FULL:
+                case ContentType.STRETCH_VIEW:
                     System.Windows.Controls.Grid gf = new System.Windows.Controls.Grid();
                     gf.HorizontalAlignment = HorizontalAlignment.Stretch;
                     gf.VerticalAlignment = VerticalAlignment.Stretch;
@@ -143,7 +143,7 @@ namespace IxteTia.ControlsImpl
                     this.Content = gf;
                     break;
 
-                case ContentType.WIDGET_ONLY:
+                case ContentType.VIEW_WITH_TOOLBAR:
                     System.Windows.Controls.Grid gp = new System.Windows.Controls.Grid();
                     RowDefinition r = new RowDefinition();
                     r.Height = new GridLength(1, GridUnitType.Auto);
@@ -155,7 +155,7 @@ namespace IxteTia.ControlsImpl
                     this.Content = gp;
                     break;
 
-                case ContentType.WIDGET_WRAPPER:
+                case ContentType.FULL_WINDOW_VIEW:
                     System.Windows.Controls.Grid wrapper = new System.Windows.Controls.Grid();
                     this.Content = wrapper;
                     break;
@@ -586,8 +586,8 @@ namespace IxteTia.ControlsImpl
                             MineLia.Controls.PerspectiveDefinition.ViewToEditorPaneRelation? result = PerspectiveDefinition.GetViewToEditorPaneRelation(suggestedView);
                             if (result.HasValue)
                             {
-                                bool before = (result == MineLia.Controls.PerspectiveDefinition.ViewToEditorPaneRelation.FULL_HEIGHT || result == MineLia.Controls.PerspectiveDefinition.ViewToEditorPaneRelation.BEFORE_HORIZONTAL);
-                                bool horizontal = (result == MineLia.Controls.PerspectiveDefinition.ViewToEditorPaneRelation.FULL_HEIGHT || result == MineLia.Controls.PerspectiveDefinition.ViewToEditorPaneRelation.FULL_WIDTH);
+                                bool before = (result == MineLia.Controls.PerspectiveDefinition.ViewToEditorPaneRelation.LEFT_OF_EDITOR || result == MineLia.Controls.PerspectiveDefinition.ViewToEditorPaneRelation.OVER_EDITOR);
+                                bool horizontal = (result == MineLia.Controls.PerspectiveDefinition.ViewToEditorPaneRelation.LEFT_OF_EDITOR || result == MineLia.Controls.PerspectiveDefinition.ViewToEditorPaneRelation.RIGHT_OF_EDITOR);
                                 pane = putAnchorableNextToDocumentPane(before, horizontal, dockingManager);
                             }
                             else

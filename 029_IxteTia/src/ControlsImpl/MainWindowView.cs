@@ -485,7 +485,7 @@ namespace IxteTia.ControlsImpl {
                         siblingView == null ? new string[0] : new String[] { siblingView }, this);
                 else
                     view = new DesktopView(IxteTia.Controls.WidgetUtil.GetWidgetName(viewTag), content, true, true, MineLia.Controls.PerspectiveObjectView.Floating.NONE,
-                        ContentType.TOOLWINDOW, "SettingsPanel", new String[] { }, this);
+                        ContentType.NONE, "SettingsPanel", new String[] { }, this);
                 Controls.WidgetUtil.WidgetBlockingMethod blockingMethod = Controls.WidgetUtil.GetBlockingMethod(widgetBlockingMethod);
                 AttachedProperties.SetWidgetBlockingMethod(view.GetMainGrid(), blockingMethod);
                 view.IsDefaultWidgetBlockingType = blockingMethod == Controls.WidgetUtil.WidgetBlockingMethod.DEFAULT_NON_BLOCKED;
@@ -854,7 +854,7 @@ namespace IxteTia.ControlsImpl {
 
         public void EnterFullWindowMode()
         {
-            this.PerspectiveHandler.SaveAndSetClientPerspective(MineLia.Controls.PerspectiveUtil.PerspectiveType.FullWindow,false);
+            this.PerspectiveHandler.SaveAndSetClientPerspective(MineLia.Controls.PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE,false);
             this.RibbonManager.MuteMinimizeListener(true);
             Ribbon.IsMinimized = true;
             this.RibbonManager.MuteMinimizeListener(false);
@@ -885,7 +885,7 @@ namespace IxteTia.ControlsImpl {
 
         public void LeaveFullWindowMode(MineLia.Controls.PerspectiveUtil.PerspectiveType? newPerspective)
         {
-            if (newPerspective == MineLia.Controls.PerspectiveUtil.PerspectiveType.FullWindow)
+            if (newPerspective == MineLia.Controls.PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE)
             {
                 throw new ArgumentException("Do not leave full window mode for a new full window.");
             }
@@ -1350,7 +1350,7 @@ namespace IxteTia.ControlsImpl {
         }
 
         public bool IsFullWindowPerspective() {
-            return GetPerspective() == MineLia.Controls.PerspectiveUtil.PerspectiveType.FullWindow;
+            return GetPerspective() == MineLia.Controls.PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE;
         }
 
         public void SetFallbackFocus() {

@@ -74,17 +74,17 @@ namespace IxteTia.ControlsImpl
                         Boolean horizontal = container.Orientation.Equals("HORIZONTAL");
                         if (horizontal) {
                             if (editorIsFirst) {
-                                perspective.TemporaryViewToRelationToEditor.Add(viewTag, PerspectiveDefinition.ViewToEditorPaneRelation.BELOW);
+                                perspective.TemporaryViewToRelationToEditor.Add(viewTag, PerspectiveDefinition.ViewToEditorPaneRelation.BELOW_EDITOR);
                             } else {
-                                perspective.TemporaryViewToRelationToEditor.Add(viewTag, PerspectiveDefinition.ViewToEditorPaneRelation.ABOVE);
+                                perspective.TemporaryViewToRelationToEditor.Add(viewTag, PerspectiveDefinition.ViewToEditorPaneRelation.OVER_EDITOR);
                             }
                         } else {
                             if (editorIsFirst) {
-                                    perspective.TemporaryViewToRelationToEditor.Add(viewTag, PerspectiveDefinition.ViewToEditorPaneRelation.RIGHT);
+                                    perspective.TemporaryViewToRelationToEditor.Add(viewTag, PerspectiveDefinition.ViewToEditorPaneRelation.RIGHT_OF_EDITOR);
                             }
                             else
                             {
-                                    perspective.TemporaryViewToRelationToEditor.Add(viewTag, PerspectiveDefinition.ViewToEditorPaneRelation.LEFT);
+                                    perspective.TemporaryViewToRelationToEditor.Add(viewTag, PerspectiveDefinition.ViewToEditorPaneRelation.LEFT_OF_EDITOR);
                             }
                         }
                     }
@@ -444,12 +444,12 @@ namespace IxteTia.ControlsImpl
                     double floatingSize = group.AbsoluteSize > 0 ? group.AbsoluteSize : 300;
                     switch (view.DefaultFloating)
                     {
-                        case PerspectiveObjectView.Floating.FROM_LEFT:
-                        case PerspectiveObjectView.Floating.FROM_RIGHT:
+                        case PerspectiveObjectView.Floating.LEFT:
+                        case PerspectiveObjectView.Floating.RIGHT:
                             floatingView.FloatingWidth = floatingSize;
                             floatingView.FloatingHeight = Math.Max(100, dm.ActualHeight - 60);
                             floatingView.FloatingTop = window.ActualHeight - dm.ActualHeight + (window.WindowState == WindowState.Maximized ? 0 : window.Top) - 40;
-                            if (view.DefaultFloating == PerspectiveObjectView.Floating.FROM_LEFT)
+                            if (view.DefaultFloating == PerspectiveObjectView.Floating.LEFT)
                             {
                                 floatingView.FloatingLeft = window.WindowState == WindowState.Maximized ? 0 : window.Left;
                             }
@@ -458,12 +458,12 @@ namespace IxteTia.ControlsImpl
                                 floatingView.FloatingLeft = dm.ActualWidth + (window.WindowState == WindowState.Maximized ? 0 : window.Left) - floatingSize;
                             }
                             break;
-                        case PerspectiveObjectView.Floating.FROM_TOP:
-                        case PerspectiveObjectView.Floating.FROM_BOTTOM:
+                        case PerspectiveObjectView.Floating.TOP:
+                        case PerspectiveObjectView.Floating.BOTTOM:
                             floatingView.FloatingWidth = dm.ActualWidth;
                             floatingView.FloatingHeight = floatingSize;
                             floatingView.FloatingLeft = window.WindowState == WindowState.Maximized ? 0 : window.Left;
-                            if (view.DefaultFloating == PerspectiveObjectView.Floating.FROM_TOP)
+                            if (view.DefaultFloating == PerspectiveObjectView.Floating.TOP)
                             {
                                 floatingView.FloatingTop = window.ActualHeight - dm.ActualHeight + (window.WindowState == WindowState.Maximized ? 0 : window.Top) - 40;
                             }

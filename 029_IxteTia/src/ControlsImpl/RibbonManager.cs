@@ -61,12 +61,12 @@ namespace IxteTia.ControlsImpl {
         }
 
         public FrameworkElement GetControl(String name) {
-            if (name.StartsWith(NAction.ActionContextType.CONTEXT_GLOBAL+QUICKMENU)) {
+            if (name.StartsWith(NAction.ActionContextType.DEFAULT+QUICKMENU)) {
                 Object result = LogicalTreeHelper.FindLogicalNode(ribbon.QuickAccessToolBar,name);
                 return result as FrameworkElement;
             } else if (name == QUICKMENU) {
                 return ribbon.QuickAccessToolBar;
-            } else if (name.StartsWith(NAction.ActionContextType.CONTEXT_GLOBAL+ FILEMENU) || name.StartsWith(FILEMENU) || name.StartsWith(NAction.ActionContextType.CONTEXT_GLOBAL + APPLICATION_FILEMENU)) {
+            } else if (name.StartsWith(NAction.ActionContextType.DEFAULT+ FILEMENU) || name.StartsWith(FILEMENU) || name.StartsWith(NAction.ActionContextType.DEFAULT + APPLICATION_FILEMENU)) {
                 if (ribbon.ApplicationMenu!=null) {
                     Object result = LogicalTreeHelper.FindLogicalNode(ribbon.ApplicationMenu,name);
                     return result as FrameworkElement;
@@ -455,7 +455,7 @@ namespace IxteTia.ControlsImpl {
 
         private void AddRibbonContextMenu(FrameworkElement elem) {
             elem.ContextMenuOpening += (object s, ContextMenuEventArgs e) => {
-                BridgeCommand cmd = new GetContextMenuCommand(mainWindow, RIBBONCONTEXTMENU, MAINCORETOOLBAR, null, null, NAction.ActionContextType.CONTEXT_GLOBAL.ToString(), null, RIBBONCONTEXTMENU, true);
+                BridgeCommand cmd = new GetContextMenuCommand(mainWindow, RIBBONCONTEXTMENU, MAINCORETOOLBAR, null, null, NAction.ActionContextType.DEFAULT.ToString(), null, RIBBONCONTEXTMENU, true);
                 CommandAnswer answer = this.mainWindow.CommandManager.RunAndWait(cmd);
                 if (answer.Menu != null) {
                     WidgetUtil.AddContextMenu(elem);
@@ -667,9 +667,9 @@ namespace IxteTia.ControlsImpl {
                     if (tb!=null) {
                         NColor colorIn = new NColor();
                         if (textBlockMenuItem.IsEnabled) {
-                            colorIn.Type = NColor.SystemType.SystemColorMenuText.ToString();
+                            colorIn.Type = NColor.SystemType.TEXT_FOREGROUND.ToString();
                         } else {
-                            colorIn.Type = NColor.SystemType.SystemColorGrayText.ToString();
+                            colorIn.Type = NColor.SystemType.TEXT_DISABLED_FOREGROUND.ToString();
                         }
                         tb.Foreground = NWidgetToWpf.GetColorBrush(mainWindow, colorIn);
                     }
@@ -706,7 +706,7 @@ namespace IxteTia.ControlsImpl {
         private ButtonBase SetupRibbonButton(NMenuItemContainer menu, NAction nAction, NMenuItem nMenuItem) {
             String fullname = menu.FullName;
             ButtonBase button;
-            if (NAction.ActionType.ALTERNATE.Equals(nAction.GetActionType())) {
+            if (NAction.ActionType.TOGGLE.Equals(nAction.GetActionType())) {
                 button = new RibbonToggleButton();
                 ((RibbonToggleButton)button).Label = nAction.Text;
                 ((RibbonToggleButton)button).IsChecked = nAction.IsSelected;
@@ -784,7 +784,7 @@ namespace IxteTia.ControlsImpl {
             menuButton.Items.Add(new RibbonMenuItem()); //without item at start, the drop down is not visible  at first time
             menuButton.IsEnabled = submenu.IsEnabled;
             menuButton.DropDownOpened += (object s, EventArgs e) => {
-                BridgeCommand cmd = new GetContextMenuCommand(mainWindow, submenu.Tag, MAINCORETOOLBAR, null, null, NAction.ActionContextType.CONTEXT_GLOBAL.ToString(), null, submenu.FullName, submenu.HasBlockingGet);
+                BridgeCommand cmd = new GetContextMenuCommand(mainWindow, submenu.Tag, MAINCORETOOLBAR, null, null, NAction.ActionContextType.DEFAULT.ToString(), null, submenu.FullName, submenu.HasBlockingGet);
                 menuButton.Items.Clear();
                 CommandAnswer answer = this.mainWindow.CommandManager.RunAndWait(cmd);
                 if (answer.Menu != null) {
@@ -820,7 +820,7 @@ namespace IxteTia.ControlsImpl {
                     bool visible = (bool)e.NewValue;
                     if (visible && tab.Items.Count == 0) {
                         WidgetPath widgetPath = tab.Tag as WidgetPath;
-                        BridgeCommand cmd = new GetContextMenuCommand(mainWindow, widgetPath.PathTag, MAINCORETOOLBAR, null, null, NAction.ActionContextType.CONTEXT_GLOBAL.ToString(), nTab.Manager, nTab.FullName, true);
+                        BridgeCommand cmd = new GetContextMenuCommand(mainWindow, widgetPath.PathTag, MAINCORETOOLBAR, null, null, NAction.ActionContextType.DEFAULT.ToString(), nTab.Manager, nTab.FullName, true);
                         CommandAnswer answer = this.mainWindow.CommandManager.RunAndWait(cmd);
                         if (answer.Menu != null) {
                             TimerGroup log = new TimerGroup("RibbonManager.TabVisible");

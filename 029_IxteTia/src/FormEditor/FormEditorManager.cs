@@ -155,7 +155,7 @@ namespace IxteTia.FormEditor
 
             if (needToSetKeyboardFocus)
             {
-                mainWindow.ForceFocus(formEditor.LockGrid ? tableLayoutScroller : (IInputElement)EditorPanel);
+                mainWindow.ForceFocus(formEditor.LockGrid ? tableLayoutScroller : (FrameworkElement)EditorPanel);
             }
         }
 
@@ -221,7 +221,7 @@ namespace IxteTia.FormEditor
             EditorPanel.UpdateRuntimeFormSize();
             EditorPanel.ResetCanvasSize();
             EditorPanel.UpdateZOrdering();
-            EditorPanel.UpdateViewModel(false);
+            EditorPanel.UpdateViewModel();
         }
 
         private void tabControl_PreloadedOnReplace(PreloadedTabControl tabControl)

@@ -62,30 +62,30 @@ namespace IxteTia.FormEditor {
                 Canvas.SetTop(Widget, nData.Ypos + 20);
             }
             Rennetor.NData.NFormEditorWidget.Resizable mode = nData.GetResizability();
-            IsHorizontallyResizeable = mode == Rennetor.NData.NFormEditorWidget.Resizable.H ||
-                mode == Rennetor.NData.NFormEditorWidget.Resizable.AUTO_H ||
-                mode == Rennetor.NData.NFormEditorWidget.Resizable.H_V ||
-                mode == Rennetor.NData.NFormEditorWidget.Resizable.BORDERS ||
-                mode == Rennetor.NData.NFormEditorWidget.Resizable.COMMON_DAW ||
-                mode == Rennetor.NData.NFormEditorWidget.Resizable.POINT_RADIO;
-            IsVerticallyResizeable = mode == Rennetor.NData.NFormEditorWidget.Resizable.V ||
-                mode == Rennetor.NData.NFormEditorWidget.Resizable.AUTO_V ||
-                mode == Rennetor.NData.NFormEditorWidget.Resizable.H_V ||
-                mode == Rennetor.NData.NFormEditorWidget.Resizable.BORDERS ||
-                mode == Rennetor.NData.NFormEditorWidget.Resizable.COMMON_DAW ||
-                mode == Rennetor.NData.NFormEditorWidget.Resizable.POINT_RADIO;
+            IsHorizontallyResizeable = mode == Rennetor.NData.NFormEditorWidget.Resizable.HORIZONTAL ||
+                mode == Rennetor.NData.NFormEditorWidget.Resizable.HORIZONTALAUTO ||
+                mode == Rennetor.NData.NFormEditorWidget.Resizable.BOTH ||
+                mode == Rennetor.NData.NFormEditorWidget.Resizable.BOTHAUTO ||
+                mode == Rennetor.NData.NFormEditorWidget.Resizable.BOTH_HORIZONTALAUTO ||
+                mode == Rennetor.NData.NFormEditorWidget.Resizable.BOTH_VERTICALAUTO;
+            IsVerticallyResizeable = mode == Rennetor.NData.NFormEditorWidget.Resizable.VERTICAL ||
+                mode == Rennetor.NData.NFormEditorWidget.Resizable.VERTICALAUTO ||
+                mode == Rennetor.NData.NFormEditorWidget.Resizable.BOTH ||
+                mode == Rennetor.NData.NFormEditorWidget.Resizable.BOTHAUTO ||
+                mode == Rennetor.NData.NFormEditorWidget.Resizable.BOTH_HORIZONTALAUTO ||
+                mode == Rennetor.NData.NFormEditorWidget.Resizable.BOTH_VERTICALAUTO;
 
             if (IsHorizontallyResizeable &&
-                 mode != Rennetor.NData.NFormEditorWidget.Resizable.AUTO_H &&
-                 mode != Rennetor.NData.NFormEditorWidget.Resizable.BORDERS &&
-                 mode != Rennetor.NData.NFormEditorWidget.Resizable.COMMON_DAW &&
+                 mode != Rennetor.NData.NFormEditorWidget.Resizable.HORIZONTALAUTO &&
+                 mode != Rennetor.NData.NFormEditorWidget.Resizable.BOTHAUTO &&
+                 mode != Rennetor.NData.NFormEditorWidget.Resizable.BOTH_HORIZONTALAUTO &&
                  nData.Width >= 0) {
                 Widget.Width = nData.Width;
             }
             if (IsVerticallyResizeable &&
-                 mode != Rennetor.NData.NFormEditorWidget.Resizable.AUTO_V &&
-                 mode != Rennetor.NData.NFormEditorWidget.Resizable.BORDERS &&
-                 mode != Rennetor.NData.NFormEditorWidget.Resizable.POINT_RADIO &&
+                 mode != Rennetor.NData.NFormEditorWidget.Resizable.VERTICALAUTO &&
+                 mode != Rennetor.NData.NFormEditorWidget.Resizable.BOTHAUTO &&
+                 mode != Rennetor.NData.NFormEditorWidget.Resizable.BOTH_VERTICALAUTO &&
                  nData.Height >= 0) {
                 Widget.Height = nData.Height;
             }
@@ -101,13 +101,13 @@ namespace IxteTia.FormEditor {
                 LayoutInfo.HAlign = System.Windows.HorizontalAlignment.Stretch;
             } else {
                 switch (nData.LayoutInfo.getHorizontalAlignment()) {
-                    case Rennetor.NData.NLayoutInfo.HorizontalAlignment.LEFT:
+                    case Rennetor.NData.NLayoutInfo.HorizontalAlignment.Left:
                         LayoutInfo.HAlign = System.Windows.HorizontalAlignment.Left;
                         break;
-                    case Rennetor.NData.NLayoutInfo.HorizontalAlignment.CENTER:
+                    case Rennetor.NData.NLayoutInfo.HorizontalAlignment.Center:
                         LayoutInfo.HAlign = System.Windows.HorizontalAlignment.Center;
                         break;
-                    case Rennetor.NData.NLayoutInfo.HorizontalAlignment.RIGHT:
+                    case Rennetor.NData.NLayoutInfo.HorizontalAlignment.Right:
                         LayoutInfo.HAlign = System.Windows.HorizontalAlignment.Right;
                         break;
                 }
@@ -117,13 +117,13 @@ namespace IxteTia.FormEditor {
                 LayoutInfo.VAlign = System.Windows.VerticalAlignment.Stretch;
             } else {
                 switch (nData.LayoutInfo.getVerticalAlignment()) {
-                    case Rennetor.NData.NLayoutInfo.VerticalAlignment.TOP:
+                    case Rennetor.NData.NLayoutInfo.VerticalAlignment.Top:
                         LayoutInfo.VAlign = System.Windows.VerticalAlignment.Top;
                         break;
-                    case Rennetor.NData.NLayoutInfo.VerticalAlignment.MIDDLE:
+                    case Rennetor.NData.NLayoutInfo.VerticalAlignment.Center:
                         LayoutInfo.VAlign = System.Windows.VerticalAlignment.Center;
                         break;
-                    case Rennetor.NData.NLayoutInfo.VerticalAlignment.BOTTOM:
+                    case Rennetor.NData.NLayoutInfo.VerticalAlignment.Bottom:
                         LayoutInfo.VAlign = System.Windows.VerticalAlignment.Bottom;
                         break;
                 }

@@ -261,7 +261,7 @@ namespace IxteTia.FormEditor {
                         this.resizeType == ResizeType.BOTTOM ? formEditorWidget.EntityPath : null);
                     this.tableLayoutManager.MainWindow.CommandManager.Run(new IxteTia.Bridge.FormEditorGridSelectCommand(tableLayoutManager.MainWindow, tableLayoutManager.getViewID(),
                         formEditorWidget.EntityPath, (int)(this.resizeType == ResizeType.RIGHT ? currentWidget.Width : currentWidget.Height),
-                        this.resizeType == ResizeType.RIGHT ? IxteTia.Bridge.FormEditorGridSelectCommand.Select.HORIZONTAL_DELTA : IxteTia.Bridge.FormEditorGridSelectCommand.Select.VERTICAL_DELTA));
+                        this.resizeType == ResizeType.RIGHT ? IxteTia.Bridge.FormEditorGridSelectCommand.Select.RECORD_WIDGET_WIDTH : IxteTia.Bridge.FormEditorGridSelectCommand.Select.RECORD_WIDGET_HEIGHT));
                 }
             }
             this.InvalidateVisual();

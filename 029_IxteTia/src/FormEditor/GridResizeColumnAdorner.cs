@@ -69,7 +69,7 @@ namespace IxteTia.FormEditor
                 hasResized = false;
                 CaptureMouse();
 
-                tableLayoutManager.DragScroll.Start();
+                tableLayoutManager.DragScroll.Start(100);
             }
         }
 

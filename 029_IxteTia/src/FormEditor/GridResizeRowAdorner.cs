@@ -63,7 +63,7 @@ namespace IxteTia.FormEditor
             isResizing = true;
             hasResized = false;
             CaptureMouse();
-            tableLayoutManager.DragScroll.Start();            
+            tableLayoutManager.DragScroll.Start(100);            
         }
 
         private void GridResizeRowAdorner_MouseMove(object sender, MouseEventArgs e)

@@ -142,7 +142,7 @@ namespace IxteTia.FormEditor
                 tableLayoutManager.MainWindow.CommandManager.Run(new Bridge.FormEditorGridSelectCommand(
                     tableLayoutManager.MainWindow,
                     tableLayoutManager.getViewID(),
-                    resizeType == ResizeType.RIGHT ? Bridge.FormEditorGridSelectCommand.Select.MANUAL_COLUMNSTEP : Bridge.FormEditorGridSelectCommand.Select.MANUAL_ROWSTEP,
+                    resizeType == ResizeType.RIGHT ? Bridge.FormEditorGridSelectCommand.Select.RECORD_TABLE_WIDTH : Bridge.FormEditorGridSelectCommand.Select.RECORD_TABLE_HEIGHT,
                     (int)(resizeType == ResizeType.RIGHT ? tableLayoutManager.LayoutGrid.Width : tableLayoutManager.LayoutGrid.Height)));
             }
         }

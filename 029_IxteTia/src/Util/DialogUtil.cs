@@ -24,13 +24,13 @@ namespace IxteTia.Util
       // Set Dialog buttons
       switch (question.GetButton())
       {
-        case NQuestionDialog.Button.OkCancel:
+        case NQuestionDialog.Button.OK_CANCEL:
           mbbTranslate = MessageBoxButton.OKCancel;
           break;
-        case NQuestionDialog.Button.YesNo:
+        case NQuestionDialog.Button.YES_NO:
           mbbTranslate = MessageBoxButton.YesNo;
           break;
-        case NQuestionDialog.Button.YesNoCancel:
+        case NQuestionDialog.Button.YES_NO_CANCEL:
           mbbTranslate = MessageBoxButton.YesNoCancel;
           break;
         case NQuestionDialog.Button.Custom:
@@ -56,16 +56,16 @@ namespace IxteTia.Util
       MessageBoxImage warning;
       switch (question.GetIcon())
       {
-        case NQuestionDialog.DlgImage.Error:
+        case NQuestionDialog.DlgImage.ERROR:
           warning = MessageBoxImage.Hand;
           break;
-        case NQuestionDialog.DlgImage.Info:
+        case NQuestionDialog.DlgImage.INFORMATION:
           warning = MessageBoxImage.Asterisk;
           break;
-        case NQuestionDialog.DlgImage.Question:
+        case NQuestionDialog.DlgImage.QUESTION:
           warning = MessageBoxImage.Question;
           break;
-        case NQuestionDialog.DlgImage.Warning:
+        case NQuestionDialog.DlgImage.WARNING:
           warning = MessageBoxImage.Exclamation;
           break;
         default:
@@ -78,25 +78,25 @@ namespace IxteTia.Util
       MessageBoxResult defaultButton = MessageBoxResult.Cancel;
       switch (question.GetDefaultAnswer())
       {
-        case NQuestionDialog.Result.CancelDialog:
+        case NQuestionDialog.Result.CANCEL:
           defaultButton = MessageBoxResult.Cancel;
           break;
-        case NQuestionDialog.Result.DoNothing:
+        case NQuestionDialog.Result.NO:
           defaultButton = MessageBoxResult.No;
           break;
         case NQuestionDialog.Result.OK:
           defaultButton = MessageBoxResult.OK;
           break;
-        case NQuestionDialog.Result.Proceed:
+        case NQuestionDialog.Result.YES:
           defaultButton = MessageBoxResult.Yes;
           break;
-        case NQuestionDialog.Result.Custom1:
+        case NQuestionDialog.Result.CUSTOM1:
           defaultButton = MessageBoxResult.Yes;
           break;
-        case NQuestionDialog.Result.Custom2:
+        case NQuestionDialog.Result.CUSTOM2:
           defaultButton = MessageBoxResult.No;
           break;
-        case NQuestionDialog.Result.Custom3:
+        case NQuestionDialog.Result.CUSTOM3:
           if (question.ButtonNames.Length == 2)
           {
             defaultButton = MessageBoxResult.No;
@@ -165,7 +165,7 @@ namespace IxteTia.Util
           break;
         }
         case NFileDialog.Type.Save:
-        case NFileDialog.Type.SaveOverwrite:
+        case NFileDialog.Type.SaveAndOverwrite:
         {
           SaveFileDialog sfd = new SaveFileDialog();
           sfd.Title = title;
@@ -185,7 +185,7 @@ namespace IxteTia.Util
           {
             sfd.FileName = "Untitled";
           }
-          sfd.OverwritePrompt = operationType == NFileDialog.Type.SaveOverwrite ? false : true;
+          sfd.OverwritePrompt = operationType == NFileDialog.Type.SaveAndOverwrite ? false : true;
           bool? showResult = null;
           if(owner != null)
             showResult = sfd.ShowDialog(owner);

@@ -1104,7 +1104,7 @@ namespace IxteTia.XFiles
                 }
                 var widgetData = editorManager.FormWidget.Widgets[entityPath];
                 editorManager.EditorPanel.MoveControl(widgetData.Widget, left + 20, top + 20);
-                editorManager.EditorPanel.UpdateViewModel(false, false);
+                editorManager.EditorPanel.UpdateViewModel(false, false, true);
                 var control = new SelectedControl() { EditorWidget = widgetData, Control = widgetData.Widget };
                 this.X.MainWindow.CommandManager.Run(new FormEditorSketchRecordCommand(this.X.MainWindow, new List<SelectedControl> { control }, FormEditorSketchRecordCommand.Type.MOVE));
             });
@@ -1120,7 +1120,7 @@ namespace IxteTia.XFiles
             this.X.Player.Execute(() =>
             {
                 var editorManager = this.GetFormEditorManager();
-                editorManager.EditorPanel.UpdateViewModel(true, false);
+                editorManager.EditorPanel.UpdateViewModel(true, false, true);
                 this.X.MainWindow.CommandManager.Run(new FormEditorSketchRecordCommand(this.X.MainWindow, delta, FormEditorSketchRecordCommand.Type.RESIZEWIDTH));
             });
         }
@@ -1135,7 +1135,7 @@ namespace IxteTia.XFiles
             this.X.Player.Execute(() =>
             {
                 var editorManager = this.GetFormEditorManager();
-                editorManager.EditorPanel.UpdateViewModel(false, true);
+                editorManager.EditorPanel.UpdateViewModel(false, true, true);
                 this.X.MainWindow.CommandManager.Run(new FormEditorSketchRecordCommand(this.X.MainWindow, delta, FormEditorSketchRecordCommand.Type.RESIZEHEIGHT));
             });
         }

@@ -13,7 +13,7 @@ namespace IxteTia.XFiles
             double im = 0;
             x.Player.Execute((Action)delegate()
             {
-                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.COMPLEX, expr));
+                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.COMPLEX, expr, null));
                 re = answer.ParseData.ComplexRe;
                 im = answer.ParseData.ComplexIm;
             });
@@ -25,7 +25,7 @@ namespace IxteTia.XFiles
             double data = 0;
             x.Player.Execute((Action)delegate()
             {
-                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.DOUBLE, expr));
+                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.DOUBLE, expr, null));
                 data = answer.ParseData.DoubleValue;
             });
             return data;
@@ -36,7 +36,7 @@ namespace IxteTia.XFiles
             double[] data = null;
             x.Player.Execute((Action)delegate()
             {
-                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.DOUBLE, expr));
+                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.DOUBLE, expr, null));
                 data = answer.ParseData.DoubleArray;
             });
             return data;
@@ -47,7 +47,7 @@ namespace IxteTia.XFiles
             double[][] data = null;
             x.Player.Execute((Action)delegate()
             {
-                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.DOUBLE, expr));
+                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.DOUBLE, expr, null));
                 data = answer.ParseData.Double2DArray.ToArray();
             });
             return data;
@@ -58,7 +58,7 @@ namespace IxteTia.XFiles
             var value = -1;
             x.Player.Execute((Action)delegate()
             {
-                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.INT, expr));
+                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.INT, expr, null));
                 value = answer.ParseData.IntValue;
             });
             return value;
@@ -69,7 +69,7 @@ namespace IxteTia.XFiles
             int[] data = null;
             x.Player.Execute((Action)delegate()
             {
-                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.INT, expr));
+                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.INT, expr, null));
                 data = answer.ParseData.IntArray;
             });
             return data;
@@ -104,7 +104,7 @@ namespace IxteTia.XFiles
             double[][] im = null;
             x.Player.Execute((Action)delegate()
             {
-                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.COMPLEXMATRIX, exprs));
+                var answer = x.MainWindow.CommandManager.RunAndWait(new ParseCommand(ParseCommand.ReturnType.COMPLEXMATRIX, exprs, null));
                 re = answer.ParseData.ComplexRe2DArray.ToArray();
                 im = answer.ParseData.ComplexIm2DArray.ToArray();
             });
