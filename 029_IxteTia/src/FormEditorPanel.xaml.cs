@@ -7,12 +7,10 @@ using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Documents;
 using Rennetor.Command;
-using Rennetor.Graphics;
 using Rennetor.NData;
 using IxteTia.ControlsImpl;
 using IxteTia.FormEditor;
 using IxteTia.Bridge;
-using IxteTia.GUI;
 using IxteTia.Controls;
 using System.Windows.Shapes;
 using Binding = System.Windows.Data.Binding;
@@ -1382,7 +1380,7 @@ namespace IxteTia
 			var answer = MainWindow.CommandManager.RunAndWait(new GetContextMenuCommand(this.MainWindow));
 			if (answer.Menu != null)
 			{
-				var open = WidgetUtil.GetContextMenu(MainWindow, LayoutPanel.ContextMenu, answer.Menu);
+				var open = WidgetUtil.GetContextMenu(MainWindow, LayoutPanel.ContextMenu, answer.Menu, ViewID);
 				LayoutPanel.ContextMenu.Visibility = Visibility.Visible;
 				LayoutPanel.ContextMenu.IsOpen = open;
 				e.Handled = true;

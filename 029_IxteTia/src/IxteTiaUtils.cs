@@ -3,10 +3,9 @@ using System.Text;
 using IxteTia.Bridge;
 using Rennetor.Command;
 using IxteTia.Controls;
-using IxteTia.Controls.Widget;
 using Rennetor.NData;
-using Rennetor.Message;
 using Rennetor.Util;
+using Rennetor.Communication;
 
 namespace IxteTia {
     public class IxteTiaUtils : MineLia.IDesktopUtils {
@@ -20,12 +19,12 @@ namespace IxteTia {
         }
 
         public void LeaveFullWindowMode() {
-            CommandManager cmdMgr = mainWindow.CommandManager;
+            IBridgeCommandManager cmdMgr = mainWindow.CommandManager;
             cmdMgr.Run(new LeaveFullWindowModeCommand(mainWindow));
         }
 
         public void RunBridgeCommand(string commandName, params string[] args) {
-            CommandManager cmdMgr = mainWindow.CommandManager;
+            IBridgeCommandManager cmdMgr = mainWindow.CommandManager;
 
             CadAddinCommand cmd = new CadAddinCommand(mainWindow, commandName);
             for (int i = 0; i < args.Length; i += 2) {
@@ -35,7 +34,7 @@ namespace IxteTia {
         }
 
         public void RunBridgeCommand(string commandName, string arrayArgName, string[] arrayArg, params string[] args) {
-            CommandManager cmdMgr = mainWindow.CommandManager;
+            IBridgeCommandManager cmdMgr = mainWindow.CommandManager;
 
             CadAddinCommand cmd = new CadAddinCommand(mainWindow, commandName);
             cmd.AddParameter(arrayArgName, arrayArg);
@@ -46,7 +45,7 @@ namespace IxteTia {
         }
 
         public string RunBridgeCommandAndWait(string commandName, params string[] args) {
-            CommandManager cmdMgr = mainWindow.CommandManager;
+            IBridgeCommandManager cmdMgr = mainWindow.CommandManager;
 
             CadAddinCommand cmd = new CadAddinCommand(mainWindow, commandName);
             for (int i = 0; i < args.Length; i += 2) {
@@ -57,7 +56,7 @@ namespace IxteTia {
         }
 
         public string RunBridgeCommandAndWait(string commandName, string arrayArgName, string[] arrayArg, params string[] args) {
-            CommandManager cmdMgr = mainWindow.CommandManager;
+            IBridgeCommandManager cmdMgr = mainWindow.CommandManager;
 
             CadAddinCommand cmd = new CadAddinCommand(mainWindow, commandName);
             cmd.AddParameter(arrayArgName, arrayArg);

@@ -14,7 +14,6 @@ using Xceed.Wpf.AvalonDock;
 using Xceed.Wpf.AvalonDock.Layout;
 using Xceed.Wpf.AvalonDock.Controls;
 using MineLia.Controls;
-using Rennetor.Version;
 using IxteTia.Controls;
 using System.Text;
 using IxteTia.ControlsImpl;
@@ -526,7 +525,7 @@ internal class PerspectiveHandler: IPerspectiveDefinitionContainer {
             return;
         }
 
-        if (CurrentPerspective.Type == PerspectiveUtil.PerspectiveType.WINDOW) {
+        if (CurrentPerspective.Type == PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE) {
             mainWindow.LeaveFullWindowMode(LatestNonFullWindowPerspectiveType);
         }
 
@@ -626,10 +625,10 @@ internal class PerspectiveHandler: IPerspectiveDefinitionContainer {
         try {
             saveAndSetClientPerspectiveRunning = true;
             if (CurrentPerspective != null) CurrentPerspective.Save();
-            if (type != PerspectiveUtil.PerspectiveType.WINDOW) {
+            if (type != PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE) {
                 LatestNonFullWindowPerspectiveType = type;
             } else if (CurrentPerspective != null && CurrentPerspective.Type !=
-                PerspectiveUtil.PerspectiveType.WINDOW) {
+                PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE) {
                 openOptionalViewsInLatestNonFullWindowPerspective =
                     mainWindowView.GetOpenOptionalViews();
                 if (!isSaveAndSetClientPerspectiveRecursion) {
@@ -686,7 +685,7 @@ internal class PerspectiveHandler: IPerspectiveDefinitionContainer {
             // restore focus to the client
             if (!isSaveAndSetClientPerspectiveRecursion) {
                 {
-                    if (CurrentPerspective.Type == PerspectiveUtil.PerspectiveType.WINDOW) {
+                    if (CurrentPerspective.Type == PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE) {
                         viewTag = "";
                     } else {
                         if (activeViewInLatestNonFullWindowPerspective.Length > 0) {

@@ -12,14 +12,11 @@ using Rennetor.Logging;
 using Rennetor.NData;
 using MineLia;
 using MineLia.Controls;
-using MineLia.Controls.Document;
-using MineLia.Controls.MenuManager;
 using IxteTia;
 using IxteTia.Bridge;
 using IxteTia.Controls;
 using IxteTia.ControlsImpl;
 using XPlayer = IxteTia.XFiles.XPlayer;
-using IxteTia.Widgets;
 using IxteTia.XFiles;
 using IxteTia.TextRenderer;
 using Rennetor.Util;
@@ -483,7 +480,7 @@ namespace IxteTia
 					// Update Headless
 					foreach (NWidgetChange change in nMainWindow.WidgetChanges)
 					{
-						if (change.GetChangeType() == NWidgetChange.ChangeType.CHANGE_PERSPECTIVE)
+						if (change.GetChangeType() == NWidgetChange.ChangeType.PERSPECTIVE)
 						{
 							var type = PerspectiveUtil.String2Type(change.GetValue());
 							switch (type)
@@ -903,7 +900,7 @@ namespace IxteTia
 
 		private void UpdateProgressWindow(NProgressInfo info)
 		{
-			if (info.ProgressTarget() == ProgressTarget.USER || info.ProgressTarget() == ProgressTarget.RENNETOR)
+			if (info.ProgressTarget() == ProgressTarget.USER_PROGRESS_WINDOW || info.ProgressTarget() == ProgressTarget.PROGRESS_WINDOW)
 			{
 				if (this.ProgressWindow != null)
 				{
@@ -936,7 +933,7 @@ namespace IxteTia
 						ProgressWindow.Cancel.Visibility = cancelVisible ? Visibility.Visible : Visibility.Collapsed;
 						ProgressWindow.Cancel.Content = info.CancelTooltip;
 						ProgressWindow.CurrentTarget = info.ProgressTarget();
-						if (info.ProgressTarget() == ProgressTarget.RENNETOR)
+						if (info.ProgressTarget() == ProgressTarget.PROGRESS_WINDOW)
 						{
 							var detailLevelsEnabled = info.DetailLevelEnabled;
 							int cctr = 0;
@@ -954,7 +951,7 @@ namespace IxteTia
 					else
 					{
 						{
-							if (info.ProgressTarget() == ProgressTarget.RENNETOR)
+							if (info.ProgressTarget() == ProgressTarget.PROGRESS_WINDOW)
 							{
 								ProgressWindow.Progress.IsIndeterminate = (info.Work < 0);
 								if (info.Work >= 0)
@@ -980,7 +977,7 @@ namespace IxteTia
 					}
 				}
 			}
-			else if (info.ProgressTarget() == ProgressTarget.BACKGROUND)
+			else if (info.ProgressTarget() == ProgressTarget.PROGRESS_WIDGET)
 			{
 				var p = this.ViewManager.GetLogicalControl(info.PWPathTag, info.PWViewContainer);
 				var progressBar = p as ProgressBar; // Any WPF object derived from ProgressBar
@@ -1000,7 +997,7 @@ namespace IxteTia
 			}
 			else
 			{
-				if (this.ProgressWindow != null && this.ProgressWindow.CurrentTarget != ProgressTarget.RENNETOR)
+				if (this.ProgressWindow != null && this.ProgressWindow.CurrentTarget != ProgressTarget.PROGRESS_WINDOW)
 				{
 					ProgressWindow.AllowClose = true;
 					ProgressWindow.Close();
@@ -1041,6 +1038,15 @@ namespace IxteTia
 				return;
 			}
 
+			InitializeSession(disconnectInfo, oldMgr, true, null);
+		}
+
+		/// <summary>
+		/// Initializes the server session of a connected command manager: system properties,
+		/// preferences, then graphics, windows and perspectives once the graphics are up.
+		/// </summary>
+		public void InitializeSession(NDisconnectInfo disconnectInfo, IBridgeCommandManager oldMgr, bool singleProcess, bool? singleDesktop)
+		{
 			foreach (MainWindow mainWindow in App.DesktopApplication.WindowManager)
 			{
 				mainWindow.PrepareConnectToServer();
@@ -1052,7 +1058,7 @@ namespace IxteTia
 			App.DesktopApplication.GraphicsInitEventHandlers += () =>
 			{
 				CommandManager.RunAndWait(new InitializeGraphicsCommand(InitializeGraphicsCommand.GraphicsInitPhase.SENT_SYSTEM_FONTS, CsTextRenderer.GetAllFontFamilyNames(), null, null, false));
-				var initialize = new InitializeCommand(true, null, new string[0], new string[0], disconnectInfo);
+				var initialize = new InitializeCommand(singleProcess, singleDesktop, new string[0], new string[0], disconnectInfo);
 
 				var answer = CommandManager.RunAndWait(initialize);
 				CommandManager.RunAndWait(new InitializeGraphicsCommand(InitializeGraphicsCommand.GraphicsInitPhase.READY_TO_SELECT_OBJECTS_AFTER_GRAPHICS_INIT, null, answer.ObjectToSelectAfterGraphicsInit, Tag, false));
@@ -1472,7 +1478,7 @@ namespace IxteTia
 			}
 			public void ProgressUpdate(NProgressInfo info)
 			{
-				if (toUpd != null && toUpd.IsLoaded && info.ProgressTarget() == ProgressTarget.STATUS_BAR && info.DetailLevelEnabled.Length > progLevel && info.DetailLevelEnabled[progLevel] && info.DetailLevels.Count > progLevel)
+				if (toUpd != null && toUpd.IsLoaded && info.ProgressTarget() == ProgressTarget.PROGRESS_VIEW && info.DetailLevelEnabled.Length > progLevel && info.DetailLevelEnabled[progLevel] && info.DetailLevels.Count > progLevel)
 				{
 					// This code calculates the percentage value based on "progress info" which is supplied by the server
 					// Setting: progress percent

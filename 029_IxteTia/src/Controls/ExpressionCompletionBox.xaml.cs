@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using ExpressionWpf;
-using IxteTia.Model;
 using IxteTia.Bridge;
 
 namespace IxteTia.Controls
@@ -135,7 +133,7 @@ namespace IxteTia.Controls
 
         private String GetSearchString()
         {
-            if (expressionCompletionType == Rennetor.NData.NTextField.ExpressionCompletionType.FULL_EDIT)
+            if (expressionCompletionType == Rennetor.NData.NTextField.ExpressionCompletionType.FULL)
             {
                 return "";
             }
@@ -157,7 +155,7 @@ namespace IxteTia.Controls
 
         private void SelectReplacePart()
         {
-            if (expressionEdit.SelectionLength > 0 || expressionCompletionType == Rennetor.NData.NTextField.ExpressionCompletionType.FULL_EDIT)
+            if (expressionEdit.SelectionLength > 0 || expressionCompletionType == Rennetor.NData.NTextField.ExpressionCompletionType.FULL)
             {
                 return;
             }

@@ -62,7 +62,7 @@ namespace IxteTia.ControlsImpl {
 
         public RibbonManager RibbonManager { get; set; }
 
-        public IxteTia.StatusBar StatusBar { get; protected set; }
+        public IxteTia.ControlsImpl.StatusBar StatusBar { get; protected set; }
 
         internal bool IsForceClosing { get; private set; }
 
@@ -121,7 +121,7 @@ namespace IxteTia.ControlsImpl {
             DockingManagerGrid.Loaded += dockManagerGridLoadedHandler;
             // end of special order
 
-            StatusBar = new IxteTia.StatusBar(this, mainWindow);
+            StatusBar = new IxteTia.ControlsImpl.StatusBar(this, mainWindow);
             ReadAccelerators();
 
             // Get the transform to device units.
@@ -485,7 +485,7 @@ namespace IxteTia.ControlsImpl {
                         siblingView == null ? new string[0] : new String[] { siblingView }, this);
                 else
                     view = new DesktopView(IxteTia.Controls.WidgetUtil.GetWidgetName(viewTag), content, true, true, MineLia.Controls.PerspectiveObjectView.Floating.NONE,
-                        ContentType.TOOLWINDOW, "SettingsPanel", new String[] { }, this);
+                        ContentType.NONE, "SettingsPanel", new String[] { }, this);
                 Controls.WidgetUtil.WidgetBlockingMethod blockingMethod = Controls.WidgetUtil.GetBlockingMethod(widgetBlockingMethod);
                 AttachedProperties.SetWidgetBlockingMethod(view.GetMainGrid(), blockingMethod);
                 view.IsDefaultWidgetBlockingType = blockingMethod == Controls.WidgetUtil.WidgetBlockingMethod.DEFAULT_NON_BLOCKED;
@@ -854,7 +854,7 @@ namespace IxteTia.ControlsImpl {
 
         public void EnterFullWindowMode()
         {
-            this.PerspectiveHandler.SaveAndSetClientPerspective(MineLia.Controls.PerspectiveUtil.PerspectiveType.FullWindow,false);
+            this.PerspectiveHandler.SaveAndSetClientPerspective(MineLia.Controls.PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE,false);
             this.RibbonManager.MuteMinimizeListener(true);
             Ribbon.IsMinimized = true;
             this.RibbonManager.MuteMinimizeListener(false);
@@ -885,7 +885,7 @@ namespace IxteTia.ControlsImpl {
 
         public void LeaveFullWindowMode(MineLia.Controls.PerspectiveUtil.PerspectiveType? newPerspective)
         {
-            if (newPerspective == MineLia.Controls.PerspectiveUtil.PerspectiveType.FullWindow)
+            if (newPerspective == MineLia.Controls.PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE)
             {
                 throw new ArgumentException("Do not leave full window mode for a new full window.");
             }
@@ -1350,7 +1350,7 @@ namespace IxteTia.ControlsImpl {
         }
 
         public bool IsFullWindowPerspective() {
-            return GetPerspective() == MineLia.Controls.PerspectiveUtil.PerspectiveType.FullWindow;
+            return GetPerspective() == MineLia.Controls.PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE;
         }
 
         public void SetFallbackFocus() {
