@@ -81,7 +81,7 @@ namespace Rennetor.InventorOneWindowAddIn
             switch (actionTag)
             {
                 case "new":
-                    NewModel(ModelLoadOption.LoadFromEmptyModel);
+                    NewModel(ModelLoadOption.NewModelFromCadDoc);
                     return;
                 case "open":
                     OpenLinkedDialog();

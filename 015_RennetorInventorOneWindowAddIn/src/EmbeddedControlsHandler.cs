@@ -5,11 +5,9 @@ using System.IO;
 using System.Windows.Forms;
 using Rennetor.FendaTix.AddIn;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling;
-using Rennetor.FendaTix.AddIn.DesktopHostHandling.UtilsBase;
+using static Rennetor.FendaTix.AddIn.DesktopHostHandling.UtilsBase;
 using Rennetor.FendaTix.AddIn.UserControls;
-using Rennetor.FendaTix.Interfaces;
 using Rennetor.InventorOneWindowAddIn.FileHandling;
-using CsViews = Rennetor.FendaTix.AddIn.Branding.CsViews;
 using DockStyle = System.Windows.Forms.DockStyle;
 
 namespace Rennetor.InventorOneWindowAddIn
@@ -325,7 +323,7 @@ namespace Rennetor.InventorOneWindowAddIn
             RennetorView rennetorView = DesktopLaunchUtils.Utils.GetRennetorView(viewId);
             switch (rennetorView)
             {
-                case RennetorView.MphTree:
+                case RennetorView.ModelBuilder:
                     ModelBuilderControl.SetIcon(viewId, icon);
                     break;
                 case RennetorView.NewModelWizard:
@@ -334,9 +332,9 @@ namespace Rennetor.InventorOneWindowAddIn
                 case RennetorView.OpenMphFile:
                     ModelBuilderControl.SetIcon(viewId, icon);
                     break;
-                case RennetorView.Unknown:
+                case RennetorView.Undefined:
                     break;
-                case RennetorView.AddStudy:
+                case RennetorView.Add_Study:
                     ModelBuilderControl.SetIcon(viewId, icon);
                     break;
                 case RennetorView.PropertiesNode:
@@ -352,7 +350,7 @@ namespace Rennetor.InventorOneWindowAddIn
             RennetorView rennetorView = DesktopLaunchUtils.Utils.GetRennetorView(viewId);
             switch (rennetorView)
             {
-                case RennetorView.MphTree:
+                case RennetorView.ModelBuilder:
                     ModelBuilderControl.SetTitle(viewId, title);
                     break;
                 case RennetorView.Settings:
@@ -364,19 +362,19 @@ namespace Rennetor.InventorOneWindowAddIn
                 case RennetorView.OpenMphFile:
                     SettingsWindowsControl.SetTitle(viewId, title);
                     break;
-                case RennetorView.AddStudy:
+                case RennetorView.Add_Study:
                     SettingsWindowsControl.SetTitle(viewId, title);
                     break;
-                case RennetorView.Unknown:
+                case RennetorView.Undefined:
                     break;
                 case RennetorView.PropertiesNode:
                     SettingsWindowsControl.SetTitle(viewId, title);
                     break;
-                case RennetorView.Messages:
+                case RennetorView.Message:
                     if (m_rennetorMultiphysicsBottomPanesTabControl.TabPages.ContainsKey(viewId))
                         m_rennetorMultiphysicsBottomPanesTabControl.TabPages[viewId].Text = title;
                     break;
-                case RennetorView.Results:
+                case RennetorView.ResultsTable:
                     if (m_rennetorMultiphysicsBottomPanesTabControl.TabPages.ContainsKey(viewId))
                         m_rennetorMultiphysicsBottomPanesTabControl.TabPages[viewId].Text = title;
                     break;
@@ -388,7 +386,7 @@ namespace Rennetor.InventorOneWindowAddIn
                     if (m_rennetorMultiphysicsBottomPanesTabControl.TabPages.ContainsKey(viewId))
                         m_rennetorMultiphysicsBottomPanesTabControl.TabPages[viewId].Text = title;
                     break;
-                case RennetorView.ProgressInformation:
+                case RennetorView.Progress:
                     if (m_rennetorMultiphysicsBottomPanesTabControl.TabPages.ContainsKey(viewId))
                         m_rennetorMultiphysicsBottomPanesTabControl.TabPages[viewId].Text = title;
                     break;
@@ -408,14 +406,14 @@ namespace Rennetor.InventorOneWindowAddIn
 
             switch (rennetorView)
             {
-                case RennetorView.Messages:
+                case RennetorView.Message:
                         if (!m_rennetorMultiphysicsBottomPanesTabControl.TabPages.ContainsKey(viewId))
                         {
                             m_rennetorMultiphysicsBottomPanesTabControl.TabPages.Add(viewId, viewId);
                             m_messagesTabPage = m_rennetorMultiphysicsBottomPanesTabControl.TabPages[viewId];
                         }
                     break;
-                case RennetorView.Results:
+                case RennetorView.ResultsTable:
                         if (!m_rennetorMultiphysicsBottomPanesTabControl.TabPages.ContainsKey(viewId))
                         {
                             m_rennetorMultiphysicsBottomPanesTabControl.TabPages.Add(viewId, viewId);
@@ -436,7 +434,7 @@ namespace Rennetor.InventorOneWindowAddIn
                         m_externalProcessTabPage = m_rennetorMultiphysicsBottomPanesTabControl.TabPages[viewId];
                     }
                     break;
-                case RennetorView.ProgressInformation:
+                case RennetorView.Progress:
                     if (!m_rennetorMultiphysicsBottomPanesTabControl.TabPages.ContainsKey(viewId))
                     {
                         m_rennetorMultiphysicsBottomPanesTabControl.TabPages.Add(viewId, viewId);
@@ -476,7 +474,7 @@ namespace Rennetor.InventorOneWindowAddIn
 
             switch (rennetorView)
             {
-                case RennetorView.MphTree:
+                case RennetorView.ModelBuilder:
                 {
                         if (ModelBuilderControl == null)
                         {
@@ -496,16 +494,16 @@ namespace Rennetor.InventorOneWindowAddIn
                     {
                         return SettingsWindowsControl.GetControl(viewId);
                     }
-                case RennetorView.AddStudy:
+                case RennetorView.Add_Study:
                     {
                         return SettingsWindowsControl.GetControl(viewId);
                     }
-                case RennetorView.Messages:
+                case RennetorView.Message:
                 {
                         return GetOptionalViewsTab(rennetorView, viewId);
                     } 
 
-                case RennetorView.Results:
+                case RennetorView.ResultsTable:
                 {
                         return GetOptionalViewsTab(rennetorView, viewId);
                     }
@@ -522,7 +520,7 @@ namespace Rennetor.InventorOneWindowAddIn
                     IsRennetorStarted = true;
                     return null;
                 }
-                case RennetorView.ProgressInformation:
+                case RennetorView.Progress:
                 {
                         if (ProgressContainer == null)
                         {
@@ -565,7 +563,7 @@ namespace Rennetor.InventorOneWindowAddIn
                 RennetorView rennetorView = DesktopLaunchUtils.Utils.GetRennetorView(viewId);
                 switch (rennetorView)
                 {
-                    case RennetorView.MphTree:
+                    case RennetorView.ModelBuilder:
                         ModelBuilderControl.ShowView(viewId);
                         break;
                     case RennetorView.NewModelWizard:
@@ -577,10 +575,10 @@ namespace Rennetor.InventorOneWindowAddIn
                     case RennetorView.Settings:
                         SettingsWindowsControl.ShowView(viewId);
                         break;
-                    case RennetorView.Messages:
+                    case RennetorView.Message:
                         ShowMessagesTab();
                         break;
-                    case RennetorView.Results:
+                    case RennetorView.ResultsTable:
                         ShowResultsTab();
                         break;
                     case RennetorView.Log:
@@ -591,10 +589,10 @@ namespace Rennetor.InventorOneWindowAddIn
                         break;
                     case RennetorView.TestRunner:
                         break;
-                    case RennetorView.ProgressInformation:
+                    case RennetorView.Progress:
                         ShowProgressTab();
                         break;
-                    case RennetorView.AddStudy:
+                    case RennetorView.Add_Study:
                         SettingsWindowsControl.ShowView(viewId);
                         break;
                     case RennetorView.PropertiesNode:

@@ -17,7 +17,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Rennetor.FendaTix.AddIn;
-using Rennetor.FendaTix.AddIn.Common;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling.SessionStartHandling;
 using Rennetor.FendaTix.AddIn.Test;
 using Rennetor.InventorOneWindowAddIn.Common;
@@ -28,10 +27,11 @@ using Inventor;
 using Application = Inventor.Application;
 using CommandsHandler = Rennetor.InventorOneWindowAddIn.CommandsHandler;
 using Environment = System.Environment;
+using File = System.IO.File;
 
 namespace Rennetor.InventorOneWindowAddIn
 {
-    internal class OneWindowAddin : AutomationInterface
+    internal partial class OneWindowAddin : AutomationInterface
     {
 
         #region Fields
@@ -92,7 +92,7 @@ namespace Rennetor.InventorOneWindowAddIn
         }
 
         Addin m_addin = new Addin(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
-        ResourceUnpacker resourceUnpacker = new ResourceUnpacker(Addin.ProductName, CsPaths.CsSettingsFolder);
+        ResourceUnpacker resourceUnpacker = new ResourceUnpacker(Addin.ProductName, CsPaths.CsSettingsFolder, false);
         LiveLinkAutomationHandler liveLinkAutomationHandler;
 
         /// <summary>
@@ -178,7 +178,7 @@ namespace Rennetor.InventorOneWindowAddIn
             CreateInventorTestRunner();
 
             //just create a new session with empty model loading, then 
-            var selection = new NewModelSessionSelection(ModelLoadOption.EMPTY_MODEL, "", "", "");
+            var selection = new NewModelSessionSelection(ModelLoadOption.NewModelFromCadDoc, "", "", "");
 
             // Add a new part document. 
             PartDocument part = (PartDocument) m_inventorApplication.Documents.Add(DocumentTypeEnum.kPartDocumentObject);

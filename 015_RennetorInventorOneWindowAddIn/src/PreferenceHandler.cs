@@ -7,9 +7,7 @@
  */
 using System;
 using Rennetor.FendaTix.AddIn;
-using Rennetor.FendaTix.AddIn.Common;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling;
-using Rennetor.FendaTix.AddIn.Preferences;
 using Rennetor.InventorOneWindowAddIn.Properties;
 
 namespace Rennetor.InventorOneWindowAddIn

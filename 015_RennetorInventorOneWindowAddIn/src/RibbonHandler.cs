@@ -20,12 +20,6 @@ namespace Rennetor.InventorOneWindowAddIn
     using Size = System.Drawing.Size;
     using Task = System.Threading.Tasks.Task;
 
-    enum CurrentEnvironment
-    {
-        Other,
-        Analyze
-    }
-
     internal class RibbonHandler
     {
         internal static string RennetorMultiphysicsAnalyzeEnvironmentInternalName = "RENNETOR Multiphysics:Environment";
@@ -770,9 +764,9 @@ namespace Rennetor.InventorOneWindowAddIn
                 if (buttonDefinitionList.Count > 0)
                 {
                     var transientObjectCollection = m_inventorApplication.TransientObjects.CreateObjectCollection();
-                    foreach (var buttonDefinition in buttonDefinitionList)
+                    foreach (var memberDefinition in buttonDefinitionList)
                     {
-                        transientObjectCollection.Add(buttonDefinition);
+                        transientObjectCollection.Add(memberDefinition);
                     }
 
                     var controlName = ribControl.Attribute("Name").Value + ":" + m_commandsHandler.CommandEndingIdentifier;

@@ -1,7 +1,6 @@
 using Rennetor.FendaTix.AddIn;
 using Rennetor.InventorOneWindowAddIn.FileHandling;
 using Rennetor.InventorOneWindowAddIn.Graphics;
-using Rennetor.InventorOneWindowAddIn.Graphics.Display;
 using Inventor;
 using System;
 using System.Collections.Generic;
@@ -143,7 +142,7 @@ namespace Rennetor.InventorOneWindowAddIn
                         m_entitiesSelecter.BeginPostProcClicking();
                         m_mouseListenerAttached = true;
                     }
-                    if (GraphicsHandler.m_currentRenderMode == GraphicsHandler.RenderMode.Geometry)
+                    if (GraphicsHandler.m_currentRenderMode == GraphicsHandler.RenderMode.Geom)
                     {
                         m_entitiesSelecter.SelectEntities(m_currentSelectionfilters);
                         m_mouseListenerAttached = true;
@@ -226,7 +225,7 @@ namespace Rennetor.InventorOneWindowAddIn
                 m_highlightSets[MgdMarkType.mgdMTAcousticBoundary].Clear();
                 m_highlightSets[MgdMarkType.mgdMTEdge].Clear();
                 m_highlightSets[MgdMarkType.mgdMTPoint].Clear();
-                m_highlightSets[MgdMarkType.mgdMTSelectedEdge].Clear();
+                m_highlightSets[MgdMarkType.MGD_MarkSelected].Clear();
                 m_highlightSets[MgdMarkType.mgdMTDisabledPoint].Clear();
                 m_highlightSets[MgdMarkType.mgdMTDisabledEdge].Clear();
                 m_highlightSets[MgdMarkType.mgdMTDisabledBoundary].Clear();
@@ -253,7 +252,7 @@ namespace Rennetor.InventorOneWindowAddIn
             m_highlightSets.Add(MgdMarkType.mgdMTAcousticBoundary, m_highlightedDocument.CreateHighlightSet());
             m_highlightSets.Add(MgdMarkType.mgdMTEdge, m_highlightedDocument.CreateHighlightSet());
             m_highlightSets.Add(MgdMarkType.mgdMTPoint, m_highlightedDocument.CreateHighlightSet());
-            m_highlightSets.Add(MgdMarkType.mgdMTSelectedEdge, m_highlightedDocument.CreateHighlightSet());
+            m_highlightSets.Add(MgdMarkType.MGD_MarkSelected, m_highlightedDocument.CreateHighlightSet());
 
             //Disabled feature selection markers
             m_highlightSets.Add(MgdMarkType.mgdMTDisabledPoint, m_highlightedDocument.CreateHighlightSet());
@@ -265,7 +264,7 @@ namespace Rennetor.InventorOneWindowAddIn
             m_highlightSets[MgdMarkType.mgdMTAcousticBoundary].Color = m_invApplication.TransientObjects.CreateColor(69, 239, 69, 0.5);
             m_highlightSets[MgdMarkType.mgdMTEdge].Color = m_invApplication.TransientObjects.CreateColor(75, 75, 237, 0.5);
             m_highlightSets[MgdMarkType.mgdMTPoint].Color = m_invApplication.TransientObjects.CreateColor(239, 59, 59, 0.5);
-            m_highlightSets[MgdMarkType.mgdMTSelectedEdge].Color = m_invApplication.TransientObjects.CreateColor(239, 59, 59, 0.5);
+            m_highlightSets[MgdMarkType.MGD_MarkSelected].Color = m_invApplication.TransientObjects.CreateColor(239, 59, 59, 0.5);
             m_highlightSets[MgdMarkType.mgdMTDisabledPoint].Color = m_invApplication.TransientObjects.CreateColor(250, 222, 87, 0.5);
             m_highlightSets[MgdMarkType.mgdMTDisabledEdge].Color = m_invApplication.TransientObjects.CreateColor(255, 148, 255, 0.5);
             m_highlightSets[MgdMarkType.mgdMTDisabledBoundary].Color = m_invApplication.TransientObjects.CreateColor(247, 147, 30, 0.5);
@@ -364,7 +363,7 @@ namespace Rennetor.InventorOneWindowAddIn
                     foreach (int id in partIds)
                     {
                         m_highlightedEntities[enumtype][changedDomain].Add(id);
-                        if (enumtype != MgdMarkType.mgdMTSelectedEdge)
+                        if (enumtype != MgdMarkType.MGD_MarkSelected)
                         {
                             rennetorLabel = Utils.GetRennetorLabelFromDim(changedDomain) + (id + 1);
                             GraphicsNode graphicsNode = null;
@@ -392,7 +391,7 @@ namespace Rennetor.InventorOneWindowAddIn
                                 }
 
                                 //check if an already selected edge(red edge marker) is being selected again from Rennetor Side.
-                                if ((enumtype != MgdMarkType.mgdMTAcousticBoundary) && m_highlightedEntities[MgdMarkType.mgdMTSelectedEdge][changedDomain].Contains(id))
+                                if ((enumtype != MgdMarkType.mgdMTAcousticBoundary) && m_highlightedEntities[MgdMarkType.MGD_MarkSelected][changedDomain].Contains(id))
                                 {
                                     m_entitiesSelecter.m_selectEvents.RemoveFromSelectedEntities(graphicsNode);
                                 }
@@ -405,9 +404,9 @@ namespace Rennetor.InventorOneWindowAddIn
                                     if (enumtype == MgdMarkType.mgdMTAcousticBoundary)
                                     {
                                         m_highlightSets[MgdMarkType.mgdMTEdge].Remove(graphicsNode);
-                                        if (m_highlightedEntities[MgdMarkType.mgdMTSelectedEdge][changedDomain].Contains(id))
+                                        if (m_highlightedEntities[MgdMarkType.MGD_MarkSelected][changedDomain].Contains(id))
                                         {
-                                            m_highlightSets[MgdMarkType.mgdMTSelectedEdge].AddItem(graphicsNode);
+                                            m_highlightSets[MgdMarkType.MGD_MarkSelected].AddItem(graphicsNode);
                                         }
                                         else
                                         {
@@ -475,9 +474,9 @@ namespace Rennetor.InventorOneWindowAddIn
 
                                 //the check if graphicsNode was highlighted by the red edge marker from Rennetor side and to convert it back to blue edge marker and also
                                 //change the GraphicsNode Property accordingly.
-                                if (enumtype == MgdMarkType.mgdMTAcousticBoundary && m_highlightedEntities[MgdMarkType.mgdMTSelectedEdge][changedDomain].Contains(id))
+                                if (enumtype == MgdMarkType.mgdMTAcousticBoundary && m_highlightedEntities[MgdMarkType.MGD_MarkSelected][changedDomain].Contains(id))
                                 {
-                                    m_highlightSets[MgdMarkType.mgdMTSelectedEdge].Remove(graphicsNode);
+                                    m_highlightSets[MgdMarkType.MGD_MarkSelected].Remove(graphicsNode);
                                     m_entitiesSelecter.m_selectEvents.RemoveFromSelectedEntities(graphicsNode);
                                 }
                             }
@@ -642,7 +641,7 @@ namespace Rennetor.InventorOneWindowAddIn
             {
                 return false;
             }
-            if (m_highlightedEntities[MgdMarkType.mgdMTSelectedEdge][tempType].Contains(tempLabel - 1))
+            if (m_highlightedEntities[MgdMarkType.MGD_MarkSelected][tempType].Contains(tempLabel - 1))
             {
                 return false;
             }

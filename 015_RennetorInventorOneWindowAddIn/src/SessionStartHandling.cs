@@ -89,13 +89,13 @@ namespace Rennetor.InventorOneWindowAddIn
 
         public void PreStartRennetor(INewModelSessionSelection modelSessionSelection)
         {
-            if (modelSessionSelection.LoadOption == ModelLoadOption.EmptyModelBuilderWorkflow) // Empty model
+            if (modelSessionSelection.LoadOption == ModelLoadOption.NewModelFromCadDoc) // Empty model
             {
                 m_fileHandler.ModelingDocument = m_inventorApplication.ActiveDocument;
             }
             else
             {
-                if (modelSessionSelection.LoadOption == ModelLoadOption.ConnectToGeometryWorkflow) // Existing part or assembly
+                if (modelSessionSelection.LoadOption == ModelLoadOption.NewModelFromCadDoc) // Existing part or assembly
                 {
                     m_fileHandler.ModelingDocument = m_inventorApplication.ActiveDocument;
                 }
@@ -232,7 +232,7 @@ namespace Rennetor.InventorOneWindowAddIn
                 m_graphicsHandler.ClearAll();
             }
 
-            if (modelSessionSelection.LoadOption == ModelLoadOption.ConnectToGeometryWorkflow)
+            if (modelSessionSelection.LoadOption == ModelLoadOption.NewModelFromCadDoc)
             {
                 // Modeling to do on existing part/assembly
                 m_fileHandler.ModelingDocument = m_inventorApplication.ActiveDocument;
@@ -253,7 +253,7 @@ namespace Rennetor.InventorOneWindowAddIn
         {
             if (CancelLoading) return;
 
-            bool userLoadingInOpenInventorDoc = modelSessionSelection.LoadOption == ModelLoadOption.LoadModelWorkflow &&
+            bool userLoadingInOpenInventorDoc = modelSessionSelection.LoadOption == ModelLoadOption.Mph &&
                 ((NewModelSessionSelection)modelSessionSelection).OptionalInventorFilePath.Length == 0;
 
             // When opening an mph AND no inventor file is specified we need to connect
@@ -344,7 +344,7 @@ namespace Rennetor.InventorOneWindowAddIn
                 }
             }
 
-            if (modelSessionSelection.LoadOption == ModelLoadOption.LoadModelWorkflow &&
+            if (modelSessionSelection.LoadOption == ModelLoadOption.Mph &&
                 ((NewModelSessionSelection)modelSessionSelection).OptionalInventorFilePath.Length == 0)
             {
                 CsCommands.SetDirty.Invoke(false);

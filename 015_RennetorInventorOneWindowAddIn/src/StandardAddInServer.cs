@@ -4,6 +4,7 @@ using Inventor;
 using System.Reflection;
 using System.IO;
 using System.Diagnostics;
+using File = System.IO.File;
 
 namespace Rennetor.InventorOneWindowAddIn
 {
@@ -153,7 +154,7 @@ namespace Rennetor.InventorOneWindowAddIn
             }
 
             // Release objects.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_inventorApplication);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(m_inventorApplication)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_inventorApplication);
             m_inventorApplication = null;
 
             System.GC.WaitForPendingFinalizers();

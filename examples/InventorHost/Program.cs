@@ -10,6 +10,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Inventor;
+using File = System.IO.File;
 using Rennetor.Bidirectional.Base;
 using Rennetor.CadInterface.TelvaDex;
 using Rennetor.CadInterface.UserControls;

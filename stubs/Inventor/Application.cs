@@ -8,6 +8,14 @@ namespace Inventor
 {
     public delegate void ApplicationEventsSink_OnDocumentEventHandler(_Document DocumentObject, EventTimingEnum BeforeOrAfter, NameValueMap Context, out HandlingCodeEnum HandlingCode);
 
+    public delegate void ApplicationEventsSink_OnReadyEventHandler(EventTimingEnum BeforeOrAfter, NameValueMap Context, out HandlingCodeEnum HandlingCode);
+
+    public delegate void ApplicationEventsSink_OnInitializeDocumentEventHandler(_Document DocumentObject, string FullDocumentName, EventTimingEnum BeforeOrAfter, NameValueMap Context, out HandlingCodeEnum HandlingCode);
+
+    public delegate void ApplicationEventsSink_OnDocumentChangeEventHandler(_Document DocumentObject, EventTimingEnum BeforeOrAfter, CommandTypesEnum ReasonsForChange, NameValueMap Context, out HandlingCodeEnum HandlingCode);
+
+    public delegate void ApplicationEventsSink_OnActivateViewEventHandler(View ViewObject, EventTimingEnum BeforeOrAfter, NameValueMap Context, out HandlingCodeEnum HandlingCode);
+
     public class Application
     {
         public Application()
@@ -15,12 +23,20 @@ namespace Inventor
             Documents = new Documents(this);
             ApplicationAddIns = new ApplicationAddIns(this);
             TransactionManager = new TransactionManager();
-            UserInterfaceManager = new UserInterfaceManager();
+            UserInterfaceManager = new UserInterfaceManager(this);
             CommandManager = new CommandManager(this);
             ApplicationEvents = new ApplicationEvents();
-            ActiveEnvironment = new Environment { InternalName = "PMxPartEnvironment" };
+            AssemblyEvents = new AssemblyEvents();
+            FileUIEvents = new FileUIEvents(this);
+            TransientGeometry = new TransientGeometry();
+            TransientObjects = new TransientObjects();
+            TransientBRep = new TransientBRep();
             LanguageCode = "en-US";
             StatusBarText = "";
+            Left = 0;
+            Top = 0;
+            Width = 1280;
+            Height = 1024;
         }
 
         public Documents Documents { get; private set; }
@@ -29,7 +45,52 @@ namespace Inventor
         public UserInterfaceManager UserInterfaceManager { get; private set; }
         public CommandManager CommandManager { get; private set; }
         public ApplicationEvents ApplicationEvents { get; private set; }
-        public Environment ActiveEnvironment { get; set; }
+        public AssemblyEvents AssemblyEvents { get; private set; }
+        public FileUIEvents FileUIEvents { get; private set; }
+        public TransientGeometry TransientGeometry { get; private set; }
+        public TransientObjects TransientObjects { get; private set; }
+        public TransientBRep TransientBRep { get; private set; }
+        public int Left { get; set; }
+        public int Top { get; set; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+
+        /// <summary>The stand-in has no main window: its handle is 0.</summary>
+        public int MainFrameHWND { get { return 0; } }
+
+        /// <summary>The environment of the active document, or the part environment when no document is open.</summary>
+        public Environment ActiveEnvironment
+        {
+            get
+            {
+                Document document = Documents.Active;
+                return document != null ? document.EnvironmentManager.Current : UserInterfaceManager.Environments[UserInterfaceManager.PartEnvironmentName];
+            }
+        }
+
+        /// <summary>The view of the active document, or null when no document is open.</summary>
+        public View ActiveView { get { return Documents.Active == null ? null : Documents.Active.Views[1]; } }
+
+        /// <summary>The host's part: answers the file dialogs the add-ins show, with the file the user chooses or
+        /// null when the user cancels.</summary>
+        public Func<FileDialog, string> FileDialogUser { get; set; }
+
+        /// <summary>Progress bars created so far, in order.</summary>
+        public IList<ProgressBar> ProgressBars { get { return progressBars; } }
+
+        readonly List<ProgressBar> progressBars = new List<ProgressBar>();
+
+        public void CreateFileDialog(out FileDialog Dialog) { Dialog = new FileDialog(this); }
+
+        public ProgressBar CreateProgressBar(bool DisplayInStatusBar, int NumberOfSteps, string Title, bool AllowCancel = false, int HWND = 0)
+        {
+            ProgressBar progressBar = new ProgressBar { Title = Title, NumberOfSteps = NumberOfSteps, Message = "" };
+            progressBars.Add(progressBar);
+            return progressBar;
+        }
+
+        /// <summary>The host's part: Inventor has started and is ready.</summary>
+        public void RaiseReady() { ApplicationEvents.RaiseReady(); }
         public string LanguageCode { get; set; }
         public string StatusBarText { get; set; }
         public bool SilentOperation { get; set; }
@@ -55,6 +116,55 @@ namespace Inventor
         public event ApplicationEventsSink_OnDocumentEventHandler OnSaveDocument;
         public event ApplicationEventsSink_OnDocumentEventHandler OnActivateDocument;
         public event ApplicationEventsSink_OnDocumentEventHandler OnCloseDocument;
+        public event ApplicationEventsSink_OnReadyEventHandler OnReady;
+        public event ApplicationEventsSink_OnInitializeDocumentEventHandler OnInitializeDocument;
+        public event ApplicationEventsSink_OnDocumentChangeEventHandler OnDocumentChange;
+        public event ApplicationEventsSink_OnActivateViewEventHandler OnActivateView;
+
+        internal void RaiseReady()
+        {
+            HandlingCodeEnum code;
+            if (OnReady != null) OnReady(EventTimingEnum.kAfter, new NameValueMap(), out code);
+        }
+
+        internal void RaiseInitializeDocument(_Document document)
+        {
+            HandlingCodeEnum code;
+            if (OnInitializeDocument != null) OnInitializeDocument(document, document.FullDocumentName, EventTimingEnum.kAfter, new NameValueMap(), out code);
+        }
+
+        internal void RaiseDocumentChange(_Document document, CommandTypesEnum reasons)
+        {
+            HandlingCodeEnum code;
+            if (OnDocumentChange != null) OnDocumentChange(document, EventTimingEnum.kAfter, reasons, new NameValueMap(), out code);
+        }
+
+        internal void RaiseActivateView(View view)
+        {
+            HandlingCodeEnum code;
+            if (OnActivateView != null) OnActivateView(view, EventTimingEnum.kAfter, new NameValueMap(), out code);
+        }
+
+        /// <summary>Raises a document event for each handler in turn and gives the first cancel, if any.</summary>
+        internal HandlingCodeEnum RaiseCancelable(string name, _Document document, EventTimingEnum timing, NameValueMap context)
+        {
+            ApplicationEventsSink_OnDocumentEventHandler handler =
+                name == "Open" ? OnOpenDocument : name == "Save" ? OnSaveDocument : name == "Activate" ? OnActivateDocument : OnCloseDocument;
+            HandlingCodeEnum result = HandlingCodeEnum.kEventNotHandled;
+            if (handler != null)
+            {
+                foreach (ApplicationEventsSink_OnDocumentEventHandler one in handler.GetInvocationList())
+                {
+                    HandlingCodeEnum code;
+                    one(document, timing, context, out code);
+                    if (code == HandlingCodeEnum.kEventCanceled)
+                    {
+                        result = code;
+                    }
+                }
+            }
+            return result;
+        }
 
         internal void Raise(string name, _Document document, EventTimingEnum timing)
         {
@@ -66,11 +176,6 @@ namespace Inventor
                 handler(document, timing, new NameValueMap(), out code);
             }
         }
-    }
-
-    public class Environment
-    {
-        public string InternalName { get; set; }
     }
 
     public interface ApplicationAddInServer
@@ -162,6 +267,9 @@ namespace Inventor
             }
         }
 
+        /// <summary>A transaction over all documents; the stand-in keeps it like any other.</summary>
+        public Transaction StartGlobalTransaction(_Document DocumentObject, string DisplayName) { return StartTransaction(DocumentObject, DisplayName); }
+
         public Transaction StartTransaction(_Document DocumentObject, string DisplayName)
         {
             Transaction transaction = new Transaction(DisplayName);
@@ -197,8 +305,35 @@ namespace Inventor
 
     public class UserInterfaceManager
     {
-        public UserInterfaceManager() { Ribbons = new Ribbons(); }
+        internal const string PartEnvironmentName = "PMxPartEnvironment";
+        internal const string AssemblyEnvironmentName = "AMxAssemblyEnvironment";
+
+        readonly Application application;
+
+        internal UserInterfaceManager(Application application)
+        {
+            this.application = application;
+            Ribbons = new Ribbons(application);
+            UserInterfaceEvents = new UserInterfaceEvents();
+            Environments = new Environments(application, Ribbons);
+            Environments.AddBase("Part", PartEnvironmentName, "Part");
+            Environments.AddBase("Assembly", AssemblyEnvironmentName, "Assembly");
+            ParallelEnvironments = new EnvironmentList();
+            DockableWindows = new DockableWindows();
+            HelpControls = new HelpControls();
+            ShowBrowser = true;
+            ShowStatusBar = true;
+        }
+
         public bool UserInteractionDisabled { get; set; }
         public Ribbons Ribbons { get; private set; }
+        public UserInterfaceEvents UserInterfaceEvents { get; private set; }
+        public Environments Environments { get; private set; }
+        public EnvironmentList ParallelEnvironments { get; private set; }
+        public DockableWindows DockableWindows { get; private set; }
+        public HelpControls HelpControls { get; private set; }
+        public bool ShowBrowser { get; set; }
+        public bool ShowStatusBar { get; set; }
+        public Environment ActiveEnvironment { get { return application.ActiveEnvironment; } }
     }
 }

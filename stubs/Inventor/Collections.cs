@@ -42,6 +42,8 @@ namespace Inventor
         public object get_Value(string name) { return values[name]; }
 
         public void Add(string name, object value) { values[name] = value; AddItem(value); }
+
+        public void set_Value(string name, object value) { Add(name, value); }
     }
 
     /// <summary>A host property that is read with a string index, such as NameIsUsed["name"].</summary>

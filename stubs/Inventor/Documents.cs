@@ -22,6 +22,7 @@ namespace Inventor
             _Document document = DocumentType == DocumentTypeEnum.kAssemblyDocumentObject
                 ? (_Document)new AssemblyDocument(application) : new PartDocument(application);
             AddItem(document);
+            application.ApplicationEvents.RaiseInitializeDocument(document);
             Activate(document);
             return document;
         }
@@ -37,6 +38,7 @@ namespace Inventor
             if (!Items.Contains(document))
             {
                 AddItem(document);
+                application.ApplicationEvents.RaiseInitializeDocument(document);
             }
             Activate(document);
             application.ApplicationEvents.Raise("Open", document, EventTimingEnum.kAfter);
@@ -47,6 +49,7 @@ namespace Inventor
         {
             Active = document;
             application.ApplicationEvents.Raise("Activate", document, EventTimingEnum.kAfter);
+            application.ApplicationEvents.RaiseActivateView(document.Views[1]);
         }
 
         internal void Saved(_Document document) { saved[document.FullFileName] = document; }
@@ -94,13 +97,21 @@ namespace Inventor
             PropertySets = new PropertySets();
             AttributeManager = new AttributeManager(this);
             AttributeSets = new AttributeSets();
+            Views = new Views(this);
+            GraphicsDataSetsCollection = new GraphicsDataSetsCollection();
+            RenderStyles = new RenderStyles();
+            SelectSet = new ObjectCollection();
+            DocumentEvents = new DocumentEvents();
+            EnvironmentManager = new EnvironmentManager(this,
+                application.UserInterfaceManager.Environments[type == DocumentTypeEnum.kAssemblyDocumentObject
+                    ? UserInterfaceManager.AssemblyEnvironmentName : UserInterfaceManager.PartEnvironmentName]);
         }
 
         public Application Application { get; private set; }
         public DocumentTypeEnum DocumentType { get; private set; }
         public string InternalName { get; private set; }
         public string DisplayName { get; set; }
-        public string FullFileName { get; private set; }
+        public string FullFileName { get; set; }
         public string FullDocumentName { get { return FullFileName; } }
         public bool Dirty { get; set; }
         public ReferenceKeyManager ReferenceKeyManager { get; private set; }
@@ -109,6 +120,36 @@ namespace Inventor
         public AttributeManager AttributeManager { get; private set; }
         public AttributeSets AttributeSets { get; private set; }
         public int UpdateCount { get; private set; }
+        public Views Views { get; private set; }
+        public GraphicsDataSetsCollection GraphicsDataSetsCollection { get; private set; }
+        public RenderStyles RenderStyles { get; private set; }
+        public ObjectCollection SelectSet { get; private set; }
+        public DocumentEvents DocumentEvents { get; private set; }
+        public EnvironmentManager EnvironmentManager { get; private set; }
+
+        /// <summary>The file of the document and the files of the documents it places.</summary>
+        public File File
+        {
+            get
+            {
+                AssemblyDocument assembly = this as AssemblyDocument;
+                IEnumerable<Document> referenced = assembly != null ? assembly.AllReferencedDocuments.Items : Enumerable.Empty<Document>();
+                return new File(FullFileName, referenced.Select(d => new File(d.FullFileName, Enumerable.Empty<File>())));
+            }
+        }
+
+        /// <summary>Makes the document the active one.</summary>
+        public void Activate() { Application.Documents.Activate((_Document)this); }
+
+        public void Save2(bool SaveDependents = true, object DocumentsToSave = null) { Save(); }
+
+        /// <summary>The host's part: the user changes the shape of the document, as a feature edit does.</summary>
+        public void ChangeShape()
+        {
+            Dirty = true;
+            DocumentEvents.RaiseChange(CommandTypesEnum.kShapeEditCmdType);
+            Application.ApplicationEvents.RaiseDocumentChange((_Document)this, CommandTypesEnum.kShapeEditCmdType);
+        }
 
         /// <summary>Documents that place this one as an occurrence.</summary>
         public DocumentsEnumerator ReferencingDocuments { get { return new DocumentsEnumerator(ReferencingList); } }
@@ -119,12 +160,18 @@ namespace Inventor
 
         public void RequestUpdate() { UpdateCount++; }
 
+        /// <summary>Saves the document; a handler cancelling the save before it happens leaves it unsaved.</summary>
         public void Save()
         {
-            Application.ApplicationEvents.Raise("Save", (_Document)this, EventTimingEnum.kBefore);
+            NameValueMap context = new NameValueMap();
+            context.Add("SaveFileName", FullFileName);
+            if (Application.ApplicationEvents.RaiseCancelable("Save", (_Document)this, EventTimingEnum.kBefore, context) == HandlingCodeEnum.kEventCanceled)
+            {
+                return;
+            }
             Dirty = false;
             Application.Documents.Saved((_Document)this);
-            Application.ApplicationEvents.Raise("Save", (_Document)this, EventTimingEnum.kAfter);
+            Application.ApplicationEvents.RaiseCancelable("Save", (_Document)this, EventTimingEnum.kAfter, context);
         }
 
         public void SaveAs(string FileName, bool SaveCopyAs)
@@ -219,9 +266,14 @@ namespace Inventor
         public PartComponentDefinition ComponentDefinition { get; private set; }
     }
 
-    public class AssemblyDocument : _Document
+    public class _AssemblyDocument : _Document
     {
-        internal AssemblyDocument(Application application) : base(application, DocumentTypeEnum.kAssemblyDocumentObject, ".iam")
+        internal _AssemblyDocument(Application application) : base(application, DocumentTypeEnum.kAssemblyDocumentObject, ".iam") { }
+    }
+
+    public class AssemblyDocument : _AssemblyDocument
+    {
+        internal AssemblyDocument(Application application) : base(application)
         {
             ComponentDefinition = new AssemblyComponentDefinition(this);
         }
@@ -266,7 +318,10 @@ namespace Inventor
             Features = new PartFeatures(document);
             Sketches = new PlanarSketches();
             iMateDefinitions = new iMateDefinitions();
+            ClientGraphicsCollection = new ClientGraphicsCollection();
         }
+
+        public ClientGraphicsCollection ClientGraphicsCollection { get; private set; }
 
         public Document Document { get; private set; }
         public Parameters Parameters { get; private set; }
@@ -496,7 +551,7 @@ namespace Inventor
             }
         }
 
-        public PropertySet Add(string Name, string InternalName = "")
+        public PropertySet Add(string Name, object InternalName = null)
         {
             PropertySet set = new PropertySet(this, Name);
             AddItem(set);
@@ -504,6 +559,12 @@ namespace Inventor
         }
 
         internal void Remove(PropertySet set) { Items.Remove(set); }
+
+        public bool PropertySetExists(string Name, out object PropertySet)
+        {
+            PropertySet = Items.FirstOrDefault(s => s.Name == Name);
+            return PropertySet != null;
+        }
     }
 
     public class PropertySet : InventorCollection<Property>
@@ -527,7 +588,7 @@ namespace Inventor
             }
         }
 
-        public Property Add(object PropValue, string Name = "", int PropId = 0)
+        public Property Add(object PropValue, string Name = "", object PropId = null)
         {
             Property property = new Property { Name = Name, Value = PropValue };
             AddItem(property);

@@ -15,7 +15,8 @@ namespace Inventor
         kRotateRotateConstraintObject, kRotateTranslateConstraintObject, kTranslateTranslateConstraintObject,
         kMateiMateDefinitionObject, kFlushiMateDefinitionObject, kTangentiMateDefinitionObject, kAngleiMateDefinitionObject,
         kInsertiMateDefinitionObject, kRotateRotateiMateDefinitionObject, kRotateTranslateiMateDefinitionObject,
-        kParameterObject, kModelParameterObject, kUserParameterObject,
+        kParameterObject, kModelParameterObject, kUserParameterObject, kUnknownObjectType,
+        kGraphicsNodeObject = 50356736,
     }
 
     public enum UnitsTypeEnum
@@ -34,17 +35,75 @@ namespace Inventor
 
     public enum ValueTypeEnum { kIntegerType, kDoubleType, kStringType, kByteArrayType }
 
-    public enum CommandTypesEnum { kNonShapeEditCmdType, kShapeEditCmdType, kQueryOnlyCmdType }
+    /// <summary>Kinds of command, combined as flags in a document change.</summary>
+    [System.Flags]
+    public enum CommandTypesEnum
+    {
+        kNonShapeEditCmdType = 1, kShapeEditCmdType = 2, kQueryOnlyCmdType = 4, kReferencesChangeCmdType = 8, kUpdateWithReferencesCmdType = 16,
+    }
 
     public enum ButtonDisplayEnum { kDisplayTextInLearningMode, kAlwaysDisplayText, kNoTextWithIcon }
 
     public enum ControlDefinitionTypeEnum { kButtonDefinitionType, kComboBoxDefinitionType }
 
-    public enum SelectionDeviceEnum { kGraphicsWindowSelection, kBrowserSelection }
+    public enum SelectionDeviceEnum { kGraphicsWindowDevice, kBrowserSelection }
 
+    /// <summary>The values of the part filters are the ones the one window add-in indexes by selection dimension
+    /// (vertex 0, edge 1, face 2, body 3).</summary>
     public enum SelectionFilterEnum
     {
-        kPartFaceFilter, kPartEdgeFilter, kPartVertexFilter, kPartBodyFilter, kPartFeatureFilter,
-        kAssemblyOccurrenceFilter, kAssemblyLeafOccurrenceFilter,
+        kPartFaceFilter = 15877, kPartEdgeFilter = 15873, kPartVertexFilter = 15883, kPartBodyFilter = 15890, kPartFeatureFilter = 15900,
+        kAssemblyOccurrenceFilter = 15910, kAssemblyLeafOccurrenceFilter = 15911, kAllEntitiesFilter = 15920,
     }
+
+    public enum CommandControlTypeEnum { kButtonControl, kSplitButtonControl, kSplitButtonMRUControl, kTogglePopupControl, kPopupControl, kSeparatorControl }
+
+    public enum EnvironmentStateEnum
+    {
+        kActivateEnvironmentState, kActivatingEnvironmentState, kResumeEnvironmentState, kSuspendEnvironmentState, kTerminateEnvironmentState,
+    }
+
+    public enum DockingStateEnum { kFloat, kDockTop, kDockBottom, kDockLeft, kDockRight, kDockLastKnown }
+
+    public enum MouseButtonEnum { kNoMouseButton, kLeftMouseButton, kRightMouseButton, kMiddleMouseButton }
+
+    public enum ShiftStateEnum { kShiftStateNone, kShiftStateShift, kShiftStateCtrl, kShiftStateAlt }
+
+    public enum GraphicsVisibilityEnum { kGraphicsShown, kGraphicsHidden }
+
+    [System.Flags]
+    public enum GraphicsSelectabilityEnum { kGraphicsNotSelectable = 0, kGraphicsGeometry = 1, kGraphicsMesh = 2, kGraphicsPreview = 4 }
+
+    public enum ColorBindingEnum
+    {
+        kOverallColorBinding, kPerVertexColorBinding, kPerFaceColorBinding, kPerTriangleColor, kPerTriangleIndexedColorBinding,
+        kPerTriangleCachedColorBinding, kPerLineIndexedColorBinding, kPerLineCachedColorBinding,
+    }
+
+    /// <summary>kPerVertexNormals and kNodeNormalBinding are the names the add-ins also use for per-vertex binding.</summary>
+    public enum NormalBindingEnum
+    {
+        kPerVertexNormalBinding, kPerFaceNormalBinding, kPerTriangleIndexedNormalBinding, kPerTriangleCachedNormalBinding,
+        kPerVertexNormals = kPerVertexNormalBinding, kNodeNormalBinding = kPerVertexNormalBinding,
+    }
+
+    public enum LineTypeEnum { kContinuousLineType, kShortDashLine, kDashedLineType }
+
+    public enum DashStyleEnum { kSolidDashStyle, kDashedDashStyle }
+
+    public enum PointRenderStyleEnum { kDotPointStyle, kCrossPointStyle, kCrossPointRenderStyle, kRoundPointRenderStyle, kFilledCircleSelectPointStyle }
+
+    public enum DisplayTransformBehaviorEnum { kNormalBehavior, kFrontFacing, kFrontFacingAndPixelScaling, kFixedSizeOnViewAndDepth }
+
+    public enum ViewLayoutEnum { kTopLeftViewCorner, kTopRightViewCorner, kBottomLeftViewCorner, kBottomRightViewCorner }
+
+    public enum HorizontalTextAlignmentEnum { kAlignTextLeft, kAlignTextCenter, kAlignTextRight }
+
+    public enum VerticalTextAlignmentEnum { kAlignTextUpper, kAlignTextMiddle, kAlignTextLower }
+
+    public enum BooleanTypeEnum { kBooleanTypeUnion, kBooleanTypeDifference, kBooleanTypeIntersect }
+
+    public enum IOMechanismEnum { kFileBrowseIOMechanism }
+
+    public enum BaseFeatureOutputTypeEnum { kSolidOutputType, kSurfaceOutputType }
 }

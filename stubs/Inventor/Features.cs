@@ -10,13 +10,76 @@ namespace Inventor
     {
         readonly Document document;
 
-        internal PartFeatures(Document document) { this.document = document; }
+        internal PartFeatures(Document document)
+        {
+            this.document = document;
+            NonParametricBaseFeatures = new NonParametricBaseFeatures(this);
+        }
+
+        public NonParametricBaseFeatures NonParametricBaseFeatures { get; private set; }
+
+        internal Document Document { get { return document; } }
 
         public void Add(PartFeature feature)
         {
             feature.Key = document.Register("P", feature);
+            feature.Owner = this;
             AddItem(feature);
         }
+
+        internal void Remove(PartFeature feature) { Items.Remove(feature); }
+    }
+
+    /// <summary>Features that place bodies as they are, without a history.</summary>
+    public class NonParametricBaseFeatures : InventorCollection<NonParametricBaseFeature>
+    {
+        readonly PartFeatures features;
+
+        internal NonParametricBaseFeatures(PartFeatures features) { this.features = features; }
+
+        /// <summary>Places a body in the part: the part gets a body of that name holding the same topology.</summary>
+        public NonParametricBaseFeature Add(object BRepEntities, object OutputType = null)
+        {
+            IEnumerable<SurfaceBody> bodies = BRepEntities is SurfaceBody
+                ? new[] { (SurfaceBody)BRepEntities }
+                : ((System.Collections.IEnumerable)BRepEntities).OfType<SurfaceBody>();
+            ComponentDefinition definition = ((PartDocument)features.Document).ComponentDefinition;
+            List<SurfaceBody> placed = new List<SurfaceBody>();
+            foreach (SurfaceBody body in bodies)
+            {
+                SurfaceBody partBody = new SurfaceBody(features.Document, definition, body.Name);
+                partBody.FaceList.AddRange(body.Faces.Items);
+                partBody.EdgeList.AddRange(body.Edges.Items);
+                partBody.VertexList.AddRange(body.Vertices.Items);
+                definition.SurfaceBodies.AddItem(partBody);
+                placed.Add(partBody);
+            }
+            NonParametricBaseFeature feature = new NonParametricBaseFeature("Base" + (Count + 1), placed);
+            features.Add(feature);
+            AddItem(feature);
+            return feature;
+        }
+
+        public NonParametricBaseFeatureDefinition CreateDefinition() { return new NonParametricBaseFeatureDefinition(); }
+
+        public NonParametricBaseFeature AddByDefinition(NonParametricBaseFeatureDefinition Definition)
+        {
+            return Add(Definition.BRepEntities);
+        }
+    }
+
+    public class NonParametricBaseFeatureDefinition
+    {
+        public ObjectCollection BRepEntities { get; set; }
+        public BaseFeatureOutputTypeEnum OutputType { get; set; }
+        public ComponentOccurrence TargetOccurrence { get; set; }
+    }
+
+    public class NonParametricBaseFeature : PartFeature
+    {
+        internal NonParametricBaseFeature(string name, IEnumerable<SurfaceBody> bodies) : base(name, new Parameter[0], bodies) { }
+
+        public SurfaceBody SurfaceBody { get { return SurfaceBodies.Count > 0 ? SurfaceBodies[1] : null; } }
     }
 
     public class PartFeature
@@ -29,6 +92,7 @@ namespace Inventor
         }
 
         internal string Key { get; set; }
+        internal PartFeatures Owner { get; set; }
         public string Name { get; set; }
         public ParametersEnumerator Parameters { get; private set; }
         public SurfaceBodies SurfaceBodies { get; private set; }
@@ -38,6 +102,22 @@ namespace Inventor
         public void GetReferenceKey(ref byte[] ReferenceKey, int KeyContext = 0)
         {
             ReferenceKey = ReferenceKeyManager.MakeKey(Key);
+        }
+
+        /// <summary>Removes the feature and the bodies it made from the part.</summary>
+        public void Delete(bool RetainConsumedSketches = false, bool RetainDependentFeaturesAndSketches = false, bool RetainDependentWorkFeatures = false)
+        {
+            if (Owner == null)
+            {
+                return;
+            }
+            ComponentDefinition definition = ((PartDocument)Owner.Document).ComponentDefinition;
+            foreach (SurfaceBody body in SurfaceBodies.Items)
+            {
+                definition.SurfaceBodies.Items.Remove(body);
+            }
+            Owner.Remove(this);
+            Owner = null;
         }
     }
 

@@ -51,6 +51,12 @@ namespace Inventor
             AttributeSets = new AttributeSets();
         }
 
+        /// <summary>A transient entity belongs to no document.</summary>
+        internal BRepEntity()
+        {
+            AttributeSets = new AttributeSets();
+        }
+
         /// <summary>A proxy shares the native entity's transient key and attributes.</summary>
         internal BRepEntity(ComponentOccurrence occurrence, BRepEntity native)
         {
@@ -92,6 +98,54 @@ namespace Inventor
         {
             ComponentDefinition = native.ComponentDefinition;
             DataIO = new DataIO(this);
+        }
+
+        SurfaceBody(string name)
+        {
+            Name = name;
+            Visible = true;
+            IsSolid = true;
+            DataIO = new DataIO(this);
+        }
+
+        /// <summary>A transient body (of no document), holding the faces, edges and vertices of the given body, if any.</summary>
+        internal static SurfaceBody CreateTransient(string name, SurfaceBody like = null)
+        {
+            SurfaceBody body = new SurfaceBody(name);
+            if (like != null)
+            {
+                body.FaceList.AddRange(like.Faces.Items);
+                body.EdgeList.AddRange(like.Edges.Items);
+                body.VertexList.AddRange(like.Vertices.Items);
+            }
+            return body;
+        }
+
+        /// <summary>The box around the body's vertices.</summary>
+        public Box RangeBox
+        {
+            get
+            {
+                Box box = new Box();
+                List<Vertex> vertices = Vertices.Items;
+                if (vertices.Count > 0)
+                {
+                    box.MinPoint = new Point(vertices.Min(v => v.Point.X), vertices.Min(v => v.Point.Y), vertices.Min(v => v.Point.Z));
+                    box.MaxPoint = new Point(vertices.Max(v => v.Point.X), vertices.Max(v => v.Point.Y), vertices.Max(v => v.Point.Z));
+                }
+                return box;
+            }
+        }
+
+        /// <summary>The stand-in has no tessellator: it gives the body's vertices and no facets.</summary>
+        public void CalculateFacets(double Tolerance, out int VertexCount, out int FacetCount, out double[] VertexCoordinates, out double[] NormalVectors, out int[] VertexIndices)
+        {
+            List<Vertex> vertices = Vertices.Items;
+            VertexCount = vertices.Count;
+            FacetCount = 0;
+            VertexCoordinates = vertices.SelectMany(v => new[] { v.Point.X, v.Point.Y, v.Point.Z }).ToArray();
+            NormalVectors = new double[VertexCoordinates.Length];
+            VertexIndices = new int[0];
         }
 
         public virtual string Name { get; set; }
@@ -330,6 +384,8 @@ namespace Inventor
     {
         public double X { get; set; }
         public double Y { get; set; }
+
+        public Point2d Copy() { return new Point2d { X = X, Y = Y }; }
     }
 
     /// <summary>Writes a body's data file. The stand-in has no modelling kernel: the file names the format,
@@ -348,7 +404,7 @@ namespace Inventor
             foreach (Face face in body.Faces) text.AppendLine("Face: " + face.TransientKey);
             foreach (Edge edge in body.Edges) text.AppendLine("Edge: " + edge.TransientKey);
             foreach (Vertex vertex in body.Vertices) text.AppendLine("Vertex: " + vertex.TransientKey);
-            File.WriteAllText(FileName, text.ToString());
+            System.IO.File.WriteAllText(FileName, text.ToString());
         }
     }
 
@@ -372,6 +428,83 @@ namespace Inventor
             data[3] = x;
             data[7] = y;
             data[11] = z;
+        }
+
+        /// <summary>The 1-based cells, read and written as Cell[row, column].</summary>
+        public MatrixCells Cell { get { return new MatrixCells(data); } }
+
+        public double get_Cell(int Row, int Column) { return data[(Row - 1) * 4 + Column - 1]; }
+
+        public void set_Cell(int Row, int Column, double Value) { data[(Row - 1) * 4 + Column - 1] = Value; }
+
+        /// <summary>The translation part; changing the returned vector leaves the matrix as it is.</summary>
+        public Vector Translation { get { return new Vector(data[3], data[7], data[11]); } }
+
+        /// <summary>This matrix becomes this times the other.</summary>
+        public void MultiplyBy(Matrix Matrix)
+        {
+            double[] result = new double[16];
+            for (int row = 0; row < 4; row++)
+            {
+                for (int column = 0; column < 4; column++)
+                {
+                    for (int k = 0; k < 4; k++)
+                    {
+                        result[row * 4 + column] += data[row * 4 + k] * Matrix.data[k * 4 + column];
+                    }
+                }
+            }
+            Array.Copy(result, data, 16);
+        }
+
+        /// <summary>Applies the other transformation after this one: this matrix becomes the other times this.</summary>
+        public void TransformBy(Matrix Matrix)
+        {
+            Matrix product = new Matrix();
+            Array.Copy(Matrix.data, product.data, 16);
+            product.MultiplyBy(this);
+            Array.Copy(product.data, data, 16);
+        }
+
+        /// <summary>A rotation by the angle (radians) about the axis through the center.</summary>
+        public void SetToRotation(double Angle, Vector Axis, Point Center)
+        {
+            double length = Math.Sqrt(Axis.X * Axis.X + Axis.Y * Axis.Y + Axis.Z * Axis.Z);
+            double x = Axis.X / length, y = Axis.Y / length, z = Axis.Z / length;
+            double c = Math.Cos(Angle), s = Math.Sin(Angle), t = 1 - c;
+            double[] r =
+            {
+                t * x * x + c, t * x * y - s * z, t * x * z + s * y,
+                t * x * y + s * z, t * y * y + c, t * y * z - s * x,
+                t * x * z - s * y, t * y * z + s * x, t * z * z + c,
+            };
+            for (int row = 0; row < 3; row++)
+            {
+                for (int column = 0; column < 3; column++)
+                {
+                    data[row * 4 + column] = r[row * 3 + column];
+                }
+            }
+            double[] center = { Center.X, Center.Y, Center.Z };
+            for (int row = 0; row < 3; row++)
+            {
+                data[row * 4 + 3] = center[row] - (r[row * 3] * center[0] + r[row * 3 + 1] * center[1] + r[row * 3 + 2] * center[2]);
+            }
+            data[12] = data[13] = data[14] = 0;
+            data[15] = 1;
+        }
+    }
+
+    public class MatrixCells
+    {
+        readonly double[] data;
+
+        internal MatrixCells(double[] data) { this.data = data; }
+
+        public double this[int Row, int Column]
+        {
+            get { return data[(Row - 1) * 4 + Column - 1]; }
+            set { data[(Row - 1) * 4 + Column - 1] = value; }
         }
     }
 

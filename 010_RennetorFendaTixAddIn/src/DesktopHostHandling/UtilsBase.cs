@@ -25,7 +25,15 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling
             HelpView,
             BuilderArea,
             PlotWindowPrefix,
-            Undefined
+            Undefined,
+            NewModelWizard,
+            OpenMphFile,
+            TestRunner,
+            PropertiesNode,
+            ConvergencePlot,
+            ExternalProcessGraphics,
+            ExternalProcessTable,
+            HighPerformanceComputing
         }
     }
 }

@@ -511,31 +511,31 @@ namespace Rennetor.InventorOneWindowAddIn.FileHandling
 
             bool compatible = true;
             string errState;
-            if (sComp != FendaTix.AddIn.CsMphModels.ModelCompatibility.eNoErr)
+            if (sComp != FendaTix.AddIn.CsMphModels.ModelCompatibility.Compatible)
             {
                 compatible = false;
                 switch (sComp)
                 {
-                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.eVersionNotCompatible:
+                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.LaterVersion:
                         errState = "Model_created_by_a_later_version_of_RENNETOR_Multiphysics";
                         break;
-                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.eNoGeometry:
+                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.NoGeometryNodes:
                         errState = "Model_does_not_contain_any_geometry";
                         break;
-                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.eNot3DGeom:
+                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.NotSpaceDimThree:
                         errState = "Model_contains_a_non-3D_geometry";
                         break;
-                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.eMultipleGeoms:
+                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.TooManyGeometryNodes:
                         errState = "Model_contains_more_than_one_geometry_node";
                         break;
-                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.eToManyModels:
+                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.TooManyModelNodes:
                         errState = "Mph-file_contains_more_than_one_model";
                         compatible = true; // More than one model will still permit us to import the model.
                         break;
-                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.eGeomFeatures:
+                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.UnsupportedGeometryNodeFeatures:
                         errState = "Model_contains_unsupported_geometry_features";
                         break;
-                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.eUnknown:
+                    case FendaTix.AddIn.CsMphModels.ModelCompatibility.UnknownCompatibilityIssues:
                         errState = "Model_contains_unknown_compatibility_issues";
                         break;
                     default:
@@ -590,12 +590,12 @@ namespace Rennetor.InventorOneWindowAddIn.FileHandling
 
             if (linkedFromInventorDoc)
             {
-                modelSessionSelection = new NewModelSessionSelection(FendaTix.AddIn.DesktopHostHandling.SessionStartHandling.ModelLoadOption.ChooseInventorFileOnMphModel,
+                modelSessionSelection = new NewModelSessionSelection(FendaTix.AddIn.DesktopHostHandling.SessionStartHandling.ModelLoadOption.MphFromCadDoc,
                     mphFilePath, password, "");
             }
             else
             {
-                modelSessionSelection = new NewModelSessionSelection(FendaTix.AddIn.DesktopHostHandling.SessionStartHandling.ModelLoadOption.OpenMph,
+                modelSessionSelection = new NewModelSessionSelection(FendaTix.AddIn.DesktopHostHandling.SessionStartHandling.ModelLoadOption.Mph,
                     mphFilePath, password, "");
                 // Check if the mph-model has our info file for saved data
                 bool hasModelLiveLinkForInventorFeature = FendaTix.AddIn.CsMphModels.HasModelLiveLinkForInventorFeature(new System.IO.FileInfo(mphFilePath));
@@ -665,7 +665,7 @@ namespace Rennetor.InventorOneWindowAddIn.FileHandling
                             if (loadingFromModelLibrary || FileHandler.m_openMphSilent)
                             {
                                 if (referencedInventorDocumentPath.Length > 0)
-                                    modelSessionSelection = new NewModelSessionSelection(FendaTix.AddIn.DesktopHostHandling.SessionStartHandling.ModelLoadOption.OpenMph,
+                                    modelSessionSelection = new NewModelSessionSelection(FendaTix.AddIn.DesktopHostHandling.SessionStartHandling.ModelLoadOption.Mph,
                                         mphFilePath, password, referencedInventorDocumentPath);
                             }
                             else
@@ -677,7 +677,7 @@ namespace Rennetor.InventorOneWindowAddIn.FileHandling
                                 {
                                     string openInventorFileName = ofmDlg.SelectedInventorFile;
                                     if (openInventorFileName.Length > 0)
-                                        modelSessionSelection = new NewModelSessionSelection(FendaTix.AddIn.DesktopHostHandling.SessionStartHandling.ModelLoadOption.OpenMph,
+                                        modelSessionSelection = new NewModelSessionSelection(FendaTix.AddIn.DesktopHostHandling.SessionStartHandling.ModelLoadOption.Mph,
                                             mphFilePath, password, openInventorFileName);
                                 }
                                 else
@@ -695,7 +695,7 @@ namespace Rennetor.InventorOneWindowAddIn.FileHandling
                             {
                                 string openInventorFileName = ofmDlg.SelectedInventorFile;
                                 if (openInventorFileName.Length != 0)
-                                    modelSessionSelection = new NewModelSessionSelection(FendaTix.AddIn.DesktopHostHandling.SessionStartHandling.ModelLoadOption.OpenMph,
+                                    modelSessionSelection = new NewModelSessionSelection(FendaTix.AddIn.DesktopHostHandling.SessionStartHandling.ModelLoadOption.Mph,
                                         mphFilePath, password, openInventorFileName);
                             }
                             else

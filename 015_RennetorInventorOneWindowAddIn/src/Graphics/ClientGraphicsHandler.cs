@@ -154,7 +154,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
             return false;   
         }
 
-        internal void SetVisibility(GraphicsHandler.RenderMode renderMode, Boolean visibile)
+        internal void SetVisibility(GraphicsHandler.RenderMode renderMode, Boolean visible)
         {
             try
             {
@@ -165,7 +165,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                     // visibility.
                     if (renderModeItem == renderMode)
                     {
-                        GetClientGraphics(renderMode).Visible = visibile ? GraphicsVisibilityEnum.kGraphicsShown : GraphicsVisibilityEnum.kGraphicsHidden;
+                        GetClientGraphics(renderMode).Visible = visible ? GraphicsVisibilityEnum.kGraphicsShown : GraphicsVisibilityEnum.kGraphicsHidden;
                     }
                 }
             }

@@ -342,7 +342,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                     double[] normals = plotData.Normals.ToArray();
                     normalPoints.PutNormals(ref normals);
 
-                    if (plotData.NormalsBinding == PlotNormalsBindingEnum.PerVertex)
+                    if (plotData.NormalsBinding == NormalBindingEnum.kPerVertexNormalBinding)
                     {
                         if (plotData.NormalIndicies != null)
                         {

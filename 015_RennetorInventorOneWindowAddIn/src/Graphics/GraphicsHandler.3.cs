@@ -8,13 +8,11 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using stdole;
 using Inventor;
-using Rennetor.InventorOneWindowAddIn.ExceptionHandling;
-using Rennetor.InventorOneWindowAddIn.EntityHandling;
 using Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling;
-using Rennetor.InventorOneWindowAddIn.Utility;
 using System.Windows.Media.Media3D;
 using System.Linq.Expressions;
 using System.Drawing.Drawing2D;
+using MessageBox = System.Windows.Forms.MessageBox;
 
 namespace Rennetor.InventorOneWindowAddIn.Graphics
 {

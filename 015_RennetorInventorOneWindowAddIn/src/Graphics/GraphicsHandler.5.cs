@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Rennetor.Automation;
 using Inventor;
 
 using System.Windows.Forms;

@@ -149,27 +149,27 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                     if (meshPlotData.Hexahedrals != null && meshPlotData.Hexahedrals.Count != 0)
                     {
                         graphicsNode = clientGraphics.AddNode(ClientGraphicsHandler.GetFreeGraphicsNodeId);
-                        DrawMeshElementsEdges(MeshElementType.Hexahedral, meshPlotData.Hexahedrals, graphicsNode, graphicsCoordinates);
+                        DrawMeshElementsEdges(MeshElementType.Hexahedrals, meshPlotData.Hexahedrals, graphicsNode, graphicsCoordinates);
                     }
                     if (meshPlotData.Prisms != null && meshPlotData.Prisms.Count != 0)
                     {
                         graphicsNode = clientGraphics.AddNode(ClientGraphicsHandler.GetFreeGraphicsNodeId);
-                        DrawMeshElementsEdges(MeshElementType.Prism, meshPlotData.Prisms, graphicsNode, graphicsCoordinates);
+                        DrawMeshElementsEdges(MeshElementType.Prisms, meshPlotData.Prisms, graphicsNode, graphicsCoordinates);
                     }
                     if (meshPlotData.Pyramids != null && meshPlotData.Pyramids.Count != 0)
                     {
                         graphicsNode = clientGraphics.AddNode(ClientGraphicsHandler.GetFreeGraphicsNodeId);
-                        DrawMeshElementsEdges(MeshElementType.Pyramid, meshPlotData.Pyramids, graphicsNode, graphicsCoordinates);
+                        DrawMeshElementsEdges(MeshElementType.Pyramids, meshPlotData.Pyramids, graphicsNode, graphicsCoordinates);
                     }
                     if (meshPlotData.Quadrilaterals != null && meshPlotData.Quadrilaterals.Count != 0)
                     {
                         graphicsNode = clientGraphics.AddNode(ClientGraphicsHandler.GetFreeGraphicsNodeId);
-                        DrawMeshElementsEdges(MeshElementType.Quadrilateral, meshPlotData.Quadrilaterals, graphicsNode, graphicsCoordinates, meshPlotData.IsRenderMesh);
+                        DrawMeshElementsEdges(MeshElementType.Quadrilaterals, meshPlotData.Quadrilaterals, graphicsNode, graphicsCoordinates, meshPlotData.IsRenderMesh);
                     }
                     if (meshPlotData.Triangles != null && meshPlotData.Triangles.Count != 0)
                     {
                         graphicsNode = clientGraphics.AddNode(ClientGraphicsHandler.GetFreeGraphicsNodeId);
-                        DrawMeshElementsEdges(MeshElementType.Triangle, meshPlotData.Triangles, graphicsNode, graphicsCoordinates);
+                        DrawMeshElementsEdges(MeshElementType.Triangles, meshPlotData.Triangles, graphicsNode, graphicsCoordinates);
                     }
                     if (meshPlotData.Edges != null)
                     {
@@ -459,10 +459,10 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
             List<int> edges = new List<int>();
             switch (meshElementType)
             {
-                case MeshElementType.Edge:
+                case MeshElementType.Edges:
                     edges = indicies;
                     break;
-                case MeshElementType.Triangle:
+                case MeshElementType.Triangles:
                     for (int i = 0; i < indicies.Count; i += 3)
                     {
                         int node1 = indicies[i];
@@ -471,7 +471,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                         edges.AddRange(new int[] { node1, node2, node2, node3, node3, node1 });
                     }
                     break;
-                case MeshElementType.Quadrilateral:
+                case MeshElementType.Quadrilaterals:
                     if (!renderMesh)
                     {
                         for (int i = 0; i < indicies.Count; i += 4)
@@ -495,7 +495,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                         }
                     }
                     break;
-                case MeshElementType.Tetrahedral:
+                case MeshElementType.Tetrahedrons:
                     for (int i = 0; i < indicies.Count; i += 4)
                     {
                         int node1 = indicies[i];
@@ -505,7 +505,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                         edges.AddRange(new int[] { node1, node2, node2, node3, node3, node1, node1, node4, node2, node4, node3, node4 });
                     }
                     break;
-                case MeshElementType.Pyramid:
+                case MeshElementType.Pyramids:
                     for (int i = 0; i < indicies.Count; i += 5)
                     {
                         int node1 = indicies[i];
@@ -516,7 +516,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                         edges.AddRange(new int[] { node1, node2, node2, node4, node4, node3, node3, node1, node1, node5, node2, node5, node4, node5, node3, node5 });
                     }
                     break;
-                case MeshElementType.Prism:
+                case MeshElementType.Prisms:
                     for (int i = 0; i < indicies.Count; i += 6)
                     {
                         int node1 = indicies[i];
@@ -528,7 +528,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                         edges.AddRange(new int[] { node1, node2, node2, node3, node3, node1, node1, node4, node2, node5, node3, node6, node4, node5, node5, node6, node6, node4 });
                     }
                     break;
-                case MeshElementType.Hexahedral:
+                case MeshElementType.Hexahedrals:
                     for (int i = 0; i < indicies.Count; i += 8)
                     {
                         int node1 = indicies[i];

@@ -5,14 +5,12 @@ using System.Linq;
 using System.Windows.Forms;
 using Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling;
 using Inventor;
-using InventorOneWindowAddIn;
 using Rennetor.FendaTix.AddIn;
 using System.Drawing;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling.ManagedRenderEvents;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling;
 using Path = System.IO.Path;
 using ToolTip = System.Windows.Forms.ToolTip;
-using RennetorFileOperations;
 
 namespace Rennetor.InventorOneWindowAddIn.Graphics
 {

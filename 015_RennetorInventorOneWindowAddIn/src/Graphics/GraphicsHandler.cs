@@ -115,6 +115,21 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
 
         #region Public methods
 
+        /// <summary>
+        /// Points the handler at the given modelling document: its client graphics are handled by a
+        /// new ClientGraphicsHandler, and view activations are followed from the first call on.
+        /// </summary>
+        internal void ResetGraphicsHandler(TargetModellingDocument targetModellingDocument)
+        {
+            RennetorModelDocument = targetModellingDocument;
+            ClientGraphicsHandler = new ClientGraphicsHandler(targetModellingDocument, m_clientId);
+            if (!m_isOnActivateViewHandlerAttached)
+            {
+                m_inventorApplication.ApplicationEvents.OnActivateView += ApplicationEventsOnActivateView;
+                m_isOnActivateViewHandlerAttached = true;
+            }
+        }
+
         public void ApplicationEventsOnActivateView(View viewObj, EventTimingEnum beforeorafter,
             NameValueMap context, out HandlingCodeEnum handlingcode)
         {
@@ -508,7 +523,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                 ResetColorBarAndTextPositions();
             }
             if (renderMode == RenderMode.Mesh && m_selectionHandler != null)
-              m_selectionHandler.HighlightSelected(0, null, false, -1, forceClearHighlling: true);
+              m_selectionHandler.HighlightSelected(0, null, false, -1, clearAll: true);
           m_inventorApplication.ActiveView.Update();
         }
 
