@@ -184,7 +184,8 @@ namespace Rennetor.InventorOneWindowAddIn
             public static stdole.IPictureDisp Convert(System.Drawing.Image image)
             {
                 // GetIPictureDispFromPicture is a protected static member of AxHost, so it can be
-                // called only from a subclass such as this one.
+                // called only from a subclass such as this one. Mono has no OLE pictures: no image there.
+                if (Type.GetType("Mono.Runtime") != null) return null;
                 return (stdole.IPictureDisp)(System.Windows.Forms.AxHost.GetIPictureDispFromPicture(image));
             }
 
@@ -211,6 +212,7 @@ namespace Rennetor.InventorOneWindowAddIn
             {
                 // Tries up to 100 conversions and returns the first whose Handle is zero or
                 // positive. If all 100 give a negative handle, it returns null.
+                if (Type.GetType("Mono.Runtime") != null) return null;
                 for (int ii = 0; ii < 100; ii++)
                 {
                     var returnVal = (stdole.IPictureDisp)(System.Windows.Forms.AxHost.GetIPictureDispFromPicture(image));

@@ -1,6 +1,7 @@
 // Does Inventor's part for the LiveLink add-in (013) in the stand-in host: loads the add-in named in its .addin
 // manifest, builds a part with a body and two parameters, opens the parameter and selection dialogs and confirms
 // them as a user would, then calls the bridge operations on the add-in's service object, as the WCF dispatcher does.
+// The one window add-in (015) is run beside it afterwards (OneWindow.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,14 +30,9 @@ namespace InventorHost
 
             Inventor.Application inventor = new Inventor.Application();
 
-            // Load the add-in as Inventor does from the manifest: the class whose GUID is the ClassId
-            XElement manifest = XElement.Load(Path.Combine(root, "RennetorCadInterface.addin"));
-            Assembly addinAssembly = Assembly.LoadFrom(Path.Combine(root, (string)manifest.Element("Assembly")));
-            string classId = ((string)manifest.Element("ClassId")).Trim('{', '}');
-            Type serverType = addinAssembly.GetTypes().First(t => t.GetCustomAttributes(typeof(GuidAttribute), false).Cast<GuidAttribute>().Any(g => string.Equals(g.Value, classId, StringComparison.OrdinalIgnoreCase)));
-            ApplicationAddInServer server = (ApplicationAddInServer)Activator.CreateInstance(serverType);
-            ApplicationAddIn addIn = inventor.ApplicationAddIns.Add(server, (string)manifest.Element("DisplayName"), (string)manifest.Element("ClientId"), addinAssembly.Location);
-            addIn.Activate();
+            ApplicationAddInServer server;
+            ApplicationAddIn addIn = LoadAddIn(inventor, Path.Combine(root, "RennetorCadInterface.addin"), out server);
+            Type serverType = server.GetType();
             Console.WriteLine("Activated: " + addIn.DisplayName + ", automation " + addIn.Automation.GetType().Name);
 
             // A part with a block-shaped body, a model parameter driving its extrusion and a user parameter
@@ -99,9 +95,29 @@ namespace InventorHost
 
             Console.WriteLine("saveModel: " + service.saveModel(Path.Combine(Path.GetTempPath(), "Block2.ipt")) + ", file name now " + service.queryFeatureType("fileName"));
             Console.WriteLine("close: " + service.close() + ", open documents " + inventor.Documents.Count);
+
+            // The one window add-in (015) beside the LiveLink add-in
+            OneWindowHost.Run(inventor, root);
+
             addIn.Deactivate();
             Console.WriteLine("Deactivated");
             return 0;
+        }
+
+        /// <summary>
+        /// Loads an add-in as Inventor does from its manifest: the class whose GUID is the ClassId, registered under
+        /// the manifest's display name and client id, then activated.
+        /// </summary>
+        internal static ApplicationAddIn LoadAddIn(Inventor.Application inventor, string manifestFile, out ApplicationAddInServer server)
+        {
+            XElement manifest = XElement.Load(manifestFile);
+            Assembly addinAssembly = Assembly.LoadFrom(Path.Combine(Path.GetDirectoryName(manifestFile), (string)manifest.Element("Assembly")));
+            string classId = ((string)manifest.Element("ClassId")).Trim('{', '}');
+            Type serverType = addinAssembly.GetTypes().First(t => t.GetCustomAttributes(typeof(GuidAttribute), false).Cast<GuidAttribute>().Any(g => string.Equals(g.Value, classId, StringComparison.OrdinalIgnoreCase)));
+            server = (ApplicationAddInServer)Activator.CreateInstance(serverType);
+            ApplicationAddIn addIn = inventor.ApplicationAddIns.Add(server, (string)manifest.Element("DisplayName"), (string)manifest.Element("ClientId"), addinAssembly.Location);
+            addIn.Activate();
+            return addIn;
         }
 
         static void Click(Inventor.Application inventor, string buttonName)
@@ -110,7 +126,7 @@ namespace InventorHost
         }
 
         // Opens a modal dialog and lets the user act on it once it is shown
-        static void RunModal(Action open, Action<Form> user)
+        internal static void RunModal(Action open, Action<Form> user)
         {
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>

@@ -15,7 +15,8 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling
 	{
 		public static bool DialogsNeedToBeHandledInDefaultDomain = false;
 		public static bool ErrorDialogsNeedToBeHandledInDefaultDomain = false;
-		private static List<Window> DialogWindows = new List<Window>();
+		private static object dialogWindows;
+		private static List<Window> DialogWindows { get { return (List<Window>)(dialogWindows ?? (dialogWindows = new List<Window>())); } }
 
 		public static FrameworkElement GetFrameworkElement(INativeHandleContract nativeHandleContract)
 		{

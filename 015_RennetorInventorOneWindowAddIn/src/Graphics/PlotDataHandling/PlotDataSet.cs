@@ -538,6 +538,14 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
 
         /// <summary>
+        /// A plot data set of the geometry, of no particular plot type, named by its selection.
+        /// </summary>
+        public PlotDataSet(IPlotData plotData, Representations representations, string selectionName = "")
+            : this(plotData, representations, PlotTypes.NotSpecified, selectionName)
+        {
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="PlotDataSet"/> class from an existing DesktopHost plot. 
         /// </summary>
         /// <param name="plotData">The plot data.</param>
@@ -547,14 +555,6 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
         /// <param name="colorTableName">Name of the color table.</param>
         /// <param name="plotFeatureId">The plot feature id.</param>
         /// <param name="colorRange">Color range.</param>
-        /// <summary>
-        /// A plot data set of the geometry, of no particular plot type, named by its selection.
-        /// </summary>
-        public PlotDataSet(IPlotData plotData, Representations representations, string selectionName = "")
-            : this(plotData, representations, PlotTypes.NotSpecified, selectionName)
-        {
-        }
-
         public PlotDataSet(IPlotData plotData, Representations representations, PlotTypes plotType, string description = "", string colorTableName = "", string plotFeatureId = "", double[] colorRange = null)
         {
             PlotData = plotData;
