@@ -40,6 +40,11 @@ namespace InventorHost
             part.SaveAs(Path.Combine(Path.GetTempPath(), "OneWindowBlock.ipt"), false);
             PrintRibbon(inventor);
 
+            // Before a session, the model library button opens the library in the RENNETOR window
+            Click(inventor, "openmodlibButton");
+            Console.WriteLine("Model library: " + string.Join(", ", inventor.UserInterfaceManager.DockableWindows.Cast<DockableWindow>()
+                .Select(w => w.InternalName + (w.Visible ? " (shown)" : ""))));
+
             // New: starts a model session on the part; the desktop launcher is handed the add-in's embedded desktop
             Click(inventor, "new");
             Console.WriteLine("New: environment " + inventor.ActiveEnvironment.InternalName + ", dockable windows " +
