@@ -75,22 +75,12 @@ namespace Inventor
         /// null when the user cancels.</summary>
         public Func<FileDialog, string> FileDialogUser { get; set; }
 
-        /// <summary>Progress bars created so far, in order.</summary>
-        public IList<ProgressBar> ProgressBars { get { return progressBars; } }
-
-        readonly List<ProgressBar> progressBars = new List<ProgressBar>();
-
         public void CreateFileDialog(out FileDialog Dialog) { Dialog = new FileDialog(this); }
 
         public ProgressBar CreateProgressBar(bool DisplayInStatusBar, int NumberOfSteps, string Title, bool AllowCancel = false, int HWND = 0)
         {
-            ProgressBar progressBar = new ProgressBar { Title = Title, NumberOfSteps = NumberOfSteps, Message = "" };
-            progressBars.Add(progressBar);
-            return progressBar;
+            return new ProgressBar { Title = Title, NumberOfSteps = NumberOfSteps, Message = "" };
         }
-
-        /// <summary>The host's part: Inventor has started and is ready.</summary>
-        public void RaiseReady() { ApplicationEvents.RaiseReady(); }
         public string LanguageCode { get; set; }
         public string StatusBarText { get; set; }
         public bool SilentOperation { get; set; }
@@ -121,22 +111,10 @@ namespace Inventor
         public event ApplicationEventsSink_OnDocumentChangeEventHandler OnDocumentChange;
         public event ApplicationEventsSink_OnActivateViewEventHandler OnActivateView;
 
-        internal void RaiseReady()
-        {
-            HandlingCodeEnum code;
-            if (OnReady != null) OnReady(EventTimingEnum.kAfter, new NameValueMap(), out code);
-        }
-
         internal void RaiseInitializeDocument(_Document document)
         {
             HandlingCodeEnum code;
             if (OnInitializeDocument != null) OnInitializeDocument(document, document.FullDocumentName, EventTimingEnum.kAfter, new NameValueMap(), out code);
-        }
-
-        internal void RaiseDocumentChange(_Document document, CommandTypesEnum reasons)
-        {
-            HandlingCodeEnum code;
-            if (OnDocumentChange != null) OnDocumentChange(document, EventTimingEnum.kAfter, reasons, new NameValueMap(), out code);
         }
 
         internal void RaiseActivateView(View view)

@@ -450,8 +450,6 @@ namespace Inventor
             Values[(Index - 1) * 3 + 1] = Point.Y;
             Values[(Index - 1) * 3 + 2] = Point.Z;
         }
-
-        public void GetCoordinates(ref double[] Coordinates) { Coordinates = Values.ToArray(); }
     }
 
     /// <summary>1-based indices into another set.</summary>
@@ -470,8 +468,6 @@ namespace Inventor
             Values.Clear();
             Values.AddRange(Indices);
         }
-
-        public void GetIndices(ref int[] Indices) { Indices = Values.ToArray(); }
     }
 
     /// <summary>Colors as red, green, blue bytes.</summary>
@@ -490,8 +486,6 @@ namespace Inventor
             Values.Clear();
             Values.AddRange(Colors);
         }
-
-        public void GetColors(ref byte[] Colors) { Colors = Values.ToArray(); }
     }
 
     /// <summary>Normals as x, y, z triples.</summary>

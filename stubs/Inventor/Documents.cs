@@ -143,14 +143,6 @@ namespace Inventor
 
         public void Save2(bool SaveDependents = true, object DocumentsToSave = null) { Save(); }
 
-        /// <summary>The host's part: the user changes the shape of the document, as a feature edit does.</summary>
-        public void ChangeShape()
-        {
-            Dirty = true;
-            DocumentEvents.RaiseChange(CommandTypesEnum.kShapeEditCmdType);
-            Application.ApplicationEvents.RaiseDocumentChange((_Document)this, CommandTypesEnum.kShapeEditCmdType);
-        }
-
         /// <summary>Documents that place this one as an occurrence.</summary>
         public DocumentsEnumerator ReferencingDocuments { get { return new DocumentsEnumerator(ReferencingList); } }
 

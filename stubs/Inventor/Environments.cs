@@ -197,46 +197,11 @@ namespace Inventor
         public event AssemblyEventsSink_OnDeleteEventHandler OnDelete;
         public event AssemblyEventsSink_OnOccurrenceEventHandler OnNewOccurrence;
         public event AssemblyEventsSink_OnOccurrenceEventHandler OnOccurrenceChange;
-
-        /// <summary>The host's part: an occurrence is placed in an assembly.</summary>
-        public void RaiseNewOccurrence(AssemblyDocument document, ComponentOccurrence occurrence)
-        {
-            HandlingCodeEnum code;
-            if (OnNewOccurrence != null) OnNewOccurrence(document, occurrence, EventTimingEnum.kAfter, new NameValueMap(), out code);
-        }
-
-        /// <summary>The host's part: an occurrence of an assembly is moved or changed.</summary>
-        public void RaiseOccurrenceChange(AssemblyDocument document, ComponentOccurrence occurrence)
-        {
-            HandlingCodeEnum code;
-            if (OnOccurrenceChange != null)
-            {
-                OnOccurrenceChange(document, occurrence, EventTimingEnum.kBefore, new NameValueMap(), out code);
-                OnOccurrenceChange(document, occurrence, EventTimingEnum.kAfter, new NameValueMap(), out code);
-            }
-        }
-
-        /// <summary>The host's part: something of an assembly is deleted.</summary>
-        public void RaiseDelete(AssemblyDocument document, object entity)
-        {
-            HandlingCodeEnum code;
-            if (OnDelete != null)
-            {
-                OnDelete(document, entity, EventTimingEnum.kBefore, new NameValueMap(), out code);
-                OnDelete(document, entity, EventTimingEnum.kAfter, new NameValueMap(), out code);
-            }
-        }
     }
 
     public class DocumentEvents
     {
         public event DocumentEventsSink_OnChangeEventHandler OnChange;
-
-        internal void RaiseChange(CommandTypesEnum reasons)
-        {
-            HandlingCodeEnum code;
-            if (OnChange != null) OnChange(reasons, EventTimingEnum.kAfter, new NameValueMap(), out code);
-        }
     }
 
     public class DockableWindows : InventorCollection<DockableWindow>
@@ -271,7 +236,6 @@ namespace Inventor
     /// <summary>A window docked in Inventor's frame that hosts the add-in's controls by their window handles.</summary>
     public class DockableWindow
     {
-        readonly List<IntPtr> children = new List<IntPtr>();
 
         public string InternalName { get; internal set; }
         public string Title { get; set; }
@@ -290,10 +254,8 @@ namespace Inventor
         /// <summary>The stand-in keeps the hosted windows' handles only: there is no control object.</summary>
         public object Control { get { return null; } }
 
-        /// <summary>Window handles of the controls placed in the window.</summary>
-        public IList<IntPtr> Children { get { return children; } }
-
-        public void AddChild(IntPtr HWND) { children.Add(HWND); }
+        /// <summary>Places a control in the window by its handle; the stand-in shows nothing.</summary>
+        public void AddChild(IntPtr HWND) { }
 
         public void SetMinimumSize(int Height, int Width)
         {

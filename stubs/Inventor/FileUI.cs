@@ -1,6 +1,6 @@
 // Stand-in for the Inventor API (COM interop, namespace Inventor): the file user interface events (open and save-as
 // dialogs, the recent-files list) and the file dialog add-ins show. The host's part drives them: it opens a recent
-// file or the File Open dialog through FileUIEvents, and answers file dialogs through Application.FileDialogUser.
+// file through FileUIEvents, and answers file dialogs through Application.FileDialogUser.
 using System;
 
 namespace Inventor
@@ -15,8 +15,6 @@ namespace Inventor
 
     public class FileUIEvents
     {
-        static readonly string[] InventorFileTypes = { "Part Files (*.ipt)|*.ipt", "Assembly Files (*.iam)|*.iam", "All Files (*.*)|*.*" };
-
         readonly Application application;
 
         internal FileUIEvents(Application application) { this.application = application; }
@@ -44,65 +42,6 @@ namespace Inventor
             }
             return application.Documents.Open(fullFileName);
         }
-
-        /// <summary>The user chooses File Open: a handler may show its own dialog and give the file to open.
-        /// Gives the opened document, or null when nothing is opened.</summary>
-        public _Document ShowOpenDialog()
-        {
-            string[] fileTypes = (string[])InventorFileTypes.Clone();
-            string fileName = null;
-            if (OnFileOpenDialog != null)
-            {
-                foreach (FileUIEventsSink_OnFileOpenDialogEventHandler handler in OnFileOpenDialog.GetInvocationList())
-                {
-                    HandlingCodeEnum code;
-                    string chosen;
-                    handler(ref fileTypes, 0, out chosen, new NameValueMap(), out code);
-                    if (!string.IsNullOrEmpty(chosen))
-                    {
-                        fileName = chosen;
-                    }
-                }
-            }
-            return string.IsNullOrEmpty(fileName) ? null : application.Documents.Open(fileName);
-        }
-
-        /// <summary>The user chooses Save As for the active document: a handler may save it itself (by cancelling);
-        /// otherwise the document is saved under the file the handler or the user's dialog gives.</summary>
-        public void ShowSaveAsDialog(bool saveCopyAs = false)
-        {
-            string[] fileTypes = (string[])InventorFileTypes.Clone();
-            string fileName = null;
-            if (OnFileSaveAsDialog != null)
-            {
-                foreach (FileUIEventsSink_OnFileSaveAsDialogEventHandler handler in OnFileSaveAsDialog.GetInvocationList())
-                {
-                    HandlingCodeEnum code;
-                    string chosen;
-                    handler(ref fileTypes, saveCopyAs, 0, out chosen, new NameValueMap(), out code);
-                    if (code == HandlingCodeEnum.kEventCanceled)
-                    {
-                        return;
-                    }
-                    if (!string.IsNullOrEmpty(chosen))
-                    {
-                        fileName = chosen;
-                    }
-                }
-            }
-            if (string.IsNullOrEmpty(fileName))
-            {
-                FileDialog dialog;
-                application.CreateFileDialog(out dialog);
-                dialog.Filter = string.Join("|", fileTypes);
-                dialog.ShowSave();
-                fileName = dialog.FileName;
-            }
-            if (!string.IsNullOrEmpty(fileName) && application.ActiveDocument != null)
-            {
-                application.ActiveDocument.SaveAs(fileName, saveCopyAs);
-            }
-        }
     }
 
     /// <summary>A file open or save dialog. The host's part answers it through Application.FileDialogUser; with
@@ -123,18 +62,13 @@ namespace Inventor
         public int FilterIndex { get; set; }
         public string FileName { get; set; }
         public bool CancelError { get; set; }
-        public string InitialDirectory { get; set; }
 
-        /// <summary>Whether the dialog was last shown for saving.</summary>
-        public bool ShownForSave { get; private set; }
+        public void ShowOpen() { Show(); }
 
-        public void ShowOpen() { Show(false); }
+        public void ShowSave() { Show(); }
 
-        public void ShowSave() { Show(true); }
-
-        void Show(bool save)
+        void Show()
         {
-            ShownForSave = save;
             string chosen = application.FileDialogUser == null ? null : application.FileDialogUser(this);
             if (string.IsNullOrEmpty(chosen))
             {

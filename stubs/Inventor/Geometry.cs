@@ -433,8 +433,6 @@ namespace Inventor
         /// <summary>The 1-based cells, read and written as Cell[row, column].</summary>
         public MatrixCells Cell { get { return new MatrixCells(data); } }
 
-        public double get_Cell(int Row, int Column) { return data[(Row - 1) * 4 + Column - 1]; }
-
         public void set_Cell(int Row, int Column, double Value) { data[(Row - 1) * 4 + Column - 1] = Value; }
 
         /// <summary>The translation part; changing the returned vector leaves the matrix as it is.</summary>

@@ -107,8 +107,6 @@ namespace Inventor
     {
         readonly double[] data = { 1, 0, 0, 0, 1, 0, 0, 0, 1 };
 
-        public double get_Cell(int Row, int Column) { return data[(Row - 1) * 3 + Column - 1]; }
-
         public void set_Cell(int Row, int Column, double Value) { data[(Row - 1) * 3 + Column - 1] = Value; }
     }
 

@@ -444,19 +444,6 @@ namespace Inventor
     {
         public event MouseEventsSink_OnMouseClickEventHandler OnMouseClick;
         public event MouseEventsSink_OnMouseMoveEventHandler OnMouseMove;
-
-        /// <summary>The user clicks in the graphics window at a model position.</summary>
-        public void Click(MouseButtonEnum button, Point modelPosition, View view)
-        {
-            if (OnMouseMove != null)
-            {
-                OnMouseMove(MouseButtonEnum.kNoMouseButton, ShiftStateEnum.kShiftStateNone, modelPosition, new Point2d(), view);
-            }
-            if (OnMouseClick != null)
-            {
-                OnMouseClick(button, ShiftStateEnum.kShiftStateNone, modelPosition, new Point2d(), view);
-            }
-        }
     }
 
     public class SelectEvents
@@ -513,19 +500,6 @@ namespace Inventor
             if (OnSelect != null)
             {
                 OnSelect(new ObjectsEnumerator(entities), SelectionDeviceEnum.kGraphicsWindowDevice, null, null, new View(null));
-            }
-        }
-
-        /// <summary>The user picks selected entities again, which unselects them: raises OnUnSelect with them.</summary>
-        public void UnSelect(params object[] entities)
-        {
-            foreach (object entity in entities)
-            {
-                RemoveFromSelectedEntities(entity);
-            }
-            if (OnUnSelect != null)
-            {
-                OnUnSelect(new ObjectsEnumerator(entities), SelectionDeviceEnum.kGraphicsWindowDevice, null, null, new View(null));
             }
         }
     }
