@@ -63,20 +63,20 @@ namespace Inventor
         kActivateEnvironmentState, kActivatingEnvironmentState, kResumeEnvironmentState, kSuspendEnvironmentState, kTerminateEnvironmentState,
     }
 
-    public enum DockingStateEnum { kFloat, kDockTop, kDockBottom, kDockLeft, kDockRight, kDockLastKnown }
+    public enum DockingStateEnum { kFloat, kDockTop, kDockRight, kDockLastKnown }
 
-    public enum MouseButtonEnum { kNoMouseButton, kLeftMouseButton, kRightMouseButton, kMiddleMouseButton }
+    public enum MouseButtonEnum { kLeftMouseButton }
 
-    public enum ShiftStateEnum { kShiftStateNone, kShiftStateShift, kShiftStateCtrl, kShiftStateAlt }
+    public enum ShiftStateEnum { }
 
     public enum GraphicsVisibilityEnum { kGraphicsShown, kGraphicsHidden }
 
     [System.Flags]
-    public enum GraphicsSelectabilityEnum { kGraphicsNotSelectable = 0, kGraphicsGeometry = 1, kGraphicsMesh = 2, kGraphicsPreview = 4 }
+    public enum GraphicsSelectabilityEnum { kGraphicsGeometry = 1, kGraphicsMesh = 2, kGraphicsPreview = 4 }
 
     public enum ColorBindingEnum
     {
-        kOverallColorBinding, kPerVertexColorBinding, kPerFaceColorBinding, kPerTriangleColor, kPerTriangleIndexedColorBinding,
+        kPerVertexColorBinding, kPerFaceColorBinding, kPerTriangleColor, kPerTriangleIndexedColorBinding,
         kPerTriangleCachedColorBinding, kPerLineIndexedColorBinding, kPerLineCachedColorBinding,
     }
 
@@ -87,23 +87,23 @@ namespace Inventor
         kPerVertexNormals = kPerVertexNormalBinding, kNodeNormalBinding = kPerVertexNormalBinding,
     }
 
-    public enum LineTypeEnum { kContinuousLineType, kShortDashLine, kDashedLineType }
+    public enum LineTypeEnum { kShortDashLine }
 
-    public enum DashStyleEnum { kSolidDashStyle, kDashedDashStyle }
+    public enum DashStyleEnum { }
 
-    public enum PointRenderStyleEnum { kDotPointStyle, kCrossPointStyle, kCrossPointRenderStyle, kRoundPointRenderStyle, kFilledCircleSelectPointStyle }
+    public enum PointRenderStyleEnum { kCrossPointStyle, kCrossPointRenderStyle, kRoundPointRenderStyle }
 
-    public enum DisplayTransformBehaviorEnum { kNormalBehavior, kFrontFacing, kFrontFacingAndPixelScaling, kFixedSizeOnViewAndDepth }
+    public enum DisplayTransformBehaviorEnum { kFrontFacingAndPixelScaling, kFixedSizeOnViewAndDepth }
 
-    public enum ViewLayoutEnum { kTopLeftViewCorner, kTopRightViewCorner, kBottomLeftViewCorner, kBottomRightViewCorner }
+    public enum ViewLayoutEnum { kTopLeftViewCorner, kTopRightViewCorner }
 
-    public enum HorizontalTextAlignmentEnum { kAlignTextLeft, kAlignTextCenter, kAlignTextRight }
+    public enum HorizontalTextAlignmentEnum { kAlignTextLeft, kAlignTextCenter }
 
-    public enum VerticalTextAlignmentEnum { kAlignTextUpper, kAlignTextMiddle, kAlignTextLower }
+    public enum VerticalTextAlignmentEnum { kAlignTextUpper }
 
-    public enum BooleanTypeEnum { kBooleanTypeUnion, kBooleanTypeDifference, kBooleanTypeIntersect }
+    public enum BooleanTypeEnum { kBooleanTypeDifference }
 
     public enum IOMechanismEnum { kFileBrowseIOMechanism }
 
-    public enum BaseFeatureOutputTypeEnum { kSolidOutputType, kSurfaceOutputType }
+    public enum BaseFeatureOutputTypeEnum { kSolidOutputType }
 }

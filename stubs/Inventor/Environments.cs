@@ -243,7 +243,6 @@ namespace Inventor
         public bool Visible { get; set; }
         public bool IsCustomized { get; set; }
         public int Width { get; set; }
-        public int Height { get; set; }
         public DockingStateEnum DockingState { get; set; }
         public int MinimumHeight { get; private set; }
         public int MinimumWidth { get; private set; }
@@ -267,6 +266,5 @@ namespace Inventor
     /// <summary>A pane of Inventor's browser.</summary>
     public class BrowserPane
     {
-        public string InternalName { get; set; }
     }
 }
