@@ -112,7 +112,7 @@ namespace Rennetor.InventorOneWindowAddIn
                 {
                     DirectoryInfo dirInfo = new DirectoryInfo(thisAssemblyLoc);
                     FileInfo[] iniFile = null;
-                    iniFile = dirInfo.GetFiles(Addin.GetDebugRegistrySetting() ? "comsoladdindebug.ini" : "comsoladdin.ini");
+                    iniFile = dirInfo.GetFiles(Addin.GetDebugRegistrySetting() ? "rennetoraddindebug.ini" : "rennetoraddin.ini");
                     if (iniFile.Length > 0)
                     {
                         string[] iniFileContent = File.ReadAllLines(iniFile[0].FullName);

@@ -30,7 +30,7 @@ public class LiveLinkTests : IDisposable
         // an older one-window add-in installed beside it (a file without version information)
         System.IO.File.WriteAllText(Path.Combine(dir, "old.dll"), "");
         oldOneWindow = inventor.ApplicationAddIns.Add(null, "One Window for Inventor 5.0", "{CA2DB7D3-0000-0000-0000-000000000000}", Path.Combine(dir, "old.dll"));
-        addIn = inventor.ApplicationAddIns.Add(server, "RENNETOR LiveLink for Inventor", "{112DF642-4CE5-4399-AA0C-669F90319602}", root);
+        addIn = inventor.ApplicationAddIns.Add(server, "LiveLink for RENNETOR (5.1)", "{112DF642-4CE5-4399-AA0C-669F90319602}", root);
         addIn.Activate();
         service = (IBidirectionalService)typeof(InventorInterface).GetField("m_bidirectionalHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
     }

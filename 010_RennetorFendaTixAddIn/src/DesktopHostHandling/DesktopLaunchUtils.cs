@@ -99,11 +99,11 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling
         /// <returns></returns>
         public static string[] ReadIniFile(string iniFileFolder, string[] additionalArgs = null)
         {
-            string iniFileName = "comsoladdin.ini";
+            string iniFileName = "rennetoraddin.ini";
 
             if (Addin.GetDebugRegistrySetting())
             {
-                iniFileName = "comsoladdindebug.ini";
+                iniFileName = "rennetoraddindebug.ini";
             }
 
             string path = Path.Combine(iniFileFolder, iniFileName);
