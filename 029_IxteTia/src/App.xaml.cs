@@ -25,6 +25,20 @@ namespace IxteTia
 
     private bool _preventUnhandledExceptionErrorDialogs;
 
+    [STAThread]
+    public static void Main()
+    {
+      // Inside a CAD host MainWindowInitializer.InitializeApp has created and initialized the App in this domain.
+      Application app = Current;
+      if ( app == null )
+      {
+        App newApp = new App();
+        newApp.InitializeComponent();
+        app = newApp;
+      }
+      app.Run();
+    }
+
     private void ShowSplash()
     {
       if ( SystemUtil.GetProperty("cs.cluster")!="on" )

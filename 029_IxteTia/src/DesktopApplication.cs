@@ -66,6 +66,9 @@ namespace IxteTia {
 
             // Initialize graphics rendering related e.g. picture
             RendererEventClientPort = new RendererEventClientPort(this);
+            // The renderer's messages go to the server.
+            RendererEventClientPort.RendererMessageListeners += message =>
+                CommandManager.Run(new RendererMessageCommand(WindowManager.GetTopMostWindow(), message));
 
             FileManager = new FileManager();
 

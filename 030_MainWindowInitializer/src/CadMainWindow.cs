@@ -5,16 +5,12 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Rennetor.Util.VisualTree.Utilities;
 using System.Windows.Input;
 using System.Reflection;
 using MineLia;
 using MineLia.Controls;
 using System.Windows.Threading;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling;
-using MineLia.Controls_Obsolete;
-using Rennetor.Util.ViewUtil;
-using ExtensionMethods = Util.ExtensionMethods;
 
 namespace MainWindowInitializer
 {
@@ -130,6 +126,14 @@ namespace MainWindowInitializer
                 {
                     try
                     {
+                        // The host asks for its dialogs (or only the error dialogs) to be shown in its own domain.
+                        HostDesktopWrapper hostDesktopWrapper = HostDesktopCommunicator.HostDesktopWrapper;
+                        if (hostDesktopWrapper != null && (hostDesktopWrapper.DialogsNeedToBeHandledInDefaultDomain ||
+                            (hostDesktopWrapper.ErrorDialogsNeedToBeHandledInDefaultDomain && window.GetType().Name.EndsWith("ErrorDialog"))))
+                        {
+                            m_specialDialogHandling.ShowDialog(window);
+                            return;
+                        }
                         window.Topmost = true; // Inherit does not work; IsTopmost does not return topmost the first time, so we are forced to always be topmost
                         window.ShowDialog();
                     }
@@ -634,7 +638,7 @@ namespace MainWindowInitializer
         {
             if (m_fullWindowView.Visibility == Visibility.Visible)
             {
-                return PerspectiveUtil.PerspectiveType.FULL_WINDOW;
+                return PerspectiveUtil.PerspectiveType.FULLWINDOW_PERSPECTIVE;
             }
             else
                 return Perspective;

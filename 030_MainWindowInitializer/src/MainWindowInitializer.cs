@@ -476,7 +476,7 @@ namespace MainWindowInitializer
 
         public INativeHandleContract GetViewHandleContract(string viewID)
         {
-            UIElement viewElem = m_cadMainWindow.GetGrid(viewID);
+            var viewElem = m_cadMainWindow.GetGrid(viewID);
             return viewElem.ViewHandleContract();
         }
 
@@ -513,6 +513,17 @@ namespace MainWindowInitializer
         public void CloseDesktopView(string mCreatedView, bool silent)
         {
             m_cadMainWindow.ExternalBridge.CloseDesktopView(m_cadMainWindow.GetView(mCreatedView),silent);
+        }
+
+        public void OpenViewIfNecessary(string viewID)
+        {
+            // The host calls this while the desktop thread waits for its ViewCreated call: queue it.
+            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                {
+                    IDesktopView view = m_cadMainWindow.GetView(viewID);
+                    if (view != null && view.IsViewHidden())
+                        m_cadMainWindow.ShowView(viewID, view.GetMainGrid());
+                }));
         }
     }
 }

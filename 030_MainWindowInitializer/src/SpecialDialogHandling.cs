@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling;
-using IxteTiaWrapper;
 using MineLia;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
@@ -84,7 +83,7 @@ namespace MainWindowInitializer
             logDialogWindow = true;
 
         }
-        IEnumerable<Button> childButtons = argSender.FindVisualChildrenByType<Button>();
+        IEnumerable<Button> childButtons = DesktopViewGrid.FindVisualChildrenByType<Button>(argSender);
         IEnumerable<Button> childCancelButtons = childButtons.Where(b => b.IsCancel);
         Button cButton;
         Button cButtonImproved;
@@ -118,7 +117,7 @@ namespace MainWindowInitializer
             cButtonImproved.Click += ErrorDialogOkButtonClick;
             argSender.UpdateLayout();
           }
-          childTextBoxes = argSender.FindVisualChildrenByType<TextBox>();
+          childTextBoxes = DesktopViewGrid.FindVisualChildrenByType<TextBox>(argSender);
           foreach (var childtextBox in childTextBoxes)
           {
             childtextBox.Style = (Style)childtextBox.FindResource("TextBoxStyle1");

@@ -1,6 +1,6 @@
 // Stand-in for the native renderer's event port and event factory on the desktop's side: the factory
 // makes events that keep their type and the bytes the server sent; the port takes them over, as the
-// renderer would, and keeps count of what it was handed.
+// renderer would, keeps count of what it was handed and hands the renderer's messages to its listeners.
 using System.Collections.Generic;
 using Rennetor.NData;
 
@@ -45,6 +45,9 @@ namespace CsCustom
         }
     }
 
+    /// <summary>Takes a message the renderer sends to the server.</summary>
+    public delegate void RendererMessageHandler(RendererMessage rendererMessage);
+
     public class RendererEventClientPort
     {
         private readonly List<int> handledEventTypes = new List<int>();
@@ -67,6 +70,19 @@ namespace CsCustom
             if (rendererEvent.Event != null)
             {
                 handledEventTypes.Add(rendererEvent.EventType);
+            }
+        }
+
+        /// <summary>Messages of the renderer for the server go to these listeners.</summary>
+        public event RendererMessageHandler RendererMessageListeners;
+
+        /// <summary>Hands a message of the renderer to the listeners, as the renderer does.</summary>
+        public void RaiseRendererMessage(RendererMessage rendererMessage)
+        {
+            RendererMessageHandler listeners = RendererMessageListeners;
+            if (listeners != null)
+            {
+                listeners(rendererMessage);
             }
         }
     }
