@@ -168,7 +168,7 @@ namespace IxteTia
                 if ( noStore )
                   connectWindow.Remember.IsChecked = false;
                 connectWindow.Encryption.IsChecked = ( encryption == null ) ? false : true;
-                connectWindow.Connect(host, port, user, passWord, null);
+                connectWindow.Connect(host, port, user, new string(SecurityUtil.Encrypt(passWord.ToCharArray())), null);
                 connectWindow.Close();
                 DesktopApplication.GraphicsInitEventHandlers += ( ) => ScreenSplasher.CloseSplash();
               }

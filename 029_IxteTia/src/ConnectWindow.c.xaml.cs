@@ -220,7 +220,7 @@ namespace IxteTia
                     manager.Username = user;
                     manager.PasswordHash = passwordHash;
 
-                    if (manager.ClientType.Equals(ClientType.CLIENTTYPE_MULTIPROCESS))
+                    if (manager.ClientType.Equals(ClientType.SERVICECLIENT))
                     {
                         applyOperations = new List<IConnectWindowApplyOperation> { new ConnectApplyOperation(),
                                                                                new SessionInfoOperation() }.ToArray();
@@ -308,7 +308,7 @@ namespace IxteTia
                     }
                 }
 
-                if (manager.ClientType.Equals(ClientType.CLIENTTYPE_MULTIPROCESS))
+                if (manager.ClientType.Equals(ClientType.SERVICECLIENT))
                 {
                     if (SystemUtil.IsApplicationClient())
                     {
@@ -360,7 +360,7 @@ namespace IxteTia
                                   manager.Host,
                                   manager.Port,
                                   manager.Encryption,
-                                  ClientType.CLIENTTYPE_MULTIPROCESS,
+                                  ClientType.SERVICECLIENT,
                                   appinfo
                                 );
                                 if (!"failed".Equals(result))

@@ -22,7 +22,7 @@ namespace IxteTia
       public ApplyResult Apply(ConnectWindow connectWindow, IBridgeCommandManager mgr, string host, string port, bool encryption)
       {
         CommandAnswer answer = null;
-        if (((ChannelBasedCommandManager)mgr).ClientType.Equals(ClientType.CLIENTTYPE_MULTIPROCESS)) {
+        if (((ChannelBasedCommandManager)mgr).ClientType.Equals(ClientType.SERVICECLIENT)) {
           try {
             FileStream file = new FileStream((string)cmdparams["localpath"], FileMode.Open, FileAccess.Read);
             cmdparams.Remove("localpath");
