@@ -25,6 +25,20 @@ namespace IxteTia
 
     private bool _preventUnhandledExceptionErrorDialogs;
 
+    [STAThread]
+    public static void Main()
+    {
+      // Inside a CAD host MainWindowInitializer.InitializeApp has created and initialized the App in this domain.
+      Application app = Current;
+      if ( app == null )
+      {
+        App newApp = new App();
+        newApp.InitializeComponent();
+        app = newApp;
+      }
+      app.Run();
+    }
+
     private void ShowSplash()
     {
       if ( SystemUtil.GetProperty("cs.cluster")!="on" )
@@ -154,7 +168,7 @@ namespace IxteTia
                 if ( noStore )
                   connectWindow.Remember.IsChecked = false;
                 connectWindow.Encryption.IsChecked = ( encryption == null ) ? false : true;
-                connectWindow.Connect(host, port, user, passWord, null);
+                connectWindow.Connect(host, port, user, new string(SecurityUtil.Encrypt(passWord.ToCharArray())), null);
                 connectWindow.Close();
                 DesktopApplication.GraphicsInitEventHandlers += ( ) => ScreenSplasher.CloseSplash();
               }
