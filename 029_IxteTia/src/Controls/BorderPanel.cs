@@ -17,20 +17,26 @@ namespace IxteTia.Controls
         public BorderPanel()
         {
             BorderLabel = new Label { Padding = new Thickness(2, 0, 2, 2) };
+            Content = Frame(BorderLabel, panelContent);
+        }
+
+        public Label BorderLabel { get; private set; }
+
+        // The title on top, the content inside a one-pixel border below it.
+        internal static DockPanel Frame(UIElement title, UIElement content)
+        {
             DockPanel panel = new DockPanel();
-            DockPanel.SetDock(BorderLabel, Dock.Top);
-            panel.Children.Add(BorderLabel);
+            DockPanel.SetDock(title, Dock.Top);
+            panel.Children.Add(title);
             panel.Children.Add(new Border
             {
                 BorderBrush = SystemColors.ActiveBorderBrush,
                 BorderThickness = new Thickness(1),
                 Padding = new Thickness(4),
-                Child = panelContent
+                Child = content
             });
-            Content = panel;
+            return panel;
         }
-
-        public Label BorderLabel { get; private set; }
 
         public object LabelContent
         {
@@ -78,17 +84,7 @@ namespace IxteTia.Controls
         public CheckBorderPanel()
         {
             BorderCheckBox = new CheckBox { Margin = new Thickness(2, 0, 2, 2) };
-            DockPanel panel = new DockPanel();
-            DockPanel.SetDock(BorderCheckBox, Dock.Top);
-            panel.Children.Add(BorderCheckBox);
-            panel.Children.Add(new Border
-            {
-                BorderBrush = SystemColors.ActiveBorderBrush,
-                BorderThickness = new Thickness(1),
-                Padding = new Thickness(4),
-                Child = panelContent
-            });
-            Content = panel;
+            Content = BorderPanel.Frame(BorderCheckBox, panelContent);
         }
 
         public CheckBox BorderCheckBox { get; private set; }
