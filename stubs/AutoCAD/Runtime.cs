@@ -111,7 +111,7 @@ namespace Autodesk.AutoCAD.Runtime
             foreach (var type in GetTypes(assembly))
             {
                 MethodInfo[] methods;
-                try { methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static); }
+                try { methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(x => x.IsDefined(typeof(CommandMethodAttribute), false)).ToArray(); }
                 catch (System.Exception) { continue; }
                 foreach (var method in methods)
                 {

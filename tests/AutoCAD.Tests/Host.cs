@@ -38,7 +38,7 @@ static class Host
         Application.Version = new Version(23, 1);
         NewDrawing("Start.dwg", true);
         IExtensionApplication[] loaded = null;
-        LoadOutput = Console(() => loaded = ExtensionLoader.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Rennetor.LiveLink.AutoCAD.Loader.dll")));
+        LoadOutput = Console(() => loaded = ExtensionLoader.Load(Path.Combine(Path.GetDirectoryName(typeof(Host).Assembly.Location), "Rennetor.LiveLink.AutoCAD.Loader.dll")));
         Root = (CompositionRoot)Field(Field(loaded.OfType<LiveLinkApplication>().Single(), "_Bootstrapper"), "_Root");
     }
 
