@@ -19,7 +19,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
     public static class Application
     {
         private static readonly DocumentCollection _DocumentManager = new DocumentCollection();
-        private static readonly Dictionary<string, object> _SystemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        // AutoCAD's initial values of the variables the add-in reads (INSUNITSDEFTARGET of an imperial installation)
+        private static readonly Dictionary<string, object> _SystemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { { "INSUNITSDEFTARGET", (short)1 }, { "COLORTHEME", (short)0 } };
         private static readonly Windows.Window _MainWindow = new Windows.Window();
 
         public static DocumentCollection DocumentManager { get { return _DocumentManager; } }
@@ -33,7 +34,10 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static event EventHandler<SystemVariableChangedEventArgs> SystemVariableChanged;
 
-        /// <summary>DBMOD follows the active drawing; other variables hold what was last set.</summary>
+        /// <summary>
+        /// DBMOD follows the active drawing and ACADVER the host's version; other variables hold what was last set,
+        /// else AutoCAD's initial value.
+        /// </summary>
         public static object GetSystemVariable(string name)
         {
             if (string.Equals(name, "DBMOD", StringComparison.OrdinalIgnoreCase))
@@ -41,6 +45,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 var document = _DocumentManager.MdiActiveDocument;
                 return (short)(document != null && document.Database.IsModified ? 1 : 0);
             }
+            if (string.Equals(name, "ACADVER", StringComparison.OrdinalIgnoreCase)) return string.Format("{0}.{1}s (LMS Tech)", Version.Major, Version.Minor);
             object value;
             if (!_SystemVariables.TryGetValue(name, out value)) throw new AcException(ErrorStatus.InvalidInput);
             return value;

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Autodesk.AutoCAD.Runtime;
 using AcException = Autodesk.AutoCAD.Runtime.Exception;
 
@@ -62,16 +63,41 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return ErrorStatus.OK;
         }
 
-        /// <summary>Evaluates a numeric expression; anything else is an invalid expression.</summary>
+        private static readonly Regex _DegreesMinutesSeconds = new Regex("^(?<from>[NS]?)(?<d>[-+]?[0-9.]+)d(?<m>[0-9.]+)'(?<s>[0-9.E+-]+)\"(?<to>[EW]?)$");
+
+        /// <summary>
+        /// Evaluates a number, or an angle in a notation the add-in writes: radians (0.5r), gradians (50g),
+        /// degrees-minutes-seconds (45d30'0", the sign taking the whole angle) and surveyor's bearings (N45d0'0"E, as
+        /// the direction counterclockwise from east); angles come out in degrees. Anything else is an invalid expression.
+        /// </summary>
         public ErrorStatus EvaluateExpression(ref ResultBuffer value)
         {
-            double number;
-            if (!double.TryParse(Expression, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            double number, minutes, seconds;
+            var expression = Expression.Trim();
+            var unit = expression.Length > 1 ? expression[expression.Length - 1] : ' ';
+            var angle = _DegreesMinutesSeconds.Match(expression);
+            if (angle.Success && angle.Groups["from"].Length == angle.Groups["to"].Length && Parse(angle.Groups["d"].Value, out number)
+                && Parse(angle.Groups["m"].Value, out minutes) && Parse(angle.Groups["s"].Value, out seconds))
+            {
+                number = (angle.Groups["d"].Value.StartsWith("-") ? -1 : 1) * (Math.Abs(number) + minutes / 60 + seconds / 3600);
+                if (angle.Groups["from"].Value == "N") number = angle.Groups["to"].Value == "E" ? 90 - number : 90 + number;
+                if (angle.Groups["from"].Value == "S") number = angle.Groups["to"].Value == "E" ? 270 + number : 270 - number;
+            }
+            else if ((unit == 'r' || unit == 'g') && Parse(expression.Substring(0, expression.Length - 1), out number))
+            {
+                number *= unit == 'r' ? 180 / Math.PI : 0.9;
+            }
+            else if (!Parse(expression, out number))
             {
                 throw new AcException(ErrorStatus.InvalidExpression);
             }
             value = new ResultBuffer(new TypedValue((int)DxfCode.Real, number));
             return ErrorStatus.OK;
+        }
+
+        private static bool Parse(string text, out double number)
+        {
+            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number);
         }
     }
 

@@ -526,11 +526,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         /// <summary>
         /// Keeps this database as the drawing of the file, for a later open in this session, and writes a
-        /// plain text file listing its objects.
+        /// plain text file listing its objects. A folder that doesn't exist is a file access error.
         /// </summary>
         public void SaveAs(string fileName, bool bBakAndRename, DwgVersion version, SecurityParameters security)
         {
             var path = Path.GetFullPath(fileName);
+            if (!Directory.Exists(Path.GetDirectoryName(path))) throw new AcException(ErrorStatus.FileAccessErr);
             using (var writer = new StreamWriter(path))
             {
                 writer.WriteLine("stand-in drawing {0}", Path.GetFileName(path));

@@ -17,7 +17,8 @@ namespace Autodesk.AutoCAD.Runtime
         NullObjectId,
         WasErased,
         InvalidExpression,
-        FileNotFound
+        FileNotFound,
+        FileAccessErr
     }
 
     public class Exception : System.Exception

@@ -70,12 +70,27 @@ public class BridgeTests
     }
 
     [Fact]
+    public void DrawingWithoutUnitsTakesTheDefaultTargetAndAnglesTakeItsNotation()
+    {
+        var database = Host.NewDrawing("Dms.dwg", true).Database;
+        database.Insunits = UnitsValue.Undefined;
+        database.Aunits = 1;
+        Host.SelectParameters(false, "angle");
+        Assert.Equal("in", Host.Bridge.getGeomUnit(1));
+        Assert.Equal(1, Host.Bridge.setEquations(1, new[] { "angle" }, new[] { "52.25" }));
+        Assert.Empty(Host.Bridge.getLastError().Trim('\0'));
+        Assert.Equal("52d15'0\"", Host.Variable(database, "angle").Expression);
+    }
+
+    [Fact]
     public void SaveModelKeepsTheChangedDrawing()
     {
         Host.NewDrawing("Save.dwg", true);
         Host.SelectParameters(false, "width");
         Host.Bridge.setEquations(1, new[] { "width" }, new[] { "70" });
         var path = Path.Combine(Host.Folder, "Saved.dwg");
+        Assert.Equal(0, Host.Bridge.saveModel(Path.Combine(Host.Folder, "missing", "Saved.dwg")));
+        Assert.Equal("Failed to save the model.", Host.Bridge.getLastError());
         Assert.Equal(1, Host.Bridge.saveModel(path));
         Assert.Equal(1, Host.Bridge.close());
         Assert.Equal(1, Host.Bridge.openModel(path));
