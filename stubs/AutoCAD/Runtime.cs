@@ -17,7 +17,8 @@ namespace Autodesk.AutoCAD.Runtime
         NullObjectId,
         WasErased,
         InvalidExpression,
-        FileNotFound
+        FileNotFound,
+        FileAccessErr
     }
 
     public class Exception : System.Exception
@@ -113,7 +114,7 @@ namespace Autodesk.AutoCAD.Runtime
             foreach (var type in GetTypes(assembly))
             {
                 MethodInfo[] methods;
-                try { methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static); }
+                try { methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(x => x.IsDefined(typeof(CommandMethodAttribute), false)).ToArray(); }
                 catch (System.Exception) { continue; }
                 foreach (var method in methods)
                 {
