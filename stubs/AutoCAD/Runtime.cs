@@ -108,9 +108,7 @@ namespace Autodesk.AutoCAD.Runtime
 
         private static void RegisterCommands(Assembly assembly)
         {
-            // Only assemblies built against this API hold commands; the test host's own may not even resolve.
-            var api = typeof(ExtensionLoader).Assembly.GetName().Name;
-            if (assembly.IsDynamic || !assembly.GetReferencedAssemblies().Any(r => r.Name == api)) return;
+            if (assembly.IsDynamic) return;
             foreach (var type in GetTypes(assembly))
             {
                 MethodInfo[] methods;
