@@ -10,7 +10,8 @@ using CsTestClient.BidirectionalServiceReference;
 /// CAD program's add-in, forwarding each export. The interface name and the pipe address are the
 /// appSettings InterfaceName, BaseAddress and EndPoint of this library's own .config file.
 /// Strings are C strings; lists of strings are one C string in which each string ends with a '\0'
-/// and the list with one more '\0'. A returned string stays valid until the same export is called again.
+/// and the list with one more '\0'; a null or empty list of parameter names reaches the add-in as null, which asks
+/// for all parameters. A returned string stays valid until the same export is called again.
 /// </summary>
 internal static unsafe class Llbridge
 {
@@ -69,7 +70,7 @@ internal static unsafe class Llbridge
                 s++;
             s++;
         }
-        return strings.ToArray();
+        return strings.Count == 0 ? null : strings.ToArray();
     }
 
     internal static sbyte* getInterfaceName()
@@ -154,7 +155,14 @@ internal static unsafe class Llbridge
     {
         if (client != null)
         {
-            client.Abort();
+            try
+            {
+                client.Abort();
+            }
+            catch (Exception)
+            {
+                // A client whose channel failed has nothing left to abort
+            }
             client = null;
         }
     }

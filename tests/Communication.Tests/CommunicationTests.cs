@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Xml.Linq;
 using Communication.Util;
 using Rennetor.Command;
@@ -67,16 +69,23 @@ public class CommunicationTests : IDisposable
         var fileManager = new FileManager();
         var server = new LoopbackServer(new CommonCommandAnswerHandler(fileManager, new CadOperation(null)));
         fileManager.CommandManager = server;
-        byte[] content = Enumerable.Range(0, 1500000).Select(i => (byte)(i * 7)).ToArray();
+        byte[] content = Enumerable.Range(0, 1000100).Select(i => (byte)(i * 7)).ToArray();
         var blocks = new Queue<byte[]>(new[] { content.Take(1000000).ToArray(), content.Skip(1000000).ToArray() });
-        server.Answer = c => LoopbackServer.Param(c, "Operation") == "SAVE_FILE" && blocks.Count > 0
-            ? Tuple.Create("<CommandAnswer " + LoopbackServer.NS + "><CommandAnswer.FileTransfer><NFileDataBlock BinaryID=\"1\"/></CommandAnswer.FileTransfer></CommandAnswer>", blocks.Dequeue())
-            : Tuple.Create("<CommandAnswer " + LoopbackServer.NS + "/>", (byte[])null);
         string path = Path.Combine(dir, "model.bin");
+        byte[] atDone = null;   // the file as the server finds it when the client reports Done
+        server.Answer = c =>
+        {
+            if (LoopbackServer.Param(c, "Done") == "true")
+                atDone = File.ReadAllBytes(path);
+            return LoopbackServer.Param(c, "Operation") == "SAVE_FILE" && blocks.Count > 0
+                ? Tuple.Create("<CommandAnswer " + LoopbackServer.NS + "><CommandAnswer.FileTransfer><NFileDataBlock BinaryID=\"1\"/></CommandAnswer.FileTransfer></CommandAnswer>", blocks.Dequeue())
+                : Tuple.Create("<CommandAnswer " + LoopbackServer.NS + "/>", (byte[])null);
+        };
 
         server.SendServerCommand(1001, "<CommandAnswer " + LoopbackServer.NS + "><CommandAnswer.FileTransfer><NSaveFile ClientPath=\"" + path + "\" ServerPath=\"srv/model.bin\"/></CommandAnswer.FileTransfer></CommandAnswer>");
-        server.WaitFor(c => LoopbackServer.Param(c, "Operation") == "SAVE_FILE" && LoopbackServer.Param(c, "Done") == "true");
-        Assert.Equal(content, File.ReadAllBytes(path));
+        XElement done = server.WaitFor(c => LoopbackServer.Param(c, "Operation") == "SAVE_FILE" && LoopbackServer.Param(c, "Done") == "true");
+        Assert.Null(LoopbackServer.Param(done, "Error"));
+        Assert.Equal(content, atDone);
 
         server.SendServerCommand(1002, "<CommandAnswer " + LoopbackServer.NS + "><CommandAnswer.FileTransfer><NGetExistingFile ClientPath=\"" + path + "\" ServerPath=\"srv/copy.bin\"/></CommandAnswer.FileTransfer></CommandAnswer>");
         server.WaitFor(c => LoopbackServer.Param(c, "Operation") == "GET_EXISTING_FILE" && LoopbackServer.Param(c, "Done") == "true");
@@ -110,27 +119,71 @@ public class CommunicationTests : IDisposable
         string testRoot = Path.Combine(SystemUtil.GetCsRoot(), "test");
         Assert.False(Directory.Exists(testRoot));
         string plugins = Path.Combine(testRoot, "ext", "plug-ins");
-        string arch = Path.Combine(plugins, "revit", SystemUtil.GetArch());
-        Directory.CreateDirectory(arch);
         try
         {
-            File.Copy(lib, Path.Combine(arch, "llrevit.dll"));
-            File.Copy(lib + ".config", Path.Combine(arch, "llrevit.dll.config"));
+            // The same library installed twice, each copy with its own .config naming the CAD program
+            foreach (var program in new[] { Tuple.Create("revit", "Revit"), Tuple.Create("solidedge", "Solid Edge") })
+            {
+                string arch = Path.Combine(plugins, program.Item1, SystemUtil.GetArch());
+                Directory.CreateDirectory(arch);
+                File.Copy(lib, Path.Combine(arch, "ll" + program.Item1 + ".dll"));
+                File.WriteAllText(Path.Combine(arch, "ll" + program.Item1 + ".dll.config"), File.ReadAllText(lib + ".config").Replace("\"Revit\"", "\"" + program.Item2 + "\""));
+            }
+            string paramsArch = Path.Combine(plugins, "table", SystemUtil.GetArch());
+            Directory.CreateDirectory(paramsArch);
+            File.Copy(typeof(ParameterTable).Assembly.Location, Path.Combine(paramsArch, "lltable.dll"));
             var cadOperation = new CadOperation(null);
             var server = new LoopbackServer(new CommonCommandAnswerHandler(new FileManager(), cadOperation));
             cadOperation.CommandManager = server;
+            Func<string, XElement> cad = op =>
+            {
+                int n = server.Received.Count;
+                server.SendServerCommand(1003 + n, "<CommandAnswer " + LoopbackServer.NS + "><CommandAnswer.CadOperation>" + op + "</CommandAnswer.CadOperation></CommandAnswer>");
+                return server.WaitFor(c => server.Received.IndexOf(c) >= n && (string)c.Attribute("type") == "CADOPERATIONREPLY");
+            };
 
-            server.SendServerCommand(1003, "<CommandAnswer " + LoopbackServer.NS + "><CommandAnswer.CadOperation><NQueryCadFeatureVersion LinkName=\"LiveLinkRevit\" CadFeature=\"getGeomUnit\"/></CommandAnswer.CadOperation></CommandAnswer>");
+            XElement reply = cad("<NCadGetDynamicOps/>");
+            Assert.Equal(new[] { "LiveLinkRevit", "Revit", "LiveLinkSolidEdge", "Solid Edge", "LiveLinkTable", "Table" }, reply.Element("Result").Elements("string").Select(e => (string)e));
 
-            XElement reply = server.WaitFor(c => (string)c.Attribute("type") == "CADOPERATIONREPLY");
+            // Asked for no parameter names, the library is asked for all parameters
+            reply = cad("<NGetCadParamInfo LinkName=\"LiveLinkTable\"/>");
+            Assert.Null(LoopbackServer.Param(reply, "Error"));
+            Assert.Equal(new[] { "4", "2", "2", "2", "0", "width", "height", "m", "m", "0.5", "2.5" }, reply.Element("Result").Elements("string").Select(e => (string)e));
+
+            reply = cad("<NQueryCadFeatureVersion LinkName=\"LiveLinkRevit\" CadFeature=\"getGeomUnit\"/>");
             Assert.Equal("QUERY_CAD_FEATURE_VERSION", LoopbackServer.Param(reply, "Operation"));
             Assert.Null(LoopbackServer.Param(reply, "Error"));
             Assert.Equal("true", LoopbackServer.Param(reply, "HasResult"));
             Assert.Equal("2", LoopbackServer.Param(reply, "Result"));
+
+            // No add-in serves the pipe: the call fails, and terminating the link afterwards does not
+            Assert.NotNull(LoopbackServer.Param(cad("<NQueryCadFeatureType LinkName=\"LiveLinkSolidEdge\" CadFeature=\"Extrude\"/>"), "Error"));
+            reply = cad("<NCadTerminate LinkName=\"LiveLinkSolidEdge\"/>");
+            Assert.Equal("CAD_TERMINATE", LoopbackServer.Param(reply, "Operation"));
+            Assert.Null(LoopbackServer.Param(reply, "Error"));
         }
         finally
         {
             Directory.Delete(testRoot, true);
         }
+    }
+}
+
+// A CAD interface library as CadOperation finds one (a type with a static getInterfaceName) with two parameters:
+// a null list of names asks for all of them; it knows no parameter by name.
+static unsafe class ParameterTable
+{
+    static sbyte* getInterfaceName()
+    {
+        return (sbyte*)Marshal.StringToHGlobalAnsi("Table");
+    }
+
+    static sbyte* getParameterInfo(sbyte* inNames, sbyte** warning)
+    {
+        // Mono's StringToHGlobalAnsi ends the copy at the first '\0'
+        byte[] list = Encoding.ASCII.GetBytes(inNames == null ? "width|m|0.5|height|m|2.5||".Replace('|', '\0') : "\0");
+        IntPtr info = Marshal.AllocHGlobal(list.Length);
+        Marshal.Copy(list, 0, info, list.Length);
+        return (sbyte*)info;
     }
 }

@@ -95,8 +95,8 @@ class LoopbackServer : ChannelBasedCommandManager
         }
         if (done != null)
         {
-            lock (Received) Received.Add(done);
             Tuple<string, byte[]> answer = Answer(done);
+            lock (Received) Received.Add(done);
             int id = (int)done.Attribute("commandID");
             MemoryStream s = new MemoryStream();
             Int(s, 11); Int(s, id); Int(s, answer.Item2 == null ? 0 : 1); Str(s, answer.Item1);

@@ -396,6 +396,7 @@ namespace Rennetor.CommunicationUtil
                         var fileTransfer = answer.FileTransfer as NFileDataBlock;
                         if (fileTransfer == null || fileTransfer.Data == null || fileTransfer.Data.Length == 0)
                         {
+                            bw.Close();
                             command.AddParameter("ClientPath", fi.FullName);
                             command.AddParameter("Done", true);
                             CommandManager.RunAndWait(command);

@@ -30,7 +30,7 @@ namespace Rennetor.CommunicationUtil
 
         public ManagedCadConnection(String dllPath)
         {
-            Assembly library = Assembly.LoadFrom(dllPath);
+            Assembly library = Assembly.LoadFile(dllPath);
             foreach (Type type in library.GetTypes())
             {
                 if (type.GetMethod("getInterfaceName", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) != null)
@@ -195,13 +195,14 @@ namespace Rennetor.CommunicationUtil
         /// <summary>
         /// The library answers name, unit and value of each parameter, which become the names,
         /// descriptions and values; a null answer is an error. The parameters have no common unit.
+        /// No names (the server asking for all parameters) go as a null list, which asks the library for all.
         /// </summary>
         public bool getParameterInfo(String[] inNames, ref String[] outNames, ref String[] outDescs, ref String[] outValues, ref String unit)
         {
             ParameterInfoFunction f = Export<ParameterInfoFunction>("getParameterInfo");
             if (f == null)
                 return false;
-            IntPtr names = inNames == null ? IntPtr.Zero : ToListString(inNames);
+            IntPtr names = inNames == null || inNames.Length == 0 ? IntPtr.Zero : ToListString(inNames);
             sbyte* warning = null;
             try
             {
