@@ -28,7 +28,7 @@ namespace SolidEdgeAssembly
         {
             List<string> names = new List<string>();
             foreach (AssemblyBody body in AssemblyBodies) if (body.Visible) names.Add(((Body)body.Body).Name);
-            foreach (Occurrence occurrence in Occurrences) if (occurrence.Visible) names.AddRange(((SolidEdgeDocument)occurrence.OccurrenceDocument).VisibleBodyNames());
+            foreach (Occurrence occurrence in Occurrences) if (occurrence.Visible) names.AddRange(occurrence.Subassembly ? SubOccurrence.VisibleBodyNames(occurrence.SubassemblyBodies, occurrence.SubOccurrences) : ((SolidEdgeDocument)occurrence.OccurrenceDocument).VisibleBodyNames());
             return names;
         }
     }
@@ -73,6 +73,15 @@ namespace SolidEdgeAssembly
             AssemblyDocument assembly = SubOccurrenceDocument as AssemblyDocument;
             if (assembly != null)
                 foreach (Occurrence child in assembly.Occurrences) SubOccurrences.Add(new SubOccurrence(child));
+        }
+
+        /// <summary>A placed subassembly shows its bodies and sub-occurrences as visible in the top-level assembly.</summary>
+        internal static List<string> VisibleBodyNames(SubassemblyBodies bodies, SubOccurrences subOccurrences)
+        {
+            List<string> names = new List<string>();
+            foreach (SubassemblyBody body in bodies) if (body.Visible) names.Add(((Body)body.Body).Name);
+            foreach (SubOccurrence subOccurrence in subOccurrences) if (subOccurrence.Visible) names.AddRange(subOccurrence.Subassembly ? VisibleBodyNames(subOccurrence.SubassemblyBodies, subOccurrence.SubOccurrences) : ((SolidEdgeDocument)subOccurrence.SubOccurrenceDocument).VisibleBodyNames());
+            return names;
         }
 
         public object SubOccurrenceDocument { get; private set; }

@@ -34,8 +34,8 @@ public partial class BidirectionalHandler
 
     /// <summary>
     /// Export the bodies of a visible (part or sheet metal) occurrence with its transform. An occurrence with a body
-    /// override shows a body of the assembly: the top-level document is exported while it is the only visible one.
-    /// Returns the number of exported bodies.
+    /// override shows a body of the assembly: the top-level document is exported while it is the only visible one, its
+    /// labels kept under the occurrence as those of a placed body. Returns the number of exported bodies.
     /// </summary>
     int UpdateAndExportAssocOccurrence(Occurrence occurrence, AssocGlobalMap assocGlobalMap, StringBuilder strGeomAssocEntities, bool initialize, ref List<string> filenames)
     {
@@ -44,7 +44,7 @@ public partial class BidirectionalHandler
             return UpdateAndExportAssocPart((SolidEdgeDocument)occurrence.OccurrenceDocument, occurrence.PersistentId, assocGlobalMap, topLevelDocument.UnitsOfMeasure, occurrence.Matrix, strGeomAssocEntities, initialize, ref filenames);
 
         occurrence.Visible = true;
-        SaveGeomAndTextFile(++assocGlobalMap.NextAvailableLabelBody, topLevelDocument, null, strGeomAssocEntities, null, null, ref filenames);
+        ExportBody(OverriddenBody(occurrence.OccurrenceDocument), null, occurrence.PersistentId, topLevelDocument, assocGlobalMap, null, null, strGeomAssocEntities, initialize, ref filenames);
         occurrence.Visible = false;
         return 1;
     }
@@ -59,9 +59,18 @@ public partial class BidirectionalHandler
             return UpdateAndExportAssocPart((SolidEdgeDocument)subOccurrence.SubOccurrenceDocument, subOccurrence.PersistentId, assocGlobalMap, topLevelDocument.UnitsOfMeasure, subOccurrence.Matrix, strGeomAssocEntities, initialize, ref filenames);
 
         subOccurrence.Visible = true;
-        SaveGeomAndTextFile(++assocGlobalMap.NextAvailableLabelBody, topLevelDocument, null, strGeomAssocEntities, null, null, ref filenames);
+        ExportBody(OverriddenBody(subOccurrence.SubOccurrenceDocument), null, subOccurrence.PersistentId, topLevelDocument, assocGlobalMap, null, null, strGeomAssocEntities, initialize, ref filenames);
         subOccurrence.Visible = false;
         return 1;
+    }
+
+    /// <summary>
+    /// The body an occurrence with a body override shows: that of its document's first model.
+    /// </summary>
+    static Body OverriddenBody(object occurrenceDocument)
+    {
+        SolidEdgePart.SheetMetalDocument sheetMetalDocument = occurrenceDocument as SolidEdgePart.SheetMetalDocument;
+        return (Body)(sheetMetalDocument != null ? sheetMetalDocument.Models : ((SolidEdgePart.PartDocument)occurrenceDocument).Models).Item(1).Body;
     }
 
     /// <summary>

@@ -1204,13 +1204,13 @@ public partial class BidirectionalHandler : BidirectionalBase
         {
             if (document != null)
             {
-                Marshal.ReleaseComObject(document);
+                if (Marshal.IsComObject(document)) Marshal.ReleaseComObject(document);
                 document = null;
             }
             if (revMgr != null)
             {
                 revMgr.Quit();
-                Marshal.ReleaseComObject(revMgr);
+                if (Marshal.IsComObject(revMgr)) Marshal.ReleaseComObject(revMgr);
                 revMgr = null;
             }
         }
