@@ -1,6 +1,6 @@
 // Stand-in for the native renderer's WPF 3D canvas (CsCustom.Canvas3D): starts the renderer and keeps
-// its init status, and as a control keeps its target axis and whether it has the keyboard focus and
-// was disposed. Nothing is drawn, so the last render time stays 0.
+// its init status, and as a control keeps its target axis. Nothing is drawn, so the last render time
+// stays 0.
 using System;
 using System.Windows.Controls;
 using cscontext3d;
@@ -12,33 +12,21 @@ namespace CsCustom
     {
         public static ManagedRendererInitStatus RendererInitStatus { get; private set; }
 
-        public static string RendererType { get; private set; }
-
-        public static bool AllowDepthPeeling { get; private set; }
-
         public static double LastRenderTimeMs { get; private set; }
 
         public static void init(string rendererType, bool allowDepthPeeling)
         {
-            RendererType = rendererType;
-            AllowDepthPeeling = allowDepthPeeling;
             RendererInitStatus = ManagedRendererInitStatus.createFulfilled(rendererType);
         }
 
         public string TargetAxis { get; set; }
 
-        public bool HasKeyboardFocus { get; private set; }
-
-        public bool IsDisposed { get; private set; }
-
         public void SetKeyboardFocus()
         {
-            HasKeyboardFocus = true;
         }
 
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the native renderer's event port and event factory on the desktop's side: the factory
 // makes events that keep their type and the bytes the server sent; the port takes them over, as the
-// renderer would, keeps count of what it was handed and hands the renderer's messages to its listeners.
-using System.Collections.Generic;
+// renderer would, and hands the renderer's messages to its listeners.
 using Rennetor.NData;
 
 namespace CsCustom
@@ -17,8 +16,6 @@ namespace CsCustom
 
         public byte[] Data { get; private set; }
 
-        public bool IsDisposed { get; private set; }
-
         public void Deserialize(byte[] data)
         {
             Data = data;
@@ -26,7 +23,6 @@ namespace CsCustom
 
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 
@@ -50,27 +46,13 @@ namespace CsCustom
 
     public class RendererEventClientPort
     {
-        private readonly List<int> handledEventTypes = new List<int>();
-
         public RendererEventClientPort(object owner)
         {
-            Owner = owner;
         }
 
-        public object Owner { get; private set; }
-
-        /// <summary>Types of the events handed over so far, in order.</summary>
-        public IList<int> HandledEventTypes
-        {
-            get { return handledEventTypes; }
-        }
-
+        // Nothing is rendered: the event is taken over and dropped.
         public void HandleEvent(NRendererEvent rendererEvent)
         {
-            if (rendererEvent.Event != null)
-            {
-                handledEventTypes.Add(rendererEvent.EventType);
-            }
         }
 
         /// <summary>Messages of the renderer for the server go to these listeners.</summary>

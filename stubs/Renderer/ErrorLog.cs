@@ -1,5 +1,5 @@
-// Stand-in for the native renderer's error log (flgraphics3d::ErrorLog): one instance keeping the
-// report level, the flush flag and the log target in memory.
+// Stand-in for the native renderer's error log (flgraphics3d::ErrorLog): one instance taking the
+// report level, the flush flag and the log target; nothing is logged.
 namespace flgraphics3d
 {
     public class ErrorLog
@@ -17,10 +17,6 @@ namespace flgraphics3d
 
         private static readonly ErrorLog instance = new ErrorLog();
 
-        public Level ReportLevel { get; private set; } = Level.MESSAGE_ERROR;
-        public bool FlushAfterEachMessage { get; private set; }
-        public string Target { get; private set; } = "";
-
         public static ErrorLog get_log_instance()
         {
             return instance;
@@ -28,17 +24,14 @@ namespace flgraphics3d
 
         public void set_report_level(Level level)
         {
-            ReportLevel = level;
         }
 
         public void flush_after_each_message(bool flag)
         {
-            FlushAfterEachMessage = flag;
         }
 
         public void set_target(string target)
         {
-            Target = target;
         }
     }
 }

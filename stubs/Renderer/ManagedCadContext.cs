@@ -1,6 +1,6 @@
-// Stand-in for the native CAD render context (cscadcontext3d.ManagedCadContext): it remembers its
-// desktop and canvas tags and is told by the renderer's event source when render data changed,
-// which it reports through ContextChanged. Nothing is drawn.
+// Stand-in for the native CAD render context (cscadcontext3d.ManagedCadContext): it is told by the
+// renderer's event source when render data changed, which it reports through ContextChanged.
+// Nothing is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -15,10 +15,6 @@ namespace cscadcontext3d
 
         public event ContextChangedHandler ContextChanged;
 
-        public string DesktopTag { get; private set; }
-        public string CanvasTag { get; private set; }
-        public int Dpi { get; private set; }
-
         public static bool init()
         {
             initialized = true;
@@ -32,9 +28,6 @@ namespace cscadcontext3d
 
         public ManagedCadContext(string desktopTag, string canvasTag, int dpi)
         {
-            DesktopTag = desktopTag;
-            CanvasTag = canvasTag;
-            Dpi = dpi;
             lock (liveContexts)
             {
                 liveContexts.Add(this);

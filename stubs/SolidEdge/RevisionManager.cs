@@ -12,13 +12,9 @@ namespace RevisionManager
 
     public class ApplicationClass : Application
     {
-        public object Open(string FileName) { return new Document(FileName); }
+        public object Open(string FileName) { return new Document(); }
         public void Quit() { }
     }
 
-    public class Document
-    {
-        public Document(string fullName) { FullName = fullName; }
-        public string FullName { get; private set; }
-    }
+    public class Document { }
 }

@@ -313,9 +313,9 @@ namespace SolidEdgeFramework
         public bool BuiltInFace { get; set; }
         public bool Visible { get; set; }
         public bool Enabled { get; set; }
-        public string FaceFile { get; private set; }
         public object CommandBarButtonEvents { get { return this; } }
-        public void LoadFace(string Filename) { FaceFile = Filename; }
+        // The button's image is not drawn: nothing to keep.
+        public void LoadFace(string Filename) { }
 
         public event DISECommandBarButtonEvents_ClickEventHandler Click;
         /// <summary>The user presses the button.</summary>
@@ -340,10 +340,10 @@ namespace SolidEdgeFramework
     /// <summary>One unit family of a document: its unit code, symbol and database units per unit.</summary>
     public class UnitOfMeasure
     {
+        internal readonly string Symbol;
+        internal readonly double DbUnitsPerUnit;
         internal UnitOfMeasure(int units, string symbol, double dbUnitsPerUnit) { Units = units; Symbol = symbol; DbUnitsPerUnit = dbUnitsPerUnit; }
         public int Units { get; set; }
-        public string Symbol { get; set; }
-        public double DbUnitsPerUnit { get; set; }
     }
 
     /// <summary>
