@@ -26,6 +26,10 @@ namespace IxteTia
         public ApplyResult Apply(ConnectWindow connectWindow, IBridgeCommandManager mgr, string host, string port, bool encryption)
         {
             connectWindow.MainWindow.InitializeSession(disconnectInfo, null, false, singleDesktop);
+            // Connected: nothing to restore; the connect window shown as a dialog closes with success.
+            connectWindow.RestoreOnAbort = false;
+            if (connectWindow.IsVisible)
+                connectWindow.DialogResult = true;
             return ApplyResult.OK;
         }
     }

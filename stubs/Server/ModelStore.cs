@@ -6,7 +6,9 @@
 //   (label(), get(name), getString(name), ...);
 // - a method that returns another object reaches a child: create(tag, ...) makes one, a tag finds one, and no
 //   argument gives the part of that name (param(), study(), geom(), ...), made on first use;
-// - remove(tag) and clear() drop children, tags(), size() and index(tag) list them.
+// - remove(tag) and clear() drop children, tags(), size() and index(tag) list them;
+// - set(name, expr, descr) of parameters and variables keeps the description for descr(name), and varnames()
+//   lists the names set.
 // Models are saved as XML to a client path and loaded from one through the client's file transfer, and a
 // geometry run asks the client's CAD interface for features whose type is a LiveLink name.
 using System;
@@ -205,6 +207,11 @@ namespace Server
                 self.Items.ForEach(Forget);
                 self.Items.Clear();
             }
+            else if (method == "set" && args.Count == 3 && typeof(ExpressionBase).IsAssignableFrom(self.Impl))
+            {
+                self.Props[Key(method, args.Take(1))] = args[1];       // set(name, expr, descr)
+                self.Props[Key("descr", args.Take(1))] = args[2];
+            }
             else if (args.Count > 0)
                 self.Props[Key(method, args.Take(args.Count - 1))] = args[args.Count - 1];
         }
@@ -218,6 +225,7 @@ namespace Server
                 case "size": value = self.Items.Count; break;
                 case "index": value = self.Items.FindIndex(e => e.Tag == (string)args[0]); break;
                 case "toString": value = self.Tag; break;
+                case "varnames": value = self.Props.Keys.Where(k => !k.Contains("/") && self.Impl.GetMethods().All(m => m.Name != k)).ToArray(); break;
                 default: self.Props.TryGetValue(Key(method, args), out value); break;
             }
             return Convert(value, result);

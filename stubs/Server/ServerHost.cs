@@ -4,12 +4,15 @@
 // one ModelStore.
 //   Server.exe -port 2036 [-password secret]      WebSocket on ws://127.0.0.1:2036/webbridge/websocket
 //   Server.exe -pipe NAME                         the pipes NAMEserver2client and NAMEclient2server
+//   Server.exe -port 2036 -mode appserver         an application server: it opens as a service and starts a
+//                                                 server on a free port for each client that asks for one
 // With a password, AUTHENTICATE must carry its hash before API commands are answered.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using WebSocketSharp;
 using WebSocketSharp.Server;
@@ -23,6 +26,7 @@ namespace Server
         internal readonly ModelStore Store = new ModelStore();
         internal string Password;
         internal string Uri;
+        internal bool AppServer;
         private WebSocketServer webSocketServer;
         private readonly List<Stream> pipes = new List<Stream>();
 
@@ -35,19 +39,29 @@ namespace Server
             if (options.TryGetValue("pipe", out value))
                 StartPipes(value);
             else
-                StartWebSocket(int.Parse(options.TryGetValue("port", out value) ? value : "2036"), options.TryGetValue("password", out value) ? value : null);
+                StartWebSocket(int.Parse(options.TryGetValue("port", out value) ? value : "2036"), options.TryGetValue("password", out value) ? value : null,
+                    options.TryGetValue("mode", out value) && value == "appserver");
             Console.WriteLine("Server stand-in at " + running[0].Uri);
             Thread.Sleep(Timeout.Infinite);
         }
 
-        public static void StartWebSocket(int port, string password)
+        /// <summary>Listens on the port, or on a free one when it is 0.</summary>
+        public static ServerHost StartWebSocket(int port, string password, bool appServer = false)
         {
-            ServerHost host = new ServerHost { Password = password, Uri = "ws://127.0.0.1:" + port + "/webbridge/websocket" };
+            if (port == 0)
+            {
+                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+            }
+            ServerHost host = new ServerHost { Password = password, Uri = "ws://127.0.0.1:" + port + "/webbridge/websocket", AppServer = appServer };
             host.webSocketServer = new WebSocketServer(IPAddress.Loopback, port);
             host.webSocketServer.AddWebSocketService("/webbridge/websocket", () => new Connection(host));
             host.webSocketServer.Start();
             lock (running)
                 running.Add(host);
+            return host;
         }
 
         /// <summary>Connects to the pipes that a JavaBridgeCommandManager serves: it writes to NAMEserver2client and reads NAMEclient2server.</summary>

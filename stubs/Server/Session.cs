@@ -54,8 +54,8 @@ namespace Server
             BinaryReader reader = new BinaryReader(new MemoryStream(message), Encoding.UTF8);
             switch (reader.ReadInt32())
             {
-                case 1:     // open: "WINDOWS", the client type
-                    Send(w => w.Write(102));
+                case 1:     // open: "WINDOWS", the client type; an application server opens as a service
+                    Send(w => w.Write(host.AppServer ? 103 : 102));
                     break;
                 case 2:     // a command, its attachments follow
                     int attachments = reader.ReadInt32();
@@ -152,6 +152,10 @@ namespace Server
                     break;
                 case "SERVICE":
                     return Tuple.Create(Service(c), (byte[])null);
+                case "INITIALIZE_GRAPHICS":     // connected and active: the graphics are up
+                    if (Param(c, "Step") == "0")
+                        return Tuple.Create(Answer(new XAttribute("GraphicsInitFinished", "True")), (byte[])null);
+                    break;
                 case "APIUTILMETHOD":
                 case "APIMETHOD":
                 case "LISTITERATORCSHARP":
@@ -179,18 +183,14 @@ namespace Server
             StringBuilder json = new StringBuilder("{\"operationid\":\"" + op + "\"");
             switch (op)
             {
-                case "40":  // a new server: its uri holds the list of uris to connect to
-                    json.Append(",\"uri\":" + Json("{\"uris\":[" + uri + "]}") + ",\"description\":" + Json(Param(c, "description") ?? ""));
+                case "40":  // starts a server: its uri holds the list of uris to connect to
+                    json.Append(",\"uri\":" + Json("{\"uris\":[" + Json(ServerHost.StartWebSocket(0, host.Password).Uri) + "]}")
+                        + ",\"description\":" + Json(Param(c, "description") ?? ""));
                     break;
-                case "70":
-                    json.Append(",\"uri\":" + uri);
-                    break;
-                case "80":
+                case "80":  // no applications of its own: an empty folder
                     json.Append(",\"canredirect\":\"FALSE\",\"cantunnel\":\"FALSE\",\"availableservers\":[" + uri
-                        + "],\"availableserverdescriptions\":[\"Stand-in server\"],\"currentserveruri\":" + uri);
-                    break;
-                case "100":
-                    json.Append(",\"subcommandid\":\"" + Param(c, "subcommandid") + "\",\"command_target\":\"0\"");
+                        + "],\"availableserverdescriptions\":[\"Stand-in server\"],\"currentserveruri\":" + uri
+                        + ",\"applications\":{\"id\":\"\",\"isfolder\":\"TRUE\",\"children\":{}}");
                     break;
                 case "110":
                     json.Append(",\"applicationid\":" + Json(Param(c, "name") ?? ""));

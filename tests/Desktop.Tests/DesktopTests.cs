@@ -28,8 +28,13 @@ public class DesktopTests
         ArgumentException refused = Assert.Throws<ArgumentException>(() => player.RunX());
         Assert.Contains("Nonsense", refused.Message);
         Assert.Contains("<Nonsense tag=\"geom1\"/>", player.GetErrorMessage());
+
+        // Show is read by the selection statement, as Hide and Select are.
+        string show = WriteXFile("<Show type=\"nonsense\"/>");
+        Assert.Contains("Undefined selection type", Assert.Throws<ArgumentException>(() => new XMLPlayer(show).RunX()).Message);
         File.Delete(stop);
         File.Delete(unknown);
+        File.Delete(show);
     }
 
     [Fact]

@@ -65,6 +65,7 @@ namespace IxteTia.XFiles.XML {
 			AddStatement(XMLX.Element.SAVEMODELTHUMBNAIL,				new XMLPlayerSaveModelThumbnail());
 			AddStatement(XMLX.Element.SELECT,							new XMLPlayerSelect());
 			AddStatement(XMLX.Element.SELECTION,						new XMLPlayerSelect());
+			AddStatement(XMLX.Element.SHOW,								new XMLPlayerSelect());
 			AddStatement(XMLX.Element.STATE,							new XMLPlayerState());
 			AddStatement(XMLX.Element.TAB,								new XMLPlayerTab());
 			AddStatement(XMLX.Element.TABLE,							new XMLPlayerTable());
