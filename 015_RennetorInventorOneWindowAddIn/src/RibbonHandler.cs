@@ -681,6 +681,8 @@ namespace Rennetor.InventorOneWindowAddIn
 
                 CommandExecuter ce = new CommandExecuter(m_commandsHandler, buttonDefinition, xmlCmdTag);
                 m_commandsHandler.CommandExecuterList.Add(ce);
+                if (xmlCmdTag.StartsWith("model_tree_settings"))
+                    m_commandsHandler.ModelTreeSettingsToggleButtons.Add(buttonDefinition);
 
                 m_controlDefinitions.Add(controlName, buttonDefinition as ControlDefinition);
 

@@ -166,6 +166,7 @@ namespace Rennetor.InventorOneWindowAddIn
 
                 IsRennetorStarted = true;
                 m_commandsHandler.IsRennetorStarted = true;
+                EmbeddedControlsHandler.IsRennetorStarted = true;
             }
             catch (Exception ex)
             {

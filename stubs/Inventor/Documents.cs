@@ -153,24 +153,33 @@ namespace Inventor
         public void RequestUpdate() { UpdateCount++; }
 
         /// <summary>Saves the document; a handler cancelling the save before it happens leaves it unsaved.</summary>
-        public void Save()
+        public void Save() { Save(FullFileName, false); }
+
+        /// <summary>A copy is written under its own name: the document keeps its name and stays as it is.</summary>
+        void Save(string fileName, bool copy)
         {
             NameValueMap context = new NameValueMap();
-            context.Add("SaveFileName", FullFileName);
+            context.Add("SaveFileName", fileName);
             if (Application.ApplicationEvents.RaiseCancelable("Save", (_Document)this, EventTimingEnum.kBefore, context) == HandlingCodeEnum.kEventCanceled)
             {
                 return;
             }
-            Dirty = false;
-            Application.Documents.Saved((_Document)this);
+            if (!copy)
+            {
+                Dirty = false;
+                Application.Documents.Saved((_Document)this);
+            }
             Application.ApplicationEvents.RaiseCancelable("Save", (_Document)this, EventTimingEnum.kAfter, context);
         }
 
         public void SaveAs(string FileName, bool SaveCopyAs)
         {
-            FullFileName = FileName;
-            DisplayName = Path.GetFileName(FileName.Replace('\\', '/'));
-            Save();
+            if (!SaveCopyAs)
+            {
+                FullFileName = FileName;
+                DisplayName = Path.GetFileName(FileName.Replace('\\', '/'));
+            }
+            Save(FileName, SaveCopyAs);
         }
 
         public void Close(bool SkipSave = false)
@@ -218,28 +227,35 @@ namespace Inventor
             return key;
         }
 
-        /// <summary>Finds an object by its key path: "B3" in this document, "O2/B3" through an occurrence.</summary>
+        /// <summary>Finds an object by its key path: "B3" in this document, "O2/B3" through an occurrence, "O2/O1/B3"
+        /// through an occurrence and its sub-occurrences; the proxy is the one the occurrence path gives.</summary>
         internal object Resolve(string path)
         {
-            int slash = path.IndexOf('/');
+            string[] keys = path.Split('/');
             object item;
-            if (slash < 0)
-            {
-                return keyed.TryGetValue(path, out item) ? item : null;
-            }
-            ComponentOccurrence occurrence = (keyed.TryGetValue(path.Substring(0, slash), out item) ? item : null) as ComponentOccurrence;
-            if (occurrence == null)
+            if (!keyed.TryGetValue(keys[0], out item))
             {
                 return null;
             }
-            object native = occurrence.Definition.Document.Resolve(path.Substring(slash + 1));
-            if (native == null)
+            for (int i = 1; i < keys.Length; i++)
             {
-                return null;
+                ComponentOccurrence occurrence = item as ComponentOccurrence;
+                if (occurrence == null)
+                {
+                    return null;
+                }
+                string subPath = string.Join("/", keys, 0, i + 1);
+                item = occurrence.SubOccurrences.Items.FirstOrDefault(o => o.Path == subPath);
+                if (item == null && i == keys.Length - 1)
+                {
+                    object native = occurrence.Definition.Document.Resolve(keys[i]);
+                    if (native != null)
+                    {
+                        occurrence.CreateGeometryProxy(native, out item);
+                    }
+                }
             }
-            object proxy;
-            occurrence.CreateGeometryProxy(native, out proxy);
-            return proxy;
+            return item;
         }
     }
 
@@ -429,7 +445,10 @@ namespace Inventor
             owner = native.owner;
             key = native.key;
             Definition = native.Definition;
-            Transformation = native.Transformation;
+            // Placed within the containing occurrence: the native's placement, then the containing one's
+            Transformation = new Matrix();
+            Transformation.MultiplyBy(containing.Transformation);
+            Transformation.MultiplyBy(native.Transformation);
             ParentOccurrence = containing;
             Name = native.Name;
             AttributeSets = native.AttributeSets;

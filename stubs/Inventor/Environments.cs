@@ -250,10 +250,10 @@ namespace Inventor
         /// <summary>The stand-in has no windows: the handle is 0.</summary>
         public int HWND { get { return 0; } }
 
-        /// <summary>The stand-in keeps the hosted windows' handles only: there is no control object.</summary>
+        /// <summary>The stand-in hosts no windows: there is no control object.</summary>
         public object Control { get { return null; } }
 
-        /// <summary>Places a control in the window by its handle; the stand-in shows nothing.</summary>
+        /// <summary>Places a control in the window by its handle; the stand-in shows and keeps nothing.</summary>
         public void AddChild(IntPtr HWND) { }
 
         public void SetMinimumSize(int Height, int Width)

@@ -418,11 +418,6 @@ namespace Inventor
             MatrixData = (double[])data.Clone();
         }
 
-        public void PutMatrixData(ref double[] MatrixData)
-        {
-            Array.Copy(MatrixData, data, 16);
-        }
-
         public void SetTranslation(double x, double y, double z)
         {
             data[3] = x;

@@ -129,6 +129,26 @@ public class LiveLinkTests : IDisposable
     }
 
     [Fact]
+    public void ExportOfANestedOccurrenceComposesItsTransformsAndFindsItAgainOnTheNextExport()
+    {
+        PartDocument part = NewPart("Pin.ipt");
+        AssemblyDocument sub = (AssemblyDocument)inventor.Documents.Add(DocumentTypeEnum.kAssemblyDocumentObject);
+        Matrix inSub = new Matrix();
+        inSub.SetTranslation(0, 2, 0);
+        sub.ComponentDefinition.Occurrences.AddByComponentDefinition(part.ComponentDefinition, inSub);
+        sub.SaveAs(Path.Combine(dir, "Sub.iam"), false);
+        AssemblyDocument top = (AssemblyDocument)inventor.Documents.Add(DocumentTypeEnum.kAssemblyDocumentObject);
+        Matrix moved = new Matrix();
+        moved.SetTranslation(5, 0, 0);
+        top.ComponentDefinition.Occurrences.AddByComponentDefinition(sub.ComponentDefinition, moved);
+        top.SaveAs(Path.Combine(dir, "Top.iam"), false);
+
+        string ids = Path.Combine(dir, "nested.bin");
+        Assert.Contains("Transform: 1,0,0,50,0,1,0,20,0,0,1,0,0,0,0,1", System.IO.File.ReadAllText(Export(ids).Single(f => f.EndsWith(".txt"))));
+        Assert.Contains("UnchangedBodyId: ", System.IO.File.ReadAllText(Export(ids).Single(f => f.EndsWith(".txt"))));
+    }
+
+    [Fact]
     public void ParameterDialogChoiceIsReadBackAndStoredInTheFileOnSave()
     {
         PartDocument part = NewPart("Block.ipt");
@@ -183,6 +203,9 @@ public class LiveLinkTests : IDisposable
         ((Button)dialog.Controls["createSelectionBtn"]).PerformClick();
         inventor.CommandManager.RunningInteraction.SelectEvents.Select(face);
         Assert.Equal(new[] { "Face " + face.TransientKey }, dialog.EntityWindow.Items.Cast<string>());
+        // an edge picked with no selection chosen goes to a new selection
+        dialog.SelectionWindow.ClearSelected();
+        inventor.CommandManager.RunningInteraction.SelectEvents.Select(face.Edges[1]);
         dialog.SaveSelectionListCheckBox.Checked = true;
         ((Button)dialog.Controls["done"]).PerformClick();
 
@@ -196,6 +219,7 @@ public class LiveLinkTests : IDisposable
         string txt = System.IO.File.ReadAllText(Export(Path.Combine(dir, "sel.bin"))[1]);
         Assert.Contains("SelectionName: Inlet", txt);
         Assert.Contains("FaceSel: " + face.TransientKey + " ", txt);
+        Assert.Contains("SelectionId: Selection1.Sel.ipt" + System.Environment.NewLine, txt);
     }
 
     [Fact]
@@ -211,7 +235,7 @@ public class LiveLinkTests : IDisposable
 
         string copy = Path.Combine(dir, "Copy.ipt");
         Assert.Equal(1, service.saveModel(copy));
-        Assert.Equal(copy, service.queryFeatureType("fileName"));
+        Assert.Equal(Path.Combine(dir, "Block.ipt"), service.queryFeatureType("fileName"));
         Assert.Equal(0, service.saveModel(""));
         Assert.Equal(1, service.close());
         Assert.Empty(service.exportModel3(Path.Combine(dir, "none.bin"), 0));

@@ -156,7 +156,7 @@ public sealed class OneWindowSession : IDisposable
         CsCommands.AddSaveDataCommand = (folder, files) => Log("store " + folder + " " + string.Join(";", files));
         CsCommands.SaveModelCommand = file => Log("save " + file);
         CsCommands.AcquireLock = file => true;
-        CsCommands.OpenModelCommand = (file, password) => Log("open " + file);
+        CsCommands.OpenModelCommand = (file, password) => Log("open " + file + " " + password);
         CsCommands.GetModelStatus = file => true;
         CsCommands.SetDirty = dirty => Log("dirty " + dirty);
     }

@@ -151,6 +151,18 @@ public class OneWindowTests : IClassFixture<OneWindowSession>
     }
 
     [Fact]
+    public void TheModelTreeSettingChosenIsTheOneShownPressed()
+    {
+        session.Thread.Run(() =>
+        {
+            ControlDefinitions definitions = session.Inventor.CommandManager.ControlDefinitions;
+            session.Click("model_tree_settingsNameTag");
+            Assert.Equal(new[] { "NameTag" }, new[] { "Name", "NameId", "NameTag", "TypeId", "TypeTag" }
+                .Where(option => ((ButtonDefinition)definitions["model_tree_settings" + option + ":RENNETOR51"]).Pressed));
+        });
+    }
+
+    [Fact]
     public void SavingThePartSavesTheModelWithTheNameOfItsInventorFile()
     {
         string mph = Path.Combine(session.Dir, "Block.mph");
@@ -171,7 +183,7 @@ public class OneWindowTests : IClassFixture<OneWindowSession>
         string mph = Path.Combine(session.Dir, name);
         using (ZipArchive zip = ZipFile.Open(mph, ZipArchiveMode.Create))
         {
-            XElement info = new XElement("modelInfo", new XAttribute("rennetorVersion", "1.0.0"), new XAttribute("isRunnable", "false"),
+            XElement info = new XElement("modelInfo", new XAttribute("rennetorVersion", typeof(CsMphModels).Assembly.GetName().Version), new XAttribute("isRunnable", "false"),
                 new XAttribute("passwordProtection", "on"), new XAttribute("modelType", "standard"),
                 new XElement("geometryInfo", Enumerable.Range(1, geometries).Select(i =>
                     new XElement("geom", new XAttribute("tag", "geom" + i), new XAttribute("dimension", "3"), new XAttribute("hasLiveLink", "llinventor")))));
@@ -190,11 +202,17 @@ public class OneWindowTests : IClassFixture<OneWindowSession>
         int transfers = session.Logged("transfer geometry").Count;
         session.Thread.Run(() =>
         {
-            // the user keeps the Inventor file the model refers to
-            OneWindowSession.WhenShown(form => ((Button)form.AcceptButton).PerformClick());
+            // the model is protected: the user gives its password, then keeps the Inventor file the model refers to
+            OneWindowSession.WhenShown(password =>
+            {
+                password.Controls["passwordTextBox"].Text = "secret";
+                OneWindowSession.WhenShown(form => ((Button)form.AcceptButton).PerformClick());
+                ((Button)password.AcceptButton).PerformClick();
+            });
             Assert.Null(session.Inventor.FileUIEvents.OpenFromMRU(mph));
         });
         Assert.True(session.Thread.WaitFor(() => session.Logged("open " + mph).Count == 1));
+        Assert.Equal("open " + mph + " secret", session.Logged("open " + mph).Single());
         session.Thread.Run(() =>
         {
             Assert.Same(session.Part, session.Inventor.ActiveDocument);

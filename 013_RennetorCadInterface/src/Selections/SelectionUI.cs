@@ -112,7 +112,7 @@ namespace Rennetor.CadInterface.Selections
         }
 
         /// <summary>
-        /// Picked entities go to the selection chosen in the dialog, or to a new selection named after the first of them.
+        /// Picked entities go to the selection chosen in the dialog, or to a new selection named as CreateNewSelectionName does.
         /// </summary>
         private void SelectEvents_OnSelect(ObjectsEnumerator justSelectedEntities, SelectionDeviceEnum selectionDevice, Inventor.Point modelPosition, Point2d viewPosition, Inventor.View view)
         {
@@ -123,7 +123,12 @@ namespace Rennetor.CadInterface.Selections
             string selectionName = (string)m_SelectionDialog.SelectionWindow.SelectedItem;
             if (selectionName == null)
             {
-                selectionName = Utils.InitializeSelectionName(m_DocumentName, justSelectedEntities[1], m_WorkingDictionary, m_InventorApplication);
+                int counter = 1;
+                while (CurrentSelections.ContainsKey("Selection" + counter))
+                {
+                    counter++;
+                }
+                selectionName = "Selection" + counter;
             }
             Document document = m_InventorApplication.ActiveDocument;
             foreach (object entity in justSelectedEntities)
