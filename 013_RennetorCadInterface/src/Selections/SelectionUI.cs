@@ -123,12 +123,8 @@ namespace Rennetor.CadInterface.Selections
             string selectionName = (string)m_SelectionDialog.SelectionWindow.SelectedItem;
             if (selectionName == null)
             {
-                int counter = 1;
-                while (CurrentSelections.ContainsKey("Selection" + counter))
-                {
-                    counter++;
-                }
-                selectionName = "Selection" + counter;
+                CreateNewSelectionName(CurrentSelections.Keys.ToList());
+                selectionName = (string)m_SelectionDialog.SelectionWindow.SelectedItem;
             }
             Document document = m_InventorApplication.ActiveDocument;
             foreach (object entity in justSelectedEntities)
