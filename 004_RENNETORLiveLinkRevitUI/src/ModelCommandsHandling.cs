@@ -454,7 +454,7 @@ namespace RENNETOR.LiveLink.Revit.UI
 		void ApplyConfigurations()
 		{
 			modelDataProvider.SetConfigurationNodes(tempConfigurations);
-			Properties.Settings.Default.SaveSelectedByDefault = configurationsViewModel.SaveSettings;
+			Properties.Settings.Default.SaveSynchronizationSettings = configurationsViewModel.SaveSettings;
 			Properties.Settings.Default.Save();
 			this.configurationsWindow.DialogResult = true;
 			this.configurationsWindow.Close();

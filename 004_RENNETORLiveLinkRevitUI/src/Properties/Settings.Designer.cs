@@ -1,5 +1,5 @@
 // The add-in's user settings: the language choice, the LiveLink version choice and whether the
-// synchronization settings are saved in the project by default.
+// synchronization settings are saved in the project by default, and the Synchronization Settings dialog's last choice.
 namespace RENNETOR.LiveLink.Revit.UI.Properties {
     
     
@@ -60,6 +60,18 @@ namespace RENNETOR.LiveLink.Revit.UI.Properties {
             }
             set {
                 this["SelectLiveLinkVersion"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool SaveSynchronizationSettings {
+            get {
+                return ((bool)(this["SaveSynchronizationSettings"]));
+            }
+            set {
+                this["SaveSynchronizationSettings"] = value;
             }
         }
     }
