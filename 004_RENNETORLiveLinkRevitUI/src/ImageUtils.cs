@@ -1,7 +1,7 @@
 /*
  * Turns the add-in's bitmap resources into the WPF image sources the ribbon buttons take. Where WPF is
  * missing (Mono) the buttons get no image; the signatures name no WPF type, so the ribbon code that
- * calls them still runs there.
+ * calls them still runs there. The result is dynamic: the host's image properties are ImageSource.
  */
 using System;
 using System.Drawing;
@@ -16,7 +16,7 @@ namespace RENNETOR.LiveLink.Revit.UI
         [System.Runtime.InteropServices.DllImport("gdi32.dll")]
         private static extern bool DeleteObject(IntPtr hObject);
 
-        public static object ConertBitmapToSource(Bitmap bitmap)
+        public static dynamic ConertBitmapToSource(Bitmap bitmap)
         {
             if (Type.GetType("Mono.Runtime") != null)
             {
