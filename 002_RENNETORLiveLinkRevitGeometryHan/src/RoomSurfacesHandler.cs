@@ -6,7 +6,6 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Analysis;
 using Autodesk.Revit.DB.Architecture;
-using Autodesk.Revit.DB.Structure;
 using RENNETOR.LiveLink.Revit.Interfaces;
 using LiveLinkForRevitUtils;
 using LiveLinkForRevitUtils.AssocHandling;

@@ -10,7 +10,6 @@ using System;
 using System.Text;
 
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Structure;
 
 using RENNETOR.LiveLink.Revit.Interfaces;
 using RENNETOR.LiveLink.Revit.Interfaces.VersionHandling;

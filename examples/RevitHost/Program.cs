@@ -1,7 +1,7 @@
 // Does Revit's part for the LiveLink add-in (004-008) in the stand-in host: installs the add-in's .addin manifest
 // and starts the application class it names, builds a project with two rooms, walls, a floor, a roof and a window,
 // stores a synchronization configuration in it as the settings dialog does on OK, saves, closes and reopens it
-// (document events), runs the Help command, then calls the bridge operations on the add-in's service object as the
+// (document events), clicks Help, then calls the bridge operations on the add-in's service object as the
 // WCF dispatcher does, raising Idling as Revit would, and prints what comes back.
 using System;
 using System.Collections.Generic;
@@ -107,9 +107,10 @@ namespace RevitHost
             uiApp.ActiveUIDocument = new UIDocument(uiApp, doc);
             Console.WriteLine("Opened " + doc.Title + ": configurations " + string.Join(", ", AssocHandler.Configurations.Values.Select(c => c.Name + (c.Selected ? " (active)" : ""))));
 
-            // Help: opens the help desk page in the browser (Cancelled, and logged, where none can be started)
-            string message = string.Empty;
-            Console.WriteLine("Help: " + new ShowHelpViewCommand().Execute(new ExternalCommandData(uiApp), ref message, new ElementSet()));
+            // Help clicked: Revit creates the command the button names; it opens the help desk page in the browser
+            // (Cancelled, and logged, where none can be started)
+            var help = (PushButton)controlled.GetRibbonPanels(LocalizationHelper.Localize("RENNETOR_Multiphysics")).Single().GetItems().Single(i => i.Name == "ShowHelpViewCommand");
+            Console.WriteLine("Help: " + help.Click(uiApp));
 
             // The bridge operations, called on the service object as the WCF dispatcher would, with Revit idling
             var service = (IBidirectionalService)addInApplication.GetType().GetField("bidirectionalHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(addInApplication);

@@ -11,18 +11,15 @@ namespace Autodesk.Revit.DB.Analysis
 
     public class AnalysisDisplayColorEntry
     {
-        public AnalysisDisplayColorEntry(Color color) { Color = color; }
-        public Color Color { get; }
+        public AnalysisDisplayColorEntry(Color color) { }
     }
 
     public class AnalysisDisplayColorSettings
     {
-        private List<AnalysisDisplayColorEntry> intermediate = new List<AnalysisDisplayColorEntry>();
         public Color MaxColor { get; set; }
         public Color MinColor { get; set; }
         public AnalysisDisplayStyleColorSettingsType ColorSettingsType { get; set; }
-        public void SetIntermediateColors(IList<AnalysisDisplayColorEntry> map) => intermediate = map.ToList();
-        public IList<AnalysisDisplayColorEntry> GetIntermediateColors() => intermediate.ToList();
+        public void SetIntermediateColors(IList<AnalysisDisplayColorEntry> map) { }
     }
 
     public class AnalysisDisplayLegendSettings { }
@@ -73,9 +70,8 @@ namespace Autodesk.Revit.DB.Analysis
 
     public class AnalysisResultSchema
     {
-        public AnalysisResultSchema(string name, string description) { Name = name; Description = description; }
+        public AnalysisResultSchema(string name, string description) { Name = name; }
         public string Name { get; set; }
-        public string Description { get; set; }
     }
 
     public class SpatialFieldManager : Element
@@ -91,8 +87,6 @@ namespace Autodesk.Revit.DB.Analysis
 
         public static SpatialFieldManager GetSpatialFieldManager(View view) =>
             view.Document.elements.OfType<SpatialFieldManager>().FirstOrDefault(m => m.view == view);
-
-        public static SpatialFieldManager CreateSpatialFieldManager(View view, int numberOfMeasurements) => new SpatialFieldManager(view, numberOfMeasurements);
 
         public void Clear() { }
         public IList<int> GetRegisteredResults() => Enumerable.Range(0, results.Count).ToList();

@@ -35,12 +35,10 @@ namespace Autodesk.Revit.ApplicationServices
         public Creation.Application Create { get; }
         public string VersionName { get; set; } = "Autodesk Revit 2017";
         public string VersionNumber { get; set; } = "2017";
-        public string VersionBuild { get; set; } = "20170101_0000(x64)";
         public ProductType Product { get; set; } = ProductType.Revit;
         public LanguageType Language { get; set; } = LanguageType.English_USA;
         public string FamilyTemplatePath { get; set; } = Path.Combine(Path.GetTempPath(), "Family Templates");
         public string AllUsersAddinsLocation { get; set; } = Path.Combine(Path.GetTempPath(), "Addins");
-        public IEnumerable<Document> Documents => documents.ToList();
 
         public Document NewProjectDocument(UnitSystem unitSystem)
         {
@@ -80,7 +78,6 @@ namespace Autodesk.Revit.ApplicationServices
 
         public string VersionName => application.VersionName;
         public string VersionNumber => application.VersionNumber;
-        public string VersionBuild => application.VersionBuild;
         public ProductType Product => application.Product;
         public LanguageType Language => application.Language;
         public string AllUsersAddinsLocation => application.AllUsersAddinsLocation;
@@ -153,17 +150,15 @@ namespace Autodesk.Revit.DB.Events
 
     public class DocumentSavingAsEventArgs : RevitAPIEventArgs
     {
-        internal DocumentSavingAsEventArgs(Document document, string pathName) { Document = document; PathName = pathName; }
+        internal DocumentSavingAsEventArgs(Document document) { Document = document; }
         public Document Document { get; }
-        public string PathName { get; }
     }
 
     public class DocumentSavedAsEventArgs : RevitAPIEventArgs
     {
-        internal DocumentSavedAsEventArgs(Document document, string originalPath) { Document = document; OriginalPath = originalPath; Status = RevitAPIEventStatus.Succeeded; }
+        internal DocumentSavedAsEventArgs(Document document, string originalPath) { Document = document; OriginalPath = originalPath; }
         public Document Document { get; }
         public string OriginalPath { get; }
-        public RevitAPIEventStatus Status { get; }
     }
 }
 
@@ -185,12 +180,6 @@ namespace Autodesk.Revit.Creation
             }
             return new Plane(XYZ.BasisZ, pts[0]);
         }
-    }
-
-    public class Document
-    {
-        private readonly DB.Document document;
-        internal Document(DB.Document document) { this.document = document; }
     }
 
     public class FamilyItemFactory
@@ -215,31 +204,16 @@ namespace Autodesk.Revit.Attributes
 {
     public enum TransactionMode { Automatic, Manual, ReadOnly }
     public enum RegenerationOption { Automatic, Manual }
-    public enum JournalingMode { UsingCommandData, NoCommandData }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TransactionAttribute : Attribute
     {
-        public TransactionAttribute(TransactionMode mode) { Mode = mode; }
-        public TransactionMode Mode { get; }
+        public TransactionAttribute(TransactionMode mode) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class RegenerationAttribute : Attribute
     {
-        public RegenerationAttribute(RegenerationOption option) { Option = option; }
-        public RegenerationOption Option { get; }
+        public RegenerationAttribute(RegenerationOption option) { }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class JournalingAttribute : Attribute
-    {
-        public JournalingAttribute(JournalingMode mode) { Mode = mode; }
-        public JournalingMode Mode { get; }
-    }
-}
-
-namespace Autodesk.Revit.DB.Structure
-{
-    public enum StructuralType { NonStructural, Beam, Brace, Column, Footing, UnknownFraming }
 }

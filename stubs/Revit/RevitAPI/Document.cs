@@ -31,7 +31,6 @@ namespace Autodesk.Revit.DB
             foreach (BuiltInCategory c in Enum.GetValues(typeof(BuiltInCategory)))
                 if (c != BuiltInCategory.INVALID) Settings.Categories.items[c] = new Category(this, c);
             FamilyCreate = isFamilyDocument ? new Creation.FamilyItemFactory(this) : null;
-            Create = new Creation.Document(this);
             building = true;
             if (!isFamilyDocument) Phases.items.Add(new Phase(this, "Existing"));
             Phases.items.Add(new Phase(this, "New Construction"));
@@ -48,15 +47,12 @@ namespace Autodesk.Revit.DB
         public string PathName { get; private set; } = string.Empty;
         public bool IsFamilyDocument { get; }
         public bool IsModified { get; private set; }
-        public bool IsModifiable => openTransaction != null;
         /// <summary>Stand-in: the number the document events carry as DocumentId.</summary>
         public int DocumentId { get; }
         public ProjectInfo ProjectInformation => IsFamilyDocument ? null : projectInfo;
         public Settings Settings { get; } = new Settings();
         public PhaseArray Phases { get; } = new PhaseArray();
         public Creation.FamilyItemFactory FamilyCreate { get; }
-        public Creation.Document Create { get; }
-        public View ActiveView { get; set; }
 
         internal void CheckModifiable()
         {
@@ -139,7 +135,7 @@ namespace Autodesk.Revit.DB
         {
             if (File.Exists(filepath) && (options == null || !options.OverwriteExistingFile)) throw new InvalidOperationException("The file already exists.");
             var original = PathName;
-            Application.ControlledApplication.OnDocumentSavingAs(new DocumentSavingAsEventArgs(this, filepath));
+            Application.ControlledApplication.OnDocumentSavingAs(new DocumentSavingAsEventArgs(this));
             PathName = filepath;
             Title = Path.GetFileNameWithoutExtension(filepath);
             Save();
@@ -179,7 +175,6 @@ namespace Autodesk.Revit.DB
     {
         public FormatOptions(DisplayUnitType displayUnits) { DisplayUnits = displayUnits; }
         public DisplayUnitType DisplayUnits { get; set; }
-        public bool UseDefault { get; set; }
     }
 
     public class Units
@@ -191,7 +186,6 @@ namespace Autodesk.Revit.DB
             formats[UnitType.UT_Angle] = new FormatOptions(DisplayUnitType.DUT_DECIMAL_DEGREES);
         }
         public FormatOptions GetFormatOptions(UnitType unitType) => formats.TryGetValue(unitType, out var f) ? f : new FormatOptions(DisplayUnitType.DUT_UNDEFINED);
-        public void SetFormatOptions(UnitType unitType, FormatOptions options) => formats[unitType] = options;
         internal Units Copy()
         {
             var u = new Units(UnitSystem.Metric);
@@ -211,9 +205,7 @@ namespace Autodesk.Revit.DB
         public Transaction(Document document) { this.document = document; }
         public Transaction(Document document, string name) { this.document = document; this.name = name; }
 
-        public TransactionStatus GetStatus() => status;
         private TransactionStatus status = TransactionStatus.Uninitialized;
-        public string GetName() => name;
 
         public TransactionStatus Start()
         {
@@ -256,7 +248,6 @@ namespace Autodesk.Revit.DB
     {
         internal IFailuresPreprocessor preprocessor;
         public FailureHandlingOptions SetFailuresPreprocessor(IFailuresPreprocessor preprocessor) { this.preprocessor = preprocessor; return this; }
-        public FailureHandlingOptions SetClearAfterRollback(bool clear) => this;
     }
 
     public interface IFailuresPreprocessor
@@ -310,10 +301,7 @@ namespace Autodesk.Revit.DB
 
     public class Color
     {
-        public Color(byte red, byte green, byte blue) { Red = red; Green = green; Blue = blue; }
-        public byte Red { get; }
-        public byte Green { get; }
-        public byte Blue { get; }
+        public Color(byte red, byte green, byte blue) { }
     }
 
     public class AreaVolumeSettings
@@ -330,7 +318,6 @@ namespace Autodesk.Revit.DB
     public class SelectionFilterElement : Element
     {
         private SelectionFilterElement(Document document, string name) : base(document, name, BuiltInCategory.INVALID) { }
-        public static SelectionFilterElement Create(Document document, string name) => new SelectionFilterElement(document, name);
     }
 
     public class View : Element
@@ -345,7 +332,6 @@ namespace Autodesk.Revit.DB
         public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Coarse;
         public Level GenLevel { get; internal set; }
         public bool CanBePrinted => true;
-        public bool IsTemplate => false;
         public ElementId AnalysisDisplayStyleId { get; set; } = ElementId.InvalidElementId;
 
         public void HideElements(ICollection<ElementId> elementIdSet) { foreach (var id in elementIdSet) hiddenElements.Add(id.IntegerValue); }
@@ -367,10 +353,8 @@ namespace Autodesk.Revit.DB
 
     public class ViewOrientation3D
     {
-        public ViewOrientation3D(XYZ eyePosition, XYZ upDirection, XYZ forwardDirection) { EyePosition = eyePosition; UpDirection = upDirection; ForwardDirection = forwardDirection; }
+        public ViewOrientation3D(XYZ eyePosition, XYZ upDirection, XYZ forwardDirection) { EyePosition = eyePosition; }
         public XYZ EyePosition { get; }
-        public XYZ UpDirection { get; }
-        public XYZ ForwardDirection { get; }
     }
 
     public class View3D : View
@@ -388,7 +372,6 @@ namespace Autodesk.Revit.DB
         public void SetOrientation(ViewOrientation3D newViewOrientation3D) => orientation = newViewOrientation3D;
         public ViewOrientation3D GetOrientation() => orientation;
         public void SaveOrientation() { }
-        public bool IsSectionBoxActive { get; set; }
         /// <summary>The section box: around every element with geometry.</summary>
         public BoundingBoxXYZ GetSectionBox()
         {
@@ -421,13 +404,6 @@ namespace Autodesk.Revit.DB
         public ElementCategoryFilter(BuiltInCategory category) { categoryId = new ElementId(category); }
         public ElementCategoryFilter(ElementId categoryId) { this.categoryId = categoryId; }
         public override bool PassesFilter(Element element) => element.Category != null && element.Category.Id == categoryId;
-    }
-
-    public class ElementClassFilter : ElementFilter
-    {
-        private readonly Type type;
-        public ElementClassFilter(Type type) { this.type = type; }
-        public override bool PassesFilter(Element element) => type.IsInstanceOfType(element);
     }
 
     public class LogicalOrFilter : ElementFilter
@@ -493,11 +469,8 @@ namespace Autodesk.Revit.DB
         public FilteredElementCollector OfCategoryId(ElementId categoryId) => WherePasses(new ElementCategoryFilter(categoryId));
         public FilteredElementCollector WherePasses(ElementFilter filter) { conditions.Add(filter.PassesFilter); return this; }
         public FilteredElementCollector WhereElementIsNotElementType() { conditions.Add(e => !(e is ElementType)); return this; }
-        public FilteredElementCollector WhereElementIsElementType() { conditions.Add(e => e is ElementType); return this; }
         public IList<Element> ToElements() => this.ToList();
         public ICollection<ElementId> ToElementIds() => this.Select(e => e.Id).ToList();
-        public Element FirstElement() => this.FirstOrDefault();
-        public int GetElementCount() => this.Count();
         public IEnumerator<Element> GetEnumerator() => document.elements.Where(e => conditions.All(c => c(e))).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -53,7 +53,6 @@ namespace Autodesk.Revit.DB
         /// <summary>Stand-in: the phases the element is created and demolished in.</summary>
         public ElementId CreatedPhaseId { get; set; }
         public ElementId DemolishedPhaseId { get; set; } = ElementId.InvalidElementId;
-        public bool IsValidObject => Document.elementsById.ContainsKey(Id.IntegerValue);
 
         public Parameter get_Parameter(BuiltInParameter parameterId)
         {
@@ -64,7 +63,7 @@ namespace Autodesk.Revit.DB
         /// <summary>Stand-in: sets a built-in parameter's value.</summary>
         public void SetBuiltInParameter(BuiltInParameter parameterId, object value)
         {
-            builtInParameters[parameterId] = new Parameter(parameterId.ToString(), value) { element = this };
+            builtInParameters[parameterId] = new Parameter(value) { element = this };
         }
 
         public ElementId GetTypeId() => typeId;
@@ -156,9 +155,7 @@ namespace Autodesk.Revit.DB
         }
         public ElementId Id { get; }
         public string Name { get; }
-        public bool AllowsBoundParameters => true;
         public bool get_AllowsVisibilityControl(View view) => true;
-        public bool get_Visible(View view) => !view.hiddenCategories.Contains(Id.IntegerValue);
         public void set_Visible(View view, bool visible) => view.SetVisibility(this, visible);
     }
 
@@ -167,27 +164,14 @@ namespace Autodesk.Revit.DB
         internal readonly Dictionary<BuiltInCategory, Category> items = new Dictionary<BuiltInCategory, Category>();
         public Category this[BuiltInCategory category] => items[category];
         public Category get_Item(string name) => items.Values.FirstOrDefault(c => c.Name == name);
-        public int Size => items.Count;
         public IEnumerator GetEnumerator() => items.Values.GetEnumerator();
     }
 
-    public class CategorySet : IEnumerable
-    {
-        internal readonly List<Category> items = new List<Category>();
-        public bool Insert(Category category) { items.Add(category); return true; }
-        public int Size => items.Count;
-        public IEnumerator GetEnumerator() => items.GetEnumerator();
-    }
+    public class CategorySet { }
 
     public class Settings
     {
         public Categories Categories { get; } = new Categories();
-    }
-
-    public class Definition
-    {
-        internal Definition(string name) { Name = name; }
-        public string Name { get; }
     }
 
     public class Parameter
@@ -196,49 +180,29 @@ namespace Autodesk.Revit.DB
         private object value;
 
         /// <summary>Stand-in: a parameter holding a double, int, string or ElementId.</summary>
-        public Parameter(string name, object value) { Definition = new Definition(name); this.value = value; }
-        public Definition Definition { get; }
-        public bool IsReadOnly => false;
-        public StorageType StorageType => value is double ? StorageType.Double : value is int ? StorageType.Integer : value is string ? StorageType.String : value is ElementId ? StorageType.ElementId : StorageType.None;
+        public Parameter(object value) { this.value = value; }
         public double AsDouble() => value is double d ? d : 0.0;
-        public int AsInteger() => value is int i ? i : 0;
-        public string AsString() => value as string;
         public ElementId AsElementId() => value as ElementId ?? ElementId.InvalidElementId;
         public string AsValueString()
         {
             if (value is ElementId id) { var e = element?.Document.GetElement(id); return e?.Name ?? string.Empty; }
             return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
         }
-        public bool Set(double v) { value = v; return true; }
-        public bool Set(int v) { value = v; return true; }
-        public bool Set(string v) { value = v; return true; }
-        public bool Set(ElementId v) { value = v; return true; }
     }
 
-    public class ParameterMap : IEnumerable
+    public class ParameterMap
     {
         private readonly Dictionary<string, Parameter> items = new Dictionary<string, Parameter>();
         public bool Contains(string key) => items.ContainsKey(key);
         public Parameter this[string key] => items[key];
         public bool Insert(string key, Parameter item) { items[key] = item; return true; }
-        public int Size => items.Count;
-        public bool IsEmpty => items.Count == 0;
-        public IEnumerator GetEnumerator() => items.Values.GetEnumerator();
     }
 
-    public class ElementSet : IEnumerable
-    {
-        internal readonly List<Element> items = new List<Element>();
-        public bool Insert(Element element) { items.Add(element); return true; }
-        public int Size => items.Count;
-        public bool IsEmpty => items.Count == 0;
-        public IEnumerator GetEnumerator() => items.GetEnumerator();
-    }
+    public class ElementSet { }
 
     public class ElementArray : IEnumerable
     {
         internal readonly List<Element> items = new List<Element>();
-        public int Size => items.Count;
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -295,8 +259,6 @@ namespace Autodesk.Revit.DB
     {
         /// <summary>Stand-in: a family type of the given category.</summary>
         public FamilySymbol(Document document, string familyName, string name, BuiltInCategory category) : base(document, familyName, name, category) { }
-        public bool IsActive => true;
-        public void Activate() { }
     }
 
     public class WallType : ElementType
@@ -337,9 +299,7 @@ namespace Autodesk.Revit.DB
         {
             Elevation = elevation;
         }
-        public static Level Create(Document document, double elevation) => new Level(document, "Level " + elevation, elevation);
         public double Elevation { get; set; }
-        public double ProjectElevation => Elevation;
     }
 
     public class Phase : Element
@@ -351,7 +311,6 @@ namespace Autodesk.Revit.DB
     {
         internal readonly List<Phase> items = new List<Phase>();
         public int Size => items.Count;
-        public bool IsEmpty => items.Count == 0;
         public Phase get_Item(int index) => items[index];
         internal int IndexOf(ElementId id) => items.FindIndex(p => p.Id == id);
         public IEnumerator GetEnumerator() => items.GetEnumerator();
@@ -394,7 +353,6 @@ namespace Autodesk.Revit.DB
         }
 
         public static IList<Reference> GetTopFaces(HostObject hostObject) => FacesAlong(hostObject, XYZ.BasisZ);
-        public static IList<Reference> GetBottomFaces(HostObject hostObject) => FacesAlong(hostObject, XYZ.BasisZ.Negate());
 
         private static IList<Reference> FacesAlong(HostObject hostObject, XYZ dir)
         {
@@ -413,21 +371,20 @@ namespace Autodesk.Revit.DB
 
     public class Wall : HostObject
     {
-        /// <summary>Stand-in: a straight wall along an axis-parallel line, its width from the type, standing on the level.</summary>
+        /// <summary>Stand-in: a straight wall along an axis-parallel line, its width from the type, standing on the level (its line at the level's elevation).</summary>
         public Wall(Document document, WallType wallType, Level level, Line line, double height) : base(document, wallType.Name, BuiltInCategory.OST_Walls)
         {
             WallType = wallType;
             typeId = wallType.Id;
             LevelId = level.Id;
-            Location = new LocationCurve { Curve = line, element = this };
-            XYZ p0 = line.GetEndPoint(0), p1 = line.GetEndPoint(1), side = new XYZ(line.Direction.Y, -line.Direction.X, 0) * (wallType.Width / 2);
+            XYZ p0 = new XYZ(line.GetEndPoint(0).X, line.GetEndPoint(0).Y, level.Elevation), p1 = new XYZ(line.GetEndPoint(1).X, line.GetEndPoint(1).Y, level.Elevation), side = new XYZ(line.Direction.Y, -line.Direction.X, 0) * (wallType.Width / 2);
+            Location = new LocationCurve { Curve = Line.CreateBound(p0, p1), element = this };
             var s = Solid.FromPoints(new[] { p0 + side, p0 - side, p1 + side + XYZ.BasisZ * height, p1 - side + XYZ.BasisZ * height });
-            SetBox(new XYZ(s.min.X, s.min.Y, level.Elevation + Math.Min(p0.Z, 0)), new XYZ(s.max.X, s.max.Y, level.Elevation + height));
+            SetBox(s.min, s.max);
         }
         public WallType WallType { get; }
         public double Width => WallType.Width;
         public bool Flipped { get; private set; }
-        public void Flip() => Flipped = !Flipped;
         /// <summary>The exterior side: to the right of the wall's line (left when flipped).</summary>
         public XYZ Orientation { get { var d = ((Line)((LocationCurve)Location).Curve).Direction; var o = new XYZ(d.Y, -d.X, 0); return Flipped ? o.Negate() : o; } }
         public CurtainGrid CurtainGrid => WallType.Kind == WallKind.Curtain ? new CurtainGrid(this) : null;
@@ -592,7 +549,6 @@ namespace Autodesk.Revit.DB
     {
         internal CurveElement(Document document, BuiltInCategory category) : base(document, "Model Lines", category) { }
         public Curve GeometryCurve { get; internal set; }
-        public SketchPlane SketchPlane { get; internal set; }
     }
 
     public class ModelCurve : CurveElement
@@ -602,16 +558,13 @@ namespace Autodesk.Revit.DB
             var c = curve is Line l && l.IsBound ? Line.CreateBound(l.GetEndPoint(0), l.GetEndPoint(1)) : curve;
             c.Reference = new Reference(this, 0, "LINEAR", null, c);
             GeometryCurve = c;
-            SketchPlane = sketchPlane;
         }
     }
 
     public class SketchPlane : Element
     {
-        private SketchPlane(Document document, Plane plane) : base(document, "Sketch Plane", BuiltInCategory.INVALID) { Plane = plane; }
-        public static SketchPlane Create(Document document, Plane plane) => new SketchPlane(document, plane);
-        public Plane Plane { get; }
-        public Plane GetPlane() => Plane;
+        private SketchPlane(Document document) : base(document, "Sketch Plane", BuiltInCategory.INVALID) { }
+        public static SketchPlane Create(Document document, Plane plane) => new SketchPlane(document);
     }
 
     public class SpatialElementBoundaryOptions
@@ -624,8 +577,6 @@ namespace Autodesk.Revit.DB
     {
         internal BoundarySegment(Curve curve) { Curve = curve; }
         public Curve Curve { get; }
-        public Curve GetCurve() => Curve;
-        public ElementId ElementId { get; internal set; } = ElementId.InvalidElementId;
     }
 
     public class SpatialElement : Element
@@ -634,7 +585,6 @@ namespace Autodesk.Revit.DB
 
         public Level Level => Document.GetElement(LevelId) as Level;
         public double Area => boxMin == null ? 0 : (boxMax.X - boxMin.X) * (boxMax.Y - boxMin.Y);
-        public string Number { get; set; } = string.Empty;
 
         /// <summary>One loop: the four sides of the box at its bottom.</summary>
         public IList<IList<BoundarySegment>> GetBoundarySegments(SpatialElementBoundaryOptions options)
@@ -674,8 +624,8 @@ namespace Autodesk.Revit.DB.Architecture
         {
             LevelId = baseLevel.Id;
             SetBox(min, max);
-            ParametersMap.Insert("Base Level", new Parameter("Base Level", baseLevel.Id) { element = this });
-            ParametersMap.Insert("Top Level", new Parameter("Top Level", topLevel.Id) { element = this });
+            ParametersMap.Insert("Base Level", new Parameter(baseLevel.Id) { element = this });
+            ParametersMap.Insert("Top Level", new Parameter(topLevel.Id) { element = this });
             Location = new LocationPoint { Point = min, element = this };
         }
         public static bool IsByComponent(Document document, ElementId stairsId) => document.GetElement(stairsId) is Stairs;

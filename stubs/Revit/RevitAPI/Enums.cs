@@ -66,7 +66,6 @@ namespace Autodesk.Revit.DB
     public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed, Pending, Error, Proceed }
     public enum FailureProcessingResult { Continue, ProceedWithCommit, WaitForUserInput, ProceedWithRollBack }
     public enum DuplicateTypeAction { Abort, UseDestinationTypes }
-    public enum StorageType { None, Integer, Double, String, ElementId }
 
     public enum DisplayUnitType
     {

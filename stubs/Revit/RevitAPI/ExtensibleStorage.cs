@@ -10,10 +10,9 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
     public class Field
     {
-        internal Field(string name, Type type, string documentation) { FieldName = name; ValueType = type; Documentation = documentation; }
+        internal Field(string name, Type type) { FieldName = name; ValueType = type; }
         public string FieldName { get; }
         public Type ValueType { get; }
-        public string Documentation { get; }
     }
 
     public class Schema : IDisposable
@@ -21,12 +20,9 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         private static readonly Dictionary<Guid, Schema> registered = new Dictionary<Guid, Schema>();
         internal readonly List<Field> fields = new List<Field>();
 
-        internal Schema(Guid guid, string name, string vendorId) { GUID = guid; SchemaName = name; VendorId = vendorId; }
+        internal Schema(Guid guid, string name) { GUID = guid; SchemaName = name; }
         public Guid GUID { get; }
         public string SchemaName { get; }
-        public string VendorId { get; }
-        public AccessLevel ReadAccessLevel { get; internal set; }
-        public AccessLevel WriteAccessLevel { get; internal set; }
 
         public static Schema Lookup(Guid guid)
         {
@@ -44,7 +40,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         }
 
         public Field GetField(string fieldName) => fields.FirstOrDefault(f => f.FieldName == fieldName);
-        public IList<Field> ListFields() => fields.ToList();
         public void Dispose() { }
     }
 
@@ -52,22 +47,20 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     {
         internal readonly string name;
         internal readonly Type type;
-        internal string documentation;
         internal FieldBuilder(string name, Type type) { this.name = name; this.type = type; }
-        public FieldBuilder SetDocumentation(string documentation) { this.documentation = documentation; return this; }
+        public FieldBuilder SetDocumentation(string documentation) => this;
     }
 
     public class SchemaBuilder
     {
         private readonly Guid guid;
-        private string name, vendorId;
-        private AccessLevel read, write;
+        private string name;
         private readonly List<FieldBuilder> fields = new List<FieldBuilder>();
 
         public SchemaBuilder(Guid guid) { this.guid = guid; }
-        public SchemaBuilder SetReadAccessLevel(AccessLevel level) { read = level; return this; }
-        public SchemaBuilder SetWriteAccessLevel(AccessLevel level) { write = level; return this; }
-        public SchemaBuilder SetVendorId(string vendorId) { this.vendorId = vendorId; return this; }
+        public SchemaBuilder SetReadAccessLevel(AccessLevel level) => this;
+        public SchemaBuilder SetWriteAccessLevel(AccessLevel level) => this;
+        public SchemaBuilder SetVendorId(string vendorId) => this;
         public SchemaBuilder SetSchemaName(string schemaName) { name = schemaName; return this; }
 
         public FieldBuilder AddSimpleField(string fieldName, Type fieldType)
@@ -80,8 +73,8 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public Schema Finish()
         {
             if (string.IsNullOrEmpty(name)) throw new InvalidOperationException("The schema has no name.");
-            var s = new Schema(guid, name, vendorId) { ReadAccessLevel = read, WriteAccessLevel = write };
-            s.fields.AddRange(fields.Select(f => new Field(f.name, f.type, f.documentation)));
+            var s = new Schema(guid, name);
+            s.fields.AddRange(fields.Select(f => new Field(f.name, f.type)));
             return Schema.Register(s);
         }
     }

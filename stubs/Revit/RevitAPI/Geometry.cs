@@ -35,7 +35,6 @@ namespace Autodesk.Revit.DB
         public static XYZ operator -(XYZ a, XYZ b) => a.Subtract(b);
         public static XYZ operator -(XYZ a) => a.Negate();
         public static XYZ operator *(XYZ a, double d) => a.Multiply(d);
-        public static XYZ operator *(double d, XYZ a) => a.Multiply(d);
         public static XYZ operator /(XYZ a, double d) => a.Divide(d);
         public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0}, {1}, {2})", X, Y, Z);
     }
@@ -55,14 +54,12 @@ namespace Autodesk.Revit.DB
         public static Transform Identity => new Transform();
         public static Transform CreateTranslation(XYZ vector) => new Transform { Origin = vector };
         public XYZ OfPoint(XYZ point) => point + Origin;
-        public XYZ OfVector(XYZ vector) => vector;
     }
 
     public class BoundingBoxXYZ
     {
         public XYZ Min { get; set; }
         public XYZ Max { get; set; }
-        public bool Enabled { get; set; } = true;
     }
 
     public class BoundingBoxUV
@@ -101,7 +98,6 @@ namespace Autodesk.Revit.DB
     {
         internal XYZ p0, p1;
         public XYZ GetEndPoint(int index) => index == 0 ? p0 : p1;
-        public double Length => p0.DistanceTo(p1);
         public Reference Reference { get; internal set; }
         public bool IsBound { get; internal set; } = true;
     }
@@ -131,7 +127,6 @@ namespace Autodesk.Revit.DB
     {
         internal readonly List<Curve> items = new List<Curve>();
         public void Append(Curve curve) => items.Add(curve);
-        public int Size => items.Count;
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -156,20 +151,16 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class ReferenceArray : IEnumerable
+    public class ReferenceArray
     {
         internal readonly List<Reference> items = new List<Reference>();
         public void Append(Reference reference) => items.Add(reference);
-        public int Size => items.Count;
-        public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
     public class Options
     {
         public bool ComputeReferences { get; set; }
         public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Medium;
-        public bool IncludeNonVisibleObjects { get; set; }
-        public View View { get; set; }
     }
 
     public class Face : GeometryObject
@@ -208,25 +199,19 @@ namespace Autodesk.Revit.DB
 
     public class Edge : GeometryObject
     {
-        internal Line line;
         public Reference Reference { get; internal set; }
-        public Curve AsCurve() => line;
-        public double ApproximateLength => line.Length;
     }
 
     public class FaceArray : IEnumerable
     {
         internal readonly List<Face> items = new List<Face>();
         public int Size => items.Count;
-        public bool IsEmpty => items.Count == 0;
-        public Face get_Item(int index) => items[index];
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
     public class EdgeArray : IEnumerable
     {
         internal readonly List<Edge> items = new List<Edge>();
-        public int Size => items.Count;
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -265,7 +250,7 @@ namespace Autodesk.Revit.DB
                         if (seen.Any(s => (s.Item1.IsAlmostEqualTo(p) && s.Item2.IsAlmostEqualTo(q)) || (s.Item1.IsAlmostEqualTo(q) && s.Item2.IsAlmostEqualTo(p))))
                             continue;
                         seen.Add(Tuple.Create(p, q));
-                        var e = new Edge { line = Line.CreateBound(p, q) };
+                        var e = new Edge();
                         if (withReferences && owner != null) e.Reference = new Reference(owner, seen.Count, "LINEAR", symbol);
                         a.items.Add(e);
                     }
@@ -340,8 +325,6 @@ namespace Autodesk.Revit.DB
     public class SolidCurveIntersection : IEnumerable<Curve>
     {
         internal readonly List<Curve> segments = new List<Curve>();
-        public int SegmentCount => segments.Count;
-        public Curve GetCurveSegment(int index) => segments[index];
         public IEnumerator<Curve> GetEnumerator() => segments.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -14,8 +14,6 @@ namespace Autodesk.Revit.DB
     {
         internal LinkElementId(ElementId hostElementId) { HostElementId = hostElementId; }
         public ElementId HostElementId { get; }
-        public ElementId LinkInstanceId => ElementId.InvalidElementId;
-        public ElementId LinkedElementId => ElementId.InvalidElementId;
     }
 
     public class SpatialElementBoundarySubface
@@ -29,7 +27,6 @@ namespace Autodesk.Revit.DB
         public SubfaceType SubfaceType { get; }
         public Face GetSubface() => subface;
         public Face GetSpatialElementFace() => spatialElementFace;
-        public Face GetBoundingElementFace() => subface;
     }
 
     public class SpatialElementGeometryResults
@@ -54,8 +51,7 @@ namespace Autodesk.Revit.DB
         private static readonly BuiltInCategory[] bounding = { BuiltInCategory.OST_Walls, BuiltInCategory.OST_Floors, BuiltInCategory.OST_Ceilings, BuiltInCategory.OST_Roofs, BuiltInCategory.OST_StructuralColumns, BuiltInCategory.OST_Columns };
         private readonly Document document;
 
-        public SpatialElementGeometryCalculator(Document document, SpatialElementBoundaryOptions options) { this.document = document; Options = options; }
-        public SpatialElementBoundaryOptions Options { get; }
+        public SpatialElementGeometryCalculator(Document document, SpatialElementBoundaryOptions options) { this.document = document; }
 
         public SpatialElementGeometryResults CalculateSpatialElementGeometry(SpatialElement spatialElement)
         {
@@ -114,7 +110,6 @@ namespace Autodesk.Revit.DB.Analysis
         private readonly List<XYZ> points;
         internal Polyloop(IEnumerable<XYZ> points, XYZ direction) { this.points = points.ToList(); Direction = direction; }
         public IList<XYZ> GetPoints() => points.ToList();
-        public int NumberOfPoints => points.Count;
         public XYZ Direction { get; }
         public XYZ Centroid => points.Aggregate(XYZ.Zero, (a, p) => a + p) / points.Count;
     }

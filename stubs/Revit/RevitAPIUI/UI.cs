@@ -1,7 +1,7 @@
 // Stand-in for the Revit user interface API (RevitAPIUI.dll): the UI application with its Idling
 // and ViewActivated events, the controlled application an add-in starts with, the ribbon, external
 // commands, dockable panes and the preview control. The host (a test or example) raises Idling with
-// UIApplication.RaiseIdling() and ViewActivated by setting UIDocument.ActiveView.
+// UIApplication.RaiseIdling() and ViewActivated by setting UIDocument.ActiveView, and clicks a button with PushButton.Click.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,8 +37,6 @@ namespace Autodesk.Revit.UI
         /// <summary>Stand-in: the data the host hands a command it runs.</summary>
         public ExternalCommandData(UIApplication application) { Application = application; }
         public UIApplication Application { get; }
-        public View View => Application.ActiveUIDocument?.ActiveView;
-        public IDictionary<string, string> JournalData { get; set; } = new Dictionary<string, string>();
     }
 
     public class AddInId
@@ -46,9 +44,7 @@ namespace Autodesk.Revit.UI
         private readonly string name;
         public AddInId(Guid guid) : this(guid, string.Empty) { }
         /// <summary>Stand-in: the add-in's id and the name its manifest gives.</summary>
-        public AddInId(Guid guid, string name) { this.guid = guid; this.name = name; }
-        private readonly Guid guid;
-        public Guid GetGUID() => guid;
+        public AddInId(Guid guid, string name) { this.name = name; }
         public string GetAddInName() => name;
     }
 
@@ -69,7 +65,6 @@ namespace Autodesk.Revit.UI
                 var previous = Application.activeView;
                 activeView = value;
                 Application.activeView = value;
-                Document.ActiveView = value;
                 if (previous != value) Application.OnViewActivated(new ViewActivatedEventArgs(previous, value));
             }
         }
@@ -94,12 +89,6 @@ namespace Autodesk.Revit.UI
         /// <summary>Stand-in: the host's idle moment; raises Idling with this application as sender.</summary>
         public void RaiseIdling() => Idling?.Invoke(this, new IdlingEventArgs());
         internal void OnViewActivated(ViewActivatedEventArgs e) => ViewActivated?.Invoke(this, e);
-
-        public UIDocument OpenAndActivateDocument(string fileName)
-        {
-            ActiveUIDocument = new UIDocument(this, Application.OpenDocumentFile(fileName));
-            return ActiveUIDocument;
-        }
 
         public DockablePane GetDockablePane(DockablePaneId id)
         {
@@ -140,7 +129,7 @@ namespace Autodesk.Revit.UI
         {
             var data = new DockablePaneProviderData();
             provider.SetupDockablePane(data);
-            uiApplication.panes[id.Guid] = new DockablePane(id, title, data);
+            uiApplication.panes[id.Guid] = new DockablePane();
         }
 
         public DockablePane GetDockablePane(DockablePaneId id) => uiApplication.GetDockablePane(id);
@@ -151,13 +140,13 @@ namespace Autodesk.Revit.UI
         internal RibbonItemData(string name) { Name = name; }
         public string Name { get; }
         public string Text { get; set; }
-        public string ToolTip { get; set; }
     }
 
     public class ButtonData : RibbonItemData
     {
         internal ButtonData(string name, string text) : base(name) { Text = text; }
-        // The host takes a WPF ImageSource; object here, so the ribbon code runs where WPF is missing (Mono)
+        // The host takes a WPF ImageSource; object here, so the ribbon code runs where WPF is missing (Mono).
+        // The add-in assigns ImageUtils' dynamic result, which compiles against either type.
         public object Image { get; set; }
         public object LargeImage { get; set; }
     }
@@ -172,27 +161,24 @@ namespace Autodesk.Revit.UI
 
     public class RibbonItem
     {
-        internal RibbonItem(RibbonItemData data) { Name = data.Name; ItemText = data.Text; ToolTip = data.ToolTip; }
+        internal RibbonItem(RibbonItemData data) { Name = data.Name; ItemText = data.Text; }
         public string Name { get; }
         public string ItemText { get; set; }
-        public string ToolTip { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
     }
 
-    public class RibbonButton : RibbonItem
+    public class PushButton : RibbonItem
     {
-        internal RibbonButton(ButtonData data) : base(data) { Image = data.Image; LargeImage = data.LargeImage; }
-        public object Image { get; set; }
-        public object LargeImage { get; set; }
-    }
-
-    public class PushButton : RibbonButton
-    {
-        internal PushButton(PushButtonData data) : base(data) { AssemblyName = data.AssemblyName; ClassName = data.ClassName; AvailabilityClassName = data.AvailabilityClassName; }
+        internal PushButton(PushButtonData data) : base(data) { AssemblyName = data.AssemblyName; ClassName = data.ClassName; }
         public string AssemblyName { get; }
         public string ClassName { get; }
-        public string AvailabilityClassName { get; set; }
+
+        /// <summary>Stand-in: a user's click; creates the command from the button's assembly and class name, as Revit does, and runs it.</summary>
+        public Result Click(UIApplication application)
+        {
+            var command = (IExternalCommand)System.Reflection.Assembly.LoadFrom(AssemblyName).CreateInstance(ClassName);
+            string message = string.Empty;
+            return command.Execute(new ExternalCommandData(application), ref message, new ElementSet());
+        }
     }
 
     public class RibbonPanel
@@ -201,7 +187,6 @@ namespace Autodesk.Revit.UI
         internal RibbonPanel(string tabName, string name) { TabName = tabName; Name = name; }
         internal string TabName { get; }
         public string Name { get; }
-        public string Title { get; set; }
 
         public RibbonItem AddItem(RibbonItemData itemData)
         {
@@ -241,15 +226,8 @@ namespace Autodesk.Revit.UI
 
     public class DockablePane
     {
-        internal DockablePane(DockablePaneId id, string title, DockablePaneProviderData data) { Id = id; Title = title; Data = data; }
-        public DockablePaneId Id { get; }
-        internal string Title { get; }
-        internal DockablePaneProviderData Data { get; }
-        public bool IsShown() => shown;
-        private bool shown;
-        public void Show() => shown = true;
-        public void Hide() => shown = false;
-        public string GetTitle() => Title;
+        internal DockablePane() { }
+        public void Show() { }
     }
 
     /// <summary>A control previewing a view of a document.</summary>
@@ -267,7 +245,6 @@ namespace Autodesk.Revit.UI.DockablePanes
     public static class BuiltInDockablePanes
     {
         public static DockablePaneId ProjectBrowser { get; } = new DockablePaneId(new Guid("2c0b3a3e-7a5c-4b3f-9d2a-1f3c5e7b9d01"));
-        public static DockablePaneId PropertiesPalette { get; } = new DockablePaneId(new Guid("2c0b3a3e-7a5c-4b3f-9d2a-1f3c5e7b9d02"));
     }
 }
 
@@ -275,8 +252,7 @@ namespace Autodesk.Revit.UI.Events
 {
     public class IdlingEventArgs : EventArgs
     {
-        public bool RaisedWithoutDelay { get; private set; }
-        public void SetRaiseWithoutDelay() => RaisedWithoutDelay = true;
+        public void SetRaiseWithoutDelay() { }
     }
 
     public class ViewActivatedEventArgs : EventArgs
@@ -284,6 +260,5 @@ namespace Autodesk.Revit.UI.Events
         internal ViewActivatedEventArgs(View previous, View current) { PreviousActiveView = previous; CurrentActiveView = current; }
         public View PreviousActiveView { get; }
         public View CurrentActiveView { get; }
-        public Document Document => CurrentActiveView?.Document;
     }
 }
