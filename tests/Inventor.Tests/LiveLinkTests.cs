@@ -111,41 +111,31 @@ public class LiveLinkTests : IDisposable
     }
 
     [Fact]
-    public void ExportOfAnAssemblyWritesEachOccurrenceWithItsTransform()
+    public void ExportOfAnAssemblyWritesEachOccurrenceWithItsComposedTransformAndFindsItAgainOnTheNextExport()
     {
         PartDocument part = NewPart("Block.ipt");
-        AssemblyDocument assembly = (AssemblyDocument)inventor.Documents.Add(DocumentTypeEnum.kAssemblyDocumentObject);
-        Matrix moved = new Matrix();
-        moved.SetTranslation(5, 0, 0);
-        assembly.ComponentDefinition.Occurrences.AddByComponentDefinition(part.ComponentDefinition, new Matrix());
-        assembly.ComponentDefinition.Occurrences.AddByComponentDefinition(part.ComponentDefinition, moved);
-        assembly.SaveAs(Path.Combine(dir, "Asm.iam"), false);
-
-        List<string> texts = Export(Path.Combine(dir, "asm.bin")).Where(f => f.EndsWith(".txt")).Select(System.IO.File.ReadAllText).ToList();
-        Assert.Equal(2, texts.Count);
-        Assert.Contains(texts, t => t.Contains("Transform: 1,0,0,0,0,1,0,0,0,0,1,0,0,0,0,1"));
-        Assert.Contains(texts, t => t.Contains("Transform: 1,0,0,50,0,1,0,0,0,0,1,0,0,0,0,1"));
-        Assert.Equal(2, texts.Select(t => t.Split('\n').First(l => l.StartsWith("InstanceID"))).Distinct().Count());
-    }
-
-    [Fact]
-    public void ExportOfANestedOccurrenceComposesItsTransformsAndFindsItAgainOnTheNextExport()
-    {
-        PartDocument part = NewPart("Pin.ipt");
         AssemblyDocument sub = (AssemblyDocument)inventor.Documents.Add(DocumentTypeEnum.kAssemblyDocumentObject);
         Matrix inSub = new Matrix();
         inSub.SetTranslation(0, 2, 0);
         sub.ComponentDefinition.Occurrences.AddByComponentDefinition(part.ComponentDefinition, inSub);
         sub.SaveAs(Path.Combine(dir, "Sub.iam"), false);
-        AssemblyDocument top = (AssemblyDocument)inventor.Documents.Add(DocumentTypeEnum.kAssemblyDocumentObject);
+        AssemblyDocument assembly = (AssemblyDocument)inventor.Documents.Add(DocumentTypeEnum.kAssemblyDocumentObject);
         Matrix moved = new Matrix();
         moved.SetTranslation(5, 0, 0);
-        top.ComponentDefinition.Occurrences.AddByComponentDefinition(sub.ComponentDefinition, moved);
-        top.SaveAs(Path.Combine(dir, "Top.iam"), false);
+        assembly.ComponentDefinition.Occurrences.AddByComponentDefinition(part.ComponentDefinition, new Matrix());
+        assembly.ComponentDefinition.Occurrences.AddByComponentDefinition(part.ComponentDefinition, moved);
+        // a sub-assembly placing the part: its occurrence's transform is composed along the path
+        assembly.ComponentDefinition.Occurrences.AddByComponentDefinition(sub.ComponentDefinition, moved);
+        assembly.SaveAs(Path.Combine(dir, "Asm.iam"), false);
 
-        string ids = Path.Combine(dir, "nested.bin");
-        Assert.Contains("Transform: 1,0,0,50,0,1,0,20,0,0,1,0,0,0,0,1", System.IO.File.ReadAllText(Export(ids).Single(f => f.EndsWith(".txt"))));
-        Assert.Contains("UnchangedBodyId: ", System.IO.File.ReadAllText(Export(ids).Single(f => f.EndsWith(".txt"))));
+        string ids = Path.Combine(dir, "asm.bin");
+        List<string> texts = Export(ids).Where(f => f.EndsWith(".txt")).Select(System.IO.File.ReadAllText).ToList();
+        Assert.Equal(3, texts.Count);
+        Assert.Contains(texts, t => t.Contains("Transform: 1,0,0,0,0,1,0,0,0,0,1,0,0,0,0,1"));
+        Assert.Contains(texts, t => t.Contains("Transform: 1,0,0,50,0,1,0,0,0,0,1,0,0,0,0,1"));
+        Assert.Contains(texts, t => t.Contains("Transform: 1,0,0,50,0,1,0,20,0,0,1,0,0,0,0,1"));
+        Assert.Equal(3, texts.Select(t => t.Split('\n').First(l => l.StartsWith("InstanceID"))).Distinct().Count());
+        Assert.All(Export(ids).Where(f => f.EndsWith(".txt")).Select(System.IO.File.ReadAllText), t => Assert.Contains("UnchangedBodyId: ", t));
     }
 
     [Fact]
