@@ -134,8 +134,6 @@ namespace Microsoft.Office.Interop.Excel
     {
         private readonly List<Worksheet> sheets = new List<Worksheet>();
 
-        public int Count { get { return sheets.Count; } }
-
         public Worksheet this[int index]
         {
             get { return sheets[index - 1]; }
@@ -157,7 +155,7 @@ namespace Microsoft.Office.Interop.Excel
 
     public class Worksheet
     {
-        public Worksheet()
+        internal Worksheet()
         {
             Cells = new Range(new Dictionary<long, object>(), 0, 0);
         }

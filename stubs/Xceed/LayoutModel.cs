@@ -2,6 +2,7 @@
 // panels, pane groups, panes and contents kept in memory. Each element knows its parent and its root;
 // the root knows its docking manager, its floating windows and its hidden anchorables.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -43,14 +44,9 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
     public interface ILayoutDocumentPane : ILayoutPane { }
 
-    public interface ILayoutAnchorablePane : ILayoutPane { }
-
     public interface ILayoutRoot
     {
         DockingManager Manager { get; }
-        LayoutPanel RootPanel { get; }
-        ObservableCollection<LayoutFloatingWindow> FloatingWindows { get; }
-        ObservableCollection<LayoutAnchorable> Hidden { get; }
     }
 
     public abstract class LayoutElement : DependencyObject, ILayoutElement
@@ -65,6 +61,32 @@ namespace Xceed.Wpf.AvalonDock.Layout
         internal void SetParent(ILayoutContainer value)
         {
             parent = value;
+        }
+
+        /// <summary>Puts the element into the container: an element lives in one container, so it leaves the old one first.</summary>
+        internal void MoveTo(ILayoutContainer container)
+        {
+            if (parent != null && parent != container)
+                parent.RemoveChild(this);
+            parent = container;
+        }
+
+        /// <summary>Sets the parent of the elements added to or removed from a container's collection.</summary>
+        internal static void Adopt(ILayoutContainer container, IList collection, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.OldItems != null)
+            {
+                foreach (LayoutElement element in e.OldItems.OfType<LayoutElement>())
+                {
+                    if (element.Parent == container && !collection.Contains(element))
+                        element.SetParent(null);
+                }
+            }
+            if (e.NewItems != null)
+            {
+                foreach (LayoutElement element in e.NewItems.OfType<LayoutElement>())
+                    element.MoveTo(container);
+            }
         }
 
         public ILayoutRoot Root
@@ -90,7 +112,11 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
         protected LayoutGroup()
         {
-            children.CollectionChanged += OnChildrenCollectionChanged;
+            children.CollectionChanged += (s, e) =>
+            {
+                Adopt(this, children, e);
+                OnChildrenChanged();
+            };
         }
 
         public ObservableCollection<T> Children
@@ -123,33 +149,6 @@ namespace Xceed.Wpf.AvalonDock.Layout
             children.Remove(element as T);
         }
 
-        private void OnChildrenCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
-        {
-            if (e.OldItems != null)
-            {
-                foreach (T child in e.OldItems)
-                {
-                    LayoutElement element = child as LayoutElement;
-                    if (element != null && element.Parent == this && !children.Contains(child))
-                        element.SetParent(null);
-                }
-            }
-            if (e.NewItems != null)
-            {
-                foreach (T child in e.NewItems)
-                {
-                    LayoutElement element = child as LayoutElement;
-                    if (element == null)
-                        continue;
-                    // an element lives in one container: leave the old one first
-                    if (element.Parent != null && element.Parent != this)
-                        element.Parent.RemoveChild(element);
-                    element.SetParent(this);
-                }
-            }
-            OnChildrenChanged();
-        }
-
         protected virtual void OnChildrenChanged()
         {
         }
@@ -176,7 +175,7 @@ namespace Xceed.Wpf.AvalonDock.Layout
         public Orientation Orientation { get; set; }
     }
 
-    public class LayoutAnchorablePaneGroup : LayoutPositionableGroup<ILayoutAnchorablePane>, ILayoutPanelElement, ILayoutOrientableGroup
+    public class LayoutAnchorablePaneGroup : LayoutPositionableGroup<LayoutAnchorablePane>, ILayoutPanelElement, ILayoutOrientableGroup
     {
         public Orientation Orientation { get; set; }
     }
@@ -186,7 +185,7 @@ namespace Xceed.Wpf.AvalonDock.Layout
         public Orientation Orientation { get; set; }
     }
 
-    public class LayoutAnchorablePane : LayoutPositionableGroup<LayoutAnchorable>, ILayoutAnchorablePane
+    public class LayoutAnchorablePane : LayoutPositionableGroup<LayoutAnchorable>, ILayoutPane
     {
         private LayoutAnchorable selected;
 
@@ -282,18 +281,18 @@ namespace Xceed.Wpf.AvalonDock.Layout
                     return;
                 if (value)
                 {
-                    ILayoutRoot root = Root;
-                    if (root is LayoutRoot)
+                    LayoutRoot root = Root as LayoutRoot;
+                    if (root != null)
                     {
-                        foreach (LayoutContent other in ((LayoutRoot)root).Descendents().OfType<LayoutContent>().ToArray())
+                        foreach (LayoutContent other in root.Descendents().OfType<LayoutContent>().ToArray())
                         {
                             if (other != this)
                                 other.IsActive = false;
                         }
                     }
                     IsSelected = true;
-                    if (this is LayoutDocument && root is LayoutRoot)
-                        ((LayoutRoot)root).LastFocusedDocument = (LayoutDocument)this;
+                    if (this is LayoutDocument && root != null)
+                        root.LastFocusedDocument = (LayoutDocument)this;
                 }
                 isActive = value;
                 IsActiveChanged?.Invoke(this, EventArgs.Empty);
@@ -348,23 +347,12 @@ namespace Xceed.Wpf.AvalonDock.Layout
             if (root == null || IsFloating)
                 return;
             RememberContainer();
-            LayoutFloatingWindow window;
-            if (this is LayoutAnchorable)
-            {
-                LayoutAnchorablePane pane = new LayoutAnchorablePane();
-                window = new LayoutAnchorableFloatingWindow();
-                window.Children.Add(pane);
-                root.FloatingWindows.Add(window);
-                pane.Children.Add((LayoutAnchorable)this);
-            }
-            else
-            {
-                LayoutDocumentPane pane = new LayoutDocumentPane();
-                window = new LayoutDocumentFloatingWindow();
-                window.Children.Add(pane);
-                root.FloatingWindows.Add(window);
-                pane.Children.Add(this);
-            }
+            bool anchorable = this is LayoutAnchorable;
+            ILayoutGroup pane = anchorable ? (ILayoutGroup)new LayoutAnchorablePane() : new LayoutDocumentPane();
+            LayoutFloatingWindow window = anchorable ? (LayoutFloatingWindow)new LayoutAnchorableFloatingWindow() : new LayoutDocumentFloatingWindow();
+            window.Children.Add(pane);
+            root.FloatingWindows.Add(window);
+            pane.InsertChildAt(0, this);
         }
 
         /// <summary>Puts a floating content back where it was docked; throws when that place is gone.</summary>
@@ -376,7 +364,6 @@ namespace Xceed.Wpf.AvalonDock.Layout
             ILayoutGroup target = PreviousContainer;
             if (target == null || target.Root == null || target.Root != root)
                 throw new InvalidOperationException("The content has no place to dock to.");
-            ILayoutContainer oldPane = Parent;
             target.InsertChildAt(Math.Min(PreviousContainerIndex, target.ChildrenCount), this);
             root.RemoveEmptyFloatingWindows();
         }
@@ -470,8 +457,8 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
         public LayoutRoot()
         {
-            Hidden.CollectionChanged += (s, e) => Adopt(e);
-            FloatingWindows.CollectionChanged += (s, e) => Adopt(e);
+            Hidden.CollectionChanged += (s, e) => Adopt(this, Hidden, e);
+            FloatingWindows.CollectionChanged += (s, e) => Adopt(this, FloatingWindows, e);
             RootPanel = new LayoutPanel();
         }
 
@@ -488,11 +475,7 @@ namespace Xceed.Wpf.AvalonDock.Layout
                     rootPanel.SetParent(null);
                 rootPanel = value;
                 if (rootPanel != null)
-                {
-                    if (rootPanel.Parent != null && rootPanel.Parent != this)
-                        rootPanel.Parent.RemoveChild(rootPanel);
-                    rootPanel.SetParent(this);
-                }
+                    rootPanel.MoveTo(this);
             }
         }
 
@@ -534,27 +517,6 @@ namespace Xceed.Wpf.AvalonDock.Layout
             {
                 if (!window.Descendents().OfType<LayoutContent>().Any())
                     FloatingWindows.Remove(window);
-            }
-        }
-
-        private void Adopt(NotifyCollectionChangedEventArgs e)
-        {
-            if (e.OldItems != null)
-            {
-                foreach (LayoutElement element in e.OldItems)
-                {
-                    if (element.Parent == this)
-                        element.SetParent(null);
-                }
-            }
-            if (e.NewItems != null)
-            {
-                foreach (LayoutElement element in e.NewItems)
-                {
-                    if (element.Parent != null && element.Parent != this)
-                        element.Parent.RemoveChild(element);
-                    element.SetParent(this);
-                }
             }
         }
     }

@@ -12,11 +12,9 @@ namespace Xceed.Wpf.Toolkit
         public ColorItem(Color? color, string name)
         {
             Color = color;
-            Name = name;
         }
 
         public Color? Color { get; set; }
-        public string Name { get; set; }
     }
 
     public class ColorPicker : Control

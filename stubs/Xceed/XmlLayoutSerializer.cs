@@ -16,33 +16,30 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
 {
     public class LayoutSerializationCallbackEventArgs : CancelEventArgs
     {
-        public LayoutSerializationCallbackEventArgs(LayoutContent model, object content)
+        public LayoutSerializationCallbackEventArgs(LayoutContent model)
         {
             Model = model;
-            Content = content;
         }
 
         public LayoutContent Model { get; private set; }
-        public object Content { get; set; }
     }
 
     public class XmlLayoutSerializer
     {
         private static readonly XNamespace Xsi = "http://www.w3.org/2001/XMLSchema-instance";
         private static readonly GridLengthConverter GridLengths = new GridLengthConverter();
+        private readonly DockingManager manager;
 
         public XmlLayoutSerializer(DockingManager manager)
         {
-            Manager = manager;
+            this.manager = manager;
         }
-
-        public DockingManager Manager { get; private set; }
 
         public event EventHandler<LayoutSerializationCallbackEventArgs> LayoutSerializationCallback;
 
         public void Serialize(TextWriter writer)
         {
-            LayoutRoot root = Manager.Layout;
+            LayoutRoot root = manager.Layout;
             XElement xRoot = new XElement("LayoutRoot", new XAttribute(XNamespace.Xmlns + "xsi", Xsi.NamespaceName));
             if (root.RootPanel != null)
                 xRoot.Add(Write(root.RootPanel, "RootPanel"));
@@ -157,14 +154,12 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
 
             foreach (LayoutContent content in root.Descendents().OfType<LayoutContent>().ToArray())
             {
-                LayoutSerializationCallbackEventArgs args = new LayoutSerializationCallbackEventArgs(content, content.Content);
+                LayoutSerializationCallbackEventArgs args = new LayoutSerializationCallbackEventArgs(content);
                 LayoutSerializationCallback?.Invoke(this, args);
                 if (args.Cancel)
                     content.Parent.RemoveChild(content);
-                else
-                    content.Content = args.Content;
             }
-            Manager.Layout = root;
+            manager.Layout = root;
         }
 
         private static ILayoutElement Read(XElement x)
