@@ -35,8 +35,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static event EventHandler<SystemVariableChangedEventArgs> SystemVariableChanged;
 
         /// <summary>
-        /// DBMOD follows the active drawing and ACADVER the host's version; other variables hold what was last set,
-        /// else AutoCAD's initial value.
+        /// DBMOD follows the active drawing and ACADVER the host's version; other variables have AutoCAD's initial value.
         /// </summary>
         public static object GetSystemVariable(string name)
         {
@@ -49,13 +48,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             object value;
             if (!_SystemVariables.TryGetValue(name, out value)) throw new AcException(ErrorStatus.InvalidInput);
             return value;
-        }
-
-        public static void SetSystemVariable(string name, object value)
-        {
-            _SystemVariables[name] = value;
-            var handler = SystemVariableChanged;
-            if (handler != null) handler(null, new SystemVariableChangedEventArgs(name, true));
         }
 
         /// <summary>Raises BeginQuit and terminates the loaded extensions.</summary>
@@ -79,48 +71,36 @@ namespace Autodesk.AutoCAD.ApplicationServices
             Console.WriteLine("Customization file loaded: {0}", fileName);
         }
 
-        public static bool UnloadPartialMenu(string fileName)
+        public static void UnloadPartialMenu(string fileName)
         {
             Console.WriteLine("Customization file unloaded: {0}", fileName);
-            return true;
         }
     }
 
     public class SystemVariableChangedEventArgs : EventArgs
     {
-        public SystemVariableChangedEventArgs(string name, bool changed)
-        {
-            Name = name;
-            Changed = changed;
-        }
-
         public string Name { get; private set; }
         public bool Changed { get; private set; }
     }
 
     public class DocumentCollectionEventArgs : EventArgs
     {
-        public DocumentCollectionEventArgs(Document document) { Document = document; }
+        internal DocumentCollectionEventArgs(Document document) { Document = document; }
 
         public Document Document { get; private set; }
     }
 
-    public class DocumentDestroyedEventArgs : EventArgs
-    {
-        public DocumentDestroyedEventArgs(string fileName) { FileName = fileName; }
-
-        public string FileName { get; private set; }
-    }
+    public class DocumentDestroyedEventArgs : EventArgs { }
 
     public class DocumentLockModeChangedEventArgs : EventArgs
     {
-        public DocumentLockModeChangedEventArgs(string globalCommandName)
+        internal DocumentLockModeChangedEventArgs(string globalCommandName)
         {
             GlobalCommandName = globalCommandName;
         }
 
         public string GlobalCommandName { get; private set; }
-        public bool IsVetoed { get; private set; }
+        internal bool IsVetoed { get; private set; }
 
         public void Veto() { IsVetoed = true; }
     }
@@ -291,7 +271,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
                 _Active = null;
             }
             _Documents.Remove(document);
-            Raise(DocumentDestroyed, new DocumentDestroyedEventArgs(document.Name));
+            Raise(DocumentDestroyed, new DocumentDestroyedEventArgs());
             if (_Active == null && _Documents.Count > 0) Activate(_Documents[_Documents.Count - 1]);
         }
 
@@ -304,7 +284,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
 namespace Autodesk.AutoCAD.EditorInput
 {
-    public enum PromptStatus { None, OK, Error, Cancel }
+    public enum PromptStatus { OK, Error }
 
     public sealed class SelectionSet
     {

@@ -11,9 +11,7 @@ using AcException = Autodesk.AutoCAD.Runtime.Exception;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public class AssocAction : DBObject { }
-
-    public class AssocNetwork : AssocAction
+    public class AssocNetwork : DBObject
     {
         private readonly ObjectIdCollection _Actions = new ObjectIdCollection();
 
@@ -44,7 +42,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
-    public class AssocVariable : AssocAction
+    public class AssocVariable : DBObject
     {
         public string Name { get; private set; }
 
@@ -57,10 +55,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Name = newName;
         }
 
-        public ErrorStatus SetExpression(string newExpression, string evaluatorId, bool checkForCyclicalDependencies, bool updateDependentActions, ref string errorMessage, bool silentMode)
+        public void SetExpression(string newExpression, string evaluatorId, bool checkForCyclicalDependencies, bool updateDependentActions, ref string errorMessage, bool silentMode)
         {
             Expression = newExpression;
-            return ErrorStatus.OK;
         }
 
         private static readonly Regex _DegreesMinutesSeconds = new Regex("^(?<from>[NS]?)(?<d>[-+]?[0-9.]+)d(?<m>[0-9.]+)'(?<s>[0-9.E+-]+)\"(?<to>[EW]?)$");
@@ -70,7 +67,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// degrees-minutes-seconds (45d30'0", the sign taking the whole angle) and surveyor's bearings (N45d0'0"E, as
         /// the direction counterclockwise from east); angles come out in degrees. Anything else is an invalid expression.
         /// </summary>
-        public ErrorStatus EvaluateExpression(ref ResultBuffer value)
+        public void EvaluateExpression(ref ResultBuffer value)
         {
             double number, minutes, seconds;
             var expression = Expression.Trim();
@@ -92,7 +89,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 throw new AcException(ErrorStatus.InvalidExpression);
             }
             value = new ResultBuffer(new TypedValue((int)DxfCode.Real, number));
-            return ErrorStatus.OK;
         }
 
         private static bool Parse(string text, out double number)
@@ -125,61 +121,50 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId GeomDependencyId { get; private set; }
     }
 
-    public class GeometricalConstraint
-    {
-        private readonly List<ConstrainedGeometry> _Geometries = new List<ConstrainedGeometry>();
-
-        internal GeometricalConstraint(IEnumerable<ConstrainedGeometry> geometries)
-        {
-            _Geometries.AddRange(geometries);
-        }
-
-        public ConstrainedGeometry[] ConnectedGeometries { get { return _Geometries.ToArray(); } }
-    }
-
     /// <summary>A dimensional constraint whose value comes from a variable through its value dependency.</summary>
-    public class ExplicitConstraint : GeometricalConstraint
+    public class ExplicitConstraint
     {
-        internal ExplicitConstraint(ObjectId valueDependencyId, IEnumerable<ConstrainedGeometry> geometries) : base(geometries)
+        private readonly ConstrainedGeometry[] _Geometries;
+
+        internal ExplicitConstraint(ObjectId valueDependencyId, ConstrainedGeometry[] geometries)
         {
             ValueDependencyId = valueDependencyId;
+            _Geometries = geometries;
         }
 
         public ObjectId ValueDependencyId { get; private set; }
+
+        public ConstrainedGeometry[] ConnectedGeometries { get { return (ConstrainedGeometry[])_Geometries.Clone(); } }
 
         public virtual bool IsAngular { get { return false; } }
     }
 
     public class DistanceConstraint : ExplicitConstraint
     {
-        internal DistanceConstraint(ObjectId valueDependencyId, IEnumerable<ConstrainedGeometry> geometries) : base(valueDependencyId, geometries) { }
+        internal DistanceConstraint(ObjectId valueDependencyId, ConstrainedGeometry[] geometries) : base(valueDependencyId, geometries) { }
     }
 
     public class AngleConstraint : ExplicitConstraint
     {
-        internal AngleConstraint(ObjectId valueDependencyId, IEnumerable<ConstrainedGeometry> geometries) : base(valueDependencyId, geometries) { }
+        internal AngleConstraint(ObjectId valueDependencyId, ConstrainedGeometry[] geometries) : base(valueDependencyId, geometries) { }
 
         public override bool IsAngular { get { return true; } }
     }
 
-    public class Assoc2dConstraintGroup : AssocAction
+    public class Assoc2dConstraintGroup : DBObject
     {
-        private readonly List<GeometricalConstraint> _Constraints = new List<GeometricalConstraint>();
+        private readonly List<ExplicitConstraint> _Constraints = new List<ExplicitConstraint>();
 
-        public GeometricalConstraint[] Constraints { get { return _Constraints.ToArray(); } }
+        public ExplicitConstraint[] Constraints { get { return _Constraints.ToArray(); } }
 
-        public DistanceConstraint AddDistanceConstraint(ObjectId valueDependencyId, params ConstrainedGeometry[] geometries)
+        public void AddDistanceConstraint(ObjectId valueDependencyId, params ConstrainedGeometry[] geometries)
         {
-            var constraint = new DistanceConstraint(valueDependencyId, geometries);
-            _Constraints.Add(constraint);
-            return constraint;
+            _Constraints.Add(new DistanceConstraint(valueDependencyId, geometries));
         }
 
-        public AngleConstraint AddAngleConstraint(ObjectId valueDependencyId, params ConstrainedGeometry[] geometries)
+        public void AddAngleConstraint(ObjectId valueDependencyId, params ConstrainedGeometry[] geometries)
         {
-            var constraint = new AngleConstraint(valueDependencyId, geometries);
-            _Constraints.Add(constraint);
-            return constraint;
+            _Constraints.Add(new AngleConstraint(valueDependencyId, geometries));
         }
     }
 }

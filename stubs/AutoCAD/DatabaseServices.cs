@@ -15,7 +15,7 @@ using AcException = Autodesk.AutoCAD.Runtime.Exception;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum OpenMode { ForRead = 0, ForWrite = 1, ForNotify = 2 }
+    public enum OpenMode { ForRead = 0, ForWrite = 1 }
 
     public enum UnitsValue
     {
@@ -24,13 +24,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         Dekameters = 15, Hectometers = 16, Gigameters = 17, Astronomical = 18, LightYears = 19, Parsecs = 20
     }
 
-    public enum MeasurementValue { English = 0, Metric = 1 }
+    public enum MeasurementValue { Metric = 1 }
 
     public enum DwgVersion { AC1014, AC1015, AC1021, AC1024, AC1027, AC1032, Current = AC1032 }
 
     public enum DxfCode { Real = 40, ExtendedDataAsciiString = 1000, ExtendedDataRegAppName = 1001 }
 
-    public enum SubentityType { Null = 0, Face = 1, Edge = 2, Vertex = 3 }
+    public enum SubentityType { Face = 1, Edge = 2 }
 
     public class SecurityParameters { }
 
@@ -38,9 +38,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private readonly long _Value;
 
-        public Handle(long value) { _Value = value; }
+        internal Handle(long value) { _Value = value; }
 
-        public long Value { get { return _Value; } }
+        internal long Value { get { return _Value; } }
 
         public override string ToString() { return _Value.ToString("X"); }
     }
@@ -54,8 +54,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public static ObjectId Null { get { return new ObjectId(); } }
 
         public bool IsNull { get { return _Object == null; } }
-
-        public bool IsErased { get { return _Object != null && _Object.IsErased; } }
 
         public RXClass ObjectClass { get { return _Object == null ? null : RXObject.GetClass(_Object.GetType()); } }
 
@@ -109,7 +107,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public int Count { get { return _Ids.Count; } }
 
-        public void Add(ObjectId id) { _Ids.Add(id); }
+        internal void Add(ObjectId id) { _Ids.Add(id); }
 
         public IEnumerator<ObjectId> GetEnumerator() { return _Ids.GetEnumerator(); }
 
@@ -132,13 +130,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal Handle _Handle;
         private DBDictionary _ExtensionDictionary;
 
-        public Database Database { get; internal set; }
+        internal Database Database { get; set; }
 
         public ObjectId ObjectId { get { return Database == null ? ObjectId.Null : new ObjectId(this); } }
 
         public Handle Handle { get { return _Handle; } }
 
-        public ObjectId OwnerId { get; internal set; }
+        internal ObjectId OwnerId { get; set; }
 
         public ObjectId ExtensionDictionary { get { return _ExtensionDictionary == null ? ObjectId.Null : _ExtensionDictionary.ObjectId; } }
 
@@ -188,11 +186,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 _ExtensionDictionary.OwnerId = ObjectId;
             }
         }
-
-        public void Erase()
-        {
-            IsErased = true;
-        }
     }
 
     public class DBDictionary : DBObject
@@ -201,7 +194,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public int Count { get { return _Entries.Count; } }
 
-        public bool TreatElementsAsHard { get; set; }
+        public bool TreatElementsAsHard { get { return false; } }
 
         public bool Contains(string entryName) { return _Entries.ContainsKey(entryName); }
 
@@ -224,7 +217,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             ObjectId id = GetAt(entryName);
             _Entries.Remove(entryName);
-            id._Object.Erase();
+            id._Object.IsErased = true;
         }
     }
 
@@ -242,16 +235,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private readonly List<SymbolTableRecord> _Records = new List<SymbolTableRecord>();
 
-        public bool Has(string key) { return _Records.Any(x => !x.IsErased && string.Equals(x.Name, key, StringComparison.OrdinalIgnoreCase)); }
+        public bool Has(string key) { return Find(key) != null; }
 
         public ObjectId this[string key]
         {
             get
             {
-                var record = _Records.FirstOrDefault(x => !x.IsErased && string.Equals(x.Name, key, StringComparison.OrdinalIgnoreCase));
+                var record = Find(key);
                 if (record == null) throw new AcException(ErrorStatus.KeyNotFound);
                 return record.ObjectId;
             }
+        }
+
+        private SymbolTableRecord Find(string key)
+        {
+            return _Records.FirstOrDefault(x => !x.IsErased && string.Equals(x.Name, key, StringComparison.OrdinalIgnoreCase));
         }
 
         public ObjectId Add(SymbolTableRecord value)
@@ -279,7 +277,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class BlockTableRecord : SymbolTableRecord, IEnumerable<ObjectId>
     {
         public const string ModelSpace = "*Model_Space";
-        public const string PaperSpace = "*Paper_Space";
 
         private readonly List<Entity> _Entities = new List<Entity>();
 
@@ -319,8 +316,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal IEnumerable<SubentityId> GetSubentities(SubentityType type)
         {
-            int count = type == SubentityType.Face ? FaceCount : type == SubentityType.Edge ? EdgeCount : 0;
-            return Enumerable.Range(1, count).Select(i => new SubentityId(type, new IntPtr(i)));
+            return Enumerable.Range(1, type == SubentityType.Face ? FaceCount : EdgeCount).Select(i => new SubentityId(type, new IntPtr(i)));
         }
 
         public Color GetSubentityColor(SubentityId subentityId)
@@ -379,20 +375,20 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class BlockReference : Entity
     {
-        public ObjectId BlockTableRecord { get; set; }
+        public ObjectId BlockTableRecord { get; private set; }
 
-        public Matrix3d BlockTransform { get; set; }
+        public Matrix3d BlockTransform { get; private set; }
     }
 
     public struct SubentityId
     {
-        public SubentityId(SubentityType type, IntPtr index) : this()
+        internal SubentityId(SubentityType type, IntPtr index) : this()
         {
             Type = type;
             IndexPtr = index;
         }
 
-        public SubentityType Type { get; private set; }
+        internal SubentityType Type { get; private set; }
         public IntPtr IndexPtr { get; private set; }
 
         public override string ToString() { return string.Format("{0} {1}", Type, IndexPtr); }
@@ -434,8 +430,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased)
         {
             if (id.IsNull) throw new AcException(ErrorStatus.NullObjectId);
-            if (id.IsErased && !openErased) throw new AcException(ErrorStatus.WasErased);
             var dbObject = id._Object;
+            if (dbObject.IsErased && !openErased) throw new AcException(ErrorStatus.WasErased);
             if (mode == OpenMode.ForWrite) dbObject.UpgradeOpen();
             _Opened.Add(dbObject);
             return dbObject;
@@ -475,9 +471,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Database(bool buildDefaultDrawing, bool noDocument)
         {
             TransactionManager = new TransactionManager(this);
-            Measurement = MeasurementValue.Metric;
-            OriginalFileVersion = DwgVersion.Current;
-            Lunits = 2;
             var blockTable = new BlockTable();
             BlockTableId = AddDBObject(blockTable);
             var layerTable = new LayerTable();
@@ -485,7 +478,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var regAppTable = new RegAppTable();
             RegAppTableId = AddDBObject(regAppTable);
             CurrentSpaceId = blockTable.Add(new BlockTableRecord { Name = BlockTableRecord.ModelSpace });
-            blockTable.Add(new BlockTableRecord { Name = BlockTableRecord.PaperSpace });
+            blockTable.Add(new BlockTableRecord { Name = "*Paper_Space" });
             layerTable.Add(new LayerTableRecord { Name = "0" });
             regAppTable.Add(new RegAppTableRecord { Name = "ACAD" });
             IsModified = false;
@@ -498,10 +491,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public TransactionManager TransactionManager { get; private set; }
         public string Filename { get; internal set; }
         public UnitsValue Insunits { get; set; }
-        public int Lunits { get; set; }
+        public int Lunits { get { return 2; } }
         public int Aunits { get; set; }
-        public MeasurementValue Measurement { get; set; }
-        public DwgVersion OriginalFileVersion { get; private set; }
+        public MeasurementValue Measurement { get { return MeasurementValue.Metric; } }
+        public DwgVersion OriginalFileVersion { get { return DwgVersion.Current; } }
         public SecurityParameters SecurityParameters { get { return null; } }
         public ObjectId BlockTableId { get; private set; }
         public ObjectId LayerTableId { get; private set; }

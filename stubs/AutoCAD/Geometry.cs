@@ -8,7 +8,7 @@ namespace Autodesk.AutoCAD.Geometry
     {
         private readonly double[] _Elements;
 
-        public Matrix3d(double[] data)
+        private Matrix3d(double[] data)
         {
             _Elements = (double[])data.Clone();
         }

@@ -11,7 +11,6 @@ namespace Autodesk.AutoCAD.Runtime
 {
     public enum ErrorStatus
     {
-        OK = 0,
         InvalidInput,
         KeyNotFound,
         NullObjectId,
@@ -23,12 +22,7 @@ namespace Autodesk.AutoCAD.Runtime
 
     public class Exception : System.Exception
     {
-        public Exception(ErrorStatus errorStatus) : base(errorStatus.ToString())
-        {
-            ErrorStatus = errorStatus;
-        }
-
-        public ErrorStatus ErrorStatus { get; private set; }
+        internal Exception(ErrorStatus errorStatus) : base(errorStatus.ToString()) { }
     }
 
     [Flags]
@@ -49,8 +43,8 @@ namespace Autodesk.AutoCAD.Runtime
             Flags = flags;
         }
 
-        public string GlobalName { get; private set; }
-        public CommandFlags Flags { get; private set; }
+        internal string GlobalName { get; private set; }
+        internal CommandFlags Flags { get; private set; }
     }
 
     public interface IExtensionApplication

@@ -19,7 +19,6 @@ namespace Autodesk.AutoCAD.Windows
     [Flags]
     public enum DockSides
     {
-        None = 0,
         Left = 0x1000,
         Right = 0x2000,
         Top = 0x4000,
@@ -30,7 +29,7 @@ namespace Autodesk.AutoCAD.Windows
 
     public class PaletteSetStateEventArgs : EventArgs
     {
-        public PaletteSetStateEventArgs(StateEventIndex newState) { NewState = newState; }
+        internal PaletteSetStateEventArgs(StateEventIndex newState) { NewState = newState; }
 
         public StateEventIndex NewState { get; private set; }
     }
