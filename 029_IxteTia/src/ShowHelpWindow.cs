@@ -32,6 +32,14 @@ namespace IxteTia
             "  -D<name>=<value>      set the property <name>\n";
 
         public ShowHelpWindow()
+            : this(new TextBlock { Text = HelpText, FontFamily = new System.Windows.Media.FontFamily("Consolas") })
+        {
+        }
+
+        /// <summary>
+        /// A window with the product's name as title, the text and an OK button (the version window too).
+        /// </summary>
+        protected ShowHelpWindow(TextBlock text)
         {
             Title = Rennetor.Util.Version.GetFullName();
             SizeToContent = SizeToContent.WidthAndHeight;
@@ -40,7 +48,8 @@ namespace IxteTia
             Button ok = new Button { Content = "OK", MinWidth = 75, IsDefault = true, IsCancel = true, HorizontalAlignment = HorizontalAlignment.Right };
             ok.Click += (s, e) => Close();
             StackPanel panel = new StackPanel { Margin = new Thickness(10) };
-            panel.Children.Add(new TextBlock { Text = HelpText, FontFamily = new System.Windows.Media.FontFamily("Consolas"), Margin = new Thickness(0, 0, 0, 8) });
+            text.Margin = new Thickness(0, 0, 0, 8);
+            panel.Children.Add(text);
             panel.Children.Add(ok);
             Content = panel;
         }
@@ -49,20 +58,11 @@ namespace IxteTia
     /// <summary>
     /// Shows the name and version of the desktop (-v).
     /// </summary>
-    public class ShowVersionWindow : Window
+    public class ShowVersionWindow : ShowHelpWindow
     {
         public ShowVersionWindow()
+            : base(new TextBlock { Text = Rennetor.Util.Version.GetVersionString() })
         {
-            Title = Rennetor.Util.Version.GetFullName();
-            SizeToContent = SizeToContent.WidthAndHeight;
-            ResizeMode = ResizeMode.NoResize;
-            WindowStartupLocation = WindowStartupLocation.CenterScreen;
-            Button ok = new Button { Content = "OK", MinWidth = 75, IsDefault = true, IsCancel = true, HorizontalAlignment = HorizontalAlignment.Right };
-            ok.Click += (s, e) => Close();
-            StackPanel panel = new StackPanel { Margin = new Thickness(10) };
-            panel.Children.Add(new TextBlock { Text = Rennetor.Util.Version.GetVersionString(), Margin = new Thickness(0, 0, 0, 8) });
-            panel.Children.Add(ok);
-            Content = panel;
         }
     }
 }

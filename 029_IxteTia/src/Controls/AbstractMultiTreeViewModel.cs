@@ -103,7 +103,6 @@ namespace IxteTia.Controls
         {
             TreeViewItemModel node = new TreeViewItemModel(this, parent, item.Tag);
             node.SetLabel(item.Label, item.Icon, item.ToolTip);
-            node.Removable = item.Removable;
             nodes[item.Tag] = node;
             foreach (NTreeItem child in item.Children)
             {

@@ -43,16 +43,6 @@ namespace IxteTia.Controls
         public static readonly DependencyProperty IconProperty = DependencyProperty.RegisterAttached(
             "Icon", typeof(ImageSource), typeof(AttachedProperties), new FrameworkPropertyMetadata(null));
 
-        public static ImageSource GetIcon(DependencyObject element)
-        {
-            return (ImageSource)element.GetValue(IconProperty);
-        }
-
-        public static void SetIcon(DependencyObject element, ImageSource value)
-        {
-            element.SetValue(IconProperty, value);
-        }
-
         public static readonly DependencyProperty UnformattedValueProperty = DependencyProperty.RegisterAttached(
             "UnformattedValue", typeof(string), typeof(AttachedProperties), new FrameworkPropertyMetadata(null));
 

@@ -13,19 +13,9 @@ namespace IxteTia.Controls
         public static readonly DependencyProperty IsStandaloneProperty = DependencyProperty.RegisterAttached(
             "IsStandalone", typeof(bool), typeof(DockablePaneBehavior), new FrameworkPropertyMetadata(false));
 
-        public static string GetDescription(DependencyObject element)
-        {
-            return (string)element.GetValue(DescriptionProperty);
-        }
-
         public static void SetDescription(DependencyObject element, string value)
         {
             element.SetValue(DescriptionProperty, value);
-        }
-
-        public static bool GetIsStandalone(DependencyObject element)
-        {
-            return (bool)element.GetValue(IsStandaloneProperty);
         }
 
         public static void SetIsStandalone(DependencyObject element, bool value)

@@ -129,10 +129,6 @@ namespace IxteTia.Controls
                 {
                     return Key.D0 + (name[0] - '0');
                 }
-                if (name.StartsWith("NUMPAD", StringComparison.OrdinalIgnoreCase) && Enum.TryParse(name, true, out key))
-                {
-                    return key;
-                }
                 if (Enum.TryParse(name.Replace("_", ""), true, out key))
                 {
                     return key;

@@ -15,26 +15,6 @@ namespace IxteTia.Controls
         public static readonly DependencyProperty TableColumnIndexProperty = DependencyProperty.RegisterAttached(
             "TableColumnIndex", typeof(int), typeof(ToolTipBehavior), new FrameworkPropertyMetadata(-1));
 
-        public static bool GetIsCustomized(DependencyObject element)
-        {
-            return (bool)element.GetValue(IsCustomizedProperty);
-        }
-
-        public static void SetIsCustomized(DependencyObject element, bool value)
-        {
-            element.SetValue(IsCustomizedProperty, value);
-        }
-
-        public static int GetTableColumnIndex(DependencyObject element)
-        {
-            return (int)element.GetValue(TableColumnIndexProperty);
-        }
-
-        public static void SetTableColumnIndex(DependencyObject element, int value)
-        {
-            element.SetValue(TableColumnIndexProperty, value);
-        }
-
         private static void OnIsCustomizedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             FrameworkElement element = d as FrameworkElement;

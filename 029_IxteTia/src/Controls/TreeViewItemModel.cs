@@ -58,8 +58,6 @@ namespace IxteTia.Controls
 
         public ObservableCollection<TreeViewItemModel> Children { get; private set; }
 
-        public bool Removable { get; set; }
-
         public int Position
         {
             get { return Parent == null ? 0 : Parent.Children.IndexOf(this); }
