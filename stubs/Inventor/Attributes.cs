@@ -55,19 +55,11 @@ namespace Inventor
             }
             return attribute;
         }
-
-        public Attribute Add(string AttributeName, ValueTypeEnum ValueType, object Value)
-        {
-            Attribute attribute = new Attribute { Name = AttributeName, ValueType = ValueType, Value = Value };
-            AddItem(attribute);
-            return attribute;
-        }
     }
 
     public class Attribute
     {
         public string Name { get; set; }
-        public ValueTypeEnum ValueType { get; set; }
         public object Value { get; set; }
     }
 

@@ -115,7 +115,6 @@ namespace Inventor
         public string DisplayName { get; set; }
         public RenderStyle RenderStyle { get; set; }
         public Matrix Transformation { get; set; }
-        public ClientGraphics Parent { get { return owner; } }
         public ObjectTypeEnum Type { get { return ObjectTypeEnum.kGraphicsNodeObject; } }
 
         /// <summary>The box around the coordinates its primitives use.</summary>
@@ -248,7 +247,6 @@ namespace Inventor
     {
         readonly List<int> stripLengths = new List<int>();
 
-        public double LineWeight { get; set; }
         public IList<int> StripLengths { get { return stripLengths; } }
 
         public void PutStripLengths(int[] StripLengths)

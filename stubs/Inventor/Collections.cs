@@ -31,7 +31,6 @@ namespace Inventor
 
     public class ObjectsEnumerator : InventorCollection<object>
     {
-        public ObjectsEnumerator() { }
         public ObjectsEnumerator(IEnumerable<object> items) : base(items) { }
     }
 

@@ -384,7 +384,6 @@ namespace Inventor
 
     public class WorkSurface
     {
-        public WorkSurface() { SurfaceBodies = new SurfaceBodies(); }
         public SurfaceBodies SurfaceBodies { get; private set; }
     }
 
@@ -472,9 +471,7 @@ namespace Inventor
                 SurfaceBodies bodies = new SurfaceBodies();
                 foreach (SurfaceBody body in Definition.SurfaceBodies)
                 {
-                    object proxy;
-                    CreateGeometryProxy(body, out proxy);
-                    bodies.AddItem((SurfaceBody)proxy);
+                    bodies.AddItem(Proxy(body));
                 }
                 return bodies;
             }
@@ -490,9 +487,7 @@ namespace Inventor
                 {
                     foreach (ComponentOccurrence child in sub.Occurrences)
                     {
-                        object proxy;
-                        CreateGeometryProxy(child, out proxy);
-                        items.Add((ComponentOccurrence)proxy);
+                        items.Add(Proxy(child));
                     }
                 }
                 return new ComponentOccurrencesEnumerator(items);
@@ -530,6 +525,14 @@ namespace Inventor
                 else throw new ArgumentException("No proxy for this object", "Geometry");
                 proxies.Add(Geometry, Result);
             }
+        }
+
+        /// <summary>CreateGeometryProxy for the stand-in's own use: the proxy as the native object's type.</summary>
+        internal T Proxy<T>(T native)
+        {
+            object proxy;
+            CreateGeometryProxy(native, out proxy);
+            return (T)proxy;
         }
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for the Inventor API (COM interop, namespace Inventor): the enumerations the add-ins use.
 namespace Inventor
 {
-    public enum DocumentTypeEnum { kUnknownDocumentObject, kPartDocumentObject, kAssemblyDocumentObject, kDrawingDocumentObject }
+    public enum DocumentTypeEnum { kPartDocumentObject, kAssemblyDocumentObject }
 
     public enum ObjectTypeEnum
     {
@@ -15,7 +15,7 @@ namespace Inventor
         kRotateRotateConstraintObject, kRotateTranslateConstraintObject, kTranslateTranslateConstraintObject,
         kMateiMateDefinitionObject, kFlushiMateDefinitionObject, kTangentiMateDefinitionObject, kAngleiMateDefinitionObject,
         kInsertiMateDefinitionObject, kRotateRotateiMateDefinitionObject, kRotateTranslateiMateDefinitionObject,
-        kParameterObject, kModelParameterObject, kUserParameterObject, kUnknownObjectType,
+        kUnknownObjectType,
         kGraphicsNodeObject = 50356736,
     }
 
@@ -33,27 +33,25 @@ namespace Inventor
 
     public enum HandlingCodeEnum { kEventNotHandled, kEventHandled, kEventCanceled }
 
-    public enum ValueTypeEnum { kIntegerType, kDoubleType, kStringType, kByteArrayType }
-
     /// <summary>Kinds of command, combined as flags in a document change.</summary>
     [System.Flags]
     public enum CommandTypesEnum
     {
-        kNonShapeEditCmdType = 1, kShapeEditCmdType = 2, kQueryOnlyCmdType = 4, kReferencesChangeCmdType = 8, kUpdateWithReferencesCmdType = 16,
+        kNonShapeEditCmdType = 1, kShapeEditCmdType = 2, kReferencesChangeCmdType = 8, kUpdateWithReferencesCmdType = 16,
     }
 
     public enum ButtonDisplayEnum { kDisplayTextInLearningMode, kAlwaysDisplayText, kNoTextWithIcon }
 
-    public enum ControlDefinitionTypeEnum { kButtonDefinitionType, kComboBoxDefinitionType }
+    public enum ControlDefinitionTypeEnum { kButtonDefinitionType }
 
-    public enum SelectionDeviceEnum { kGraphicsWindowDevice, kBrowserSelection }
+    public enum SelectionDeviceEnum { kGraphicsWindowDevice }
 
     /// <summary>The values of the part filters are the ones the one window add-in indexes by selection dimension
     /// (vertex 0, edge 1, face 2, body 3).</summary>
     public enum SelectionFilterEnum
     {
         kPartFaceFilter = 15877, kPartEdgeFilter = 15873, kPartVertexFilter = 15883, kPartBodyFilter = 15890, kPartFeatureFilter = 15900,
-        kAssemblyOccurrenceFilter = 15910, kAssemblyLeafOccurrenceFilter = 15911, kAllEntitiesFilter = 15920,
+        kAssemblyOccurrenceFilter = 15910, kAllEntitiesFilter = 15920,
     }
 
     public enum CommandControlTypeEnum { kButtonControl, kSplitButtonControl, kSplitButtonMRUControl, kTogglePopupControl, kPopupControl, kSeparatorControl }

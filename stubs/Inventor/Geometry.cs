@@ -152,7 +152,6 @@ namespace Inventor
         public virtual bool Visible { get; set; }
         public virtual bool IsSolid { get; set; }
         public ComponentDefinition ComponentDefinition { get; private set; }
-        public virtual object Parent { get { return ComponentDefinition; } }
         public DataIO DataIO { get; private set; }
         public override ObjectTypeEnum Type { get { return ObjectTypeEnum.kSurfaceBodyObject; } }
 
@@ -223,21 +222,14 @@ namespace Inventor
 
         public SurfaceBody NativeObject { get; private set; }
         public ComponentOccurrence ContainingOccurrence { get; private set; }
-        public override object Parent { get { return ContainingOccurrence; } }
+        public object Parent { get { return ContainingOccurrence; } }
         public override string Name { get { return NativeObject.Name; } set { NativeObject.Name = value; } }
         public override bool Visible { get { return NativeObject.Visible && ContainingOccurrence.Visible; } set { } }
         public override bool IsSolid { get { return NativeObject.IsSolid; } set { } }
         public override ObjectTypeEnum Type { get { return ObjectTypeEnum.kSurfaceBodyProxyObject; } }
-        public override Faces Faces { get { return new Faces(NativeObject.FaceList.Select(f => (Face)Proxy(f))); } }
-        public override Edges Edges { get { return new Edges(NativeObject.EdgeList.Select(e => (Edge)Proxy(e))); } }
-        public override Vertices Vertices { get { return new Vertices(NativeObject.VertexList.Select(v => (Vertex)Proxy(v))); } }
-
-        object Proxy(object native)
-        {
-            object proxy;
-            ContainingOccurrence.CreateGeometryProxy(native, out proxy);
-            return proxy;
-        }
+        public override Faces Faces { get { return new Faces(NativeObject.FaceList.Select(f => ContainingOccurrence.Proxy(f))); } }
+        public override Edges Edges { get { return new Edges(NativeObject.EdgeList.Select(e => ContainingOccurrence.Proxy(e))); } }
+        public override Vertices Vertices { get { return new Vertices(NativeObject.VertexList.Select(v => ContainingOccurrence.Proxy(v))); } }
     }
 
     public class Face : BRepEntity
@@ -281,15 +273,8 @@ namespace Inventor
         public ComponentOccurrence ContainingOccurrence { get; private set; }
         public override ObjectTypeEnum Type { get { return ObjectTypeEnum.kFaceProxyObject; } }
 
-        public override SurfaceBody SurfaceBody
-        {
-            get { object proxy; ContainingOccurrence.CreateGeometryProxy(NativeObject.SurfaceBody, out proxy); return (SurfaceBody)proxy; }
-        }
-
-        public override Edges Edges
-        {
-            get { return new Edges(NativeObject.EdgeList.Select(e => { object p; ContainingOccurrence.CreateGeometryProxy(e, out p); return (Edge)p; })); }
-        }
+        public override SurfaceBody SurfaceBody { get { return ContainingOccurrence.Proxy(NativeObject.SurfaceBody); } }
+        public override Edges Edges { get { return new Edges(NativeObject.EdgeList.Select(e => ContainingOccurrence.Proxy(e))); } }
     }
 
     public class Edge : BRepEntity
@@ -327,11 +312,7 @@ namespace Inventor
         public Edge NativeObject { get; private set; }
         public ComponentOccurrence ContainingOccurrence { get; private set; }
         public override ObjectTypeEnum Type { get { return ObjectTypeEnum.kEdgeProxyObject; } }
-
-        public override Faces Faces
-        {
-            get { return new Faces(NativeObject.FaceList.Select(f => { object p; ContainingOccurrence.CreateGeometryProxy(f, out p); return (Face)p; })); }
-        }
+        public override Faces Faces { get { return new Faces(NativeObject.FaceList.Select(f => ContainingOccurrence.Proxy(f))); } }
     }
 
     public class Vertex : BRepEntity
@@ -365,11 +346,7 @@ namespace Inventor
         public Vertex NativeObject { get; private set; }
         public ComponentOccurrence ContainingOccurrence { get; private set; }
         public override ObjectTypeEnum Type { get { return ObjectTypeEnum.kVertexProxyObject; } }
-
-        public override Faces Faces
-        {
-            get { return new Faces(NativeObject.FaceList.Select(f => { object p; ContainingOccurrence.CreateGeometryProxy(f, out p); return (Face)p; })); }
-        }
+        public override Faces Faces { get { return new Faces(NativeObject.FaceList.Select(f => ContainingOccurrence.Proxy(f))); } }
     }
 
     public class Point

@@ -23,19 +23,6 @@ namespace Inventor
         public ModelParameters ModelParameters { get; private set; }
         public UserParameters UserParameters { get; private set; }
 
-        public Parameter this[string name]
-        {
-            get
-            {
-                Parameter parameter = Items.FirstOrDefault(p => p.Name == name);
-                if (parameter == null)
-                {
-                    throw new ArgumentException("No parameter named " + name);
-                }
-                return parameter;
-            }
-        }
-
         internal T Add<T>(T parameter) where T : Parameter
         {
             if (Items.Any(p => p.Name == parameter.Name))
@@ -47,39 +34,38 @@ namespace Inventor
         }
     }
 
-    public class ModelParameters : InventorCollection<ModelParameter>
+    /// <summary>Base of the model and the user parameters: the document's parameters of one kind.</summary>
+    public class ParametersOfKind<T> : InventorCollection<T> where T : Parameter
     {
         readonly Parameters owner;
+        readonly Func<Parameters, string, string, T> create;
 
-        internal ModelParameters(Parameters owner) { this.owner = owner; }
-
-        public ModelParameter this[string name] { get { return (ModelParameter)owner.Items.First(p => p is ModelParameter && p.Name == name); } }
-
-        /// <summary>Host's part: a parameter that a feature or sketch dimension of the model creates.</summary>
-        public ModelParameter AddByExpression(string Name, string Expression, object Units)
+        internal ParametersOfKind(Parameters owner, Func<Parameters, string, string, T> create)
         {
-            ModelParameter parameter = owner.Add(new ModelParameter(owner, Name, UnitsOfMeasure.UnitName(Units)));
+            this.owner = owner;
+            this.create = create;
+        }
+
+        public T this[string name] { get { return (T)owner.Items.First(p => p is T && p.Name == name); } }
+
+        /// <summary>Adds a parameter; for model parameters this is the host's part (one a feature or sketch dimension of the model creates).</summary>
+        public T AddByExpression(string Name, string Expression, object Units)
+        {
+            T parameter = owner.Add(create(owner, Name, UnitsOfMeasure.UnitName(Units)));
             parameter.Expression = Expression;
             AddItem(parameter);
             return parameter;
         }
     }
 
-    public class UserParameters : InventorCollection<UserParameter>
+    public class ModelParameters : ParametersOfKind<ModelParameter>
     {
-        readonly Parameters owner;
+        internal ModelParameters(Parameters owner) : base(owner, (o, name, units) => new ModelParameter(o, name, units)) { }
+    }
 
-        internal UserParameters(Parameters owner) { this.owner = owner; }
-
-        public UserParameter this[string name] { get { return (UserParameter)owner.Items.First(p => p is UserParameter && p.Name == name); } }
-
-        public UserParameter AddByExpression(string Name, string Expression, object Units)
-        {
-            UserParameter parameter = owner.Add(new UserParameter(owner, Name, UnitsOfMeasure.UnitName(Units)));
-            parameter.Expression = Expression;
-            AddItem(parameter);
-            return parameter;
-        }
+    public class UserParameters : ParametersOfKind<UserParameter>
+    {
+        internal UserParameters(Parameters owner) : base(owner, (o, name, units) => new UserParameter(o, name, units)) { }
     }
 
     public class ParametersEnumerator : InventorCollection<Parameter>
@@ -104,9 +90,7 @@ namespace Inventor
         public string Name { get; set; }
         public string Units { get; private set; }
         public double _Value { get; private set; }
-        public object Value { get { return _Value; } }
         public object Parent { get { return owner.Document; } }
-        public virtual ObjectTypeEnum Type { get { return ObjectTypeEnum.kParameterObject; } }
 
         /// <summary>Parameters whose expression names this one.</summary>
         public ParametersEnumerator Dependents
@@ -150,13 +134,11 @@ namespace Inventor
     public class ModelParameter : Parameter
     {
         internal ModelParameter(Parameters owner, string name, string units) : base(owner, name, units) { }
-        public override ObjectTypeEnum Type { get { return ObjectTypeEnum.kModelParameterObject; } }
     }
 
     public class UserParameter : Parameter
     {
         internal UserParameter(Parameters owner, string name, string units) : base(owner, name, units) { }
-        public override ObjectTypeEnum Type { get { return ObjectTypeEnum.kUserParameterObject; } }
     }
 
     /// <summary>Unit names and conversions. Database units: cm for length, rad for angle.</summary>

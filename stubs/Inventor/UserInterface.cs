@@ -456,13 +456,7 @@ namespace Inventor
         public event SelectEventsSink_OnUnSelectEventHandler OnUnSelect;
         public event SelectEventsSink_OnPreSelectEventHandler OnPreSelect;
 
-        public bool SingleSelectEnabled { get; set; }
         public bool WindowSelectEnabled { get; set; }
-
-        public IList<SelectionFilterEnum> Filters { get { return filters; } }
-
-        /// <summary>The entities selected so far.</summary>
-        public ObjectCollection SelectedEntities { get { return selected; } }
 
         public void AddSelectionFilter(SelectionFilterEnum Filter) { filters.Add(Filter); }
 
