@@ -240,7 +240,7 @@ namespace IxteTia
                                 break;
                             case ApplyResult.SERVER_BUSY:
                                 isApplying = false;
-                                break;
+                                return;
                             case ApplyResult.CLOSEDIALOG:
                                 Close();
                                 break;
@@ -384,7 +384,7 @@ namespace IxteTia
                                                 break;
                                             case ApplyResult.SERVER_BUSY:
                                                 isApplying = false;
-                                                break;
+                                                return;
                                             case ApplyResult.CLOSEDIALOG:
                                                 Close();
                                                 break;
