@@ -152,7 +152,8 @@ namespace Rennetor.LiveLink.AutoCAD.Common
         /// <summary>
         /// Splits the text on each marker in turn and sums degrees + minutes/60 + seconds/3600,
         /// returning the result as invariant-culture text. For example, 30d15'36" splits into 30,
-        /// 15 and 36, giving 30 + 0.25 + 0.01 = 30.26. A piece that fails to parse counts as 0
+        /// 15 and 36, giving 30 + 0.25 + 0.01 = 30.26. A minus sign before the degrees applies to
+        /// the whole angle, so -10d15'0" gives -10.25. A piece that fails to parse counts as 0
         /// instead of failing the call.
         /// </summary>
         public string ConvertToDecimalDegrees(string degreesMinutesSeconds)
@@ -203,7 +204,8 @@ namespace Rennetor.LiveLink.AutoCAD.Common
                 seconds = testForErrorNumbers;
             }
 
-            double finalDecimalDegree = degrees + minutes / 60 + seconds / 3600;
+            double sign = allValues[0].Trim().StartsWith("-") ? -1 : 1;
+            double finalDecimalDegree = sign * (Math.Abs(degrees) + minutes / 60 + seconds / 3600);
 
             return finalDecimalDegree.ToString(CultureInfo.InvariantCulture);
         }
@@ -212,8 +214,9 @@ namespace Rennetor.LiveLink.AutoCAD.Common
         /// Works as the inverse of ConvertToDecimalDegrees. The fractional degrees times 60 give
         /// minutes, and the fractional minutes times 60 give seconds, which keep their fraction
         /// while degrees and minutes are whole. For example, "12.5" gives 0.5 × 60 = 30 minutes and
-        /// 0 seconds, so 12d30'0". Input is parsed with the invariant culture, and text that does
-        /// not parse returns an empty string.
+        /// 0 seconds, so 12d30'0". A negative angle is split by its size and written with one
+        /// minus sign in front, so -20.25 gives -20d15'0". Input is parsed with the invariant
+        /// culture, and text that does not parse returns an empty string.
         /// </summary>
         public string ConvertToDegreesMinutesSeconds(string decimalDegrees)
         {
@@ -223,11 +226,13 @@ namespace Rennetor.LiveLink.AutoCAD.Common
             {
                 return String.Empty;
             }
+            string sign = degrees < 0 ? "-" : String.Empty;
+            degrees = Math.Abs(degrees);
             double minutes = (degrees - Math.Floor(degrees)) * 60;
             double seconds = (minutes - Math.Floor(minutes)) * 60;
             double valueDegrees = Math.Truncate(degrees);
             minutes = Math.Floor(minutes);
-            string dms = String.Format("{0}d{1}'{2}\"", valueDegrees.ToString(), minutes.ToString(), seconds.ToString());
+            string dms = String.Format("{0}{1}d{2}'{3}\"", sign, valueDegrees.ToString(), minutes.ToString(), seconds.ToString());
             return dms;
         }
     }

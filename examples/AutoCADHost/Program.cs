@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Rennetor.Bidirectional.Base;
 using Rennetor.LiveLink.AutoCAD.Common;
@@ -65,7 +66,8 @@ static class Program
         Console.WriteLine("quit: {0} drawings open, last error: {1}", Application.DocumentManager.Count, bridge.getLastError().Trim('\0'));
     }
 
-    // a box and the variables width (distance) and angle, each constraining it in one 2D constraint group
+    // a box and the variables width (distance) and angle, each constraining it in one 2D constraint group, and
+    // a block "Bolt" (a body) placed at (100, 50, 0)
     static void BuildDrawing(Database database)
     {
         database.Insunits = UnitsValue.Millimeters;
@@ -76,6 +78,12 @@ static class Program
             box.CreateBox(40, 20, 10);
             modelSpace.AppendEntity(box);
             transaction.AddNewlyCreatedDBObject(box, true);
+            var bolt = new BlockTableRecord { Name = "Bolt" };
+            ((BlockTable)transaction.GetObject(database.BlockTableId, OpenMode.ForWrite)).Add(bolt);
+            var body = new Solid3d();
+            body.CreateBox(5, 5, 20);
+            bolt.AppendEntity(body);
+            modelSpace.AppendEntity(new BlockReference(new Point3d(100, 50, 0), bolt.ObjectId));
             var network = (AssocNetwork)transaction.GetObject(AssocNetwork.GetInstanceFromObject(database.CurrentSpaceId, true, true, "ACAD_ASSOCNETWORK"), OpenMode.ForWrite);
             var group = new Assoc2dConstraintGroup();
             network.AddAction(database.AddDBObject(group), true);

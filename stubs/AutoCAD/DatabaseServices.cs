@@ -375,6 +375,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class BlockReference : Entity
     {
+        /// <summary>A reference to the block placed at the position: its transform moves the block's origin there.</summary>
+        public BlockReference(Point3d position, ObjectId blockTableRecord)
+        {
+            BlockTableRecord = blockTableRecord;
+            BlockTransform = new Matrix3d(new double[] { 1, 0, 0, position.X, 0, 1, 0, position.Y, 0, 0, 1, position.Z, 0, 0, 0, 1 });
+        }
+
         public ObjectId BlockTableRecord { get; private set; }
 
         public Matrix3d BlockTransform { get; private set; }

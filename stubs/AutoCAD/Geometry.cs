@@ -1,14 +1,21 @@
 // Stand-in for the AutoCAD .NET API, namespace Autodesk.AutoCAD.Geometry: the 4x4 transform the add-in
-// composes and writes out. Written from the callers in this repository.
+// composes and writes out, and the point a block reference is placed at. Written from the callers in this repository.
 using System;
 
 namespace Autodesk.AutoCAD.Geometry
 {
+    public struct Point3d
+    {
+        internal readonly double X, Y, Z;
+
+        public Point3d(double x, double y, double z) { X = x; Y = y; Z = z; }
+    }
+
     public struct Matrix3d
     {
         private readonly double[] _Elements;
 
-        private Matrix3d(double[] data)
+        internal Matrix3d(double[] data)
         {
             _Elements = (double[])data.Clone();
         }

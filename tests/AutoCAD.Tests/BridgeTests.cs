@@ -80,6 +80,10 @@ public class BridgeTests
         Assert.Equal(1, Host.Bridge.setEquations(1, new[] { "angle" }, new[] { "52.25" }));
         Assert.Empty(Host.Bridge.getLastError().Trim('\0'));
         Assert.Equal("52d15'0\"", Host.Variable(database, "angle").Expression);
+        Host.Bridge.setEquations(1, new[] { "angle" }, new[] { "-20.25" });
+        Assert.Equal("-20d15'0\"", Host.Variable(database, "angle").Expression);
+        string warning = null;
+        Assert.Equal(new[] { "angle", "deg", "-20.25" }, Host.Bridge.getParameterInfo(new[] { "angle" }, ref warning));
     }
 
     [Fact]
