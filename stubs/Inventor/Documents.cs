@@ -20,7 +20,7 @@ namespace Inventor
         public _Document Add(DocumentTypeEnum DocumentType, string TemplateFileName = "", bool CreateVisible = true)
         {
             _Document document = DocumentType == DocumentTypeEnum.kAssemblyDocumentObject
-                ? (_Document)new AssemblyDocument(application) : new PartDocument(application);
+                ? (_Document)new AssemblyDocument(application) : new PartDocumentObject(application);
             AddItem(document);
             application.ApplicationEvents.RaiseInitializeDocument(document);
             Activate(document);
@@ -274,6 +274,12 @@ namespace Inventor
         public PartComponentDefinition ComponentDefinition { get; private set; }
     }
 
+    /// <summary>The part document object the host makes: like a COM object, it is of its own class, not of the PartDocument type add-ins name.</summary>
+    sealed class PartDocumentObject : PartDocument
+    {
+        internal PartDocumentObject(Application application) : base(application) { }
+    }
+
     public class _AssemblyDocument : _Document
     {
         internal _AssemblyDocument(Application application) : base(application, DocumentTypeEnum.kAssemblyDocumentObject, ".iam") { }
@@ -444,10 +450,6 @@ namespace Inventor
             owner = native.owner;
             key = native.key;
             Definition = native.Definition;
-            // Placed within the containing occurrence: the native's placement, then the containing one's
-            Transformation = new Matrix();
-            Transformation.MultiplyBy(containing.Transformation);
-            Transformation.MultiplyBy(native.Transformation);
             ParentOccurrence = containing;
             Name = native.Name;
             AttributeSets = native.AttributeSets;
@@ -457,7 +459,7 @@ namespace Inventor
 
         public string Name { get; set; }
         public ComponentDefinition Definition { get; private set; }
-        public Matrix Transformation { get; set; }
+        public virtual Matrix Transformation { get; set; }
         public bool Suppressed { get; set; }
         public bool Visible { get; set; } = true;
         public ComponentOccurrence ParentOccurrence { get; private set; }
@@ -548,6 +550,18 @@ namespace Inventor
         public ComponentOccurrence NativeObject { get; private set; }
         public ComponentOccurrence ContainingOccurrence { get; private set; }
         public override ObjectTypeEnum Type { get { return ObjectTypeEnum.kComponentOccurrenceProxyObject; } }
+
+        /// <summary>Placed within the containing occurrence as both are placed now: the native's placement, then the containing one's.</summary>
+        public override Matrix Transformation
+        {
+            get
+            {
+                Matrix transformation = new Matrix();
+                transformation.MultiplyBy(ContainingOccurrence.Transformation);
+                transformation.MultiplyBy(NativeObject.Transformation);
+                return transformation;
+            }
+        }
     }
 
     public class PropertySets : InventorCollection<PropertySet>

@@ -58,8 +58,11 @@ namespace Inventor
         /// <summary>A transient copy holding the same faces, edges and vertices.</summary>
         public SurfaceBody Copy(SurfaceBody Body) { return SurfaceBody.CreateTransient(Body.Name, Body); }
 
-        /// <summary>The stand-in reads no body files: the file gives no bodies.</summary>
-        public SurfaceBodies ReadFromFile(string FileName) { return new SurfaceBodies(); }
+        /// <summary>The bodies a body file names (as the stand-in writes them, "Body: name" lines), as transient bodies without faces.</summary>
+        public SurfaceBodies ReadFromFile(string FileName)
+        {
+            return new SurfaceBodies(System.IO.File.ReadAllLines(FileName).Where(l => l.StartsWith("Body: ")).Select(l => SurfaceBody.CreateTransient(l.Substring(6))));
+        }
 
         public void WriteToFile(ObjectCollection Bodies, string FileName, string Format)
         {

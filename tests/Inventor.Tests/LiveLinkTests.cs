@@ -136,6 +136,11 @@ public class LiveLinkTests : IDisposable
         Assert.Contains(texts, t => t.Contains("Transform: 1,0,0,50,0,1,0,20,0,0,1,0,0,0,0,1"));
         Assert.Equal(3, texts.Select(t => t.Split('\n').First(l => l.StartsWith("InstanceID"))).Distinct().Count());
         Assert.All(Export(ids).Where(f => f.EndsWith(".txt")).Select(System.IO.File.ReadAllText), t => Assert.Contains("UnchangedBodyId: ", t));
+        // the sub-assembly moved: the part in it is exported where it is now
+        Matrix further = new Matrix();
+        further.SetTranslation(8, 0, 0);
+        assembly.ComponentDefinition.Occurrences[3].Transformation = further;
+        Assert.Contains(Export(ids).Where(f => f.EndsWith(".txt")).Select(System.IO.File.ReadAllText), t => t.Contains("Transform: 1,0,0,80,0,1,0,20,0,0,1,0,0,0,0,1"));
     }
 
     [Fact]

@@ -159,6 +159,13 @@ public sealed class OneWindowSession : IDisposable
         CsCommands.OpenModelCommand = (file, password) => Log("open " + file + " " + password);
         CsCommands.GetModelStatus = file => true;
         CsCommands.SetDirty = dirty => Log("dirty " + dirty);
+        // the model's geometry, finalized into a body file naming its two bodies
+        CsCommands.ConvertFinalizedGeometry = finalized =>
+        {
+            string file = Path.Combine(Dir, "finalized.sab");
+            System.IO.File.WriteAllLines(file, new[] { "Body: geom1_1", "Body: geom1_2" });
+            return file;
+        };
     }
 
     /// <summary>Acts on the modal dialog once it shows (within 10 seconds), as a user would.</summary>

@@ -224,6 +224,24 @@ public class OneWindowTests : IClassFixture<OneWindowSession>
     }
 
     [Fact]
+    public void AModelFromTheLibraryOpensIntoANewPartWithTheDesktopsGeometry()
+    {
+        string mph = WriteLinkedModel("Library.mph", 1);
+        string ipt = Path.Combine(session.Dir, "Library.ipt");
+        session.Thread.Run(() =>
+        {
+            // the user gives the model's password and names the part the model opens into
+            session.Inventor.FileDialogUser = dialog => ipt;
+            OneWindowSession.WhenShown(password => { password.Controls["passwordTextBox"].Text = "secret"; ((Button)password.AcceptButton).PerformClick(); });
+            CsCallbackCommands.OpenModelLibrary(mph);
+        });
+        Assert.True(session.Thread.WaitFor(() => session.Logged("open " + mph).Count == 1));
+        session.Thread.Run(() => session.Desktop.ModelBuilderEnableChanged(false, true));
+        // once loaded, the model's geometry, as the desktop finalizes it, is in the part
+        Assert.True(session.Thread.WaitFor(() => session.Inventor.Documents.OfType<PartDocument>().Single(d => d.FullFileName == ipt).ComponentDefinition.SurfaceBodies.Count == 2));
+    }
+
+    [Fact]
     public void AModelFileWithTwoGeometriesIsRefusedWithAMessage()
     {
         string mph = WriteLinkedModel("TwoGeometries.mph", 2);
