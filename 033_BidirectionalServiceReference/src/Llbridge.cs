@@ -47,7 +47,10 @@ internal static unsafe class Llbridge
         IntPtr old;
         if (results.TryGetValue(export, out old))
             Marshal.FreeHGlobal(old);
-        IntPtr result = value == null ? IntPtr.Zero : Marshal.StringToHGlobalAnsi(value + "\0");
+        byte[] bytes = value == null ? null : System.Text.Encoding.Default.GetBytes(value + "\0\0");
+        IntPtr result = bytes == null ? IntPtr.Zero : Marshal.AllocHGlobal(bytes.Length);
+        if (bytes != null)
+            Marshal.Copy(bytes, 0, result, bytes.Length);
         results[export] = result;
         return (sbyte*)result;
     }

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
-using System.Text;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.ServiceModel;
 using System.Xml.Linq;
 using Communication.Util;
 using Rennetor.Command;
@@ -119,6 +121,13 @@ public class CommunicationTests : IDisposable
         string testRoot = Path.Combine(SystemUtil.GetCsRoot(), "test");
         Assert.False(Directory.Exists(testRoot));
         string plugins = Path.Combine(testRoot, "ext", "plug-ins");
+        var port = new TcpListener(IPAddress.Loopback, 0);
+        port.Start();
+        var service = new AddInService();
+        var addIn = new ServiceHost(service, new Uri("http://localhost:" + ((IPEndPoint)port.LocalEndpoint).Port + "/llrev"));
+        port.Stop();
+        addIn.AddServiceEndpoint(typeof(AddInService), new BasicHttpBinding(), "");
+        addIn.Open();
         try
         {
             // The same library installed twice, each copy with its own .config naming the CAD program
@@ -129,9 +138,6 @@ public class CommunicationTests : IDisposable
                 File.Copy(lib, Path.Combine(arch, "ll" + program.Item1 + ".dll"));
                 File.WriteAllText(Path.Combine(arch, "ll" + program.Item1 + ".dll.config"), File.ReadAllText(lib + ".config").Replace("\"Revit\"", "\"" + program.Item2 + "\""));
             }
-            string paramsArch = Path.Combine(plugins, "table", SystemUtil.GetArch());
-            Directory.CreateDirectory(paramsArch);
-            File.Copy(typeof(ParameterTable).Assembly.Location, Path.Combine(paramsArch, "lltable.dll"));
             var cadOperation = new CadOperation(null);
             var server = new LoopbackServer(new CommonCommandAnswerHandler(new FileManager(), cadOperation));
             cadOperation.CommandManager = server;
@@ -143,12 +149,18 @@ public class CommunicationTests : IDisposable
             };
 
             XElement reply = cad("<NCadGetDynamicOps/>");
-            Assert.Equal(new[] { "LiveLinkRevit", "Revit", "LiveLinkSolidEdge", "Solid Edge", "LiveLinkTable", "Table" }, reply.Element("Result").Elements("string").Select(e => (string)e));
+            Assert.Equal(new[] { "LiveLinkRevit", "Revit", "LiveLinkSolidEdge", "Solid Edge" }, reply.Element("Result").Elements("string").Select(e => (string)e));
 
-            // Asked for no parameter names, the library is asked for all parameters
-            reply = cad("<NGetCadParamInfo LinkName=\"LiveLinkTable\"/>");
+            // Revit's copy reaches the add-in's service over HTTP (Mono's named-pipe client can't connect)
+            Type bridge = AppDomain.CurrentDomain.GetAssemblies().Single(a => a.Location.EndsWith("llrevit.dll")).GetType("Llbridge");
+            bridge.GetField("client", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Activator.CreateInstance(bridge.Assembly.GetType("CsTestClient.BidirectionalServiceReference.BidirectionalServiceClient"), new BasicHttpBinding(), new EndpointAddress(addIn.BaseAddresses[0])));
+            // Asked for no parameter names, the add-in is asked for all parameters
+            reply = cad("<NGetCadParamInfo LinkName=\"LiveLinkRevit\"/>");
             Assert.Null(LoopbackServer.Param(reply, "Error"));
             Assert.Equal(new[] { "4", "2", "2", "2", "0", "width", "height", "m", "m", "0.5", "2.5" }, reply.Element("Result").Elements("string").Select(e => (string)e));
+            reply = cad("<NGetCadParamInfo LinkName=\"LiveLinkRevit\"><NGetCadParamInfo.InNames><x:Array Type=\"x:String\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"><x:String>height</x:String><x:String>width</x:String></x:Array></NGetCadParamInfo.InNames></NGetCadParamInfo>");
+            Assert.Equal(new[] { "height", "width" }, service.Asked);
+            Assert.Equal(new[] { "4", "2", "2", "2", "0", "height", "width", "m", "m", "2.5", "0.5" }, reply.Element("Result").Elements("string").Select(e => (string)e));
 
             reply = cad("<NQueryCadFeatureVersion LinkName=\"LiveLinkRevit\" CadFeature=\"getGeomUnit\"/>");
             Assert.Equal("QUERY_CAD_FEATURE_VERSION", LoopbackServer.Param(reply, "Operation"));
@@ -164,26 +176,24 @@ public class CommunicationTests : IDisposable
         }
         finally
         {
+            addIn.Close();
             Directory.Delete(testRoot, true);
         }
     }
 }
 
-// A CAD interface library as CadOperation finds one (a type with a static getInterfaceName) with two parameters:
-// a null list of names asks for all of them; it knows no parameter by name.
-static unsafe class ParameterTable
+// The service of a CAD program's add-in with two parameters, as 033 calls it: no names ask for all of them.
+[ServiceContract(Name = "IBidirectionalService", Namespace = "http://com.rennetor.bidirectional")]
+[ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+class AddInService
 {
-    static sbyte* getInterfaceName()
-    {
-        return (sbyte*)Marshal.StringToHGlobalAnsi("Table");
-    }
+    public string[] Asked;
 
-    static sbyte* getParameterInfo(sbyte* inNames, sbyte** warning)
+    [OperationContract]
+    public string[] getParameterInfo(string[] inNames, ref string warning)
     {
-        // Mono's StringToHGlobalAnsi ends the copy at the first '\0'
-        byte[] list = Encoding.ASCII.GetBytes(inNames == null ? "width|m|0.5|height|m|2.5||".Replace('|', '\0') : "\0");
-        IntPtr info = Marshal.AllocHGlobal(list.Length);
-        Marshal.Copy(list, 0, info, list.Length);
-        return (sbyte*)info;
+        Asked = inNames;
+        var values = new Dictionary<string, string> { { "width", "0.5" }, { "height", "2.5" } };
+        return (inNames ?? values.Keys.ToArray()).SelectMany(n => new[] { n, "m", values[n] }).ToArray();
     }
 }

@@ -67,7 +67,10 @@ namespace Rennetor.CommunicationUtil
 
         private static IntPtr ToListString(String[] strings)
         {
-            return Marshal.StringToHGlobalAnsi(String.Concat(Array.ConvertAll(strings, s => s + "\0")));
+            byte[] bytes = System.Text.Encoding.Default.GetBytes(String.Concat(Array.ConvertAll(strings, s => s + "\0")) + "\0");
+            IntPtr list = Marshal.AllocHGlobal(bytes.Length);
+            Marshal.Copy(bytes, 0, list, bytes.Length);
+            return list;
         }
 
         private String CallString(String name, String arg)
