@@ -47,10 +47,13 @@ internal static unsafe class Llbridge
         IntPtr old;
         if (results.TryGetValue(export, out old))
             Marshal.FreeHGlobal(old);
-        byte[] bytes = value == null ? null : System.Text.Encoding.Default.GetBytes(value + "\0\0");
-        IntPtr result = bytes == null ? IntPtr.Zero : Marshal.AllocHGlobal(bytes.Length);
-        if (bytes != null)
+        IntPtr result = IntPtr.Zero;
+        if (value != null)
+        {
+            byte[] bytes = System.Text.Encoding.Default.GetBytes(value + "\0\0");
+            result = Marshal.AllocHGlobal(bytes.Length);
             Marshal.Copy(bytes, 0, result, bytes.Length);
+        }
         results[export] = result;
         return (sbyte*)result;
     }
