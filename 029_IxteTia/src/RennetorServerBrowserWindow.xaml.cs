@@ -122,7 +122,7 @@ namespace IxteTia {
                         case ApplyResult.OK:
                             continue;
                         case ApplyResult.SERVER_BUSY:
-                            break;
+                            return;
                         case ApplyResult.CLOSEDIALOG:
                             this.Close();
                             break;
