@@ -45,6 +45,14 @@ public class CommunicationTests : IDisposable
     }
 
     [Fact]
+    public void NullRowOfADoubleArrayParameterIsSentAsMinusOne()
+    {
+        XElement x = XElement.Parse(new BridgeCommand(BridgeCommand.CommandType.INITIALIZE_GRAPHICS)
+            .AddParameter("Vals", new double[][][] { null, new[] { new double[] { 2 } } }).ToCommandString());
+        Assert.Equal(new[] { "2", "-1", "1", "1", "2" }, x.Element("Vals").Elements("string").Select(e => (string)e));
+    }
+
+    [Fact]
     public void ServerAnswerXamlIsParsedIntoSessionInfo()
     {
         var server = new LoopbackServer();

@@ -204,7 +204,7 @@ namespace Rennetor.Command
 	    /// <param name="commandType"> The type of command to declare for tracking within the code </param>
 	    public BridgeCommand(CommandType commandType)
 		{
-			CommandID = nextID = nextID + 1;
+			CommandID = System.Threading.Interlocked.Increment(ref nextID);
 			CommandName = commandType;
 			MessageMergeId = 0;
 		}
@@ -387,8 +387,8 @@ namespace Rennetor.Command
 			{
 				double[][] Va = Vals[i];
 
-				valuesList.Add(Va.Length.ToString());
-				for (n = 0; n < Va.Length; n++)
+				valuesList.Add((Va != null ? Va.Length : -1).ToString());
+				for (n = 0; Va != null && n < Va.Length; n++)
 				{
 					valuesList.Add((Va[n] != null ? Va[n].Length : -1).ToString());
 					if (Va[n] != null)
