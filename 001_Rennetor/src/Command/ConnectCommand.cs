@@ -27,7 +27,7 @@ namespace Rennetor.Command
 				IPHostEntry host = Dns.GetHostEntry(Dns.GetHostName());
 				foreach(IPAddress ip in host.AddressList)
 				{
-					if(!ip.IsIPv6LinkLocal && !ip.IsIPv6Multicast && !ip.IsIPv6SiteLocal && !ip.IsIPv6Teredo)
+					if(ip.AddressFamily == AddressFamily.InterNetwork)
 					{
 					  ipv4 = ip.ToString(); // Get the first suitable address from this list.
 					  break;
