@@ -42,6 +42,11 @@ public class CommunicationTests : IDisposable
         Assert.Equal("Mine", LoopbackServer.Param(x, "description"));
         Assert.Equal("ann", LoopbackServer.Param(x, "username"));
         Assert.Empty(parameters);
+
+        XElement admin = XElement.Parse(new ServiceCommand(new Dictionary<string, object> { { "user", "ann" }, { "password", "pw".ToCharArray() } },
+            new[] { ServiceCommand.ADMIN_COMMAND, ServiceCommand.ADMIN_COMMAND_UPDATE, ServiceCommand.ADMIN_COMMAND_TARGET_USER }).ToCommandString());
+        Assert.Equal("20", LoopbackServer.Param(admin, "subcommandid"));
+        Assert.Equal("10", LoopbackServer.Param(admin, "commandtarget"));
     }
 
     [Fact]

@@ -79,7 +79,7 @@ namespace Rennetor.Command
 				case ADMIN_COMMAND:
 					stringEntries.Add("user");
 					AddParameter("subcommandid", commandid[1]); // The admin service command parameters
-					AddParameter("commandtarget", commandid[1]);
+					AddParameter("commandtarget", commandid[2]);
 					switch(commandid[1])
 					{
 						case ADMIN_COMMAND_CREATE:
