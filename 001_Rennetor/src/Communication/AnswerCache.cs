@@ -12,6 +12,7 @@ namespace Rennetor.Communication
 		/// The shared AnswerCache object
 		/// </summary>
 		private static AnswerCache instance;
+		private static readonly object InstanceLock = new object();
 		private readonly object SyncLock = new object();
 		/// <summary>
 		/// message to CommandAnswer
@@ -29,11 +30,14 @@ namespace Rennetor.Communication
 		/// <returns> the AnswerCache object </returns>
 		public static AnswerCache GetInstance()
 		{
-			if(instance == null)
+			lock(InstanceLock)
 			{
-				instance = new AnswerCache();
+				if(instance == null)
+				{
+					instance = new AnswerCache();
+				}
+				return instance;
 			}
-			return instance;
 		}
 
 		/// <summary>
