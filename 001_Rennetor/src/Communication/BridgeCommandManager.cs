@@ -90,7 +90,7 @@ namespace Rennetor.Communication
         {
             if (command.IsBlocking())
             {
-                if (SystemUtil.IsCadDesktop && command.CommandName == BridgeCommand.CommandType.GETCONTEXTMENU && !commandQueues[BLOCKING].IsEmpty())
+                if (SystemUtil.IsCadDesktop && command.CommandName == BridgeCommand.CommandType.GETCONTEXTMENU && commandQueues.ContainsKey(BLOCKING) && !commandQueues[BLOCKING].IsEmpty())
                 {
                     return new CommandAnswer();
                 }
