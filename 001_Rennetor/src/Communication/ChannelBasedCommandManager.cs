@@ -338,9 +338,10 @@ namespace Rennetor.Communication
 				if (answer == null)
 				{
 					answer = XamlServices.Parse(partAnswerStr) as CommandAnswer;
-					cache.Add(partAnswerStr, answer);
+					if (answer != null)
+						cache.Add(partAnswerStr, answer);
 				}
-				answer = answer.GetCopy();
+				answer = answer?.GetCopy();
 			}
 			if (answer != null)
 			{
