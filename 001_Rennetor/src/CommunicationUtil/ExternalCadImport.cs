@@ -150,6 +150,7 @@ namespace Rennetor.CommunicationUtil
                     // Joining here makes errBuf, unitCode and scaleFactor complete before they are
                     // read below.
                     importProcessListener.StopListen();
+                    p.Dispose();
                 }
 
                 // This runs before the cancel check, so a cancelled import also removes the status
