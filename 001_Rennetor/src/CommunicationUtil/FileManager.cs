@@ -1183,9 +1183,11 @@ namespace Rennetor.CommunicationUtil
             command.AddParameter("Operation", OperationType.GET_IMAGE_DIMENSIONS.ToString());
             try
             {
-                Bitmap bmp = new Bitmap(filename);
-                command.AddParameter("Width", bmp.Width);
-                command.AddParameter("Height", bmp.Height);
+                using (Bitmap bmp = new Bitmap(filename))
+                {
+                    command.AddParameter("Width", bmp.Width);
+                    command.AddParameter("Height", bmp.Height);
+                }
             }
             catch (Exception e)
             {
