@@ -334,6 +334,7 @@ namespace Rennetor.NData
             CommandAnswer copy = (CommandAnswer)MemberwiseClone();
 
             copy.RendererEvents = new List<NRendererEvent>();
+            copy.MappedRendererEvents = null;
             foreach (NRendererEvent ev in RendererEvents) {
                 copy.RendererEvents.Add(ev.GetCopy());
             }
