@@ -67,23 +67,23 @@ namespace Rennetor.NData
 
 		public Button GetButton()
 		{
-			if (QuestionType.Equals("YES_NO"))
+			if ("YES_NO".Equals(QuestionType))
 			{
 				return Button.YES_NO;
 			}
-			if (QuestionType.Equals("NO_YES"))
+			if ("NO_YES".Equals(QuestionType))
 			{
 				return Button.YES_NO;
 			}
-			if (QuestionType.Equals("YES_NO_CANCEL"))
+			if ("YES_NO_CANCEL".Equals(QuestionType))
 			{
 				return Button.YES_NO_CANCEL;
 			}
-			if (QuestionType.Equals("OK_CANCEL"))
+			if ("OK_CANCEL".Equals(QuestionType))
 			{
 				return Button.OK_CANCEL;
 			}
-			if (QuestionType.Equals("CUSTOM"))
+			if ("CUSTOM".Equals(QuestionType))
 			{
 				return Button.Custom;
 			}
@@ -103,7 +103,7 @@ namespace Rennetor.NData
 
 		public bool IsCustomDialog()
 		{
-			return QuestionType.Equals("CUSTOM");
+			return "CUSTOM".Equals(QuestionType);
 		}
 
 		public string GetCustomResult(string dialogResult)
