@@ -44,6 +44,15 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                     SpatialFieldManager.Clear();
                 }
             }
+            else
+            {
+                if (this.SpatialFieldManager != null)
+                {
+                    document.Delete(this.SpatialFieldManager.Id);
+                }
+
+                this.SpatialFieldManager = SpatialFieldManager.CreateSpatialFieldManager(this.view, numberOfMeasurements);
+            }
             
             this.SchemaIndex = GetSchemaIndex(this.SpatialFieldManager, "Energy_analys_schema");
         }
@@ -61,8 +70,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
             };
 
-            analysisDisplayColorSettings.SetIntermediateColors(new List<AnalysisDisplayColorEntry>() { new AnalysisDisplayColorEntry(new Color(100, 0, 0)) });
-            analysisDisplayColorSettings.SetIntermediateColors(new List<AnalysisDisplayColorEntry>() { new AnalysisDisplayColorEntry(new Color(200, 0, 0)) });
+            analysisDisplayColorSettings.SetIntermediateColors(new List<AnalysisDisplayColorEntry>() { new AnalysisDisplayColorEntry(new Color(100, 0, 0)), new AnalysisDisplayColorEntry(new Color(200, 0, 0)) });
 
             analysisDisplayColorSettings.ColorSettingsType = AnalysisDisplayStyleColorSettingsType.SolidColorRanges;
             var displayLegendSettings = new AnalysisDisplayLegendSettings();

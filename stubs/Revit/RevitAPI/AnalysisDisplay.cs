@@ -87,6 +87,8 @@ namespace Autodesk.Revit.DB.Analysis
 
         public static SpatialFieldManager GetSpatialFieldManager(View view) =>
             view.Document.elements.OfType<SpatialFieldManager>().FirstOrDefault(m => m.view == view);
+        public static SpatialFieldManager CreateSpatialFieldManager(View view, int numberOfMeasurements) =>
+            new SpatialFieldManager(view, numberOfMeasurements);
 
         public void Clear() { }
         public IList<int> GetRegisteredResults() => Enumerable.Range(0, results.Count).ToList();
