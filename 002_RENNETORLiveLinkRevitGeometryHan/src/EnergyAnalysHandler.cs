@@ -64,7 +64,6 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
             if (this.currentDocument != null)
             {
-                this.currentDocument.Dispose();
                 this.currentDocument = null;
             }
 
@@ -168,7 +167,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 File.Delete(file);
             }
 
-            foreach (var file in Directory.EnumerateFiles(SynchronizationOptions.ExportFolder, "RENNETOR_EnergyAnalysisSpace_*_ SpaceAndSurfaces.sat").ToList())
+            foreach (var file in Directory.EnumerateFiles(SynchronizationOptions.ExportFolder, "RENNETOR_EnergyAnalysisSpace_*SpaceAndSurfaces.sat").ToList())
             {
                 File.Delete(file);
             }
@@ -406,6 +405,10 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
             if (onlyInteriorClosedShell)
             {
                 var spaceSolid = CreateSpatialElementSolid(document, energyAnalysisSpace.CADObjectUniqueId, familyDocument, assocOutputInfo);
+                if (spaceSolid == null)
+                {
+                    return;
+                }
                 XYZ translationInward = new XYZ();
 
                 var boundingBoxDisplacement = spaceSolid.GetBoundingBox().Max.DistanceTo(spaceSolid.GetBoundingBox().Min);
@@ -414,7 +417,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 {
                     try
                     {
-                        if (energyAnalysisSurface.SurfaceType != EnergyAnalysisSurfaceType.Shading || energyAnalysisSurface.SurfaceType != EnergyAnalysisSurfaceType.Air)
+                        if (energyAnalysisSurface.SurfaceType != EnergyAnalysisSurfaceType.Shading && energyAnalysisSurface.SurfaceType != EnergyAnalysisSurfaceType.Air)
                         {
                             if (energyAnalysisSurface.CADObjectUniqueId.Length == 0)
                             {
@@ -633,7 +636,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                                 var formSurface = CreateSurfaceAtWall(familyDocument, translationInward, energyAnalysisSurface, currentSpaceSolid, roofTypeFromCeiling);
 
                                 var cadObjectMapId = EnergySurfaceAssocInfo.CreateMappingId(energyAnalysisSpace, energyAnalysisSurface);
-                                var alreadyExistEnergyOpeningAssoc = AssocHandler.EnergyOpeningAssocInfos.ContainsKey(cadObjectMapId);
+                                var alreadyExistEnergyOpeningAssoc = AssocHandler.EnergySurfaceAssocInfos.ContainsKey(cadObjectMapId);
 
                                 if (formSurface != null && !alreadyExistEnergyOpeningAssoc)
                                 {
@@ -888,6 +891,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                         }
 
                         familyDocument.Delete(form.Id);
+                        form = null;
 
                         if (combinedSolid is not null && combinedSolid.SurfaceArea > 0)
                         {

@@ -128,7 +128,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 File.Delete(file);
             }
 
-            var existingFilesToDelete = Directory.EnumerateFiles(SynchronizationOptions.ExportFolder, "RENNETOR_EnergyAnalysisSpace_*_ SpaceAndSurfaces.sat").ToList();
+            var existingFilesToDelete = Directory.EnumerateFiles(SynchronizationOptions.ExportFolder, "RENNETOR_EnergyAnalysisSpace_*SpaceAndSurfaces.sat").ToList();
             foreach (var file in existingFilesToDelete)
             {
                 File.Delete(file);

@@ -139,12 +139,12 @@ public class RevitTests
         var sat = Path.Combine(SynchronizationOptions.ExportFolder, "RENNETOR_EnergyAnalysisSpace_SpaceAndSurfaces.sat");
         var txt = Path.ChangeExtension(sat, ".txt");
         Assert.True(File.Exists(sat) && File.Exists(txt));
-        // room (6 faces), three walls, floor and roof (one surface each) and the window opening
-        Assert.Equal(12, Model.Count(txt, "FaceId:"));
+        // room (6 faces), three walls, floor, roof and the air surface of the open side (one surface each) and the window opening
+        Assert.Equal(13, Model.Count(txt, "FaceId:"));
         Assert.Equal(Model.Count(sat, "Face:"), Model.Count(txt, "FaceId:"));
         Assert.Contains("SelectionName: Air:Office", File.ReadAllLines(txt));
         Assert.Single(AssocHandler.EnergyOpeningAssocInfos);
-        Assert.Equal(5, AssocHandler.EnergySurfaceAssocInfos.Count);
+        Assert.Equal(6, AssocHandler.EnergySurfaceAssocInfos.Count);
         Assert.True(File.Exists(Path.Combine(SynchronizationOptions.ExportFolder, "energyMapping.xml")));
     }
 
