@@ -52,7 +52,6 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                         {
                             string text3 = Directory.GetFiles(SynchronizationOptions.ExportFolder, $"*{item2.Value}.sat", SearchOption.TopDirectoryOnly).FirstOrDefault();
                             string text4 = text3.Replace(".sat", ".txt");
-                            list2.Add(text4.Replace(".sat", ".txt"));
                             list2.Insert(list2.IndexOf(text3) + 1, text4);
                             AssocOutputInfo assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
                             ElementAssocInfo elementAssocInfo = new ElementAssocInfo(document.GetElement(item2.Key), null);
@@ -269,7 +268,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 List<ElementAssocInfo> list7 = new List<ElementAssocInfo>();
                 list7.AddRange(from id in configurationSettingsElementsCompiler.SimplifiedElements
                                select new ElementAssocInfo(document.GetElement(id), null));
-                foreach (ElementAssocInfo item3 in elementAssocInfos)
+                foreach (ElementAssocInfo item3 in list7)
                 {
                     if (item3.IsSymbolGeoemtetry && document.GetElement(item3.ElementId).Location is LocationPoint original)
                     {
@@ -429,6 +428,8 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
             List<string> list = new List<string>();
             string conceptualMassTemplate = Paths.GetConceptualMassTemplate(document);
             Document document2 = document.Application.NewFamilyDocument(conceptualMassTemplate);
+            try
+            {
             string text = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".rfa");
             File.Delete(text);
             File.Delete(text.Replace(".rfa", ".sat"));
@@ -463,7 +464,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 {
                     try
                     {
-                        freeFormElement.Location.Rotate(Line.CreateUnbound(new XYZ(0.0, 0.0, 0.0), new XYZ(0.0, 0.0, 1.0)), Math.PI / 2.0);
+                        freeFormElement.Location.Rotate(Line.CreateUnbound(new XYZ(0.0, 0.0, 0.0), new XYZ(0.0, 0.0, 1.0)), originalLocation.Rotation);
                     }
                     catch (Exception ex)
                     {
@@ -534,7 +535,11 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
             }
 
             document2.Save();
-            document2.Close();
+            }
+            finally
+            {
+                document2.Close(false);
+            }
             return list;
         }
 
