@@ -98,7 +98,6 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
             }
             if (currentDocument != null)
             {
-                currentDocument.Dispose();
                 currentDocument = null;
             }
             if (filterElement != null)
@@ -393,7 +392,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                             }
                         }
 
-                        if (configurationSettings.SynchronizeSurfaceOpenings)
+                        if (configurationSettings.SynchronizeSurfaceOpenings && wall != null)
                         {
                             var curtainWallInsertSurfaces = CreateWallInsertSurfaces(document, familyDocument, wall, boundaryFaceInfos);
 
@@ -423,16 +422,17 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                         if (configurationSettings.SynchronizeSurfaceRoomBoundingElements)
                         {
 
+                            var hostElement = currentDocument.GetElement(wallId);
                             var boundingSurfaces =
-                           CreateBoundingSurfaces(familyDocument, wall.UniqueId, boundaryFaceInfos);
+                           CreateBoundingSurfaces(familyDocument, hostElement.UniqueId, boundaryFaceInfos);
 
                             int surfaceId = 0;
                             foreach (var surface in boundingSurfaces)
                             {
-                                var uniqueSurfaceId = "Wall Surface " + surfaceId++ + " " + wall.Id.IntegerValue;
+                                var uniqueSurfaceId = "Wall Surface " + surfaceId++ + " " + hostElement.Id.IntegerValue;
                                 if (!AssocHandler.SurfaceAssocInfos.ContainsKey(uniqueSurfaceId))
                                 {
-                                    var surfaceAssocInfo = new SurfaceAssocInfo(surface, false, wallTypeName, uniqueSurfaceId, wall);
+                                    var surfaceAssocInfo = new SurfaceAssocInfo(surface, false, wallTypeName, uniqueSurfaceId, hostElement);
                                     surfaceAssocInfo.UpdateOldLabels(AssocHandler.XMLAssocInformation);
                                     AssocHandler.SurfaceAssocInfos.Add(uniqueSurfaceId, surfaceAssocInfo);
                                     surfaceAssocInfo.AddAssocMapping(assocOutputInfo);
@@ -459,12 +459,12 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                         if (!roofsDone.Contains(roofId))
                         {
                             roofsDone.Add(roofId);
-                            var roof = currentDocument.GetElement(roofId) as RoofBase;
+                            var roof = currentDocument.GetElement(roofId);
                             string wallTypeName = "Roof";
                             var boundaryFaceInfos = kvp.SelectMany(p => p.Value);
-                            if (configurationSettings.SynchronizeSurfaceOpenings)
+                            if (configurationSettings.SynchronizeSurfaceOpenings && roof is RoofBase)
                             {
-                                var roofInsertSurfaces = CreateRoofsInsertSurfaces(document, familyDocument, roof, boundaryFaceInfos);
+                                var roofInsertSurfaces = CreateRoofsInsertSurfaces(document, familyDocument, (RoofBase)roof, boundaryFaceInfos);
                                 int surfaceId = 0;
                                 foreach (var surfaces in roofInsertSurfaces.Surfaces)
                                 {
@@ -528,7 +528,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                         if (!ceilingsDone.Contains(ceilingId))
                         {
                             ceilingsDone.Add(ceilingId);
-                            var ceiling = currentDocument.GetElement(ceilingId) as Ceiling;
+                            var ceiling = currentDocument.GetElement(ceilingId);
                             string wallTypeName = "Ceiling";
 
                             var boundingSurfaces =
@@ -567,7 +567,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                         if (!floorsDone.Contains(floorId))
                         {
                             floorsDone.Add(floorId);
-                            var floor = currentDocument.GetElement(floorId) as Floor;
+                            var floor = currentDocument.GetElement(floorId);
                             string wallTypeName = "Floor";
                             var boundingSurfaces =
                                    CreateBoundingSurfaces(familyDocument, floor.UniqueId, kvp.SelectMany(p => p.Value));
@@ -590,6 +590,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
                 if (configurationSettings.SynchronizeSurfaceOpenings)
                 {
+                    int surfaceId = 0;
                     foreach (var spatialElementUniqueId in SpatialElementUniqueIdFilters)
                     {
                         string wallTypeName = "Opening";
@@ -598,7 +599,6 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                             var boundingSurfaces =
                                        CreateBoundingSurfaces(familyDocument, "Uknown_host", adjacentsBoundaryInfo.AdjacentUknownSideFaces);
 
-                            int surfaceId = 0;
                             foreach (var surface in boundingSurfaces)
                             {
                                 var uniqueSurfaceId = "Uknown host Surface " + (surfaceId++) + " ";
@@ -618,6 +618,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
             catch (Exception e)
             {
                 Logger.LogException(e);
+                throw;
             }
             sw.Stop();
             Logger.Log("Time elapsed (seconds) for exporting surfaces and spatial element solids = " + (sw.ElapsedMilliseconds / 1000));
@@ -753,13 +754,14 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                         if (curtainWall.CurtainGrid != null)
                         {
                             var inwardDisplaceCurtain = wall.Width / 2;
+                            XYZ curtainInwardDisplacement;
                             if (!curtainWall.Flipped)
                             {
-                                curtainWall.Orientation.Negate().Multiply(inwardDisplaceCurtain);
+                                curtainInwardDisplacement = curtainWall.Orientation.Negate().Multiply(inwardDisplaceCurtain);
                             }
                             else
                             {
-                                curtainWall.Orientation.Multiply(inwardDisplaceCurtain);
+                                curtainInwardDisplacement = curtainWall.Orientation.Multiply(inwardDisplaceCurtain);
                             }
 
                             if (wall != null && wall.Flipped)
@@ -821,6 +823,8 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                             {
                                 Logger.LogException(e);
                             }
+
+                            curtainSolid = SolidUtils.CreateTransformed(curtainSolid, Transform.CreateTranslation(curtainInwardDisplacement));
 
                             //Extract open sides
 
@@ -1110,12 +1114,12 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
             if (!familyInstance.FacingFlipped)
             {
-                faceOrientation.Negate();
+                faceOrientation = faceOrientation.Negate();
             }
 
             if (!familyInstance.HandFlipped)
             {
-                handOrientation.Negate();
+                handOrientation = handOrientation.Negate();
             }
 
             var famInstBasisX = faceOrientation;
@@ -1139,7 +1143,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                     if (solid == null)
                     {
                         solid = BooleanOperationsUtils.ExecuteBooleanOperation(
-                                        wallGeomSolid, wallGeomSolid, BooleanOperationsType.Difference);
+                                        wallGeomSolid, wallGeomSolid, BooleanOperationsType.Union);
                     }
                     else
                     {
@@ -1152,7 +1156,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 {
                     cachedWall = BooleanOperationsUtils.ExecuteBooleanOperation(familyInstance.get_BoundingBox(null).ToSolid(), solid, BooleanOperationsType.Union);
 
-                    if (room != null)
+                    if (room != null && spatialElementSolids.ContainsKey(room.UniqueId))
                     {
                         var roomSolid = spatialElementSolids[room.UniqueId];
                         BooleanOperationsUtils.ExecuteBooleanOperationModifyingOriginalSolid(

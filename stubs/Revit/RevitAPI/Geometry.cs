@@ -354,6 +354,12 @@ namespace Autodesk.Revit.DB
         }
     }
 
+    public static class SolidUtils
+    {
+        public static Solid CreateTransformed(Solid solid, Transform transform) =>
+            new Solid(transform.OfPoint(solid.min), transform.OfPoint(solid.max)) { isEmpty = solid.isEmpty };
+    }
+
     public static class BooleanOperationsUtils
     {
         public static Solid ExecuteBooleanOperation(Solid solid0, Solid solid1, BooleanOperationsType booleanType)
