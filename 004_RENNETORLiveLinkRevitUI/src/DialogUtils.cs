@@ -106,6 +106,7 @@ namespace RENNETOR.LiveLink.Revit.UI
                 Text = title
             };
             ShowAndActivate(ed, displayNotifyIcon, notificationText);
+            ed.Dispose();
             ed = null;
         }
 
@@ -120,6 +121,7 @@ namespace RENNETOR.LiveLink.Revit.UI
             }
             var ed = new ErrorDialog(errorMessage, Localization);
             ShowAndActivate(ed, displayNotifyIcon, notificationText);
+            ed.Dispose();
             ed = null;
         }
 
@@ -139,6 +141,7 @@ namespace RENNETOR.LiveLink.Revit.UI
             var ed = new ErrorDialog(string.Format("{0}{1}{2}", errorMessage, Environment.NewLine, additionalMessage),
                 Localization);
             ShowAndActivate(ed, displayNotifyIcon, notificationText);
+            ed.Dispose();
             ed = null;
         }
 
@@ -157,6 +160,7 @@ namespace RENNETOR.LiveLink.Revit.UI
                 Text = title
             };
             ShowAndActivate(ed, displayNotifyIcon, notificationText);
+            ed.Dispose();
             ed = null;
         }
         #endregion
