@@ -110,6 +110,7 @@ namespace RENNETOR.LiveLink.Revit.UI
             }
             catch (Exception)
             {
+                throw;
             }
             return viewContents;
 

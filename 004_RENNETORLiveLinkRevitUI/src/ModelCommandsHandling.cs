@@ -312,7 +312,19 @@ namespace RENNETOR.LiveLink.Revit.UI
 		void CreateConfigurationFromView(string viewId, string viewName)
 		{
 			newFromViewWindow.Close();
-			var viewContent = modelDataProvider.GetViewSettings(viewId);
+			IViewContents viewContent;
+			try
+			{
+				viewContent = modelDataProvider.GetViewSettings(viewId);
+			}
+			catch (Exception ex)
+			{
+				if (logger != null)
+				{
+					logger.LogException(ex);
+				}
+				return;
+			}
 			var configurationSettings = ConfigurationSettings.CreateDefaultSettings();
 			configurationSettings.SelectedLevels.AddRange(viewContent.Levels);
 			configurationSettings.SelectedRooms.AddRange(viewContent.Rooms);
