@@ -257,7 +257,7 @@ namespace RENNETOR.LiveLink.Revit.UI
 			var configurations = configurationsViewModel.Configurations.Where(c => Regex.IsMatch(c.Name, regexMatch));
 			int i = 1;
 			if (configurations.Count() > 0)
-				i = configurations.Select(c => int.Parse(c.Name.Replace(suggestedNamePrefix + " ", ""))).Max() + 1;
+				i = configurations.Select(c => { int n; return int.TryParse(c.Name.Replace(suggestedNamePrefix + " ", ""), out n) ? n : 0; }).Max() + 1;
 			configuration.Name = String.Format("{0} {1}", suggestedNamePrefix, i);
 
 			if (configurationSettings == null)
