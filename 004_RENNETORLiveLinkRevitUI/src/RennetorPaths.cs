@@ -66,6 +66,8 @@ namespace RENNETOR.LiveLink.Revit.UI
                     bool foundLib = false;
                     while (!found)
                     {
+                        foundPlugins = false;
+                        foundLib = false;
                         foreach (DirectoryInfo info in di.GetDirectories())
                         {
                             if (info.Name.CompareTo("plugins") == 0)

@@ -228,4 +228,17 @@ public class RevitAddInTests
         Assert.Empty(files);
         Assert.Equal("The_active_configuration_contains_no_rooms", S.Service.getLastError());
     }
+
+    [Fact]
+    public void InstallRootIsTheFirstFolderAboveTheAddInHoldingBothPluginsAndLib()
+    {
+        var root = Path.Combine(Path.GetTempPath(), "RevitAddInTests_root_" + Guid.NewGuid().ToString("N"));
+        // a folder with only lib above a folder with only plugins is no root
+        foreach (var dir in new[] { "plugins", "lib", "a/lib", "a/b/plugins", "a/b/c" })
+            Directory.CreateDirectory(Path.Combine(root, dir));
+
+        var paths = new RennetorPaths(Path.Combine(root, "a", "b", "c", "RENNETOR.LiveLink.Revit.dll"), null);
+
+        Assert.Equal(new DirectoryInfo(root).FullName, paths.CsRoot);
+    }
 }
