@@ -22,7 +22,7 @@ namespace RENNETOR.LiveLink.Revit.UI
 			LevelUniqueId = levelUniqueId;
 		}
 
-		public string ToString()
+		public override string ToString()
 		{
 			return Name;
 		}
