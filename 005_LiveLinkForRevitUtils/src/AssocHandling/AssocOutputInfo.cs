@@ -10,6 +10,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
     public class AssocOutputInfo
     {
         private static int instanceCounter;
+        private int instanceId;
         public StringBuilder AssociativityMapping { get; set; }
         public StringBuilder SelectionMapping { get; set; }
         public Dictionary<string, List<string>> compiledSelectionNameToInstanceIds {get;set;}
@@ -29,7 +30,8 @@ namespace LiveLinkForRevitUtils.AssocHandling
             AssociativityMapping.AppendLine(String.Format("LengthUnit: {0}", UnitHandler.GetCurrentUnitForSAT));
             AssociativityMapping.AppendLine("PrefixedAttribName: REVIT BREP TAG");
             AssociativityMapping.AppendLine("Transform: None");            
-            AssociativityMapping.AppendLine("InstanceID: " + "AAA" + ++instanceCounter);
+            instanceId = ++instanceCounter;
+            AssociativityMapping.AppendLine("InstanceID: " + "AAA" + instanceId);
         }
 
         public void WriteSimplifiedRoomToFile(string filePath, bool appendSelections)
@@ -43,7 +45,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                     var selectionName = selName.Key;
                     SelectionMapping.AppendLine(string.Format("SelectionId: {0}", selectionName));
                     SelectionMapping.AppendLine(string.Format("SelectionName: {0}", selectionName)); 
-                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceCounter));
+                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceId));
                     foreach (var sea in selName)
                     {                        
                         foreach (BodyAssocInfo bodyAssocInfo in sea.BodyAssocInfos)
@@ -57,7 +59,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                                     SelectionMapping.AppendLine(string.Format("SelectionId: {0}", fSel.Key));
                                     SelectionMapping.AppendLine(string.Format("SelectionName: {0}", fSel.Key)); 
                                     SelectionMapping.AppendLine("SelectionLevel: 2"); 
-                                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceCounter));
+                                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceId));
                                     SelectionMapping.AppendLine(string.Format("BodyId: {0}", bodyAssocInfo.BodyName));
                                     SelectionMapping.AppendLine("FaceSel: " + fSel.Value.Aggregate("", (values, next) => string.Format("{0} {1}", values, next)));
                                 }
@@ -72,7 +74,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                     var selectionName = selName.Key;
                     SelectionMapping.AppendLine(string.Format("SelectionId: {0}", selectionName));
                     SelectionMapping.AppendLine(string.Format("SelectionName: {0}", selectionName)); 
-                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceCounter));
+                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceId));
                     foreach (var eos in selName)
                     {                        
                         foreach (BodyAssocInfo bodyAssocInfo in eos.BodyAssocInfos)
@@ -88,7 +90,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                     var selectionName = selName.Key;
                     SelectionMapping.AppendLine(string.Format("SelectionId: {0}", selectionName));
                     SelectionMapping.AppendLine(string.Format("SelectionName: {0}", selectionName)); 
-                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceCounter));
+                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceId));
                     foreach (var ess in selName)
                     {                        
                         foreach (BodyAssocInfo bodyAssocInfo in ess.BodyAssocInfos)
@@ -104,7 +106,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                     var selectionName = selName.Key;
                     SelectionMapping.AppendLine(string.Format("SelectionId: {0}", selectionName));
                     SelectionMapping.AppendLine(string.Format("SelectionName: {0}", selectionName)); 
-                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceCounter));
+                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceId));
                     foreach (var ss in selName)
                     {                        
                         foreach (BodyAssocInfo bodyAssocInfo in ss.BodyAssocInfos)
@@ -131,7 +133,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                     var selectionName = selName.Key;
                     SelectionMapping.AppendLine(string.Format("SelectionId: {0}", selectionName));
                     SelectionMapping.AppendLine(string.Format("SelectionName: {0}", selectionName));  
-                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceCounter));
+                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceId));
                     foreach (var es in selName)
                     {
                         foreach (BodyAssocInfo bodyAssocInfo in es.BodyAssocInfos)
@@ -159,7 +161,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                     var selectionName = selName.Key;
                     SelectionMapping.AppendLine(string.Format("SelectionId: {0}", selectionName));
                     SelectionMapping.AppendLine(string.Format("SelectionName: {0}", selectionName));  
-                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceCounter));
+                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceId));
                     foreach (var es in selName)
                     {
                         foreach (BodyAssocInfo bodyAssocInfo in es.BodyAssocInfos)
@@ -180,7 +182,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                     var selectionName = selName.Key;
                     SelectionMapping.AppendLine(string.Format("SelectionId: {0}", selectionName));
                     SelectionMapping.AppendLine(string.Format("SelectionName: {0}", selectionName));  
-                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceCounter));
+                    SelectionMapping.AppendLine(string.Format("InstanceIDSel: {0}", "AAA" + instanceId));
                     foreach (var es in selName)
                     {
                         foreach (BodyAssocInfo bodyAssocInfo in es.BodyAssocInfos)
