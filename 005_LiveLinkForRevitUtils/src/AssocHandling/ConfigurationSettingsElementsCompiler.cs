@@ -56,6 +56,8 @@ namespace LiveLinkForRevitUtils.AssocHandling
             foreach (string selection in selectedElements)
             {
                 Element element = document.GetElement(selection);
+                if (element == null || element.Category == null)
+                    continue;
                 Category elementCategory = element.Category;
                 int categoryId = elementCategory.Id.IntegerValue;
                 if (selectedCategories.Contains(categoryId))
