@@ -350,7 +350,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                 return;
             }
 
-            foreach (Solid solid in symbolGeometryElement)
+            foreach (Solid solid in symbolGeometryElement.OfType<Solid>())
             {
                 DebugUtils.PrintSolid(document, solid, sb, logger);
             }
@@ -403,7 +403,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                     numSolids++;
                 }
 
-                double maxVolume = volumeValues.Max();
+                double maxVolume = volumeValues.DefaultIfEmpty(0).Max();
                 scaledSolidVolumeForInclude = maxVolume * solidVolumeFractionForInclude.Value;
             }
             else
@@ -538,7 +538,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
             }
         }
 
-        public string ToString()
+        public override string ToString()
         {
             string result = string.Format("ElementAssocInfo: Name:{0}, ElementId:{1}, NumberOfFaces:{2}", this.Name, this.ElementId, this.BodyAssocInfos.SelectMany(bai => bai.FaceAssocInfos).Count());
             if (this.HasFaces())
