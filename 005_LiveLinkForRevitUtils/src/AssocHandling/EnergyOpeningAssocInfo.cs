@@ -120,7 +120,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                     List<XElement> xmlEnergyOpeningFaces = xmlEnergyOpeningAssocInfoElements.Descendants( "Face" ).ToList();
                                                                 
                     List<FaceAssocInfo> faceAssocInfos = this.BodyAssocInfos[0].FaceAssocInfos;
-                    for (int i = 0; i < faceAssocInfos.Count; i++)
+                    for (int i = 0; i < faceAssocInfos.Count && i < xmlEnergyOpeningFaces.Count; i++)
                         {
                         faceAssocInfos[i].OldRennetorLabe = int.Parse( xmlEnergyOpeningFaces[i].Element("RennetorLabel").Value );
                         }                    
