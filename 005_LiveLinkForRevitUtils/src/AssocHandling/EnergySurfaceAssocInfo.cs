@@ -164,7 +164,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
                     List<XElement> xmlEnergySurfaceFaces = xmlEnergySurfaceAssocInfoElements.Descendants( "Face" ).ToList();
                     
                     List<FaceAssocInfo> faceAssocInfos = this.BodyAssocInfos[0].FaceAssocInfos;
-                    for (int i = 0; i < faceAssocInfos.Count; i++)
+                    for (int i = 0; i < faceAssocInfos.Count && i < xmlEnergySurfaceFaces.Count; i++)
                         {
                         faceAssocInfos[i].OldRennetorLabe = int.Parse( xmlEnergySurfaceFaces[i].Element( "RennetorLabel" ).Value );
                         }
