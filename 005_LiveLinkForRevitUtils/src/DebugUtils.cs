@@ -70,9 +70,13 @@ namespace LiveLinkForRevitUtils
             if (geoElem != null)
             {
                 // loop over solids
-                foreach (Solid solid in geoElem)
+                foreach (GeometryObject geomObj in geoElem)
                 {
-                    PrintSolid(document, solid, stringBuilder, logger);
+                    Solid solid = geomObj as Solid;
+                    if (solid != null)
+                    {
+                        PrintSolid(document, solid, stringBuilder, logger);
+                    }
                 }
             }
         }
