@@ -313,7 +313,7 @@ namespace LiveLinkForRevitUtils
             }
             catch (Exception e)
             {
-
+                AssocHandling.AssocHandler.Logger?.LogException(e);
             }
 
             var allFamilyInstancesNotDemolished = allFamilyInstances.Where(fi => fi.GetPhaseStatus(phase.Id) == ElementOnPhaseStatus.New || fi.GetPhaseStatus(phase.Id) == ElementOnPhaseStatus.Existing).ToList();
@@ -409,7 +409,7 @@ namespace LiveLinkForRevitUtils
                     }
                     catch (Exception e)
                     {
-
+                        AssocHandling.AssocHandler.Logger?.LogException(e);
                     }
                 }
 
@@ -649,11 +649,14 @@ namespace LiveLinkForRevitUtils
                                                 room = windowObj.get_Room(phase);
                                             }
 
-                                            if (roomWindowDict.ContainsKey(room) == false)
+                                            if (rooms.Any(r => r.Id == room.Id))
                                             {
-                                                roomWindowDict.Add(room, new List<ElementId>());
+                                                if (roomWindowDict.ContainsKey(room) == false)
+                                                {
+                                                    roomWindowDict.Add(room, new List<ElementId>());
+                                                }
+                                                roomWindowDict[room].Add(windowObj.Id);
                                             }
-                                            roomWindowDict[room].Add(windowObj.Id);
 
                                             break;
                                         }
@@ -1022,8 +1025,9 @@ namespace LiveLinkForRevitUtils
                                             if (exitLoopWall)
                                                 break;
                                             var sideFace = adjSideFaceDict[boundFaceInfo];
-                                            var intPoint = sideFace.Evaluate(sideFace.GetBoundingBox().Max * 0.5);
-                                            var faceNormal = sideFace.ComputeNormal(sideFace.GetBoundingBox().Max * 0.5);
+                                            var sideFaceBox = sideFace.GetBoundingBox();
+                                            var intPoint = sideFace.Evaluate((sideFaceBox.Min + sideFaceBox.Max) * 0.5);
+                                            var faceNormal = sideFace.ComputeNormal((sideFaceBox.Min + sideFaceBox.Max) * 0.5);
                                             var testLine = Line.CreateBound(intPoint - faceNormal.Normalize().Multiply(0.08), intPoint + faceNormal.Normalize().Multiply(0.08));
                                             if (face.Intersect(testLine) != SetComparisonResult.Disjoint)
                                             {

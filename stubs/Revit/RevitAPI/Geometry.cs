@@ -46,6 +46,7 @@ namespace Autodesk.Revit.DB
         public double U { get; }
         public double V { get; }
         public static UV operator *(UV a, double d) => new UV(a.U * d, a.V * d);
+        public static UV operator +(UV a, UV b) => new UV(a.U + b.U, a.V + b.V);
     }
 
     public class Transform
