@@ -255,9 +255,11 @@ namespace LiveLinkForRevitUtils
                 view.Document.Settings.Categories[builtInCategory].set_Visible(view, true);
                 view.UnhideElements(boundaryElementsToShow);
                 var wherePasses = new FilteredElementCollector(view.Document).OfCategory(builtInCategory)
+                    .WhereElementIsNotElementType()
                     .WherePasses(new ExclusionFilter(boundaryElementsToShow));
                 var elementIds = wherePasses.ToElementIds();
-                view.HideElements(elementIds);
+                if (elementIds.Count > 0)
+                    view.HideElements(elementIds);
             }
             else
             {
@@ -282,9 +284,11 @@ namespace LiveLinkForRevitUtils
                     continue;
                 var exclusionFilter = new ExclusionFilter(keyValuePair.Value);
                 var wherePasses = new FilteredElementCollector(view.Document).OfCategoryId(category.Id)
+                    .WhereElementIsNotElementType()
                     .WherePasses(exclusionFilter);
                 var elementIds = wherePasses.ToElementIds();
-                view.HideElements(elementIds);
+                if (elementIds.Count > 0)
+                    view.HideElements(elementIds);
             }
         }
 
@@ -328,9 +332,10 @@ namespace LiveLinkForRevitUtils
             if (view.ViewType == ViewType.ThreeD)
             {
                 var dictionary1 = new Dictionary<Room, List<ElementId>>();
-                if (view is View3D view3D)
+                if (view is View3D view3D && view3D.IsSectionBoxActive)
                 {
                     var clippedWithinCropBox = view3D.GetSectionBox();
+                    var toBoxLocal = clippedWithinCropBox.Transform.Inverse;
                     foreach (var keyValuePair in dictionary)
                     foreach (var elementId in keyValuePair.Value)
                     {
@@ -340,7 +345,7 @@ namespace LiveLinkForRevitUtils
                         {
                             case LocationPoint locationPoint:
                             {
-                                if (!IsPointInside(locationPoint.Point, clippedWithinCropBox))
+                                if (!IsPointInside(toBoxLocal.OfPoint(locationPoint.Point), clippedWithinCropBox))
                                     continue;
                                 if (!dictionary1.ContainsKey(keyValuePair.Key))
                                     dictionary1.Add(keyValuePair.Key, new List<ElementId>());
@@ -349,8 +354,8 @@ namespace LiveLinkForRevitUtils
                             }
                             case LocationCurve locationCurve:
                             {
-                                if (!IsPointInside(locationCurve.Curve.GetEndPoint(0), clippedWithinCropBox) &&
-                                    !IsPointInside(locationCurve.Curve.GetEndPoint(1), clippedWithinCropBox))
+                                if (!IsPointInside(toBoxLocal.OfPoint(locationCurve.Curve.GetEndPoint(0)), clippedWithinCropBox) &&
+                                    !IsPointInside(toBoxLocal.OfPoint(locationCurve.Curve.GetEndPoint(1)), clippedWithinCropBox))
                                     continue;
                                 if (!dictionary1.ContainsKey(keyValuePair.Key))
                                     dictionary1.Add(keyValuePair.Key, new List<ElementId>());

@@ -372,6 +372,7 @@ namespace Autodesk.Revit.DB
         public void SetOrientation(ViewOrientation3D newViewOrientation3D) => orientation = newViewOrientation3D;
         public ViewOrientation3D GetOrientation() => orientation;
         public void SaveOrientation() { }
+        public bool IsSectionBoxActive { get; set; } = true;
         /// <summary>The section box: around every element with geometry.</summary>
         public BoundingBoxXYZ GetSectionBox()
         {

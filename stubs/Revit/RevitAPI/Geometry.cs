@@ -55,12 +55,14 @@ namespace Autodesk.Revit.DB
         public static Transform Identity => new Transform();
         public static Transform CreateTranslation(XYZ vector) => new Transform { Origin = vector };
         public XYZ OfPoint(XYZ point) => point + Origin;
+        public Transform Inverse => CreateTranslation(-Origin);
     }
 
     public class BoundingBoxXYZ
     {
         public XYZ Min { get; set; }
         public XYZ Max { get; set; }
+        public Transform Transform { get; set; } = Transform.Identity;
     }
 
     public class BoundingBoxUV
