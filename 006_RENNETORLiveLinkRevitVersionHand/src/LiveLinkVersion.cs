@@ -46,7 +46,7 @@ namespace RENNETOR.LiveLink.Revit.VersionHandling
                     // Set the LiveLinkVersionNr
                     FileVersionInfo myFileVersionInfo = FileVersionInfo.GetVersionInfo(versionAssemblyFile.FullName);
 
-                    Version = new Version(myFileVersionInfo.FileVersion);
+                    Version = new Version(myFileVersionInfo.FileMajorPart, myFileVersionInfo.FileMinorPart, myFileVersionInfo.FileBuildPart, myFileVersionInfo.FilePrivatePart);
                 }
             }
 
@@ -59,7 +59,7 @@ namespace RENNETOR.LiveLink.Revit.VersionHandling
             XElement versionsElemenet =
                     new XElement(xmlRootKeyName,
                             new XElement("Name", this.Name),
-                            new XElement("Version", this.Version.ToString()),
+                            new XElement("Version", (this.Version ?? new Version()).ToString()),
                             new XElement("ManifestFileName", this.ManifestFileName),
                             new XElement("InstallPath", this.InstallPath)
                         );

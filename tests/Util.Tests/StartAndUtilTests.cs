@@ -131,6 +131,18 @@ public class StartAndUtilTests
         }
     }
 
+    [Fact]
+    public void SelectedVersionOfAManifestWithoutItsAssemblyIsWrittenAndReadBack()
+    {
+        string dir = NewDir();
+        WriteManifest(dir, "RENNETOR.LiveLink.Revit.Gone.addin", "LiveLink Gone", Path.Combine(dir, "missing.dll"));
+        FileInfo selected = new FileInfo(Path.Combine(dir, "SelectedVersion.xml"));
+
+        new LiveLinkVersion(new FileInfo(Path.Combine(dir, "RENNETOR.LiveLink.Revit.Gone.addin"))).WriteToXml(selected);
+
+        Assert.Equal("LiveLink Gone", LiveLinkVersion.ReadFromXmlFile(selected).Name);
+    }
+
     class Listener : IPreferenceListener
     {
         public List<string> Changes = new List<string>();
