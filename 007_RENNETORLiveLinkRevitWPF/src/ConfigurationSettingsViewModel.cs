@@ -81,7 +81,7 @@ namespace RENNETOR.LiveLink.Revit.WPF
         string selectElementsText = "Select Elements";
         string categoryText = "Category";
         string surfacesForOpeningsText= "Surfaces for openings";
-        string surfacesForRoomInteriorWallsText = "Surfaces for room bounding elements";
+        string surfacesForRoomInteriorWallsText = "Surfaces for room interior walls";
         string surfacesForRoomBoundingElementsText = "Surfaces for room bounding elements";
         string solidsForRoomBoundingElementsText = "Solids for room bounding elements";
 
