@@ -52,7 +52,7 @@ namespace RENNETOR.LiveLink.Revit.WPF
 
         public ElementInfo(string name, string elementTypeName, string uniqueId, string toRoom, string fromRoom)
         {
-            categoryName = name;
+            Name = name;
             UniqueId = uniqueId;
             ElementTypeName = elementTypeName;
             ToRoom = toRoom;
