@@ -164,7 +164,7 @@ namespace RENNETOR.LiveLink.Revit.WPF.ViewModels
                 return this.previewCommand ?? (this.previewCommand = new CommandHandler((parameter) =>
                 {
                     var config = parameter as Configuration;
-                    if (config != null)
+                    if (config != null && this.OnPreviewConfiguration != null)
                     { this.OnPreviewConfiguration(config); }
                 }, this.canExecute, this.GetCanExecute));
             }
