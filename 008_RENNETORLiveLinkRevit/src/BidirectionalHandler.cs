@@ -145,7 +145,7 @@ namespace RENNETOR.LiveLink.Revit
             {
                 returnList = new List<string>(exportedGeometry);
 
-                if (LiveLinkForRevitUtils.AssocHandling.AssocHandler.XMLAssocInformation != null)
+                if (LiveLinkForRevitUtils.AssocHandling.AssocHandler.XMLAssocInformation != null && !string.IsNullOrEmpty(assocFileName))
                     LiveLinkForRevitUtils.AssocHandling.AssocHandler.XMLAssocInformation.Save(assocFileName, System.Xml.Linq.SaveOptions.None);
             }
             return returnList;
@@ -214,6 +214,7 @@ namespace RENNETOR.LiveLink.Revit
                         catch (Exception e)
                         {
                             Logger.LogException(e);
+                            ExportModelError = "Internal_error";
                             return;
                         }
 
@@ -296,6 +297,7 @@ namespace RENNETOR.LiveLink.Revit
                 catch (Exception e)
                 {
                     Logger.LogException(e);
+                    ExportModelError = "Internal_error";
                 }
                 finally
                 {
@@ -313,7 +315,9 @@ namespace RENNETOR.LiveLink.Revit
                             using (Transaction trans = new Transaction(doc))
                             {
                                 trans.Start("Delete temporary view for synchronization");
-                                doc.Delete(doc.GetElement(tempViewId).Id);
+                                var tempView = doc.GetElement(tempViewId);
+                                if (tempView != null)
+                                    doc.Delete(tempView.Id);
                                 trans.Commit();
                             }
                         }
