@@ -123,23 +123,25 @@ namespace Rennetor
 				System.IO.FileInfo fileInfo = new System.IO.FileInfo(prefsDir + "\\rennetor.prefs");
 				if (fileInfo.Exists)
 				{
-					System.IO.StreamReader streamReader = new System.IO.StreamReader(fileInfo.FullName);
-					string line = null;
-					while ((line = streamReader.ReadLine()) != null)
+					using (System.IO.StreamReader streamReader = new System.IO.StreamReader(fileInfo.FullName))
 					{
-						if (line.Contains("cluster.processor.numberofprocessorsactive"))
+						string line = null;
+						while ((line = streamReader.ReadLine()) != null)
 						{
-							active = line.Split(new char[]
+							if (line.Contains("cluster.processor.numberofprocessorsactive"))
 							{
-								'='
-							})[1].StartsWith("on");
-						}
-						else if (line.Contains("cluster.processor.numberofprocessors"))
-						{
-							numberOfProcessors = line.Split(new char[]
+								active = line.Split(new char[]
+								{
+									'='
+								})[1].StartsWith("on");
+							}
+							else if (line.Contains("cluster.processor.numberofprocessors"))
 							{
-								'='
-							})[1];
+								numberOfProcessors = line.Split(new char[]
+								{
+									'='
+								})[1];
+							}
 						}
 					}
 				}
@@ -413,7 +415,7 @@ namespace Rennetor
 				{
 					System.Environment.SetEnvironmentVariable("KMP_AFFINITY", "nowarnings");
 				}
-				else if (affinity.ToLowerInvariant().Contains("nowarnings"))
+				else if (!affinity.ToLowerInvariant().Contains("nowarnings"))
 				{
 					System.Environment.SetEnvironmentVariable("KMP_AFFINITY", "nowarnings," + affinity);
 				}
@@ -429,7 +431,7 @@ namespace Rennetor
 				{
 					System.Environment.SetEnvironmentVariable("KMP_AFFINITY", "warnings");
 				}
-				else if (affinity.ToLowerInvariant().Contains("warnings"))
+				else if (!affinity.ToLowerInvariant().Replace("nowarnings", "").Contains("warnings"))
 				{
 					System.Environment.SetEnvironmentVariable("KMP_AFFINITY", "warnings," + affinity);
 				}
