@@ -74,7 +74,7 @@ namespace Rennetor.FendaTix.AddIn
         {
             string subKey = @"SOFTWARE\Rennetor\RENNETOR40";
 
-            RegistryKey k = Registry.CurrentUser.OpenSubKey(subKey);
+            using (RegistryKey k = Registry.CurrentUser.OpenSubKey(subKey))
             if (k != null)
             {
                 string s = (string)k.GetValue(@"FENDATIXJAVADEBUG");
