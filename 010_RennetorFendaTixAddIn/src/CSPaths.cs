@@ -53,6 +53,8 @@ namespace Rennetor.FendaTix.AddIn {
         try {
           DirectoryInfo rootDir = fileInfo.Directory;
           while (!rootDirFound) {
+            pluginsDirFound = false;
+            libDirFound = false;
             foreach (DirectoryInfo dir in rootDir.GetDirectories()) {
 
               if (dir.Name.CompareTo("plugins") == 0) {
