@@ -45,6 +45,10 @@ namespace Rennetor.FendaTix.AddIn
                 {
                     outPutFile.Delete();
                 }
+                else
+                {
+                    return;
+                }
             }
 
             // The writer is disposed, and so flushed, even if an exception escapes the loop.
@@ -312,6 +316,11 @@ namespace Rennetor.FendaTix.AddIn
             if (retval == ModelCompatibility.LaterVersion)
             {
                 return retval;
+            }
+
+            if (mphModelInfo == null)
+            {
+                return ModelCompatibility.UnknownCompatibilityIssues;
             }
 
             // From here the order decides the reported reason: node count, then feature content,
@@ -629,7 +638,7 @@ namespace Rennetor.FendaTix.AddIn
             }
 
             MphModelInfo mphModelInfo = ReadMphModelInfo(mphFile);
-            return HasModelLiveLinkForSolidWorksFeature(mphModelInfo);
+            return (mphModelInfo != null) && HasModelLiveLinkForSolidWorksFeature(mphModelInfo);
         }
 
         /// <summary>
@@ -667,7 +676,7 @@ namespace Rennetor.FendaTix.AddIn
             }
 
             MphModelInfo mphModelInfo = ReadMphModelInfo(mphFile);
-            return HasModelLiveLinkForInventorFeature(mphModelInfo);
+            return (mphModelInfo != null) && HasModelLiveLinkForInventorFeature(mphModelInfo);
         }
 
         /// <summary>
