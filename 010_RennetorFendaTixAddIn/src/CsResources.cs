@@ -67,7 +67,7 @@ namespace Rennetor.FendaTix.AddIn {
 
             if (useImageStrip) {
               _imageList = new ImageList();
-              _imageList.Images.AddStrip(Image.FromFile(cachedImageListFileName));
+              _imageList.Images.AddStrip(Image.FromStream(new MemoryStream(File.ReadAllBytes(cachedImageListFileName))));
 
               string[] imageNames = File.ReadAllLines(cachedImageListItemNamesFileName);
               for (int i = 0; i < imageNames.Count(); i++) {
@@ -75,7 +75,7 @@ namespace Rennetor.FendaTix.AddIn {
               }
 
               _largeImageList = new ImageList {ImageSize = new Size(32, 32)};
-              _largeImageList.Images.AddStrip(Image.FromFile(cachedLargeImageListFileName));
+              _largeImageList.Images.AddStrip(Image.FromStream(new MemoryStream(File.ReadAllBytes(cachedLargeImageListFileName))));
 
               imageNames = File.ReadAllLines(cachedLargeImageListItemNamesFileName);
               for (int i = 0; i < imageNames.Count(); i++) {
@@ -89,6 +89,11 @@ namespace Rennetor.FendaTix.AddIn {
           ResourceUnpacker.WriteAllIconsExtractDate(allIconsExtractFolder);
         } catch (Exception ex) {
           System.Diagnostics.Trace.WriteLine(ex);
+          _allIconsAreExtracted = false;
+          CacheNeedsToBeRecreated = true;
+          _imageList = null;
+          _largeImageList = null;
+          return;
         }
       }
       _allIconsAreExtracted = true;
@@ -121,7 +126,7 @@ namespace Rennetor.FendaTix.AddIn {
 
     public static string LocalizeAndCapitalize(string resourceID, bool ignoreNoCapWordList = false) {
       InitializeLocalizationHelper();
-      return LLutil.LocalizationHelper.LocalizeAndCapitalize(resourceID, false);
+      return LLutil.LocalizationHelper.LocalizeAndCapitalize(resourceID, ignoreNoCapWordList);
     }
     public static string LocalizeAndCapitalizeAll(string resourceID, bool ignoreNoCapWordList = false) {
       InitializeLocalizationHelper();
@@ -170,7 +175,11 @@ namespace Rennetor.FendaTix.AddIn {
           if (icon != null && icon.Size.Height == 16) {
             if (icon.Size.Width == 16) {
               _imageList.Images.Add(fileInfo.Name, icon);
+            } else {
+              icon.Dispose();
             }
+          } else if (icon != null) {
+            icon.Dispose();
           }
 
         }
@@ -194,7 +203,11 @@ namespace Rennetor.FendaTix.AddIn {
           if (icon != null && icon.Size.Height == 32) {
             if (icon.Size.Width == 32) {
               _largeImageList.Images.Add(fileInfo.Name, icon);
+            } else {
+              icon.Dispose();
             }
+          } else if (icon != null) {
+            icon.Dispose();
           }
 
         }
@@ -239,10 +252,10 @@ namespace Rennetor.FendaTix.AddIn {
               Image icon = Image.FromStream(myStreamicOn);
 
               if (icon != null) {
-                if (icon.Size.Height == 16) {
-                  if (icon.Size.Width == 16) {
-                    smallImages.Images.Add(fileInfo.Name, icon);
-                  }
+                if (icon.Size.Height == 16 && icon.Size.Width == 16) {
+                  smallImages.Images.Add(fileInfo.Name, icon);
+                } else {
+                  icon.Dispose();
                 }
               }
             }
@@ -261,7 +274,7 @@ namespace Rennetor.FendaTix.AddIn {
       Dictionary<string, int> hashedPositions = new Dictionary<string, int>();
       try {
         using (Bitmap bmp = new Bitmap(imageSize.Width * images.Count, imageSize.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb)) {
-          Graphics graphics = Graphics.FromImage(bmp);
+          using (Graphics graphics = Graphics.FromImage(bmp)) {
           int finalPos = 0;
           foreach (string iconName in images) {
             FileInfo image = GetResourceImage(iconName);
@@ -285,10 +298,12 @@ namespace Rennetor.FendaTix.AddIn {
             }
 
           }
+          }
           bmp.Save(outputFile.FullName, System.Drawing.Imaging.ImageFormat.Bmp);
         }
       } catch (Exception ex) {
         MessageBox.Show(ex.Message + (ex.InnerException != null ? ex.InnerException.Message : ""));
+        hashedPositions.Clear();
       }
       return hashedPositions;
     }
