@@ -111,7 +111,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
         public Dictionary<int, List<int>> GetEdgesPerEntities()
         {
             Dictionary<int, List<int>> edgesPerEntities = new Dictionary<int, List<int>>();
-            for (int i = 0; i < EdgesEntities.Count; i++)
+            for (int i = 0; i < (EdgesEntities?.Count ?? 0); i++)
             {
                 int entityId = EdgesEntities[i];
                 if (!edgesPerEntities.ContainsKey(entityId))
@@ -127,7 +127,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
         public Dictionary<int, int> GetPointPerEntity()
         {
             Dictionary<int, int> pointsPerEntity = new Dictionary<int, int>();
-            for (int i = 0; i < VertexesEntities.Count; i++)
+            for (int i = 0; i < (VertexesEntities?.Count ?? 0); i++)
             {
                 int entityId = VertexesEntities[i];
                 pointsPerEntity[entityId] = Vertexes[i];
@@ -159,22 +159,22 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
                 return false;
             }
 
-            if (Edges.Count != meshPlotData.Edges.Count)
+            if ((Edges?.Count ?? 0) != (meshPlotData.Edges?.Count ?? 0))
             {
                 return false;
             }
 
-            if (Vertexes.Count != meshPlotData.Vertexes.Count)
+            if ((Vertexes?.Count ?? 0) != (meshPlotData.Vertexes?.Count ?? 0))
             {
                 return false;
             }
 
-            if (EdgesEntities.Count != meshPlotData.EdgesEntities.Count)
+            if ((EdgesEntities?.Count ?? 0) != (meshPlotData.EdgesEntities?.Count ?? 0))
             {
                 return false;
             }
 
-            if (VertexesEntities.Count != meshPlotData.VertexesEntities.Count)
+            if ((VertexesEntities?.Count ?? 0) != (meshPlotData.VertexesEntities?.Count ?? 0))
             {
                 return false;
             }
