@@ -76,22 +76,22 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
                 return false;
             }
 
-            if (Edges.Count != meshPlotData.Edges.Count)
+            if ((Edges?.Count ?? 0) != (meshPlotData.Edges?.Count ?? 0))
             {
                 return false;
             }
 
-            if (Vertexes.Count != meshPlotData.Vertexes.Count)
+            if ((Vertexes?.Count ?? 0) != (meshPlotData.Vertexes?.Count ?? 0))
             {
                 return false;
             }
 
-            if (EdgesEntities.Count != meshPlotData.EdgesEntities.Count)
+            if ((EdgesEntities?.Count ?? 0) != (meshPlotData.EdgesEntities?.Count ?? 0))
             {
                 return false;
             }
 
-            if (VertexesEntities.Count != meshPlotData.VertexesEntities.Count)
+            if ((VertexesEntities?.Count ?? 0) != (meshPlotData.VertexesEntities?.Count ?? 0))
             {
                 return false;
             }
