@@ -148,16 +148,19 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.SessionStartHandling
                 catch (Exception e)
                 {
                     Trace.WriteLine("Exception in NewAnalysis: " + e);
+                    throw;
                 }
             };
 
-            Task.Factory.StartNew(waitOnRennetor).ContinueWith(t =>
+            var newAnalysisTask = Task.Factory.StartNew(waitOnRennetor);
+            newAnalysisTask.ContinueWith(t =>
             {
                 if (newModelSessionSelection.RunAfterFinish != null)
                 {
                     newModelSessionSelection.RunAfterFinish();
                 }
-            }, TaskContinuationOptions.OnlyOnRanToCompletion).ContinueWith(t =>
+            }, TaskContinuationOptions.OnlyOnRanToCompletion);
+            newAnalysisTask.ContinueWith(t =>
             {
                 if (t.Exception != null)
                 {
@@ -234,6 +237,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.SessionStartHandling
                 catch (Exception e)
                 {
                     Trace.WriteLine("Exception in load: " + e);
+                    throw;
                 }
             };
 
