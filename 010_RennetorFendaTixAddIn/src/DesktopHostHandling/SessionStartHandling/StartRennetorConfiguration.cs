@@ -8,6 +8,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.SessionStartHandling
         internal bool SelectServerAtStartup { get; private set; }
         internal string[] AdditionalResourceDictionaries { get; private set; }
         internal string MphFileToLoad { get; private set; }
+        internal string MphPasswordToLoad { get; private set; }
 
         public bool StartTest { get; set; }
 
@@ -28,7 +29,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.SessionStartHandling
             StartupDirectory = startupDirectory;
             SelectServerAtStartup = selectServerAtStartup;
             MphFileToLoad = mphFileToLoad;
-            mphPasswordToLoad = mphPasswordToLoad;
+            MphPasswordToLoad = mphPasswordToLoad;
             AdditionalResourceDictionaries = additionalResourceDictionaries;
         }
     }
