@@ -26,9 +26,10 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling
 		public static void ShowWindowGridAsDialog(INativeHandleContract gridNativeHandleContract, string icon = null, string title = null, bool isErrorDialog = false)
 		{
 			Trace.WriteLine($"ShowWindowAsDialog with grid in domain {AppDomain.CurrentDomain.FriendlyName}");
+			Window window = null;
 			try
 			{
-				Window window = new Window();
+				window = new Window();
 				if (icon != null)
 				{
 					BitmapImage iconImage = new BitmapImage();
@@ -74,6 +75,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling
 			}
 			catch (Exception ex)
 			{
+				DialogWindows.Remove(window);
 				Trace.WriteLine(ex);
 			}
 		}
