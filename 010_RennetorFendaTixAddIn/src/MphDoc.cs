@@ -59,6 +59,7 @@ namespace Rennetor.FendaTix.AddIn {
         throw new Exception("Can't set external save data for mph when the external save data folder name isn't set.");
       if (_saveDataFolderName.Length > 0) {
         CsCommands.ResetSaveData();
+        return true;
       }
       return false;
     }
