@@ -4,8 +4,8 @@
  * archive through LLutil.ZipFile.ReadZipCompressedFile and stores the matches in m_owFiles. Later
  * calls use only that stored list. Extraction reopens the archive file for each entry, reads the
  * entry's bytes and writes them under the target folder with the folder prefix removed, checking
- * each path with GetExtractPath. A failure while writing deletes the whole target folder, and
- * every exception is caught, so callers never see one.
+ * each path with GetExtractPath. A failure while writing removes only the files this call wrote
+ * and passes the exception on to the caller.
  */
 #region Using directives
 
@@ -106,6 +106,7 @@ namespace Rennetor.FendaTix.AddIn
                         // Create new extract folder (if not already created)
                         Directory.CreateDirectory(extractDirectory);
 
+                        string createdPath = null;
                         try
                         {
                             byte[] fileBuffer;
@@ -116,26 +117,29 @@ namespace Rennetor.FendaTix.AddIn
 
                             // Removes the folder prefix, so "save/a.ow" is written as a.ow
                             // directly under extractDirectory.
-                            using (FileStream newFs = File.Create(GetExtractPath(extractDirectory, fileEntry.FileName.Replace((m_saveDataFolderName + "/"), ""))))
+                            string extractPath = GetExtractPath(extractDirectory, fileEntry.FileName.Replace((m_saveDataFolderName + "/"), ""));
+                            using (FileStream newFs = File.Create(extractPath))
                             {
+                                createdPath = extractPath;
                                 newFs.Write(fileBuffer, 0, fileBuffer.Length);
                             }
                         }
                         // Failsafe case
                         catch (Exception)
                         {
-                            // Deletes the whole folder, including anything that was in it before
-                            // this call, and then returns without rethrowing.
-                            if (Directory.Exists(extractDirectory))
+                            // Deletes only the file this call was writing, and then rethrows.
+                            if (createdPath != null && File.Exists(createdPath))
                             {
-                                Directory.Delete(extractDirectory, true);
+                                File.Delete(createdPath);
                             }
+                            throw;
                         }
                     }
 		        }
 		    }
             catch (Exception)
             {
+                throw;
             }
 	    }
 
@@ -148,6 +152,7 @@ namespace Rennetor.FendaTix.AddIn
 	                // Create new extract folder (if not already created)
 	                Directory.CreateDirectory(extractDirectory);
 
+	                List<string> createdPaths = new List<string>();
 	                try
 	                {
 	                    byte[] fileBuffer;
@@ -160,8 +165,10 @@ namespace Rennetor.FendaTix.AddIn
                                 fileBuffer = LLutil.ZipFile.ReadZipFileEntry(fs, fileEntry);
                             }
 
-                            using (FileStream newFs = File.Create(GetExtractPath(extractDirectory, fileEntry.FileName.Replace((m_saveDataFolderName + "/"), ""))))
+                            string extractPath = GetExtractPath(extractDirectory, fileEntry.FileName.Replace((m_saveDataFolderName + "/"), ""));
+                            using (FileStream newFs = File.Create(extractPath))
                             {
+                                createdPaths.Add(extractPath);
                                 newFs.Write(fileBuffer, 0, fileBuffer.Length);
                             }
                         }
@@ -169,15 +176,21 @@ namespace Rennetor.FendaTix.AddIn
                     // Failsafe case
 	                catch (Exception)
 	                {
-	                    if (Directory.Exists(extractDirectory))
+	                    // Deletes only the files this call wrote, and then rethrows.
+	                    foreach (string createdPath in createdPaths)
 	                    {
-	                        Directory.Delete(extractDirectory, true);
+	                        if (File.Exists(createdPath))
+	                        {
+	                            File.Delete(createdPath);
+	                        }
 	                    }
+	                    throw;
 	                }
 	            }
 	        }
 	        catch (Exception)
 	        {
+	            throw;
 	        }
 	    }
 
@@ -196,7 +209,7 @@ namespace Rennetor.FendaTix.AddIn
 
             string fullPath = Path.GetFullPath(Path.Combine(basePath, entryName));
             // GetFullPath resolves ".." parts, so an entry named "../x.ow" lands outside basePath,
-            // fails this test and throws; the caller's catch then deletes the folder.
+            // fails this test and throws to the caller's catch.
             if (!fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
             {
                 throw new IOException("Entry '" + entryName + "' is outside the extract directory.");
