@@ -31,7 +31,7 @@ public static class PlatformHelperBase
   public static bool GetDebugRegistrySetting()
   {
     string keyPath = @"SOFTWARE\Rennetor\RENNETOR40";
-    RegistryKey val = Registry.CurrentUser.OpenSubKey(keyPath);
+    using (RegistryKey val = Registry.CurrentUser.OpenSubKey(keyPath))
     if (val != null)
     {
       string type = (string) val.GetValue("FENDATIXJAVADEBUG");
