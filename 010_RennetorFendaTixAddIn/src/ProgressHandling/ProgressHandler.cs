@@ -44,7 +44,7 @@ namespace Rennetor.FendaTix.AddIn.ProgressHandling
 
         private IProgressBarHandler _progressBarHandler;
 
-        public static BackgroundWorker _progressBarBackgroundWorker;
+        public BackgroundWorker _progressBarBackgroundWorker;
         private ProgressBarStatus _progressBarStatus;
         private int _startCounter;
 
