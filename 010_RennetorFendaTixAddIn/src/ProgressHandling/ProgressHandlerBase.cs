@@ -204,6 +204,7 @@ namespace Rennetor.FendaTix.AddIn.ProgressHandling
 			}
 			catch (System.Exception)
 			{
+				throw;
 			}
 
 			return canceled.ToString();
