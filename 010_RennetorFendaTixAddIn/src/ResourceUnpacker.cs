@@ -159,15 +159,14 @@ namespace Rennetor.FendaTix.AddIn
 					}
 				}
 
+				WriteAllIconsExtractDate(iconExtractFolder);
+
+				allIconsAreExtracted = true;
 			}
 			catch (Exception ex)
 			{
 				Trace.WriteLine(ex);
 			}
-
-			WriteAllIconsExtractDate(iconExtractFolder);
-
-			allIconsAreExtracted = true;
 		}
 
 		private string ExtractAllIconResources()
@@ -315,8 +314,9 @@ namespace Rennetor.FendaTix.AddIn
 			try
 			{
 				// Initialize the component strip image.
-				Bitmap iconStripImage = new Bitmap(imageSize.Width * iconImages.Count, imageSize.Height, PixelFormat.Format32bppArgb);
-				Graphics iconStripGraphics = Graphics.FromImage(iconStripImage);
+				using (Bitmap iconStripImage = new Bitmap(imageSize.Width * iconImages.Count, imageSize.Height, PixelFormat.Format32bppArgb))
+				using (Graphics iconStripGraphics = Graphics.FromImage(iconStripImage))
+				{
 
 				// Write all images into the component strip.
 				int componentCount = 0;
@@ -341,6 +341,7 @@ namespace Rennetor.FendaTix.AddIn
 
 				// Write the final bitmap to the apropriate file.
 				iconStripImage.Save(outputFile.FullName, ImageFormat.Bmp);
+				}
 			}
 			catch (Exception ex)
 			{
