@@ -835,7 +835,7 @@ namespace Rennetor.FendaTix.AddIn.UserControls
             {
                 foreach (DirectoryInfo tmpDirInfo in directoryInfo.GetDirectories())
                 {
-                    if (tmpDirInfo.GetDirectories().Length != 0 || tmpDirInfo.GetFiles("*.mph").Length != 0)
+                    if (HasDirectContent(tmpDirInfo))
                     {
                         if (!node.Nodes.ContainsKey(tmpDirInfo.FullName))
                         {
@@ -962,6 +962,22 @@ namespace Rennetor.FendaTix.AddIn.UserControls
         }
 
         /// <summary>
+        /// True when the folder has any subfolder or a direct .mph file; a folder that cannot be
+        /// listed, such as one the user may not read, counts as empty.
+        /// </summary>
+        private static bool HasDirectContent(DirectoryInfo directoryInfo)
+        {
+            try
+            {
+                return directoryInfo.GetDirectories().Length != 0 || directoryInfo.GetFiles("*.mph").Length != 0;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
         /// Recursively adds the subfolders that hold an .mph at any depth, then the folder's own
         /// .mph files as leaves. Library folders (userDefinedLibrary false) record each model in
         /// _modelLibraryModelsDict and skip files already recorded. User folders always add a leaf
@@ -975,7 +991,7 @@ namespace Rennetor.FendaTix.AddIn.UserControls
                 // A quick test on the direct contents before the full recursive search; a folder
                 // holding only empty subfolders passes here and is rejected by
                 // CheckIfAnyModelsExist.
-                if (subdirectoryInfo.GetDirectories().Length != 0 || subdirectoryInfo.GetFiles("*.mph").Length != 0)
+                if (HasDirectContent(subdirectoryInfo))
                 {
                     if (!node.Nodes.ContainsKey(subdirectoryInfo.FullName))
                     {
@@ -1179,8 +1195,10 @@ namespace Rennetor.FendaTix.AddIn.UserControls
                             {
                                 using (MemoryStream ms = new MemoryStream(LLutil.ZipFile.GetZipFileEntry(entry)))
                                 {
-                                    System.Drawing.Image modelImage = System.Drawing.Image.FromStream(ms);
-                                    modelPictureBox.Image = modelImage;
+                                    using (System.Drawing.Image modelImage = System.Drawing.Image.FromStream(ms))
+                                    {
+                                        modelPictureBox.Image = new System.Drawing.Bitmap(modelImage);
+                                    }
                                 }
                             }
                         }
@@ -1419,8 +1437,8 @@ namespace Rennetor.FendaTix.AddIn.UserControls
 
                         string replacement = fileBrowser.SelectedPath;
                         // There are three ways to save: replace this install's entry in place;
-                        // append a new key/value pair to both existing lines; or, when no values
-                        // line exists, append both lines to the end of the file. Example for the
+                        // append a new key/value pair to both existing lines; or, when either
+                        // line is missing, append both lines to the end of the file. Example for the
                         // second case: values=A and keys=K become values=A,<new root> and
                         // keys=K,<install root>, both in escaped form.
                         if (index != -1)
@@ -1436,7 +1454,7 @@ namespace Rennetor.FendaTix.AddIn.UserControls
                             librootValues = newRootsPath.ToString().TrimEnd(new char[] { ',' });
                             fileLines[libraryRootValuesLineNumber] = ModelLibRootPrefsValuesString + librootValues;
                         }
-                        else if (libraryRootValuesLineNumber != -1)
+                        else if (libraryRootValuesLineNumber != -1 && libraryRootKeysLineNumber != -1)
                         {
                             fileLines[libraryRootValuesLineNumber] = ModelLibRootPrefsValuesString + librootValues + "," + ConvertInternalPathToProperty(replacement);
                             fileLines[libraryRootKeysLineNumber] = ModelLibRootPrefsKeyString + librootKeys + "," + 
