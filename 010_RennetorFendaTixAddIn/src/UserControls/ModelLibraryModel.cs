@@ -128,8 +128,9 @@ namespace Rennetor.FendaTix.AddIn.UserControls {
           } //Read image block
           if (entry.FileName.CompareTo("modelimage.png") == 0) {
             using (MemoryStream memStream = new MemoryStream(ZipFile.GetZipFileEntry(entry))) {
-              Image modelImage = Image.FromStream(memStream);
-              this.ModelImagePng = modelImage;
+              using (Image modelImage = Image.FromStream(memStream)) {
+                this.ModelImagePng = new Bitmap(modelImage);
+              }
             }
           }
         }
