@@ -70,7 +70,10 @@ public class ExcelComm : IDisposable
     }
     public void Dispose()
     {
-        
+        releaseObject(sheet);
+        sheet = null;
+        releaseObject(workbook);
+        workbook = null;
         if (app != null) {
             app.Quit();    
              releaseObject(app);
@@ -122,10 +125,10 @@ public class ExcelComm : IDisposable
                 Debug.WriteLine("Quit");
                 app.Quit();
             }
-            releaseObject(sheet);
-            releaseObject(workbook);
-            releaseObject(app);
         }
+        releaseObject(sheet);
+        releaseObject(workbook);
+        releaseObject(app);
         sheet = null;
         workbook = null;
         app = null;
@@ -196,6 +199,7 @@ public class ExcelComm : IDisposable
             filename += ".xlsx";
         }
         Debug.WriteLine(string.Format("openwrite: {0}. {1}", filename, overwrite));
+        CloseExcel();
         Excel.Workbook w = CheckAlreadyOpenedFile(filename);
         if (w != null)
         {
@@ -228,6 +232,7 @@ public class ExcelComm : IDisposable
                 newfile = true;
             }
         }
+        sheet = (Excel.Worksheet)workbook.Worksheets[1];
         state = WRITE;
         return OK;
     }
@@ -253,6 +258,7 @@ public class ExcelComm : IDisposable
         {
             filename += ".xlsx";
         }
+        CloseExcel();
         Excel.Workbook w = CheckAlreadyOpenedFile(filename);
         if (w != null)
         {
@@ -277,6 +283,7 @@ public class ExcelComm : IDisposable
                 return ERROR;
             }
         }
+        sheet = (Excel.Worksheet)workbook.Worksheets[1];
         newfile = false;
         state = READ;
         return OK;
