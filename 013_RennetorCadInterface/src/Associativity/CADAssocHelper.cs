@@ -176,7 +176,7 @@ namespace Rennetor.CadInterface.Associativity
             faceNewOldTransientKeyDictionary = new Dictionary<int, int>();
             edgeNewOldTransientKeyDictionary = new Dictionary<int, int>();
             vertexNewOldTransientKeyDictionary = new Dictionary<int, int>();
-            oldBodyNumber = 0;
+            oldBodyNumber = -1;
 
             foreach (AssocBodyLabel assocBody in assocBodyLabelList)
             {
