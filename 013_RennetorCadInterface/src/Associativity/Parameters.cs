@@ -215,6 +215,10 @@ namespace Rennetor.CadInterface.Associativity
                             break;
                         }
                     }
+                    if (matched)
+                    {
+                        break;
+                    }
                 }
                 if (!matched)
                 {
@@ -236,10 +240,12 @@ namespace Rennetor.CadInterface.Associativity
             }
             else
             {
+                bool found = false;
                 foreach (GeomBodyDictionary geomBodyDictionary in this[componentId])
                 {
                     if (geomBodyDictionary.ContainsKey(bodyId))
                     {
+                        found = true;
                         geomBodyDictionary[bodyId].Add(entityContextData, new EntityObject(entityId, previousTransientKey, currentTransientKey, entityType));
                         if (bodyNumber != -1)
                         {
@@ -247,11 +253,10 @@ namespace Rennetor.CadInterface.Associativity
                         }
                         break;
                     }
-                    else
-                    {
-                        this[componentId].Add(new GeomBodyDictionary(bodyId, entityContextData, entityId, previousTransientKey, currentTransientKey, bodyNumber, entityType));
-                        break;
-                    }
+                }
+                if (!found)
+                {
+                    this[componentId].Add(new GeomBodyDictionary(bodyId, entityContextData, entityId, previousTransientKey, currentTransientKey, bodyNumber, entityType));
                 }
             }
         }
