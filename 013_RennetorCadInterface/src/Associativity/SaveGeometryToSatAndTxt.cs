@@ -252,6 +252,7 @@ namespace Rennetor.CadInterface.Associativity
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }
