@@ -55,12 +55,14 @@ namespace Rennetor.CadInterface.Associativity
             {
                 return new GeomComponentDictionary();
             }
-            FileStream fileStream = File.OpenRead(fileName);
-            BinaryFormatter binard = new BinaryFormatter();
-            binard.Binder = new CustomFormatter();
-            GeomComponentDictionary tempGeomComponentDictionary = (GeomComponentDictionary)binard.Deserialize(fileStream);
-            fileStream.Close();
-            return AddDeserializedDataToGeomComponentDictionary(tempGeomComponentDictionary.infoSaved);
+            using (FileStream fileStream = File.OpenRead(fileName))
+            {
+                BinaryFormatter binard = new BinaryFormatter();
+                binard.Binder = new CustomFormatter();
+                GeomComponentDictionary tempGeomComponentDictionary = (GeomComponentDictionary)binard.Deserialize(fileStream);
+                fileStream.Close();
+                return AddDeserializedDataToGeomComponentDictionary(tempGeomComponentDictionary.infoSaved);
+            }
         }
 
         /// <summary>
@@ -73,12 +75,14 @@ namespace Rennetor.CadInterface.Associativity
             {
                 return new GeomBodyDictionary();
             }
-            FileStream fileStream = File.OpenRead(fileName);
-            BinaryFormatter binard = new BinaryFormatter();
-            binard.Binder = new CustomFormatter();
-            GeomBodyDictionary tempGeomBodyDictionary = (GeomBodyDictionary)binard.Deserialize(fileStream);
-            fileStream.Close();
-            return AddDeserializedDataToGeomBodyDictionary(tempGeomBodyDictionary.infoSaved);
+            using (FileStream fileStream = File.OpenRead(fileName))
+            {
+                BinaryFormatter binard = new BinaryFormatter();
+                binard.Binder = new CustomFormatter();
+                GeomBodyDictionary tempGeomBodyDictionary = (GeomBodyDictionary)binard.Deserialize(fileStream);
+                fileStream.Close();
+                return AddDeserializedDataToGeomBodyDictionary(tempGeomBodyDictionary.infoSaved);
+            }
         }
 
         /// <summary>
@@ -91,12 +95,14 @@ namespace Rennetor.CadInterface.Associativity
             {
                 return new GeomEntityDictionary();
             }
-            FileStream fileStream = File.OpenRead(fileName);
-            BinaryFormatter binard = new BinaryFormatter();
-            binard.Binder = new CustomFormatter();
-            GeomEntityDictionary tempGeomEntityDictionary = (GeomEntityDictionary)binard.Deserialize(fileStream);
-            fileStream.Close();
-            return AddDeserializedDataToGeomEntityDictionary(tempGeomEntityDictionary.infoSaved);
+            using (FileStream fileStream = File.OpenRead(fileName))
+            {
+                BinaryFormatter binard = new BinaryFormatter();
+                binard.Binder = new CustomFormatter();
+                GeomEntityDictionary tempGeomEntityDictionary = (GeomEntityDictionary)binard.Deserialize(fileStream);
+                fileStream.Close();
+                return AddDeserializedDataToGeomEntityDictionary(tempGeomEntityDictionary.infoSaved);
+            }
         }
 
 
@@ -110,10 +116,12 @@ namespace Rennetor.CadInterface.Associativity
             {
                 File.Delete(filename);
             }
-            FileStream fileStream = new FileStream(filename, FileMode.Create);
-            BinaryFormatter binaryFormatter = new BinaryFormatter();
-            binaryFormatter.Serialize(fileStream, cadAssocDictionary);
-            fileStream.Close();
+            using (FileStream fileStream = new FileStream(filename, FileMode.Create))
+            {
+                BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Serialize(fileStream, cadAssocDictionary);
+                fileStream.Close();
+            }
         }
 
         /// <summary>
@@ -125,10 +133,12 @@ namespace Rennetor.CadInterface.Associativity
             {
                 File.Delete(filename);
             }
-            FileStream fileStream = new FileStream(filename, FileMode.Create);
-            BinaryFormatter binaryFormatter = new BinaryFormatter();
-            binaryFormatter.Serialize(fileStream, cadAssocDictionary);
-            fileStream.Close();
+            using (FileStream fileStream = new FileStream(filename, FileMode.Create))
+            {
+                BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Serialize(fileStream, cadAssocDictionary);
+                fileStream.Close();
+            }
         }
 
         /// <summary>
@@ -140,10 +150,12 @@ namespace Rennetor.CadInterface.Associativity
             {
                 File.Delete(filename);
             }
-            FileStream fileStream = new FileStream(filename, FileMode.Create);
-            BinaryFormatter binaryFormatter = new BinaryFormatter();
-            binaryFormatter.Serialize(fileStream, cadAssocDictionary);
-            fileStream.Close();
+            using (FileStream fileStream = new FileStream(filename, FileMode.Create))
+            {
+                BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Serialize(fileStream, cadAssocDictionary);
+                fileStream.Close();
+            }
         }
 
         /// <summary>
@@ -155,10 +167,12 @@ namespace Rennetor.CadInterface.Associativity
             {
                 File.Delete(filename);
             }
-            FileStream fileStream = new FileStream(filename, FileMode.Create);
-            BinaryFormatter binaryFormatter = new BinaryFormatter();
-            binaryFormatter.Serialize(fileStream, cadAssocDictionary);
-            fileStream.Close();
+            using (FileStream fileStream = new FileStream(filename, FileMode.Create))
+            {
+                BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Serialize(fileStream, cadAssocDictionary);
+                fileStream.Close();
+            }
         }
 
 
@@ -211,11 +225,11 @@ namespace Rennetor.CadInterface.Associativity
                                         {
                                             if (geomBodyDictionarItem != null)
                                             {
-                                                itemInfoSaved = geomBodyDictionarItem.infoSaved;
-                                                int bodyCount = itemInfoSaved.GetInt32("BodyCount");
+                                                SerializationInfo bodyInfoSaved = geomBodyDictionarItem.infoSaved;
+                                                int bodyCount = bodyInfoSaved.GetInt32("BodyCount");
                                                 for (int k = 0; k < bodyCount; k++)
                                                 {
-                                                    GeomEntityDictionary entityDictionary = getGeomEntityDictionary(itemInfoSaved, k, out bodyId);
+                                                    GeomEntityDictionary entityDictionary = getGeomEntityDictionary(bodyInfoSaved, k, out bodyId);
                                                     foreach (byte[] entityKey in entityDictionary.Keys)
                                                     {
                                                         geomContextDataDictionary.Add(contextData, componentId, bodyId, entityKey, entityDictionary[entityKey].EntityId, entityDictionary[entityKey].PreviousTransientKey, entityDictionary[entityKey].CurrentTransientKey, entityDictionary.BodyNumber, entityDictionary[entityKey].EntityType);
