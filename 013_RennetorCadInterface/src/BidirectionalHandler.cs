@@ -64,6 +64,9 @@ namespace Rennetor.CadInterface
 
                     while (!found)
                     {
+                        pluginsDirFound = false;
+                        libDirFound = false;
+
                         foreach (DirectoryInfo subDirInfo in dir.GetDirectories())
                         {
                             if (subDirInfo.Name.CompareTo("plugins") == 0)
@@ -196,8 +199,10 @@ namespace Rennetor.CadInterface
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                _lastError = "Internal_error";
+                _lastErrorDetails = e.Message;
             }
 
             return outputStrings;
