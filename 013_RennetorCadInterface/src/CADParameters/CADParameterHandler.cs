@@ -44,11 +44,11 @@ namespace Rennetor.CadInterface.CADParameters
         {
             if (!_ParameterListDictionary.ContainsKey(oldPathFileName))
             {
-                _ParameterListDictionary.Add(newPathFileName, new List<string>());
+                _ParameterListDictionary[newPathFileName] = new List<string>();
             }
             else
             {
-                _ParameterListDictionary.Add(newPathFileName, new List<string>(_ParameterListDictionary[oldPathFileName]));
+                _ParameterListDictionary[newPathFileName] = new List<string>(_ParameterListDictionary[oldPathFileName]);
             }
         }
 
@@ -58,7 +58,7 @@ namespace Rennetor.CadInterface.CADParameters
             {
                 _ParameterListDictionary.Add(cadPathFileName, newParameterList);
             }
-            else
+            else if (!ReferenceEquals(_ParameterListDictionary[cadPathFileName], newParameterList))
             {
                 _ParameterListDictionary[cadPathFileName].Clear();
                 _ParameterListDictionary[cadPathFileName].AddRange(newParameterList);
@@ -120,7 +120,7 @@ namespace Rennetor.CadInterface.CADParameters
             string fileName = "";
             int startFileName = pathFileName.LastIndexOf("\\");
             int endFileName = pathFileName.LastIndexOf(".");
-            if (startFileName != -1 && endFileName != -1)
+            if (startFileName != -1 && endFileName > startFileName)
             {
                 fileName = pathFileName.Substring(startFileName + 1, endFileName - startFileName - 1);
             }
@@ -156,12 +156,12 @@ namespace Rennetor.CadInterface.CADParameters
             string fileName = "";
             int startFileName = pathFileName.LastIndexOf("\\");
             int endFileName = pathFileName.LastIndexOf(".");
-            if (startFileName != -1 && endFileName != -1)
+            if (startFileName != -1 && endFileName > startFileName)
             {
                 fileName = pathFileName.Substring(startFileName + 1, endFileName - startFileName - 1);
             }
 
-            ext = pathFileName.Substring(endFileName + 1);
+            ext = endFileName > startFileName ? pathFileName.Substring(endFileName + 1) : "";
 
             return fileName;
         }
