@@ -165,6 +165,8 @@ public class LiveLinkTests : IDisposable
         Assert.Equal(new[] { "d0", "mm", "20" }, service.getParameterInfo(new[] { "d0", "Width" }, ref warning));
         part.Save();
         Assert.Equal("Thickness,d0", part.PropertySets["RennetorPropertySet"]["_RennetorParameterSelectionList"].Expression);
+        // a name given with its file keeps it, as the list entry it is stored under
+        Assert.Equal(new[] { "d0.Block.ipt", "mm", "20" }, service.getParameterInfo(new[] { "d0.Block.ipt" }, ref warning));
     }
 
     [Fact]

@@ -732,7 +732,7 @@ namespace Rennetor.CadInterface.CADParameters
                     StripOfFileName(prmName, out strippedPrmName, out fileName);
                     if ((fileName == "") || (GetFileNameWithExtension(doc.FullFileName) == fileName))
                     {
-                        parameterInfo = RetrieveParameterInfo(strippedPrmName, strippedPrmName, doc);
+                        parameterInfo = RetrieveParameterInfo(prmName, strippedPrmName, doc);
 
                         if (parameterInfo != null)
                         {
@@ -800,7 +800,7 @@ namespace Rennetor.CadInterface.CADParameters
                     }
                     else
                     {
-                        parameterNamesNotPresentInFile.Add(strippedPrmName);
+                        parameterNamesNotPresentInFile.Add(prmName);
                     }
                 }
                 else
@@ -815,7 +815,7 @@ namespace Rennetor.CadInterface.CADParameters
                     }
                     if(null == parameterInfo)
                     {
-                        parameterNamesNotPresentInFile.Add(strippedPrmName);
+                        parameterNamesNotPresentInFile.Add(prmName);
                     }
                 }
             }
