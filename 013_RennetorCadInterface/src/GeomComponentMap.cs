@@ -89,10 +89,13 @@ namespace Rennetor.CadInterface
             byte[] nativeKey = new byte[0];
             objSB.NativeObject.GetReferenceKey(ref nativeKey, keycontext);
             NativeId = Convert.ToBase64String(nativeKey);
-            Document doc = (Document)co.Definition.Document;
-            NativeId +=  doc.InternalName;
+            if (co != null)
+            {
+                Document doc = (Document)co.Definition.Document;
+                NativeId +=  doc.InternalName;
+            }
 
-            Transformation =co.Transformation;
+            Transformation = co != null ? co.Transformation : ((Inventor.Application)objSB.Application).TransientGeometry.CreateMatrix();
 
 
             body = objSB as SurfaceBody;

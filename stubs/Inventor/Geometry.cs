@@ -223,6 +223,7 @@ namespace Inventor
         public SurfaceBody NativeObject { get; private set; }
         public ComponentOccurrence ContainingOccurrence { get; private set; }
         public object Parent { get { return ContainingOccurrence; } }
+        public object Application { get { return OwnerDocument.Application; } }
         public override string Name { get { return NativeObject.Name; } set { NativeObject.Name = value; } }
         public override bool Visible { get { return NativeObject.Visible && ContainingOccurrence.Visible; } set { } }
         public override bool IsSolid { get { return NativeObject.IsSolid; } set { } }
