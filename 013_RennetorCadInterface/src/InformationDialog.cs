@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Reflection;
 using System.IO;
+using System.Runtime.InteropServices;
 using LLutil;
 
 
@@ -24,6 +25,9 @@ namespace Rennetor.CadInterface
             private System.ComponentModel.IContainer components = null;
             private System.Windows.Forms.Label informationLabel;
             private System.Windows.Forms.Button ok_Btn;
+
+            [DllImport("user32.dll")]
+            private static extern bool DestroyIcon(IntPtr hIcon);
 
             public InformationDialog()
             {
@@ -58,7 +62,9 @@ namespace Rennetor.CadInterface
                         logo = new Bitmap(logoStream);
                         // The icon is built from an HICON made from the bitmap, so the bitmap can
                         // be disposed right after this.
-                        System.Drawing.Icon i = System.Drawing.Icon.FromHandle(logo.GetHicon());
+                        IntPtr hIcon = logo.GetHicon();
+                        System.Drawing.Icon i = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(hIcon).Clone();
+                        DestroyIcon(hIcon);
                         this.Icon = i;
 
                     }
