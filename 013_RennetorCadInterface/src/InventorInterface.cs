@@ -132,6 +132,8 @@ namespace Rennetor.CadInterface
     public Int64 AnalyzeGeometry(out string filenamestr, out int status, string strAssocFilename, int needAllBodies)
     {
       ModelIsBeingExported(true);
+      try
+      {
       filenamestr = "";
       Inventor._Document invdoc = m_inventorApplication.ActiveDocument;
       if (invdoc == null)
@@ -184,6 +186,7 @@ namespace Rennetor.CadInterface
       List<string> filenames = new List<string>();
       string strStatusBarText = m_inventorApplication.StatusBarText;
       Transaction oTrans = null;
+      CultureInfo previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
       System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("en-us");
 
       this.bodycounter = 0;
@@ -215,6 +218,7 @@ namespace Rennetor.CadInterface
         SerializeDeserialize.SaveContextDataDictionary(strAssocFilename, geomAssocDictionary);
         m_inventorApplication.UserInterfaceManager.UserInteractionDisabled = false;
         m_inventorApplication.StatusBarText = strStatusBarText;
+        System.Threading.Thread.CurrentThread.CurrentCulture = previousCulture;
       }
 
       filenamestr = string.Join("§", filenames.ToArray());
@@ -235,8 +239,12 @@ namespace Rennetor.CadInterface
       }
 
       status = 0;
-      ModelIsBeingExported(false);
       return 0;
+      }
+      finally
+      {
+        ModelIsBeingExported(false);
+      }
     }
 
     private bool GetReferenceKeyFromObject(Inventor.Document doc, Inventor.Face face, ref byte[] refKey, ref byte[] contextData)
@@ -328,7 +336,7 @@ namespace Rennetor.CadInterface
             contextData = new byte[] { 1 };
           }
           if (previouslySavedAssocDictionary.DocumentType == GeomContextDataDictionary.ASSEMBLYDOCUMENT &&
-              previouslySavedAssocDictionary.DocumentType == GeomContextDataDictionary.ASSEMBLYDOCUMENT)
+              previouslySavedAssocDictionary.DocumentGuid == m_inventorApplication.ActiveDocument.InternalName)
           {
             oContext = doc.ReferenceKeyManager.LoadContextFromArray(ref KeyContextData);
           }
@@ -1511,15 +1519,21 @@ namespace Rennetor.CadInterface
         Inventor._Document invdoc = m_inventorApplication.ActiveDocument;
         bool state = m_inventorApplication.SilentOperation;
         m_inventorApplication.SilentOperation = true;
-        if (filename.Equals(invdoc.FullFileName))
+        try
         {
-          invdoc.Save();
+          if (filename.Equals(invdoc.FullFileName))
+          {
+            invdoc.Save();
+          }
+          else
+          {
+            invdoc.SaveAs(filename, true);
+          }
         }
-        else
+        finally
         {
-          invdoc.SaveAs(filename, true);
+          m_inventorApplication.SilentOperation = state;
         }
-        m_inventorApplication.SilentOperation = state;
       }
       catch (Exception)
       {

@@ -93,7 +93,12 @@ public class LiveLinkTests : IDisposable
         SurfaceBody body = part.ComponentDefinition.SurfaceBodies[1];
         string ids = Path.Combine(dir, "ids.bin");
 
+        // the export writes in invariant-style numbers and leaves the host's culture as it was
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         List<string> files = Export(ids);
+        Assert.Equal("de-DE", System.Threading.Thread.CurrentThread.CurrentCulture.Name);
+        System.Threading.Thread.CurrentThread.CurrentCulture = culture;
         Assert.Equal(2, files.Count);
         Assert.Contains("Body: Solid1", System.IO.File.ReadAllText(files[0]));
         string txt = System.IO.File.ReadAllText(files[1]);
