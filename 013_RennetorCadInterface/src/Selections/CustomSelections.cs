@@ -175,17 +175,17 @@ namespace Rennetor.CadInterface.Selections
                     // The feature at index: 0 is the parent of the surface bodies within the feature
                     if (((Inventor.PartFeature)selectionEntityObject.entity).SurfaceBodies[1] == surfaceBody ||
                         (surfaceBodyProxy != null &&
-                         (Inventor.SurfaceBodyProxy)((Inventor.PartFeature)selectionEntityObject.entity).SurfaceBodies[1] ==
+                         (((Inventor.PartFeature)selectionEntityObject.entity).SurfaceBodies[1] as Inventor.SurfaceBodyProxy) ==
                          surfaceBodyProxy))
                         foreach (Inventor.Face face in ((Inventor.PartFeature)selectionEntityObject.entity).Faces)
                             featureStrBuildr.Append(face.TransientKey + " ");
                 }
                 else
                 {
-                    featureStrBuildr = new StringBuilder();
                     foreach (Inventor.SurfaceBody srfBdy in ((Inventor.PartFeature)selectionEntityObject.entity).SurfaceBodies)
                         if (srfBdy == surfaceBody)
                         {
+                            featureStrBuildr.Clear();
                             if (surfaceBody.IsSolid)
                             {
                                 featureStrBuildr.Append("SelectionLevel: 3");
