@@ -153,7 +153,7 @@ namespace Rennetor.CadInterface.Associativity
         {
             string instanceIdString = transformationData + "\r\nInstanceID: AAA" + body.BodyNumber + "\r\n";
             string documentName="";
-            if (document.FullDocumentName != null)
+            if (!String.IsNullOrEmpty(document.FullDocumentName))
             {
                 documentName = document.FullDocumentName;
             }

@@ -375,6 +375,11 @@ namespace Rennetor.CadInterface.Selections
 
                 Faces partFaces = ((PartFeature)selectSetObject).Faces;
 
+                if (partFaces.Count == 0)
+                {
+                    return ((PartFeature)selectSetObject).Name + "." + m_InventorApplication.ActiveDocument.DisplayName;
+                }
+
                 Face face = partFaces[1];
 
                 Object surfaceBody = face.SurfaceBody;
@@ -417,7 +422,11 @@ namespace Rennetor.CadInterface.Selections
                         ssOccuringName = ssOccurenceName;
                     }
                 }
-                return ((PartFeature)selectSetObject).Name + "." + CompName + "." + ssOccuringName + "." + m_InventorApplication.ActiveDocument.DisplayName;
+                if (ssOccuringName.Length > 0)
+                {
+                    return ((PartFeature)selectSetObject).Name + "." + CompName + "." + ssOccuringName + "." + m_InventorApplication.ActiveDocument.DisplayName;
+                }
+                return ((PartFeature)selectSetObject).Name + "." + CompName + "." + m_InventorApplication.ActiveDocument.DisplayName;
 
             }
             else
@@ -459,6 +468,10 @@ namespace Rennetor.CadInterface.Selections
                     }
                     if (((SurfaceBodyProxy)selectSetObject).Parent is ComponentOccurrence)
                     {
+                        if (ssOccuringName.Length == 0)
+                        {
+                            return String.Format("{0}.{1}.{2}", ((SurfaceBodyProxy)selectSetObject).Name, ((ComponentOccurrence)((SurfaceBodyProxy)selectSetObject).Parent).Name, m_InventorApplication.ActiveDocument.DisplayName);
+                        }
                         return String.Format("{0}.{1}.{2}.{3}", ((SurfaceBodyProxy)selectSetObject).Name, ((ComponentOccurrence)((SurfaceBodyProxy)selectSetObject).Parent).Name, ssOccuringName, m_InventorApplication.ActiveDocument.DisplayName);
                     }
                 }
@@ -585,7 +598,7 @@ namespace Rennetor.CadInterface.Selections
         /// <returns></returns>
         public static string GetDocumentName(Inventor.Application application)
         {
-            if (application.ActiveDocument.FullDocumentName != null)
+            if (!String.IsNullOrEmpty(application.ActiveDocument.FullDocumentName))
             {
                 return application.ActiveDocument.FullDocumentName;
             }
