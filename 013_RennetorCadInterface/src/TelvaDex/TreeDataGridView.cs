@@ -147,8 +147,10 @@ namespace Rennetor.CadInterface.TelvaDex {
 			if (parent1 == null || parent2 == null) {
 				if (idx1 > idx2)
 					e.SortResult = mult;
-				else
+				else if (idx1 < idx2)
 					e.SortResult = mult * -1;
+				else
+					e.SortResult = 0;
 				e.Handled = true;
 				return;
 			}
