@@ -64,7 +64,7 @@ namespace Rennetor.CadInterface.TelvaDex {
 				Rectangle drawBounds = new Rectangle(cellBounds.X + level * _OffsetX, cellBounds.Y + _OffsetY, _GlyphSize, _GlyphSize);
 
 				if (level > 1)
-					drawBounds.X = (level - 1) * _IndentOffsetX + _OffsetX;
+					drawBounds.X = cellBounds.X + (level - 1) * _IndentOffsetX + _OffsetX;
 
 				_GlyphSymbolRelativeBounds = new Rectangle(drawBounds.X - cellBounds.X, drawBounds.Y - cellBounds.Y, drawBounds.Width, drawBounds.Height);
 
@@ -78,7 +78,8 @@ namespace Rennetor.CadInterface.TelvaDex {
 
 					// fill the indent with the background color...
 					var fillRect1 = new Rectangle(cellBounds.X, cellBounds.Y, level * _IndentOffsetX, cellBounds.Height);
-					graphics.FillRectangle(new SolidBrush(DataGridView.BackgroundColor), fillRect1);
+					using (var fillBrush = new SolidBrush(DataGridView.BackgroundColor))
+						graphics.FillRectangle(fillBrush, fillRect1);
 
 					// then the cell text...
 					var fillRect2 = new Rectangle(cellBounds.X + level * _IndentOffsetX, cellBounds.Y, cellBounds.Width - level * _IndentOffsetX, cellBounds.Height);
@@ -147,7 +148,7 @@ namespace Rennetor.CadInterface.TelvaDex {
 					int nextLevel = nextNode.NodeLevel + 1;
 
 					if (level > nextLevel) {
-						var gridPen = new Pen(DataGridView.GridColor);
+						using (var gridPen = new Pen(DataGridView.GridColor))
 						graphics.DrawLine(gridPen, cellBounds.Left + nextLevel * _IndentOffsetX, cellBounds.Bottom - 1, cellBounds.Left + level * _IndentOffsetX, cellBounds.Bottom - 1);
 					}
 				}
@@ -164,7 +165,8 @@ namespace Rennetor.CadInterface.TelvaDex {
 					else {
 						Pen p = new Pen(DataGridView.GridColor);
 						// first fill the inside part...
-						graphics.FillRectangle(new SolidBrush(DataGridView.BackColor), drawBounds.X + 1, drawBounds.Y + 1, drawBounds.Width - 3, drawBounds.Height - 3);
+						using (var glyphBrush = new SolidBrush(DataGridView.BackColor))
+							graphics.FillRectangle(glyphBrush, drawBounds.X + 1, drawBounds.Y + 1, drawBounds.Width - 3, drawBounds.Height - 3);
 						// the outer border line of the +- square
 						graphics.DrawRectangle(p, drawBounds.X, drawBounds.Y, drawBounds.Width - 2, drawBounds.Height - 2);
 						// change color of pen for the - or +
@@ -174,6 +176,7 @@ namespace Rennetor.CadInterface.TelvaDex {
 						if (!node.IsExpanded) {
 							graphics.DrawLine(p, drawBounds.X + 4, drawBounds.Y + 2, drawBounds.X + 4, drawBounds.Height + drawBounds.Y - 4);
 						}
+						p.Dispose();
 					}
 				}
 			}
