@@ -73,7 +73,7 @@ namespace Rennetor.CadInterface.TelvaDex {
 			{
 				_ParentNode = value;
 				if (_ParentNode != null)
-					this._NodeLevel = _ParentNode.NodeLevel;
+					this._NodeLevel = _ParentNode.NodeLevel + 1;
 			}
 		}
 
@@ -139,6 +139,8 @@ namespace Rennetor.CadInterface.TelvaDex {
 						childNode.Visible = true;
 					else if (childNode.IsExpanded)
 						childNode.UnHide();
+					else
+						childNode.Visible = true;
 				}
 			}
 			Visible = true;
