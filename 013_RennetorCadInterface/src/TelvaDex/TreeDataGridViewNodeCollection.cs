@@ -81,11 +81,9 @@ namespace Rennetor.CadInterface.TelvaDex {
 			// add enough cells to the row...
 			tdvn.CreateCells(_TreeDataGridViewParent);
 
-			if (_Nodes.Count == 0) {
-				if (_ParentNode != null) {
-					// set visibility according to state of the parent node
-					tdvn.Visible = _ParentNode.IsExpanded;
-				}
+			if (_ParentNode != null) {
+				// set visibility according to state of the parent node
+				tdvn.Visible = _ParentNode.IsExpanded;
 			}
 			// assign the new cell 'text'
 			tdvn.Cells[0] = new TreeDataGridViewCell(text);
@@ -98,14 +96,12 @@ namespace Rennetor.CadInterface.TelvaDex {
 
 
 		public void Add(TreeDataGridViewNode newNode) {
-			if (_Nodes.Count == 0) {
-				if (_ParentNode != null) {
-					newNode.Visible = _ParentNode.IsExpanded;
-				}
+			if (_ParentNode != null) {
+				newNode.Visible = _ParentNode.IsExpanded;
 			}
 
 			newNode.ParentNode = _ParentNode;
-			newNode.NodeLevel = _ParentNode != null ? _ParentNode.NodeLevel : 0;
+			newNode.NodeLevel = _ParentNode != null ? _ParentNode.NodeLevel + 1 : 0;
 			newNode.TreeDataGridView = _TreeDataGridViewParent;
 			_Nodes.Add(newNode);
 
