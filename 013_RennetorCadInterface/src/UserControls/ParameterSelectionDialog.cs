@@ -205,7 +205,7 @@ namespace Rennetor.CadInterface.UserControls
                 TreeDataGridViewCheckBoxCell cell = (TreeDataGridViewCheckBoxCell)paramTreeDataGridView.Rows[e.RowIndex].Cells["transferToRennetorColumn"];
                 // Flips the stored boolean, so a double click on a checked row clears it and vice
                 // versa.
-                cell.Value = !(bool)cell.Value;
+                cell.Value = !(cell.Value is bool && (bool)cell.Value);
             }
         }
 
