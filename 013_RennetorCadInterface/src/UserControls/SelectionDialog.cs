@@ -17,6 +17,7 @@ using Rennetor.CadInterface.Selections;
 using Rennetor.CadInterface.UserControls;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 
 namespace Rennetor.CadInterface.UserControls
 {
@@ -137,6 +138,9 @@ namespace Rennetor.CadInterface.UserControls
             clearEntitiesTP.SetToolTip(clearEntityBtn, LocalizationHelper.LocalizeAndCapitalize("Clear_entities", false));
         }
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         private void SelectionDialog_Load(object sender, EventArgs e)
         {
             Bitmap bmp = null;
@@ -148,8 +152,12 @@ namespace Rennetor.CadInterface.UserControls
                 if (stream != null)
                 {
                     bmp = new Bitmap(stream);
-                    Icon icon = Icon.FromHandle(bmp.GetHicon());
-                    this.Icon = icon;
+                    IntPtr hIcon = bmp.GetHicon();
+                    using (Icon icon = Icon.FromHandle(hIcon))
+                    {
+                        this.Icon = (Icon)icon.Clone();
+                    }
+                    DestroyIcon(hIcon);
                 }
             }
 
