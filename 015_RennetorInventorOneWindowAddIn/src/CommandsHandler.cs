@@ -152,7 +152,8 @@ namespace Rennetor.InventorOneWindowAddIn
                     return; 
                 case "testviewaction":
                     m_oneWindowAddin.CreateInventorTestRunner();
-                    CsCommands.RunAction(actionTag);
+                    if (!m_isRennetorStarted)
+                        CsCommands.RunAction(actionTag);
                     break;
             }
             // Toggle Buttons
