@@ -154,6 +154,8 @@ namespace Rennetor.InventorOneWindowAddIn
             }
             catch (Exception ex)
             {
+                ResultsPickingEnabled = false;
+                throw;
             }
         }
 		
@@ -205,6 +207,7 @@ namespace Rennetor.InventorOneWindowAddIn
             }
             catch (Exception ex)
             {
+                throw;
             }
 
             return;
@@ -226,7 +229,7 @@ namespace Rennetor.InventorOneWindowAddIn
                 if (PreSelectEntity != null)
                 {
                     GraphicsNode node = PreSelectEntity as GraphicsNode;
-                    DoHighlight = true;
+                    DoHighlight = node != null;
                 }
                 if (MorePreSelectEntities != null)
                 {
