@@ -110,7 +110,10 @@ namespace Rennetor.InventorOneWindowAddIn.Forms
         	{
                 if (stream != null)
                 {
-                    Icon = ResourceHandler.GetIconFromImage(Image.FromStream(stream));
+                    using (var image = Image.FromStream(stream))
+                    {
+                        Icon = ResourceHandler.GetIconFromImage(image);
+                    }
                 }
         	}
         }
@@ -143,6 +146,10 @@ namespace Rennetor.InventorOneWindowAddIn.Forms
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                m_imageList.Dispose();
             }
             base.Dispose(disposing);
         }
