@@ -70,12 +70,12 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                         }
                     }
                     //Check for possibly skipped ticks:
-                    if (ticks[n - 1] + bestTick * Math.Pow(10, Eformat) < colorTable.m_maxValue)
+                    if (n > 0 && ticks[n - 1] + bestTick * Math.Pow(10, Eformat) < colorTable.m_maxValue)
                     {
                         ticks.Add(ticks[n - 1] + bestTick * Math.Pow(10, Eformat));
                         n++;
                     }
-                    if (ticks[n - 1] + bestTick * Math.Pow(10, Eformat) == colorTable.m_maxValue)
+                    if (n > 0 && ticks[n - 1] + bestTick * Math.Pow(10, Eformat) == colorTable.m_maxValue)
                     {
                         ticks.Add(colorTable.m_maxValue);
                         n++;
@@ -207,7 +207,10 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                 }
 
             }
-            catch (Exception) { }
+            catch (Exception e)
+            {
+                LogHandler.LogException(e);
+            }
 
         }
 
@@ -228,7 +231,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                 stdole.IPictureDisp currentImage = ResourceHandler.ConverterForImageAndIPictureDisp.ConvertWithHandleCheck(bitmap);
 
                 int colorDepth = graphicsImageSet.Count;
-                if (transparentColor != null)
+                if (transparentColor == null)
                 {
                     graphicsImageSet.Add(1, currentImage, System.Reflection.Missing.Value, -1, -1);
                 }
