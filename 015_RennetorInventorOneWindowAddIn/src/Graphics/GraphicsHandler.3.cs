@@ -52,8 +52,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
 				{
 					if (isLeafNode[i] && nodeIndices[i] != null && nodeIndices[i].Count > 0)
 					{
-						foreach (int index in nodeIndices[i])
+						foreach (int index in nodeIndices[i].ToList())
 						{
+							if (!nodeIndices[i].Contains(index)) continue;
 							var tube = new List<int>();
 							tube.Add(i);
 
@@ -168,6 +169,11 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
 							rotationAxis = Vector3D.CrossProduct(prevSegmentVector, segmentVector);
 							var tempAngle = Vector3D.AngleBetween(prevSegmentVector, segmentVector);
 							angle = tempAngle / 2.0;
+						}
+						else if (tube.Count == 2)
+						{
+							// a one-segment tube is already aligned; a longer one ends with the second half of its last bend
+							angle = 0.0;
 						}
 						if (angle == 180.0 && rotationAxis.Length == 0.0)
 						{
