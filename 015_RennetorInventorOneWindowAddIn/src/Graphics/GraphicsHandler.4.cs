@@ -69,10 +69,15 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                     }
                     colors = colorTable.GetColors(data, plotDataSet.ColorRange).ToList();
                 }
-                else
+                else if (plotDataSet.UniformColor != null)
                 {
                     var color = Color.FromArgb((int) plotDataSet.UniformColor);
                     colors = new[] {color.R, color.G, color.B}.ToList();
+                    if (plotData.HasStressMatrix)
+                    {
+                        colors = Enumerable.Repeat(colors, searchedListLenght * templateSurface.Coordinates.Length / 3)
+                            .SelectMany(c => c).ToList();
+                    }
                 }
                 var vectorLength = 0.0;
                 var coordinateLength = 0.0;
@@ -164,7 +169,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                                                               Math.Pow(arrowDirection[2], 2));
                             if (plotData.ArrowScalingType == "none")
                             {
-                                logScale = vectorLength/arrowVectorLength;
+                                logScale = arrowVectorLength > 0 ? vectorLength/arrowVectorLength : 0;
                             }
                             else if (plotData.ArrowScalingType == "logarithmic")
                             {
@@ -230,7 +235,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                                                           Math.Pow(arrowDirection[2], 2));
                         if (plotData.ArrowScalingType == "none")
                         {
-                            logScale = vectorLength / arrowVectorLength;
+                            logScale = arrowVectorLength > 0 ? vectorLength / arrowVectorLength : 0;
                         }
                         else if (plotData.ArrowScalingType == "logarithmic")
                         {
@@ -563,8 +568,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                 graphicsTriangles.CoordinateIndexSet = graphicsIndexSet;
                 return graphicsTriangles;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LogHandler.LogException(e);
                 return null;
             }
         }
@@ -618,8 +624,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                 }
                 return graphicsTriangles;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LogHandler.LogException(e);
             }
             return null;
         }
