@@ -211,6 +211,8 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                             }
                             break;
                         case (2):
+                            if (!plotDataSet.PlotData.Data.ContainsKey("Color"))
+                                break;
                             foreach (var colora in plotDataSet.PlotData.Data["Color"])
                             {
                                 var color = (double)colora;
