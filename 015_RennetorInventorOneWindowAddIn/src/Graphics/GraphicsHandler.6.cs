@@ -392,6 +392,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                             geomNode.RenderStyle = renderStyle;
                         }
                         geomNode.AddComponentGraphics(surfaceBody.ComponentDefinition);
+                        break;
                     }
                 }
                 else
