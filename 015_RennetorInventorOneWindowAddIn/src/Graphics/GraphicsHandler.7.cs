@@ -148,12 +148,18 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
 				id = this.ClientGraphicsHandler.GetFreeGraphicsDataSetId;
 				m_interactiveFeature.interactivePostGraphicsNode = clientGraphics.AddNode(id);
 				ClientGraphicsHandler.ResultInteractionIDs.Add(id);
+				id = this.ClientGraphicsHandler.GetFreeGraphicsDataSetId;
 				GraphicsIndexSet indexSet1 =
-					graphicsDataSets.CreateIndexSet(this.ClientGraphicsHandler.GetFreeGraphicsDataSetId);
+					graphicsDataSets.CreateIndexSet(id);
+				ClientGraphicsHandler.ResultInteractionIDs.Add(id);
+				id = this.ClientGraphicsHandler.GetFreeGraphicsDataSetId;
 				GraphicsIndexSet indexSet2 =
-					graphicsDataSets.CreateIndexSet(this.ClientGraphicsHandler.GetFreeGraphicsDataSetId);
+					graphicsDataSets.CreateIndexSet(id);
+				ClientGraphicsHandler.ResultInteractionIDs.Add(id);
+				id = this.ClientGraphicsHandler.GetFreeGraphicsDataSetId;
 				GraphicsColorSet colorSet =
-					graphicsDataSets.CreateColorSet(this.ClientGraphicsHandler.GetFreeGraphicsDataSetId);
+					graphicsDataSets.CreateColorSet(id);
+				ClientGraphicsHandler.ResultInteractionIDs.Add(id);
 				coordSet.PutCoordinates(ref m_interactiveFeature.lineCoords);
 				int[] firstIndices = dList.GetRange(0, 2).ToArray();
 				indexSet1.PutIndices(ref firstIndices);
@@ -183,8 +189,10 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
 				m_interactiveFeature.cutLine2ndPoint.BurnThrough = true;
 				m_interactiveFeature.cutLine2ndPoint.LineWeight = 2;
 				m_interactiveFeature.cutLine2ndPoint.LineType = LineTypeEnum.kShortDashLine;
+				id = this.ClientGraphicsHandler.GetFreeGraphicsDataSetId;
 				GraphicsIndexSet indexSet =
-					graphicsDataSets.CreateIndexSet(this.ClientGraphicsHandler.GetFreeGraphicsDataSetId);
+					graphicsDataSets.CreateIndexSet(id);
+				ClientGraphicsHandler.ResultInteractionIDs.Add(id);
 				int[] pointIndices = new[] {1, 3};
 				indexSet.PutIndices(ref pointIndices);
 				m_interactiveFeature.cutLinePoints = m_interactiveFeature.interactivePostGraphicsNode.AddPointGraphics();
@@ -200,6 +208,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
 			}
 			catch (Exception e)
 			{
+				LogHandler.LogException(e);
 			}
 		}
 
@@ -245,9 +254,15 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
 				int id = this.ClientGraphicsHandler.GetFreeGraphicsDataSetId;
 				GraphicsCoordinateSet coordSet = graphicsDataSets.CreateCoordinateSet(id);
 				ClientGraphicsHandler.ResultInteractionIDs.Add(id);
-				GraphicsColorSet colorSet = graphicsDataSets.CreateColorSet(this.ClientGraphicsHandler.GetFreeGraphicsDataSetId);
-				GraphicsIndexSet indexSet = graphicsDataSets.CreateIndexSet(this.ClientGraphicsHandler.GetFreeGraphicsDataSetId);
-				coordSet = graphicsDataSets.CreateCoordinateSet(this.ClientGraphicsHandler.GetFreeGraphicsDataSetId);
+				id = this.ClientGraphicsHandler.GetFreeGraphicsDataSetId;
+				GraphicsColorSet colorSet = graphicsDataSets.CreateColorSet(id);
+				ClientGraphicsHandler.ResultInteractionIDs.Add(id);
+				id = this.ClientGraphicsHandler.GetFreeGraphicsDataSetId;
+				GraphicsIndexSet indexSet = graphicsDataSets.CreateIndexSet(id);
+				ClientGraphicsHandler.ResultInteractionIDs.Add(id);
+				id = this.ClientGraphicsHandler.GetFreeGraphicsDataSetId;
+				coordSet = graphicsDataSets.CreateCoordinateSet(id);
+				ClientGraphicsHandler.ResultInteractionIDs.Add(id);
 				coordSet.PutCoordinates(ref m_interactiveFeature.planeVertices);
 				indexSet.PutIndices(ref m_interactiveFeature.planeIndices);
 				byte[] colorArray = {0, 255, 0};
@@ -264,6 +279,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
 			}
 			catch (Exception e)
 			{
+				LogHandler.LogException(e);
 			}
 		}
 
@@ -502,10 +518,10 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
         public bool allowRedraw;
         public void Clear()
         {
-            if (cutLine1stPoint != null) cutLine1stPoint.Delete();
-            if (cutLine2ndPoint != null) cutLine2ndPoint.Delete();
-            if (cutPlane != null) cutPlane.Delete();
-            if (cutLinePoints != null) cutLinePoints.Delete();
+            try { if (cutLine1stPoint != null) cutLine1stPoint.Delete(); } catch (Exception) { }
+            try { if (cutLine2ndPoint != null) cutLine2ndPoint.Delete(); } catch (Exception) { }
+            try { if (cutPlane != null) cutPlane.Delete(); } catch (Exception) { }
+            try { if (cutLinePoints != null) cutLinePoints.Delete(); } catch (Exception) { }
             cutLineFraction = 1.0;
         }
     }
