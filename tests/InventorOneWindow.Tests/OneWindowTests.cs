@@ -43,6 +43,11 @@ public class OneWindowTests : IClassFixture<OneWindowSession>
         return graphics.Cast<GraphicsNode>().SelectMany(n => n.Cast<GraphicsPrimitive>()).ToList();
     }
 
+    ClientGraphics Graphics(string mode)
+    {
+        return session.Part.ComponentDefinition.ClientGraphicsCollection.Cast<ClientGraphics>().Single(g => g.ClientId.EndsWith(mode));
+    }
+
     [Fact]
     public void ActivationAddsTheEnvironmentAndTheRibbonOfTheXml()
     {
@@ -102,6 +107,10 @@ public class OneWindowTests : IClassFixture<OneWindowSession>
             RenderEvents.RenderMeshCollectionCommited(new List<RenderMeshData> { mesh });
             LineGraphics meshLines = Drawn("Mesh").OfType<LineGraphics>().Single();
             Assert.Equal(72, meshLines.CoordinateIndexSet.Count);
+            // back in the geometry scene the geometry is shown and the mesh hidden
+            RenderEvents.ConnectSceneCalled("scene_geom3d");
+            Assert.Equal(GraphicsVisibilityEnum.kGraphicsShown, Graphics("Geom").Visible);
+            Assert.Equal(GraphicsVisibilityEnum.kGraphicsHidden, Graphics("Mesh").Visible);
 
             int[,] elements = new int[3, 12];
             for (int i = 0; i < 36; i++) elements[i % 3, i / 3] = Triangles[i];

@@ -173,7 +173,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                     ClientGraphicsHandler.SetVisibility(RenderMode.Results, @visible: false);
                     ClientGraphicsHandler.SetVisibility(RenderMode.Draw, @visible: false);
                     ClientGraphicsHandler.SetVisibility(RenderMode.Geom, @visible: true);
-                    ClientGraphicsHandler.SetVisibility(RenderMode.Mesh, @visible: true);
+                    ClientGraphicsHandler.SetVisibility(RenderMode.Mesh, @visible: false);
                     break;
 
                 case RenderMode.Mesh:
@@ -256,6 +256,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
@@ -314,6 +315,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                             : plotDataSet.PlotData.Data["IsoLevel"];
                     }
                     if (plotValues.Count == 0) continue;
+                    if (plotDataSet.ColorRange == null && plotValues.All(double.IsNaN)) continue;
 
                     var max = plotDataSet.ColorRange == null
                         ? plotValues.Except(new[] { Double.NaN }).Max()
