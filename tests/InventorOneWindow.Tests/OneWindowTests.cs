@@ -9,6 +9,7 @@ using Inventor;
 using Rennetor.FendaTix.AddIn;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling.ManagedRenderEvents;
 using Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling;
+using Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling;
 using Xunit;
 
 public class OneWindowTests : IClassFixture<OneWindowSession>
@@ -126,6 +127,14 @@ public class OneWindowTests : IClassFixture<OneWindowSession>
             Assert.Equal(36, plot.CoordinateIndexSet.Count);
             Assert.Equal(8, plot.CoordinateSet.Count);
         });
+    }
+
+    [Fact]
+    public void AColorTableMapsValuesOverTheRangeItIsGiven()
+    {
+        ColorTable table = new ColorTable("red", new List<double> { 0, 0.5, 1 }, new List<double> { 0, 0, 0 }, new List<double> { 0, 0, 0 });
+        Assert.Equal(new byte[] { 0, 0, 0, 128, 0, 0, 255, 0, 0 }, table.GetColors(new[] { 0.0, 5, 10 }, new[] { 0.0, 10 }));
+        Assert.Equal(new byte[] { 0, 0, 0, 255, 0, 0 }, table.GetColors(new[] { 10.0, 30 }, new[] { 10.0, 30 }));
     }
 
     [Fact]

@@ -130,6 +130,8 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                     else
                     {
                         valueRange = colorRange[1] - colorRange[0];
+                        m_maxValue = colorRange[1];
+                        m_minValue = colorRange[0];
                     }
                 }
                 else
@@ -225,6 +227,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
 
                 var colorBytes = new byte[scalars.Length * 3];
+                colorScale.Clear();
                 if (m_maxValue >m_minValue)
                 {
                     int offset = 0;
