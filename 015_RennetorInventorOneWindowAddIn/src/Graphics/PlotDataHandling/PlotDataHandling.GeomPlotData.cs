@@ -122,7 +122,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
 		public void MapEntities()
 		{
-			if (BoundaryMap.Count == Faces.Count)
+			if (Faces != null && BoundaryMap.Count == Faces.Count)
 			{
 				for (int i = 0; i < Faces.Count; i++)
 				{
@@ -132,7 +132,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 				}
 			}
 
-			if (EdgeMap.Count == Edges.Count)
+			if (Edges != null && EdgeMap.Count == Edges.Count)
 			{
 				for (int i = 0; i < Edges.Count; i++)
 				{
@@ -142,7 +142,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 				}
 			}
 
-			if (PointMap.Count == Points.Coordinates.Count / 3)
+			if (Points != null && PointMap.Count == Points.Coordinates.Count / 3)
 			{
 				Points.DisplayNames = new string[PointMap.Count];
 				Points.RennetorLabels = new string[PointMap.Count];
