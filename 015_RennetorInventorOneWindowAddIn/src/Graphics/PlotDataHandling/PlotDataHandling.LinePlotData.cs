@@ -148,7 +148,7 @@ namespace  Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 				{
 					Data.Add("StreamLines", new List<double>());
 					ind++;
-					for (n = ind + 1; n < lines.Length; n++)
+					for (n = ind; n < lines.Length; n++)
 					{
 						currentLine = lines[n];
 						ind = n;
