@@ -72,7 +72,10 @@ namespace  Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 					currentLine = lines[n];
 
 					if (currentLine.StartsWith("% Data"))
+					{
+						ind = n - 1;
 						break;
+					}
 				}
 
 				for (n = ind + 1; n < lines.Length; n++)
