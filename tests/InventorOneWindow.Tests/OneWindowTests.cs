@@ -126,6 +126,15 @@ public class OneWindowTests : IClassFixture<OneWindowSession>
             TriangleGraphics plot = Drawn("Results").OfType<TriangleGraphics>().Single();
             Assert.Equal(36, plot.CoordinateIndexSet.Count);
             Assert.Equal(8, plot.CoordinateSet.Count);
+
+            // a contour plot: its first group is triangle data, its second group the contour lines
+            int[,] lines = { { 0, 1, 2, 3 }, { 1, 2, 3, 0 } };
+            RenderEvents.FillPlotCalled("MGD_Contour3D", "plot2", "2", new[] { "MGD_Color" },
+                new List<double[][]> { new[] { new double[] { 0, 0, 0, 0, 1, 1, 1, 1 } }, new[] { new double[] { 0.5, 0.5, 0.5, 0.5 } } },
+                new List<double[,]> { new double[,] { { 0 }, { 1 } }, new double[,] { { 0.5 }, { 0.5 } } }, new double[,] { { 0, 0, 0 }, { 1, 1, 1 } },
+                new List<int[,]> { elements, lines }, new List<double[,]> { vertices, new double[,] { { 0, 1, 1, 0 }, { 0, 0, 1, 1 }, { 0.5, 0.5, 0.5, 0.5 } } }, null, null);
+            CsCallbackCommands.Repaint();
+            Assert.Single(Drawn("Results").OfType<LineGraphics>());
         });
     }
 

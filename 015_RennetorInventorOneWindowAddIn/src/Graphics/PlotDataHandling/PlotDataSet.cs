@@ -286,6 +286,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
             for (int t = 0; t < textureGroup; t++)
             {
+                objectType = gridType;
                 var vertices = new List<double>(3 * dataVerticesGroup[t].GetLength(1));
                 var tIndices = new List<int>(3 * dataElementIndices[t].GetLength(1));
                 var data1 = new Dictionary<string, List<double>>();
@@ -648,6 +649,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                         Representation = Representations.TriangleData;
                         return;
                     case PlotTypes.Volume3D:
+                        Representation = Representations.TriangleData;
+                        return;
+                    case PlotTypes.Isosurface:
                         Representation = Representations.TriangleData;
                         return;
 
