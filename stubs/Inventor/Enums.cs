@@ -99,7 +99,7 @@ namespace Inventor
 
     public enum VerticalTextAlignmentEnum { kAlignTextUpper }
 
-    public enum BooleanTypeEnum { kBooleanTypeDifference }
+    public enum BooleanTypeEnum { kBooleanTypeDifference, kBooleanTypeUnion }
 
     public enum IOMechanismEnum { kFileBrowseIOMechanism }
 

@@ -121,7 +121,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
             double length = 0;
             try
             {
-                var tempFileName = System.IO.Path.GetTempFileName() + System.IO.Path.GetExtension(resourceName);
+                var baseTempFileName = System.IO.Path.GetTempFileName();
+                System.IO.File.Delete(baseTempFileName);
+                var tempFileName = baseTempFileName + System.IO.Path.GetExtension(resourceName);
                 WriteResourceToFile(resourceName, tempFileName);
                 if (System.IO.File.Exists(tempFileName))
                 {
@@ -204,9 +206,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                 WriteDataToFile(rawDataDestinationFile, ref vertexCoordinates, ref normalVectors, ref vertexIndices, ref basePoint, ref defaultDirection, ref length);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                LogHandler.LogException(ex);
             }
         }
 
@@ -240,7 +242,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                                 var ratio = 2.0;
                                 var arrowPoint = surfaceDefiner.CreateSolidCylinderCone(heightPoint, cylinderPoint, radius * ratio, radius * ratio, 0, null);
 
-                                m_inventorApplication.TransientBRep.DoBoolean(surfaceBodyObject, arrowPoint, BooleanTypeEnum.kBooleanTypeDifference);
+                                m_inventorApplication.TransientBRep.DoBoolean(surfaceBodyObject, arrowPoint, BooleanTypeEnum.kBooleanTypeUnion);
                                 (documentObject as PartDocument).ComponentDefinition.Features.NonParametricBaseFeatures.Add(surfaceBodyObject, System.Reflection.Missing.Value);
                                 var surface = (documentObject as PartDocument).ComponentDefinition.SurfaceBodies[1];
                                 var geometriesCollection = objectProvider.CreateObjectCollection(System.Reflection.Missing.Value);
@@ -250,8 +252,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                                     surfaceDefiner.WriteToFile(geometriesCollection, System.IO.Path.Combine(rawDataDestinationFilesFolder, templateSurfaceType.ToString().ToLower() + ".sat"), "");
                                 surfaceBodyObjects.Add(templateSurfaceType.ToString().ToLower() + ".dat", new List<SurfaceBody>(new[] { surface }));
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                LogHandler.LogException(ex);
                             }
 
                         }
@@ -275,7 +278,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                                 var ratio = 2.0;
                                 var arrowPoint = surfaceDefiner.CreateSolidCylinderCone(cylinderPoint, heightPoint, radius * ratio, radius * ratio, 0, null);
 
-                                m_inventorApplication.TransientBRep.DoBoolean(surfaceBodyObject, arrowPoint, BooleanTypeEnum.kBooleanTypeDifference);
+                                m_inventorApplication.TransientBRep.DoBoolean(surfaceBodyObject, arrowPoint, BooleanTypeEnum.kBooleanTypeUnion);
                                 (documentObject as PartDocument).ComponentDefinition.Features.NonParametricBaseFeatures.Add(surfaceBodyObject, System.Reflection.Missing.Value);
                                 var surface = (documentObject as PartDocument).ComponentDefinition.SurfaceBodies[1];
                                 var geometriesCollection = objectProvider.CreateObjectCollection(System.Reflection.Missing.Value);
@@ -285,8 +288,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                                     surfaceDefiner.WriteToFile(geometriesCollection, System.IO.Path.Combine(rawDataDestinationFilesFolder, templateSurfaceType.ToString().ToLower() + ".sat"), "");
                                 surfaceBodyObjects.Add(templateSurfaceType.ToString().ToLower() + ".dat", new List<SurfaceBody>(new[] { surface }));
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                LogHandler.LogException(ex);
                             }
 
                         }
@@ -312,8 +316,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                                 surfaceBodyObjects.Add(templateSurfaceType.ToString().ToLower() + ".dat", new List<SurfaceBody>(new[] { surface }));
 
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                LogHandler.LogException(ex);
                             }
                         }
                         break;
@@ -327,7 +332,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                             // cone 
                             try
                             {
-                                SurfaceBody surfaceBodyObject = surfaceDefiner.CreateSolidCylinderCone(startPoint, stretchPoint, radius, radius, 0, null);
+                                SurfaceBody surfaceBodyObject = surfaceDefiner.CreateSolidCylinderCone(stretchPoint, startPoint, radius, radius, 0, null);
                                 (documentObject as PartDocument).ComponentDefinition.Features.NonParametricBaseFeatures.Add(surfaceBodyObject, System.Reflection.Missing.Value);
                                 var surface = (documentObject as PartDocument).ComponentDefinition.SurfaceBodies[1];
                                 var geometriesCollection = objectProvider.CreateObjectCollection(System.Reflection.Missing.Value);
@@ -337,8 +342,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
                                 surfaceBodyObjects.Add(templateSurfaceType.ToString().ToLower() + ".dat", new List<SurfaceBody>(new[] { surface }));
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                LogHandler.LogException(ex);
                             }
                         }
 
@@ -360,9 +366,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
                                 surfaceBodyObjects.Add(templateSurfaceType.ToString().ToLower() + ".dat", new List<SurfaceBody>(new[] { surface }));
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
-
+                                LogHandler.LogException(ex);
                             }
                         }
 
