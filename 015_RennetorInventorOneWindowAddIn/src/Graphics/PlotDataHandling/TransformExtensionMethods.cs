@@ -136,10 +136,11 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
             if (templateSurfacePositioning == TemplateSurfacePositioning.CenterAtBase)
             {
+                Vector3D centerOffset = rotateTransform.Transform(scaleTransform.Transform(templateDirection * (templateSurface.Length / 2)));
                 translateTransform = new TranslateTransform3D(
-                    position[0] - (templateSurface.Length / 2) * direction[0] * scale,
-                    position[1] - (templateSurface.Length / 2) * direction[1] * scale,
-                    position[2] - (templateSurface.Length / 2) * direction[2] * scale);
+                    position[0] - centerOffset.X,
+                    position[1] - centerOffset.Y,
+                    position[2] - centerOffset.Z);
             }
 
             Transform3DGroup composedTransfrom = new Transform3DGroup();
@@ -167,7 +168,13 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
             Vector3D[] normals = templateSurface.Normals.ConvertToVector3D().ToArray();
 
             composedTransfrom.Transform(points);
-            composedTransfrom.Transform(normals);
+            new ScaleTransform3D(scaleTransform.ScaleY * scaleTransform.ScaleZ, scaleTransform.ScaleX * scaleTransform.ScaleZ,
+                scaleTransform.ScaleX * scaleTransform.ScaleY).Transform(normals);
+            rotateTransform.Transform(normals);
+            for (int i = 0; i < normals.Length; ++i)
+            {
+                if (normals[i].LengthSquared > 0) normals[i].Normalize();
+            }
 
             TransformedCoordinates transformedCoordinates = new TransformedCoordinates(points.ConvertToDouble(), normals.ConvertToDouble());
 
