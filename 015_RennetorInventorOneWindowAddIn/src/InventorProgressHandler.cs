@@ -15,6 +15,8 @@ namespace Rennetor.InventorOneWindowAddIn
         {
             m_csResources = csResources;
             this.SplashTopMost = true;
+            m_splashBackGroundWorker.WorkerReportsProgress = true;
+            m_splashBackGroundWorker.WorkerSupportsCancellation = true;
         }
 
         public bool SplashTopMost { get; set; }
