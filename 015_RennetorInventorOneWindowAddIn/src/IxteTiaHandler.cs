@@ -134,7 +134,7 @@ namespace Rennetor.InventorOneWindowAddIn
         {
             // Click in the center of the view window to activate it for commands
             int activateCommandX = m_invApp.ActiveView.Left + m_invApp.ActiveView.Width / 2;
-            int activateCommandY = m_invApp.Top + m_invApp.Height / 2;
+            int activateCommandY = m_invApp.ActiveView.Top + m_invApp.ActiveView.Height / 2;
 
             m_invApp.ActiveView.ClickInView(activateCommandX, activateCommandY);
             
