@@ -20,7 +20,7 @@ namespace Rennetor.InventorOneWindowAddIn
         {
             try
             {
-                if (m_logOutPutFiles.Contains(logOutputFile) == false)
+                if (m_logOutPutFiles.Exists(f => string.Equals(f.FullName, logOutputFile.FullName, StringComparison.OrdinalIgnoreCase)) == false)
                 {
                     m_logOutPutFiles.Add(logOutputFile);
                 }
