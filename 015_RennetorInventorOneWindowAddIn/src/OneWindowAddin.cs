@@ -116,7 +116,7 @@ namespace Rennetor.InventorOneWindowAddIn
                     if (iniFile.Length > 0)
                     {
                         string[] iniFileContent = File.ReadAllLines(iniFile[0].FullName);
-                        if (iniFileContent.Contains("-Dcs.owlogfile"))
+                        if (iniFileContent.Any(l => l.StartsWith("-Dcs.owlogfile")))
                         {
                             // Takes the first line starting with the option and keeps the text
                             // between its first and second '='. For a line option=C:\logs\ow.log,
@@ -294,9 +294,11 @@ namespace Rennetor.InventorOneWindowAddIn
                 PartDocument ipart = originalInventorPartDocument as PartDocument;
 
                 if (ipart == null) { LogHandler.Log("Failed to import geometry."); }
-
-                FileHandler.TransferGeometryToPartDocument(m_inventorApplication, ipart, m_fileHandler.ModelingDocument as PartDocument, geomId, true);
-                ipart.Close(true);
+                else
+                {
+                    FileHandler.TransferGeometryToPartDocument(m_inventorApplication, ipart, m_fileHandler.ModelingDocument as PartDocument, geomId, true);
+                    ipart.Close(true);
+                }
 
                 ImportFinalizedGeometry = false;
                 if (m_ribbonHandler.IsAnalyzeEnvironmentActive())
