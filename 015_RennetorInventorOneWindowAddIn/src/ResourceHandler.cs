@@ -9,6 +9,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Rennetor.FendaTix.AddIn;
 
@@ -37,7 +38,8 @@ namespace Rennetor.InventorOneWindowAddIn
                             "Rennetor.InventorOneWindowAddIn.Images.no_point_render_style.bmp"))
             {
                 if (iconStream != null)
-                    img = Image.FromStream(iconStream);
+                    using (Image streamImage = Image.FromStream(iconStream))
+                        img = new Bitmap(streamImage);
             }
             return img;
         }
@@ -133,8 +135,8 @@ namespace Rennetor.InventorOneWindowAddIn
         {
             try
             {
-                Image sourceImage = Image.FromFile(sourceFile);
-                return Icon.FromHandle(((Bitmap)sourceImage).GetHicon());
+                using (Image sourceImage = Image.FromFile(sourceFile))
+                    return IconFromBitmap((Bitmap)sourceImage);
             }
             catch (Exception)
             {
@@ -149,7 +151,7 @@ namespace Rennetor.InventorOneWindowAddIn
         {
             try
             {
-                return Icon.FromHandle(((Bitmap)SourceImage).GetHicon());
+                return IconFromBitmap((Bitmap)SourceImage);
 
             }
             catch (Exception)
@@ -157,6 +159,23 @@ namespace Rennetor.InventorOneWindowAddIn
 
             }
             return null;
+        }
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
+        private static Icon IconFromBitmap(Bitmap bitmap)
+        {
+            IntPtr hIcon = bitmap.GetHicon();
+            try
+            {
+                using (Icon temp = Icon.FromHandle(hIcon))
+                    return (Icon)temp.Clone();
+            }
+            finally
+            {
+                DestroyIcon(hIcon);
+            }
         }
 
         /// <summary>
