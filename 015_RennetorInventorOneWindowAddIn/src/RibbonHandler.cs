@@ -861,7 +861,7 @@ namespace Rennetor.InventorOneWindowAddIn
                 if (ribControl.Attribute("LargeImageSource") != null)
                 {
                     useLargeIcon = true;
-                    var image = m_csResources.GetImageList().Images[ribControl.Attribute("LargeImageSource").Value];
+                    var image = m_largeImageList.Images[ribControl.Attribute("LargeImageSource").Value];
                     largeImage = image != null ? ResourceHandler.ConvertToSize(image, 
                         ribControl.Attribute("LargeImageSource").Value, largeIconSize): largeDefaultBitmap;
                 }
