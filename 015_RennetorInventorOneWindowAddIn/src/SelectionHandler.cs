@@ -268,6 +268,7 @@ namespace Rennetor.InventorOneWindowAddIn
             m_highlightSets[MgdMarkType.mgdMTDisabledPoint].Color = m_invApplication.TransientObjects.CreateColor(250, 222, 87, 0.5);
             m_highlightSets[MgdMarkType.mgdMTDisabledEdge].Color = m_invApplication.TransientObjects.CreateColor(255, 148, 255, 0.5);
             m_highlightSets[MgdMarkType.mgdMTDisabledBoundary].Color = m_invApplication.TransientObjects.CreateColor(247, 147, 30, 0.5);
+            m_highlightSets[MgdMarkType.mgdMTDisabledAcousticBoundary].Color = m_invApplication.TransientObjects.CreateColor(247, 147, 30, 0.5);
         }
 
         /// <summary>
@@ -319,8 +320,14 @@ namespace Rennetor.InventorOneWindowAddIn
                 }
                 else
                 {
-                    m_highlightSets[(MgdMarkType)type].Clear();
-                    m_entitiesSelecter.m_selectEvents.ResetSelections();
+                    if (m_highlightSets != null)
+                    {
+                        m_highlightSets[(MgdMarkType)type].Clear();
+                    }
+                    if (m_entitiesSelecter.m_selectEvents != null)
+                    {
+                        m_entitiesSelecter.m_selectEvents.ResetSelections();
+                    }
                     return;
                 }
             }
@@ -549,8 +556,9 @@ namespace Rennetor.InventorOneWindowAddIn
                 m_currentSelectionfilters = tempSelectionFilters;
                 m_entitiesSelecter.SelectEntities(tempSelectionFilters);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogHandler.LogException(ex);
             }
         }
 
