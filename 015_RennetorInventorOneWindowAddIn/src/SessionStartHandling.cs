@@ -117,6 +117,7 @@ namespace Rennetor.InventorOneWindowAddIn
                     Directory.CreateDirectory(Path.Combine(m_csResources.ExtractFolder, "Cache"));
 
                 AttachBridgeDelegates(m_oneWindowAddin);
+                Dispatcher.CurrentDispatcher.UnhandledException -= CurrentDispatcher_UnhandledException;
                 Dispatcher.CurrentDispatcher.UnhandledException += CurrentDispatcher_UnhandledException;
 
                 EmbeddedControlsHandler.IsRennetorStarted = false;
@@ -193,7 +194,7 @@ namespace Rennetor.InventorOneWindowAddIn
         private void TriggerClickonGraphicsView()
         {
             int x = m_inventorApplication.ActiveView.Left + (m_inventorApplication.ActiveView.Width / 2);
-            int y = m_inventorApplication.Top + (m_inventorApplication.Height / 2);
+            int y = m_inventorApplication.ActiveView.Top + (m_inventorApplication.ActiveView.Height / 2);
             Utils.ClickInView(m_inventorApplication.ActiveView, x, y);
         }
 
@@ -384,8 +385,9 @@ namespace Rennetor.InventorOneWindowAddIn
                     bool launchedFromLiveLink = false;
                     try
                     {
-                        var processIdQuery = new ManagementObjectSearcher("Select * from Win32_Process where ProcessID = " + process.Id);
-                        var processIdQueryCollection = processIdQuery.Get();
+                        using (var processIdQuery = new ManagementObjectSearcher("Select * from Win32_Process where ProcessID = " + process.Id))
+                        using (var processIdQueryCollection = processIdQuery.Get())
+                        {
 
                         foreach (ManagementObject processDetails in processIdQueryCollection)
                         {
@@ -398,6 +400,7 @@ namespace Rennetor.InventorOneWindowAddIn
                                     launchedFromLiveLink = true;
                                 }
                             }
+                        }
                         }
                     }
                     catch (Exception)
