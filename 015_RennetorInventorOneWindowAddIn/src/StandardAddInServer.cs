@@ -215,7 +215,8 @@ namespace Rennetor.InventorOneWindowAddIn
         /// </summary>
         public void ModelIsBeingExportedByLiveLink(bool preExport)
         {
-            _oneWindowAddin.ModelIsBeingExportedByLiveLink(preExport);
+            if (_oneWindowAddin != null)
+                _oneWindowAddin.ModelIsBeingExportedByLiveLink(preExport);
         }
     }
 }
