@@ -36,7 +36,7 @@ namespace Rennetor.InventorOneWindowAddIn {
 
                             ///Check if addin is Live Link Addin
                             if (IsLiveLinkAddin(currentAddinObject)) {
-                                latestOneWindow = new Version(FileVersionInfo.GetVersionInfo(currentAddinObjectType.Assembly.Location).FileVersion);
+                                latestOneWindow = GetRENNETORVersion(currentAddinObjectType.Assembly.Location);
                                 ///Check if addin is a temporary addin and is installed in the Inventor folder
                                 if (currentAddinObjectType.Assembly.Location.Contains("Inventor")) { temporaryAddin = true; }
                                 if (latestLiveLink == null) {
