@@ -123,8 +123,8 @@ namespace Rennetor.CadInterface.TelvaDex
 
             if (nodeLevel > 1)
             {
-                // For example, nodeLevel 3 gives X = 2*19+6 = 44.
-                glyphSymbolBounds.X = (nodeLevel - 1) * _IndentOffsetX + _OffsetX;
+                // For example, nodeLevel 3 gives X = cellBounds.X + 2*19+6 = cellBounds.X+44.
+                glyphSymbolBounds.X = cellBounds.X + (nodeLevel - 1) * _IndentOffsetX + _OffsetX;
             }
 
             _GlyphSymbolRelativeBounds = new Rectangle(glyphSymbolBounds.X - cellBounds.X, glyphSymbolBounds.Y - cellBounds.Y, glyphSymbolBounds.Width, glyphSymbolBounds.Height);
@@ -139,7 +139,10 @@ namespace Rennetor.CadInterface.TelvaDex
                 Style.Padding = set;
 
                 Rectangle tempUnpaintArea = new Rectangle(cellBounds.X, cellBounds.Y, (nodeLevel) * _IndentOffsetX, cellBounds.Height);
-                graphics.FillRectangle(new SolidBrush(DataGridView.BackgroundColor), tempUnpaintArea);
+                using (SolidBrush backgroundBrush = new SolidBrush(DataGridView.BackgroundColor))
+                {
+                    graphics.FillRectangle(backgroundBrush, tempUnpaintArea);
+                }
 
                 Rectangle paintingArea = new Rectangle();
 
@@ -162,7 +165,7 @@ namespace Rennetor.CadInterface.TelvaDex
                 Style.Padding = set;
 
                 base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
-                offsetX = _CellTextPadding - glyphSymbolBounds.Right - 1;
+                offsetX = _CellTextPadding - _GlyphSymbolRelativeBounds.Right - 1;
             }
 
             #region Tree Lines
@@ -245,7 +248,10 @@ namespace Rennetor.CadInterface.TelvaDex
 
                 if (nodeLevel > nextNodeLevel)
                 {
-                    graphics.DrawLine(new Pen(DataGridView.GridColor), cellBounds.Left + nextNodeLevel * _IndentOffsetX, cellBounds.Bottom - 1, cellBounds.Left + nodeLevel * _IndentOffsetX, cellBounds.Bottom - 1);
+                    using (Pen gridPen = new Pen(DataGridView.GridColor))
+                    {
+                        graphics.DrawLine(gridPen, cellBounds.Left + nextNodeLevel * _IndentOffsetX, cellBounds.Bottom - 1, cellBounds.Left + nodeLevel * _IndentOffsetX, cellBounds.Bottom - 1);
+                    }
                 }
             }
 
@@ -270,8 +276,10 @@ namespace Rennetor.CadInterface.TelvaDex
                 {
                     // Fallback glyph: a filled and bordered box slightly inside the 10 px area,
                     // with a horizontal bar at Y+4.
-                    Pen myPen = new Pen(DataGridView.GridColor);
-                    graphics.FillRectangle(new SolidBrush(DataGridView.BackColor), glyphSymbolBounds.X + 1, glyphSymbolBounds.Y + 1, glyphSymbolBounds.Width - 3, glyphSymbolBounds.Height - 3);
+                    using (Pen myPen = new Pen(DataGridView.GridColor))
+                    using (SolidBrush glyphBrush = new SolidBrush(DataGridView.BackColor))
+                    {
+                    graphics.FillRectangle(glyphBrush, glyphSymbolBounds.X + 1, glyphSymbolBounds.Y + 1, glyphSymbolBounds.Width - 3, glyphSymbolBounds.Height - 3);
                     graphics.DrawRectangle(myPen, glyphSymbolBounds.X, glyphSymbolBounds.Y, glyphSymbolBounds.Width - 2, glyphSymbolBounds.Height - 2);
                     myPen.Color = Color.Black;
                     graphics.DrawLine(myPen, glyphSymbolBounds.X + 2, glyphSymbolBounds.Y + 4, glyphSymbolBounds.X + glyphSymbolBounds.Width - 4, glyphSymbolBounds.Y + 4);
@@ -280,6 +288,7 @@ namespace Rennetor.CadInterface.TelvaDex
                     {
                         // For collapsed nodes, a vertical bar at X+4 turns the minus into a plus.
                         graphics.DrawLine(myPen, glyphSymbolBounds.X + 4, glyphSymbolBounds.Y + 2, glyphSymbolBounds.X + 4, glyphSymbolBounds.Height + glyphSymbolBounds.Y - 4);
+                    }
                     }
                 }
             }
