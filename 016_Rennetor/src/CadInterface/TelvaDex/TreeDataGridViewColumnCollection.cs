@@ -46,7 +46,9 @@ namespace Rennetor.CadInterface.TelvaDex
             {
                 DataGridViewColumn dataGridViewColumn = new DataGridViewColumn
                                                            {
-                                                               CellTemplate = new TreeDataGridViewCell()
+                                                               CellTemplate = new TreeDataGridViewCell(),
+                                                               Name = columnName,
+                                                               HeaderText = headerText
                                                            };
 
                 return base.Add(dataGridViewColumn);
