@@ -102,7 +102,7 @@ namespace Rennetor.CadInterface.TelvaDex
             {
                 _ParentNode = value;
                 if (_ParentNode != null)
-                    _NodeLevel = _ParentNode.NodeLevel;
+                    _NodeLevel = _ParentNode.NodeLevel + 1;
             }
         }
 
@@ -182,7 +182,7 @@ namespace Rennetor.CadInterface.TelvaDex
                     {
                         node.Visible = true;
                     }
-                    else if (node.IsExpanded)
+                    else
                     {
                         node.UnHide();
                     }
@@ -238,7 +238,7 @@ namespace Rennetor.CadInterface.TelvaDex
             if (obj == null) return false;
             TreeDataGridViewNode objAsPart = obj as TreeDataGridViewNode;
             if (objAsPart == null) return false;
-            else return this.Index == objAsPart.Index;
+            else return ReferenceEquals(this, objAsPart) || (this.Index >= 0 && this.Index == objAsPart.Index && this.DataGridView == objAsPart.DataGridView);
         }
 
         public bool Equals(TreeDataGridViewNode node)
@@ -249,7 +249,7 @@ namespace Rennetor.CadInterface.TelvaDex
             }
             else
             {
-                return (this.Index == node.Index);
+                return ReferenceEquals(this, node) || (this.Index >= 0 && this.Index == node.Index && this.DataGridView == node.DataGridView);
             }
         }
 

@@ -123,8 +123,6 @@ namespace Rennetor.CadInterface.TelvaDex
                     newNode.Visible = _ParentNode.IsExpanded;
             }
             newNode.ParentNode = _ParentNode;
-            if (_ParentNode != null)
-                newNode.NodeLevel = _ParentNode.NodeLevel;
             newNode.TreeDataGridView = _TreeDataGridViewParent;
             _Nodes.Add(newNode);
             _TreeDataGridViewParent.Rows.Add(newNode);
