@@ -101,7 +101,7 @@ namespace Rennetor.CadInterface.TelvaDex
         {
             TreeDataGridViewNode node = new TreeDataGridViewNode(_ParentNode, _TreeDataGridViewParent);
             node.CreateCells(_TreeDataGridViewParent);
-            if (_Nodes.Count == 0)
+            if (_ParentNode != null)
             {
                 if (_ParentNode != null)
                 {
@@ -117,7 +117,7 @@ namespace Rennetor.CadInterface.TelvaDex
 
         public void Add(TreeDataGridViewNode newNode)
         {
-            if (_Nodes.Count == 0)
+            if (_ParentNode != null)
             {
                 if (_ParentNode != null)
                     newNode.Visible = _ParentNode.IsExpanded;
