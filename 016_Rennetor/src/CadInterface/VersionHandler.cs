@@ -111,7 +111,7 @@ namespace Rennetor.CadInterface
                             addinType = addin.GetType();
                             if (!AddinContainsParameterHandlingInterfaces(addin, addinType))
                             {
-                                return false;
+                                continue;
                             }
 
                             addinVersion = GetAssemblyFileVersion(addinType);
