@@ -12,12 +12,14 @@ namespace Rennetor.SolidEdgeAddIn
             if (!File.Exists(filename))
                 File.Delete(filename);
 
-            FileStream file = new FileStream(filename, FileMode.Create);
-            BinaryFormatter formatter = new BinaryFormatter();
+            using (FileStream file = new FileStream(filename, FileMode.Create))
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
 
-            formatter.Serialize(file, assocGlobalMap);
+                formatter.Serialize(file, assocGlobalMap);
 
-            file.Close();
+                file.Close();
+            }
         }
 
 
@@ -30,15 +32,17 @@ namespace Rennetor.SolidEdgeAddIn
                 return new AssocGlobalMap();
             }
 
-            FileStream file = File.OpenRead(filename);
-            BinaryFormatter formatter = new BinaryFormatter();
-            formatter.Binder = new FormatterBinder();
+            using (FileStream file = File.OpenRead(filename))
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new FormatterBinder();
 
-            AssocGlobalMap assocGlobalMap = (AssocGlobalMap)formatter.Deserialize(file);
+                AssocGlobalMap assocGlobalMap = (AssocGlobalMap)formatter.Deserialize(file);
 
-            file.Close();
+                file.Close();
 
-            return assocGlobalMap;
+                return assocGlobalMap;
+            }
         }
     }
 
