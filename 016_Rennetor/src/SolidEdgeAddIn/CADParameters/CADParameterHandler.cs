@@ -110,11 +110,11 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters
 		{
 			if(!this._ParameterListDictionary.ContainsKey(oldPathFileName))
 			{
-				this._ParameterListDictionary.Add(newPathFileName, new List<string>());
+				this._ParameterListDictionary[newPathFileName] = new List<string>();
 			}
 			else
 			{
-				this._ParameterListDictionary.Add(newPathFileName, new List<string>(this._ParameterListDictionary[oldPathFileName]));
+				this._ParameterListDictionary[newPathFileName] = new List<string>(this._ParameterListDictionary[oldPathFileName]);
 			}
 		}
 
