@@ -78,8 +78,10 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters
 				if (stream != null) 
 				{
 					this._tmpFilePath = Path.Combine(Path.GetTempPath(), "add_cad_params_32.bmp");
-					Image tmpImg = Image.FromStream(stream);
-					tmpImg.Save(this._tmpFilePath, ImageFormat.Bmp);
+					using (Image tmpImg = Image.FromStream(stream))
+					{
+						tmpImg.Save(this._tmpFilePath, ImageFormat.Bmp);
+					}
 				}
 			}
             
