@@ -149,7 +149,7 @@ namespace Rennetor.SolidEdgeAddIn
             RegistryKey layoutKey  = null;
             RegistryKey summaryKey = null;
 
-            // Runs at COM registration time, and every exception here is swallowed.
+            // Runs at COM registration time, and every exception here is passed on to the caller.
             try
             {
                 /* 0. Register as COM "part" and "assy" */
@@ -166,18 +166,19 @@ namespace Rennetor.SolidEdgeAddIn
                     summaryKey.SetValue("409", "LiveLink for RENNETOR (5.0)");
 
                     /* 1. Tell that we are a SolidEdge add-in */
-                    layoutKey.CreateSubKey("Implemented Categories\\" + CATID_SolidEdgeAddIn);     // "{26B1D2D1-2B03-11d2-B589-080036E8B802}"
+                    using (layoutKey.CreateSubKey("Implemented Categories\\" + CATID_SolidEdgeAddIn)) { }     // "{26B1D2D1-2B03-11d2-B589-080036E8B802}"
 
                     /* 2. Tell that we are a part of SolidEdge itself (SEApplication) */
-                    layoutKey.CreateSubKey("Environment Categories\\" + CATID_SEApplication);      // "{26618394-09D6-11d1-BA07-080036230602}"
+                    using (layoutKey.CreateSubKey("Environment Categories\\" + CATID_SEApplication)) { }      // "{26618394-09D6-11d1-BA07-080036230602}"
 
                     /* 3. Tell that we are a (part / assembly ???) */
-                    layoutKey.CreateSubKey("Environment Categories\\" + CATID_SEPart);             // "{26618396-09D6-11d1-BA07-080036230602}"
-                    layoutKey.CreateSubKey("Environment Categories\\" + CATID_SEAssembly);         // "{26618395-09D6-11d1-BA07-080036230602}"
+                    using (layoutKey.CreateSubKey("Environment Categories\\" + CATID_SEPart)) { }             // "{26618396-09D6-11d1-BA07-080036230602}"
+                    using (layoutKey.CreateSubKey("Environment Categories\\" + CATID_SEAssembly)) { }         // "{26618395-09D6-11d1-BA07-080036230602}"
                 }
             }
             catch
             {
+                throw;
             }
             finally
             {
