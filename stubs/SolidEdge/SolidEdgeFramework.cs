@@ -329,12 +329,17 @@ namespace SolidEdgeFramework
 
     public class HighlightSets : SeCollection<HighlightSet>
     {
-        public HighlightSet Add() { return Add(new HighlightSet()); }
+        public HighlightSet Add() { return Add(new HighlightSet(this)); }
+        internal void Remove(HighlightSet set) { _items.Remove(set); }
     }
 
     public class HighlightSet : SeCollection<object>
     {
+        readonly HighlightSets _owner;
+        internal HighlightSet(HighlightSets owner) { _owner = owner; }
         public void AddItem(object Item) { Add(Item); }
+        /// <summary>Takes the set out of its document's highlight sets.</summary>
+        public void Delete() { _owner.Remove(this); }
     }
 
     /// <summary>One unit family of a document: its unit code, symbol and database units per unit.</summary>

@@ -27,6 +27,7 @@ namespace SolidEdgeAddIn.UserControls
         /// every click.
         /// </summary>
         private SEParameterHandler _ParameterHandler;
+        private HighlightSet _DimHighlightSet;
 
         private System.ComponentModel.IContainer components = null;
         private TreeDataGridView paramTreeDataGridView;
@@ -95,9 +96,12 @@ namespace SolidEdgeAddIn.UserControls
                     if (dimension != null)
                     {
                         HighlightSets dimHighlightSets = seDocument.HighlightSets;
-                        // Each click adds a new highlight set. The selection is then replaced by
-                        // that set's first item, which is the dimension just added.
+                        // Each click replaces the previous highlight set with a new one. The
+                        // selection is then replaced by that set's first item, which is the
+                        // dimension just added.
+                        if (_DimHighlightSet != null) _DimHighlightSet.Delete();
                         HighlightSet dimHighlightSet = dimHighlightSets.Add();
+                        _DimHighlightSet = dimHighlightSet;
                         dimHighlightSet.AddItem(dimension);
                         selectSet.RemoveAll();
                         selectSet.Add(dimHighlightSet.Item(1));
