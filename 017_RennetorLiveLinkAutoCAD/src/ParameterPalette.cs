@@ -6,6 +6,7 @@ using System.Windows.Forms.Integration;
 using Rennetor.LiveLink.AutoCAD.Gui;
 using Rennetor.LiveLink.AutoCAD.Interfaces;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
@@ -19,6 +20,10 @@ namespace Rennetor.LiveLink.AutoCAD
         private readonly int PALETTE_HEIGHT = 250;
 		private ITransactionManager _TransactionManager;
         private static PaletteSet _paletteSet;
+        private static IntPtr _iconHandle = IntPtr.Zero;
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr handle);
 			
 		public ParameterPalette() : base("") {}
 
@@ -50,6 +55,16 @@ namespace Rennetor.LiveLink.AutoCAD
 		
 		public new void Show()
 		{
+		    if (_paletteSet != null && !ReferenceEquals(_paletteSet, this))
+		    {
+		        _paletteSet.Visible = false;
+		        _paletteSet.Dispose();
+		        if (_iconHandle != IntPtr.Zero)
+		        {
+		            DestroyIcon(_iconHandle);
+		            _iconHandle = IntPtr.Zero;
+		        }
+		    }
 		    _paletteSet = new PaletteSet("RENNETOR Parameter Selection",new Guid("{5922E2EE-042D-48A2-A2FF-A9D1A7EBC24F}"));
 			_paletteSet.Style = PaletteSetStyles.ShowPropertiesMenu | PaletteSetStyles.ShowAutoHideButton | PaletteSetStyles.ShowCloseButton | PaletteSetStyles.NameEditable;
             var @dir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
@@ -58,9 +73,12 @@ namespace Rennetor.LiveLink.AutoCAD
                 "Resources", "rennetor_logo.bmp");
             if(File.Exists(logoPath))
             {
-                Bitmap img = (Bitmap)Image.FromFile(logoPath);
-                Icon icon = Icon.FromHandle(img.GetHicon());
-                _paletteSet.SetIcon(icon);
+                using (Bitmap img = (Bitmap)Image.FromFile(logoPath))
+                {
+                    _iconHandle = img.GetHicon();
+                    Icon icon = Icon.FromHandle(_iconHandle);
+                    _paletteSet.SetIcon(icon);
+                }
             }
 			//palette width and height
 			_paletteSet.MinimumSize = new System.Drawing.Size(PALETTE_WIDTH, PALETTE_HEIGHT);

@@ -77,5 +77,12 @@ namespace Autodesk.AutoCAD.Windows
         public void Add(string name, Control control) { _Palettes[name] = control; }
 
         public void Show() { Visible = true; }
+
+        /// <summary>Releases the palette set and the controls it holds.</summary>
+        public void Dispose()
+        {
+            foreach (Control palette in _Palettes.Values) palette.Dispose();
+            _Palettes.Clear();
+        }
     }
 }
