@@ -22,6 +22,7 @@ public class BridgeTests
         Assert.Equal("55.5", width.Expression);
         Assert.Equal(55.5, (double)width.Value.AsArray()[0].Value);
         Assert.Equal(new[] { "width", "mm", "55.5" }, bridge.getParameterInfo(new[] { "width" }, ref warning));
+        Assert.Equal(new[] { "width", "mm", "55.5" }, bridge.getParameterInfo(new[] { "width", "width" }, ref warning));
     }
 
     [Fact]

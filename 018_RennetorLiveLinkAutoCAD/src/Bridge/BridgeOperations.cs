@@ -203,7 +203,7 @@ namespace  Rennetor.LiveLink.AutoCAD.Bridge
 			else
 			{
 				// for speedier processing we turn the python parameter names into a dictionary
-				var paramnames = inNames.ToDictionary(x => x);
+				var paramnames = inNames.Distinct().ToDictionary(x => x);
 
 				parameters.ToList().ForEach(x =>
 				{
