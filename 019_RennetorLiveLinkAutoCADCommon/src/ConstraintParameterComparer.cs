@@ -22,13 +22,13 @@ namespace Rennetor.LiveLink.AutoCAD.Common
         }
 
         /// <summary>
-        /// Combines the name and AutoCAD expression hashes by XOR, counting a null as 0.
+        /// Hashes the name only, counting a null as 0, to stay consistent with Equals.
         /// </summary>
         public int GetHashCode(ConstraintParameter obj)
         {
             int hashObjName = obj.Name == null ? 0 : obj.Name.GetHashCode();
             int hashObjAd = obj.AutocadExpression == null ? 0 : obj.AutocadExpression.GetHashCode();
-            return hashObjName ^ hashObjAd;
+            return hashObjName;
         }
     }
 }
