@@ -93,7 +93,9 @@ namespace Rennetor.LiveLink.AutoCAD.Common
             streamWriter.WriteLine(stringToDisplay);
             // Each XData entry is written with its value and its type code, which is the DXF group
             // code telling how the value is to be read.
-            ResultBuffer ret = this._DbDictionary.XData;
+            using (ResultBuffer ret = this._DbDictionary.XData)
+            {
+            if (ret != null)
             foreach (var result in ret)
             {
                 // Entries whose value text is empty are skipped, so the number of XData lines can
@@ -102,6 +104,7 @@ namespace Rennetor.LiveLink.AutoCAD.Common
                 {
                     streamWriter.WriteLine(string.Format("XData item: {0} and Typecode: {1}", result.Value, result.TypeCode));
                 }
+            }
             }
             // The closing rule ends the block, so any text written after it to the same stream
             // stands apart.
