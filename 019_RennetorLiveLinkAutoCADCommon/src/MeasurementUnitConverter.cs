@@ -175,12 +175,16 @@ namespace Rennetor.LiveLink.AutoCAD.Common
                 }
             }
 
-            // Picks the text after the d marker when there is one, and otherwise falls back to the
-            // first piece.
+            // Picks the text after the d marker when there is one, and otherwise, unless the whole
+            // text is a plain degree value, falls back to the first piece.
             int index = 0;
             if (allValues.Length > 1)
             {
                 index = 1;
+            }
+            else if (double.TryParse(allValues[0], out testForErrorNumbers))
+            {
+                return degrees.ToString(CultureInfo.InvariantCulture);
             }
 
             string[] minutesAndSeconds = allValues[index].Split('\'');
@@ -190,10 +194,15 @@ namespace Rennetor.LiveLink.AutoCAD.Common
                 minutes = testForErrorNumbers;
             }
 
+            double sign = allValues[0].Trim().StartsWith("-") ? -1 : 1;
             index = 0;
             if (minutesAndSeconds.Length > 1)
             {
                 index = 1;
+            }
+            else if (double.TryParse(minutesAndSeconds[0], out testForErrorNumbers))
+            {
+                return (sign * (Math.Abs(degrees) + minutes / 60)).ToString(CultureInfo.InvariantCulture);
             }
             // Same fallback for seconds: the text after the ' marker, or the first piece if there
             // is none. Taking element 0 drops the closing " and anything after it.
@@ -204,7 +213,6 @@ namespace Rennetor.LiveLink.AutoCAD.Common
                 seconds = testForErrorNumbers;
             }
 
-            double sign = allValues[0].Trim().StartsWith("-") ? -1 : 1;
             double finalDecimalDegree = sign * (Math.Abs(degrees) + minutes / 60 + seconds / 3600);
 
             return finalDecimalDegree.ToString(CultureInfo.InvariantCulture);
@@ -228,10 +236,10 @@ namespace Rennetor.LiveLink.AutoCAD.Common
             }
             string sign = degrees < 0 ? "-" : String.Empty;
             degrees = Math.Abs(degrees);
-            double minutes = (degrees - Math.Floor(degrees)) * 60;
-            double seconds = (minutes - Math.Floor(minutes)) * 60;
+            double minutes = (degrees - Math.Truncate(degrees)) * 60;
+            double seconds = (minutes - Math.Truncate(minutes)) * 60;
             double valueDegrees = Math.Truncate(degrees);
-            minutes = Math.Floor(minutes);
+            minutes = Math.Truncate(minutes);
             string dms = String.Format("{0}{1}d{2}'{3}\"", sign, valueDegrees.ToString(), minutes.ToString(), seconds.ToString());
             return dms;
         }

@@ -10,6 +10,8 @@ public class RuleTests
     {
         var converter = new MeasurementUnitConverter();
         Assert.Equal("30.26", converter.ConvertToDecimalDegrees("30d15'36\""));
+        Assert.Equal("30", converter.ConvertToDecimalDegrees("30"));
+        Assert.Equal("-10.25", converter.ConvertToDecimalDegrees("-10d15"));
         Assert.Equal("12d30'0\"", converter.ConvertToDegreesMinutesSeconds("12.5"));
         Assert.Equal("mm", converter.ConvertToRennetorLengthUnit("Millimeters"));
         Assert.Equal(string.Empty, converter.ConvertToRennetorLengthUnit("millimeters"));
