@@ -32,7 +32,7 @@ namespace Rennetor.LiveLink.AutoCAD.Common {
 
         public void WriteLogsToFile() {
 
-            if (Output == LoggingOutput.File && this._OperationReturnEvents != null && this._OperationReturnEvents.Count() > 0) {
+            if (Output == LoggingOutput.File && (this._OperationEvents.Count() > 0 || (this._OperationReturnEvents != null && this._OperationReturnEvents.Count() > 0))) {
                 //Main log
                 LogPathResolver lpr = new LogPathResolver();
                 var logfiles = lpr.GetLoggingPath();
@@ -40,6 +40,10 @@ namespace Rennetor.LiveLink.AutoCAD.Common {
                 string filename = String.Format("LLfAcad_OLog_{0}{1}", now, ".txt");
 
                 WriteToFile(logfiles, filename);
+
+                if (this._OperationReturnEvents == null || this._OperationReturnEvents.Count() == 0) {
+                    return;
+                }
 
                 //Secondary log
                 StreamWriter sw = null;
