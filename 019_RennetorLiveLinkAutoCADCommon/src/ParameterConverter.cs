@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Rennetor.LiveLink.AutoCAD.Interfaces;
 using System.Linq;
 using System;
+using System.Globalization;
 using Rennetor.LiveLink.AutoCAD.Enums;
 namespace Rennetor.LiveLink.AutoCAD.Common {
     public class ParameterConverter {
@@ -59,12 +60,13 @@ namespace Rennetor.LiveLink.AutoCAD.Common {
         public List<IParameterEntity> ToParameterEntityList(string[] names, string[] values) {
             var lst = new List<IParameterEntity>();
             for (int i = 0; i < names.Length; i++) {
+                double numericValue;
                 lst.Add(new ConstraintParameter()
                 {
                     Name = names[i],
                     RennetorExpression = values[i],
                     AutocadExpression = values[i],
-                    RoundedExpression = Math.Round(double.Parse(values[i]), 4).ToString()
+                    RoundedExpression = double.TryParse(values[i], NumberStyles.Float, CultureInfo.InvariantCulture, out numericValue) ? Math.Round(numericValue, 4).ToString(CultureInfo.InvariantCulture) : values[i]
                 });
             }
             return lst;

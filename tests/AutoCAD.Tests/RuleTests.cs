@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Rennetor.LiveLink.AutoCAD.Common;
 using Rennetor.LiveLink.AutoCAD.Interfaces;
 using Xunit;
@@ -15,6 +17,21 @@ public class RuleTests
         Assert.Equal("12d30'0\"", converter.ConvertToDegreesMinutesSeconds("12.5"));
         Assert.Equal("mm", converter.ConvertToRennetorLengthUnit("Millimeters"));
         Assert.Equal(string.Empty, converter.ConvertToRennetorLengthUnit("millimeters"));
+    }
+
+    [Fact]
+    public void RoundedValuesReadTheDecimalPointInAnyCulture()
+    {
+        var culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal("12.3457", new ParameterConverter().ToParameterEntityList(new[] { "l" }, new[] { "12.34567" })[0].RoundedExpression);
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
     }
 
     [Fact]
