@@ -44,7 +44,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                             e.Data.Add("actionmethod", action.Method.Name.ToString());
                             e.Data.Add("actionmethodparams", action.Method.GetParameters());
                             e.Data.Add("actionmethodreturn", action.Method.ReturnType.ToString());
-                            e.Data.Add("target", action.Target.ToString());
+                            e.Data.Add("target", Convert.ToString(action.Target));
 
                             operation.Exception = e;
                             operation.ErrorDescription = e.ToString();
@@ -86,7 +86,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                     e.Data.Add("actionmethod", action.Method.Name.ToString());
                     e.Data.Add("actionmethodparams", action.Method.GetParameters());
                     e.Data.Add("actionmethodreturn", action.Method.ReturnType.ToString());
-                    e.Data.Add("target", action.Target.ToString());
+                    e.Data.Add("target", Convert.ToString(action.Target));
 
                     operation.Exception = e;
                     operation.ErrorDescription = e.ToString();
@@ -207,9 +207,9 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
         public static IEnumerable<ObjectId> GetAll<T>(this IEnumerable<T> enumerable, Transaction transaction, OpenMode openMode = OpenMode.ForRead) where T : DBObject
         {
             var rxClass = RXClass.GetClass(typeof(T));
-            return from ObjectId objectId in enumerable
-                   where objectId.ObjectClass.IsDerivedFrom(rxClass)
-                   select objectId;
+            return from T entity in enumerable
+                   where entity.ObjectId.ObjectClass.IsDerivedFrom(rxClass)
+                   select entity.ObjectId;
         }
 
         /// <summary>
