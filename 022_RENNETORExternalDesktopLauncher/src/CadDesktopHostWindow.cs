@@ -62,9 +62,19 @@ namespace RENNETOR.External.DesktopLauncher
                 //close plugin views
                 if (m_MainWindowInitializer != null)
                 {
-                    foreach (string viewID in m_createdViews)
+                    string[] views;
+                    lock (m_createdViews)
+                        views = m_createdViews.ToArray();
+                    foreach (string viewID in views)
                     {
-                        m_MainWindowInitializer.CloseDesktopView(viewID, true);
+                        try
+                        {
+                            m_MainWindowInitializer.CloseDesktopView(viewID, true);
+                        }
+                        catch (Exception)
+                        {
+                            //continue closing the remaining views
+                        }
                     }
                 }
 
@@ -83,10 +93,14 @@ namespace RENNETOR.External.DesktopLauncher
 
         private void CloseDesktopView(string viewID, bool silent)
         {
-            if (m_createdViews.Contains(viewID))
+            bool contains;
+            lock (m_createdViews)
+                contains = m_createdViews.Contains(viewID);
+            if (contains)
             {
                 m_MainWindowInitializer.CloseDesktopView(viewID, silent);
-                m_createdViews.Remove(viewID);
+                lock (m_createdViews)
+                    m_createdViews.Remove(viewID);
             }
         }
 
@@ -119,8 +133,11 @@ namespace RENNETOR.External.DesktopLauncher
              });
 
              //The close event only happens once, but we do an check to be sure, if this call is neccessarry with multiple opening and closing of the view
-             if (!m_createdViews.Contains(viewID)) 
-                 m_createdViews.Add(viewID);
+             lock (m_createdViews)
+             {
+                 if (!m_createdViews.Contains(viewID)) 
+                     m_createdViews.Add(viewID);
+             }
         }
 
         public int GetWidth()
