@@ -189,12 +189,16 @@ namespace RENNETOR.External.DesktopLauncher
 
             // The handler goes on the host domain so that type references from the proxies
             // unwrapped below can be resolved here.
+            AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
             CommandLineArgs = args;
 
             AppDomainManager manager = new AppDomainManager();
 
             AppDomainSetup appSetup = MakeAppDomainSetup(AppDomainName);
+
+            if (appDomain != null)
+                AppDomain.Unload(appDomain);
 
             // The domain runs with full trust, an unrestricted permission set and no extra strong
             // names.
@@ -275,6 +279,7 @@ namespace RENNETOR.External.DesktopLauncher
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -324,6 +329,7 @@ namespace RENNETOR.External.DesktopLauncher
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -340,23 +346,26 @@ namespace RENNETOR.External.DesktopLauncher
             {
                 if (ex.InnerException != null && ex.InnerException is InvalidOperationException)
                 {
-                    if (ex.Message == "Cannot create more than one System.Windows.Application instance in the same AppDomain.")
+                    if (ex.InnerException.Message == "Cannot create more than one System.Windows.Application instance in the same AppDomain.")
                     {
                         return;
                     }
                 }
+                throw;
             }
             catch (InvalidOperationException ex)
             {
                 // A second start in the same domain fails because WPF allows one Application
-                // object per domain. That case returns quietly, like every other failure here.
+                // object per domain. That case returns quietly; other failures propagate.
                 if (ex.Message == "Cannot create more than one System.Windows.Application instance in the same AppDomain.")
                 {
                     return;
                 }
+                throw;
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -413,6 +422,7 @@ namespace RENNETOR.External.DesktopLauncher
                 }
                 arguments.Append(" -Dcs.user=comsolonewindowuser");
                 startInfo.Arguments = arguments.ToString();
+                CloseRennetorServer();
                 m_process = new Process {
                     StartInfo = startInfo  };
                 m_process.Start();
@@ -505,9 +515,11 @@ namespace RENNETOR.External.DesktopLauncher
         /// </summary>
         private static void CloseRennetorServer()
         {
-            if (m_process == null || m_process.HasExited)
+            if (m_process == null)
                 return;
-            m_process.Kill();
+            if (!m_process.HasExited)
+                m_process.Kill();
+            m_process.Dispose();
             m_process = null;
         }
     }
