@@ -37,6 +37,10 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
             {
 
                 var bootLogPath = GetBootLogFilePath(path, filename);
+                if (string.IsNullOrEmpty(bootLogPath))
+                {
+                    return;
+                }
 
                 try
                 {
