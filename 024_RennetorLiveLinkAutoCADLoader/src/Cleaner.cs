@@ -27,11 +27,22 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
 				{
 					temps.ToList().ForEach(x =>
 						{
+							try
+							{
 							_BootLog.AddToLog(string.Format("{0}, attempting to delete file or folder {1}", funcName, x));
 
 							File.SetAttributes(x, FileAttributes.Normal);
 
 							Directory.Delete(x, true);
+							}
+							catch (System.IO.IOException)
+							{   //  This folder is locked, move on to the next one.
+								_BootLog.AddToLog(string.Format("{0}, IOException thrown while attempting to delete {1}", funcName, x));
+							}
+							catch (UnauthorizedAccessException)
+							{   //  No permission for this folder, move on to the next one.
+								_BootLog.AddToLog(string.Format("{0}, UnauthorizedAccessException thrown while attempting to delete {1}", funcName, x));
+							}
 
 						});
 				}
