@@ -78,7 +78,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
 
 		private int SetMinor(string[] minorsplit)
 		{
-			var mreg = new Regex(@"(?<number>\d+)(?<letter>[a-zA-Z])");
+			var mreg = new Regex(@"(?<number>\d+)(?<letter>[a-zA-Z]?)");
 
 			var mmatch = mreg.Match(minorsplit[0]);
 			var minor = 0;
