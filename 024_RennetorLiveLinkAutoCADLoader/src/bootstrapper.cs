@@ -46,7 +46,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
         private Assembly OnAssemblyResolve(object sender, ResolveEventArgs e)
         {
             var result = default(Assembly);
-            var executingDirectory = Assembly.GetExecutingAssembly().Location;
+            var executingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             var subDirs = Directory.GetDirectories(executingDirectory);
             var versions = new List<FileVersionInfo>();
             subDirs
@@ -58,7 +58,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
                             .ToList()
                             .ForEach(z =>
                                 {
-                                    if (Path.GetFileName(z) == e.Name)
+                                    if (string.Equals(Path.GetFileName(z), new AssemblyName(e.Name).Name + ".dll", StringComparison.OrdinalIgnoreCase))
                                     {
                                         var version = FileVersionInfo.GetVersionInfo(z);
                                         versions.Add(version);
@@ -66,8 +66,8 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
                                 });
                     });
             
-            var highestVersion = versions.Max(x => x.FileVersion);
-            result = Assembly.LoadFrom(highestVersion);
+            var highestVersion = versions.OrderByDescending(x => new Version(x.FileMajorPart, x.FileMinorPart, x.FileBuildPart, x.FilePrivatePart)).FirstOrDefault();
+            result = highestVersion != null ? Assembly.LoadFrom(highestVersion.FileName) : default(Assembly);
             if (result != default(Assembly))
             {
                 var message = string.Format(@"assembly resolved to {0} name {1}", result.Location, result.FullName);
@@ -419,7 +419,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
             GetDiscoveryResults(dc, cv);
 
             var result = default(List<FilteredCatalog>);
-            dc
+            new[] { new AggregateCatalog(dc) }
                 .ToList()
                 .ForEach(z => 
                     {
@@ -442,7 +442,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
             if (!String.IsNullOrEmpty(latestPartNumber))
             {
                 _BootLog.AddToLog(@"building filtered catalogs");
-                dc
+                new[] { new AggregateCatalog(dc) }
                     .ToList()
                     .ForEach(z => 
                         {
@@ -453,7 +453,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
             else
             {
                 _BootLog.AddToLog(@"no part numbers found for filtering, returning all found parts");
-                dc
+                new[] { new AggregateCatalog(dc) }
                     .ToList()
                     .ForEach(z => newestTypesCatalog = new FilteredCatalog(z, x => true));
                 result = new List<FilteredCatalog> { newestTypesCatalog };
@@ -563,7 +563,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
                         });
             }
             if (completeVersionSet.Count() > 0)
-                latestPartNumber = completeVersionSet.Max();
+                latestPartNumber = completeVersionSet.Max;
             
             _BootLog.AddToLog("GetHighestPartNumberSet(), exiting method");
             return latestPartNumber;

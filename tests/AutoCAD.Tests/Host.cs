@@ -37,6 +37,8 @@ static class Host
         SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
         Application.Version = new Version(23, 1);
         NewDrawing("Start.dwg", true);
+        // a folder beside the loader, as the bundle may hold; its parts join those beside the loader
+        Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(Host).Assembly.Location), "Resources"));
         IExtensionApplication[] loaded = null;
         LoadOutput = Console(() => loaded = ExtensionLoader.Load(Path.Combine(Path.GetDirectoryName(typeof(Host).Assembly.Location), "Rennetor.LiveLink.AutoCAD.Loader.dll")));
         Root = (CompositionRoot)Field(Field(loaded.OfType<LiveLinkApplication>().Single(), "_Bootstrapper"), "_Root");
