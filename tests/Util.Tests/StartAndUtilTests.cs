@@ -183,4 +183,11 @@ public class StartAndUtilTests
         RennetorMain.SetEnvironment(new[] { "-Dcs.prefsdir=" + prefsDir });
         Assert.Equal("5", Environment.GetEnvironmentVariable("OMP_NUM_THREADS"));
     }
+
+    [Fact]
+    public void ComplexNumbersPrintANegativeImaginaryPartWithMinusOnly()
+    {
+        Assert.Equal("1-2i", new Complex(1, -2).ToString());
+        Assert.Equal("1+2i", new Complex(1, 2).ToString());
+    }
 }

@@ -118,7 +118,7 @@ public class Complex
 
   if (im != 0)
   {
-    if (re != 0 || double.IsNaN(re))
+    if ((re != 0 || double.IsNaN(re)) && !(im < 0))
     {
     STR += '+';
     }
