@@ -190,4 +190,12 @@ public class StartAndUtilTests
         Assert.Equal("1-2i", new Complex(1, -2).ToString());
         Assert.Equal("1+2i", new Complex(1, 2).ToString());
     }
+
+    [Fact]
+    public void ServerErrorsWithoutMessagesTakeParameters()
+    {
+        CsException busy = new CsServerException("Busy", "FlException", "Busy", "");
+        busy.AddParameterPair("Host_name", "host1");
+        Assert.Contains("host1", busy.GetDetailMessage());
+    }
 }

@@ -160,6 +160,11 @@ public class CsException : System.Exception
 
       public CsException AddParameterPair(string param, string value)
       {
+	    if (Messages.Count == 0)
+	    {
+	        Messages.Add(string.Empty);
+	        ParameterPairs.Add(new List<Tuple<string, string>>());
+	    }
 	    AddParameterPair(Messages.Count - 1, param, value);
 	    return this;
       }
