@@ -30,10 +30,11 @@ namespace Rennetor.Util
       uint flags = exclusive ? LOCKFILE_EXCLUSIVE_LOCK | LOCKFILE_FAIL_IMMEDIATELY : LOCKFILE_FAIL_IMMEDIATELY;
 
       bool ret = false;
+      FileStream f_handle = null;
       try
       {
         //Open the file
-        FileStream f_handle = new FileStream(lockFileName, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
+        f_handle = new FileStream(lockFileName, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
 
         //Try to get the lock
         ulong lockOffset = 0;
@@ -57,12 +58,14 @@ namespace Rennetor.Util
         }
         else
         {
+          f_handle.Close();
           return null;
         }
 
       }
       catch (Exception)
       {
+        if (f_handle != null) f_handle.Close();
         return null;
       }
     }
@@ -172,7 +175,7 @@ namespace Rennetor.Util
       string lockingTime;
       try
       {
-        lockingTime = File.GetCreationTime(filename).ToString();
+        lockingTime = File.GetCreationTime(GetLockFilename(filename)).ToString();
       }
       catch (Exception)
       {
