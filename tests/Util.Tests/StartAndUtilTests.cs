@@ -22,6 +22,13 @@ public class StartAndUtilTests
         return dir;
     }
 
+    // Util keeps the first settings folder it is asked for: give it a fresh one before any test runs.
+    static readonly string SettingsDir = NewDir();
+    static StartAndUtilTests()
+    {
+        SystemUtil.SetProperty("cs.prefsdir", SettingsDir);
+    }
+
     [Fact]
     public void LocalizationReadsTextsOutOfThePluginJar()
     {
@@ -197,5 +204,12 @@ public class StartAndUtilTests
         CsException busy = new CsServerException("Busy", "FlException", "Busy", "");
         busy.AddParameterPair("Host_name", "host1");
         Assert.Contains("host1", busy.GetDetailMessage());
+    }
+
+    [Fact]
+    public void LoginFileKeepsTheLastPasswordOfARepeatedUser()
+    {
+        File.WriteAllLines(Path.Combine(SettingsDir, "login.properties"), new[] { "user=old", "user=new" });
+        Assert.Equal("new", new FileUserManager().UserToPassword["user"]);
     }
 }

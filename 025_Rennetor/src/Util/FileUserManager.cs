@@ -28,7 +28,7 @@ namespace Rennetor.Util
                 string username = l.Substring(0, ix);
                 string password = l.Substring(ix + 1);
                 password = r.Replace(password, "$1");
-                UserToPassword.Add(username, password);
+                UserToPassword[username] = password;
                 if (DefaultUsername == null)
                 {
                   DefaultUsername = username;
