@@ -289,7 +289,7 @@ namespace Rennetor.Util
                 // Capitalize first letter of non-numbers and words that shouldn't be cap.
                 if ((0 == i) || ((sa.Length - 1) == i) || !nonCapital.Contains(s))
                 {
-                    if (s.Length > 1)
+                    if (s.Length > 0)
                     {
                         s = s.Substring(0, 1).ToUpper(new CultureInfo("en-US", false))
                         + s.Substring(1, s.Length - 1);
