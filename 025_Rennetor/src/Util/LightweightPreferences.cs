@@ -85,7 +85,7 @@ namespace Rennetor.Util
                             String k = l.Substring(0, equal);
                             string v = l.Substring(equal + 1);
                             v = quotedRegex.Replace(v, "$1");
-                            nameToValue.Add(k, v);
+                            nameToValue[k] = v;
                         }
                     }
                 }
