@@ -123,8 +123,12 @@ namespace Rennetor.Util
             int status = 0;
 	        foreach (string prefix in remainingPrefixes) 
 	        {
-	            status = CopyFromArchive(zipFilename, prefix, minLength);
-	            if (status == 0)
+	            int rc = CopyFromArchive(zipFilename, prefix, minLength);
+	            if (rc != 0 && status == 0)
+	            {
+	                status = rc;
+	            }
+	            if (rc == 0)
 	            {
                     unpacked.Add(un + prefix);
                     try
