@@ -219,4 +219,24 @@ public class StartAndUtilTests
         File.WriteAllLines(Path.Combine(SettingsDir, "rennetor.prefs"), new[] { "test.pref=one", "test.pref=two" });
         Assert.Equal("two", new LightweightPreferences().NameToValue["test.pref"]);
     }
+
+    [Fact]
+    public void ArgumentsAndPropertyFilesKeepValuesThatHoldEqualSigns()
+    {
+        string sysProps = Path.Combine(NewDir(), "sys.properties");
+        File.WriteAllText(sysProps, "cs.test.fromfile=x=y\n");
+        SystemUtil.ParseCommandLineArguments(new[] { "-Dcs.test.query=a=b", "-Dcs.syspropfile=" + sysProps });
+        Assert.Equal("a=b", SystemUtil.GetProperty("cs.test.query"));
+        Assert.Equal("x=y", SystemUtil.GetProperty("cs.test.fromfile"));
+    }
+
+    [Fact]
+    public void DeletedDirectoriesAreGoneWithTheirSubdirectories()
+    {
+        string dir = NewDir();
+        Directory.CreateDirectory(Path.Combine(dir, "sub"));
+        File.WriteAllText(Path.Combine(dir, "sub", "f.txt"), "");
+        SystemUtil.DeleteDirectoryRecursively(dir);
+        Assert.False(Directory.Exists(dir));
+    }
 }

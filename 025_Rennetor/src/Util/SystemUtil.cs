@@ -239,7 +239,7 @@ namespace Rennetor.Util
                         }
                         else if (args[i].StartsWith("-D"))
                         {
-                            String[] split = args[i].Split('=');
+                            String[] split = args[i].Split(new char[] { '=' }, 2);
                             String name = split[0];
                             name = name.Substring(2);
                             String val = (split.Length == 2) ? split[1] : "";
@@ -333,7 +333,7 @@ namespace Rennetor.Util
                     String line;
                     while ((line = str.ReadLine()) != null)
                     {
-                        String[] keyVal = line.Split('=');
+                        String[] keyVal = line.Split(new char[] { '=' }, 2);
                         if (keyVal.Length == 2)
                         {
                             String key = keyVal[0].Trim();
@@ -561,6 +561,10 @@ namespace Rennetor.Util
         public static string GetRndTmpDirPath()
         {
             DirectoryInfo tmp = new DirectoryInfo(Path.Combine(GetTempDir(), GetRndTmpDir()));
+            while (tmp.Exists)
+            {
+                tmp = new DirectoryInfo(Path.Combine(GetTempDir(), GetRndTmpDir()));
+            }
             tmp.Create();
             if (!tmp.Exists)
             {
@@ -617,6 +621,7 @@ namespace Rennetor.Util
             {
                 DeleteDirectoryRecursively(subDirInfo.FullName);
             }
+            dirInfo.Delete();
         }
 
         public static string GetSystemTempDir()
