@@ -239,4 +239,13 @@ public class StartAndUtilTests
         SystemUtil.DeleteDirectoryRecursively(dir);
         Assert.False(Directory.Exists(dir));
     }
+
+    [Fact]
+    public void HelpServerStartGivesTheSameErrorWhenRetried()
+    {
+        SystemUtil.SetProperty("cs.client.docroot", Path.Combine(NewDir(), "missing"));
+        string first = TomcatLaunchUtil.StartDocumentationServer();
+        Assert.StartsWith("Documentation root directory", first);
+        Assert.Equal(first, TomcatLaunchUtil.StartDocumentationServer());
+    }
 }

@@ -19,7 +19,6 @@ public class TomcatLaunchUtil
 		if (docServerStarted) {
             return null;
         }
-		docServerStarted = true;
 
 		ProcessStartInfo docServerStart = new ProcessStartInfo();
 		
@@ -74,10 +73,10 @@ public class TomcatLaunchUtil
 			" -Dcs.docserverdir=" + "\"" + docServerDir + "\"" ;
 		
 		int docServerPort = ServerLaunchUtil.GetNextAvailablePortNumber(Convert.ToInt32(SystemUtil.GetDocPort()));           
-		SystemUtil.SetProperty("cs.docport", Convert.ToString(docServerPort));
 		if (docServerPort < 0) {
 			return "Could not find an available port to start the help system.";
 		}
+		SystemUtil.SetProperty("cs.docport", Convert.ToString(docServerPort));
 		docServerStart.Arguments = docServerStart.Arguments +
 			" -Dcs.docport=" + SystemUtil.GetDocPort();
 		
@@ -113,6 +112,8 @@ public class TomcatLaunchUtil
 			}			
             return res;
         }	
+		docServerStarted = true;
+		docServerStartupFailed = false;
 		return DOC_SERVER_PORT_MESSAGE + SystemUtil.GetDocPort();
 	}
 	
@@ -175,6 +176,7 @@ public class TomcatLaunchUtil
         } catch (Exception e) {
             Logger.Log("An error occurred while creating the documentation server configuration directory.");
             Logger.Log(e.Message);
+            catalinaBase = "";
         }		
 		return catalinaBase;
 	}
