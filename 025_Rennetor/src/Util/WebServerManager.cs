@@ -101,6 +101,7 @@ public class WebServerManager
 						}
 					}
 				}
+				regKey.Close();
 			}
             regKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\App Paths");
             if (regKey != null)
@@ -116,6 +117,7 @@ public class WebServerManager
                         }
                     }
                 }
+                regKey.Close();
             }
 
 			regKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths");
@@ -128,6 +130,7 @@ public class WebServerManager
 						}
 					}
 				}			
+				regKey.Close();
 			}
 		}
 		catch(Exception)
