@@ -63,7 +63,7 @@ namespace cscontext3d
 
         public static unsafe void flushAfterEachMessage([MarshalAs(UnmanagedType.U1)] bool flag_)
         {
-            flgraphics3d.ErrorLog.get_log_instance().flush_after_each_message(true);
+            flgraphics3d.ErrorLog.get_log_instance().flush_after_each_message(flag_);
         }
 	}
 }
