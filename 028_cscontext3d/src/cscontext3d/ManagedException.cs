@@ -35,7 +35,7 @@ namespace cscontext3d
         [return: MarshalAs(UnmanagedType.U1)]
 		public Boolean empty()
 		{
-			return (m_messages == null) ? false : true;
+			return (m_messages == null || m_messages.Count == 0) ? true : false;
 		}
         public List<String> getMessages()
         {
