@@ -84,7 +84,7 @@ namespace IxteTia.Bridge
                             MessageBoxResult.Yes, MessageBoxResult.No, MessageBoxResult.Cancel };
                         for (int i = 0; i < questionDialog.ButtonNames.Length; i++)
                         {
-                            if (questionDialog.ButtonNames[i].Equals(xCommandAnswer))
+                            if (questionDialog.ButtonNames[i].ToUpper().Equals(xCommandAnswer))
                             {
                                 answer = results[i];
                             }
