@@ -174,7 +174,11 @@ namespace IxteTia.Bridge {
 						dialog.WindowStartupLocation = WindowStartupLocation.CenterScreen;
 					}
 					HandleServerLock(command, runAndWait, dialog);
-					mainWindow.MainView.ShowDialog(dialog);
+					if (mainWindow != null) {
+						mainWindow.MainView.ShowDialog(dialog);
+					} else {
+						dialog.ShowDialog();
+					}
 				})
 			);
 		}
