@@ -69,7 +69,7 @@ namespace IxteTia.Bridge
                 begin = end + 1;
                 end = text.IndexOf(XML_ELEMENT_START, begin);
 
-                string element = text.Substring(begin, end - begin); // exclude the enclosing '<' characters
+                string element = text.Substring(begin, (end < 0 ? text.Length : end) - begin); // exclude the enclosing '<' characters
 
                 if (element.StartsWith(XML_PREFIX))
                 {
