@@ -51,7 +51,7 @@ namespace IxteTia.Bridge {
                             }
                             strArray[j] = sb.ToString();
                         }
-                    } else if (sarr.Rank == 1) {
+                    } else if (sarr.Rank == 1 && !sarr.GetType().GetElementType().IsArray) {
         		        for (int j = 0; j < sarr.Length; j++) {
         		  	        strArray[j] = sarr.GetValue(j).ToString();
                         }
