@@ -109,6 +109,9 @@ namespace IxteTia.Controls.DragDrop
                     });
             }
 
+            DropTarget.RemoveFeedback();
+
+            ClearCacheData();
             e.Handled = true;
         }
 
