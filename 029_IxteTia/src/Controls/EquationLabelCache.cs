@@ -37,6 +37,7 @@ namespace IxteTia.Controls
 
         private readonly object SyncLock = new object();
         private static EquationLabelCache instance;
+        private static readonly object InstanceLock = new object();
         private IDictionary<string, EquationImageCacheObject> labelMap = new Dictionary<string, EquationImageCacheObject>();
         private int nPixels;
         private int nGet;
@@ -45,11 +46,14 @@ namespace IxteTia.Controls
 
         public static EquationLabelCache GetInstance()
         {
-            if (instance == null)
+            lock (InstanceLock)
             {
-                instance = new EquationLabelCache();
+                if (instance == null)
+                {
+                    instance = new EquationLabelCache();
+                }
+                return instance;
             }
-            return instance;
         }
 
         /// <summary>
