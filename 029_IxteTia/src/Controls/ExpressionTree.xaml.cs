@@ -27,6 +27,8 @@ namespace IxteTia.Controls
         private HashSet<string> treeTags = new HashSet<string>();
         private NTree fullTree = null;
         private Popup popup = null;  
+        private string contextMenuText = null;
+        private string contextMenuIcon = null;
 
         private MultiTreeView treeView;
 
@@ -92,7 +94,7 @@ namespace IxteTia.Controls
         {
             if (searchExpr.Length > 0)
             {
-                searchExpr = searchExpr.ToLower();
+                searchExpr = searchExpr.ToLowerInvariant();
                 NTree copyTree = new NTree();
                 int[] nAdded = new int[1];
 
@@ -175,9 +177,9 @@ namespace IxteTia.Controls
                 int rArgsBrktIdx = label.IndexOf(" - ");
 
                 if (rArgsBrktIdx >= 0 && rBrktIdx == rArgsBrktIdx - 1 && parIdx < rBrktIdx)
-                    return MatchString(label.Substring(0, parIdx), searchStr, false, false);
+                    return MatchString(label.Substring(0, parIdx), searchStr, false, matchAnySubstring);
                 else
-                    return (rArgsBrktIdx >= 0 && MatchString(label.Substring(0, rArgsBrktIdx), searchStr, false, false));
+                    return (rArgsBrktIdx >= 0 && MatchString(label.Substring(0, rArgsBrktIdx), searchStr, false, matchAnySubstring));
             }
             char[] delimiters = new char[] { '(', ')', ' ', ',', '.' };
             label = label.ToLowerInvariant();
@@ -257,6 +259,7 @@ namespace IxteTia.Controls
 
           treeView.DoubleClick += (s, e) => { AddSelectedExpression(); };
           treeView.SelectionConfirmed += (s, e) => { AddSelectedExpression(); };
+          if (contextMenuText != null) InitContextMenuAction(contextMenuText, contextMenuIcon);
 
           MultiTreeViewModel vm = (MultiTreeViewModel)treeView.DataContext;
           if (filteredTree)
@@ -526,6 +529,8 @@ namespace IxteTia.Controls
 
         public void InitContextMenuAction(String text, String icon)
         {
+            contextMenuText = text;
+            contextMenuIcon = icon;
             treeView.ContextMenuOpening += (s, e) =>
             {
                 var treeItem = ControlsUtil.VisualUpwardSearch<MultiTreeViewItem>(e.OriginalSource as DependencyObject) as MultiTreeViewItem;
