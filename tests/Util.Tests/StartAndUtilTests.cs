@@ -207,15 +207,10 @@ public class StartAndUtilTests
     }
 
     [Fact]
-    public void LoginFileKeepsTheLastPasswordOfARepeatedUser()
+    public void LoginAndPreferencesFilesKeepTheLastValueOfARepeatedKey()
     {
         File.WriteAllLines(Path.Combine(SettingsDir, "login.properties"), new[] { "user=old", "user=new" });
         Assert.Equal("new", new FileUserManager().UserToPassword["user"]);
-    }
-
-    [Fact]
-    public void PreferencesFileKeepsTheLastValueOfARepeatedKey()
-    {
         File.WriteAllLines(Path.Combine(SettingsDir, "rennetor.prefs"), new[] { "test.pref=one", "test.pref=two" });
         Assert.Equal("two", new LightweightPreferences().NameToValue["test.pref"]);
     }
