@@ -983,6 +983,14 @@ namespace IxteTia.Controls
                 else
                 {
                     cardElement = AddWidgetToPanel(grid, card);
+                    if (cardElement == null)
+                    {
+                        continue;
+                    }
+                    if (!(cardElement.Tag is WidgetPath))
+                    {
+                        cardElement = grid.Children[grid.Children.Count - 1] as FrameworkElement;
+                    }
                 }
 
                 // Hide the card if not visible
@@ -3515,7 +3523,7 @@ namespace IxteTia.Controls
                 browser.Navigating += delegate(object s, System.Windows.Navigation.NavigatingCancelEventArgs e)
                 {
                     WidgetPath path = (WidgetPath) browser.Tag;
-                    if (!path.IsMute)
+                    if (!path.IsMute && e.Uri != null)
                     {
                         WidgetChangeCommand command = new WidgetChangeCommand(mainWindow, path.PathTag, path.ViewTag,
                             WidgetChangeCommand.ChangeWidgetType.BROWSER, e.Uri.ToString());
@@ -3527,7 +3535,7 @@ namespace IxteTia.Controls
                 browser.Navigated += delegate(object s, System.Windows.Navigation.NavigationEventArgs e)
                 {
                     WidgetPath path = (WidgetPath) browser.Tag;
-                    if (!path.IsMute)
+                    if (!path.IsMute && e.Uri != null)
                     {
                         WidgetChangeCommand command = new WidgetChangeCommand(mainWindow, path.PathTag, path.ViewTag,
                             WidgetChangeCommand.ChangeWidgetType.BROWSER, e.Uri.ToString());
