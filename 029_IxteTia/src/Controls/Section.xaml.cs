@@ -44,7 +44,7 @@ namespace IxteTia.Controls
             if (e.Key == Key.Tab && KeyStrokeEventHandler.KeyStroke.GetCurrentPressedKeyboardModifiers() == 0)
             {
                 FrameworkElement elm = Keyboard.FocusedElement as FrameworkElement;
-                if (elm == SectionExpander || "HeaderSite".Equals(elm.Name))
+                if (elm != null && (elm == SectionExpander || "HeaderSite".Equals(elm.Name)))
                 {
                     e.Handled = true;
                     if (SectionExpander.IsExpanded)
