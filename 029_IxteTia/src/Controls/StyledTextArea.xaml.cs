@@ -379,9 +379,9 @@ namespace IxteTia.Controls
                 retVal.Add(new StyleInfo(tagStart, tagEnd, StyleType.Tag));
                 pos = m.Index + m.Length;
             }
-            // Handles the text after the last nested tag. The test needs at least two characters
+            // Handles the text after the last nested tag. The test needs at least one character
             // left after pos.
-            if (pos < str.Length - 1)
+            if (pos < str.Length)
             {
                 int start = GetPosWithExtraOffsetForRuns(offset + pos, runOffsets);
                 int end = GetPosWithExtraOffsetForRuns(offset + str.Length, runOffsets);
