@@ -114,6 +114,7 @@ namespace IxteTia.Controls
 			// On the main grid, the same template button opens the pop-up.
 			if (TableGrid.ShowHidePopupTable is Button popupButton)
 			{
+				popupButton.Click -= ShowPopupButtonClickHandler;
 				popupButton.Click += ShowPopupButtonClickHandler;
 			}
 		}
