@@ -61,6 +61,7 @@ namespace IxteTia.Controls
                         {
                             TableCellModel t = evt.OldItems[i] as TableCellModel;
                             min = System.Math.Min(min, t.ColumnIndex);
+                            t.PropertyChanged -= new PropertyChangedEventHandler(CellChanged);
                         }
 
                         for (int i = min; i < Data.Count; i++)
@@ -86,7 +87,7 @@ namespace IxteTia.Controls
                 case "Data":
                     {
                         cellChangedEventArgs = new TableCellChangedEventArgs(RowIndex, cell.ColumnIndex, cell.Data);
-                        TableCellChanged(cellChangedEventArgs);
+                        TableCellChanged?.Invoke(cellChangedEventArgs);
                     }
                     break;
             }
