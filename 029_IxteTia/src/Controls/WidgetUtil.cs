@@ -79,13 +79,13 @@ namespace IxteTia.Controls
             return GetImageSource(icon, true);
         }
 
-        public static BitmapSource GetImageSource(NIcon icon, bool useAddIcon)
+        public static BitmapSource GetImageSource(NIcon icon, bool useAddIcon, int iconWidth = 0)
         {
             if ( icon == null )
             {
                 return null;
             }
-            BitmapSource source = GetImageSource(icon.Name, useAddIcon);
+            BitmapSource source = iconWidth > 0 ? GetImageSource(icon.Name, useAddIcon, iconWidth) : GetImageSource(icon.Name, useAddIcon);
             if (source == null) 
             {
                 return null;
@@ -171,7 +171,7 @@ namespace IxteTia.Controls
             result.Name = icon;
             result.DecorationStrs.AddRange(inIcon.DecorationStrs);
 
-            return GetImageSource(icon, false, width);
+            return GetImageSource(result, false, width);
         }
 
         static private String GetLargeImageToUse(String inIcon, out int width)
