@@ -5,6 +5,7 @@
  */
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace IxteTia.Controls
 {
@@ -55,13 +56,13 @@ namespace IxteTia.Controls
                 e.Handled = true;
 
                 // The original preview event is handled, and a new MouseWheel event is raised from
-                // the same element instead. It keeps the original device, timestamp and delta and
+                // the parent element instead. It keeps the original device, timestamp and delta and
                 // starts unhandled.
                 var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
                                {
                                    RoutedEvent = UIElement.MouseWheelEvent,
                                };
-                (sender as UIElement)?.RaiseEvent(eventArg);
+                (VisualTreeHelper.GetParent(targetElement) as UIElement)?.RaiseEvent(eventArg);
             }
         }
     }
