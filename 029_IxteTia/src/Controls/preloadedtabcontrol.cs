@@ -110,8 +110,10 @@ namespace IxteTia.Controls
             // Unsubscribing first means each TabLoaded handles exactly one layout pass before
             // handing on to the next tab.
             tabPane.LayoutUpdated -= tab_LayoutUpdated;
+            if (tabPane is PreloadedTabControl && tabPane.Opacity != 0)
+                return;
             int nextTab = (tabIndex + 1) % tabPane.Items.Count;
-            if (nextTab == initiallySelected)
+            if (nextTab == initiallySelected || (initiallySelected < 0 && nextTab == 0))
             {
                 onAllLoaded();  // unmute!
             }
