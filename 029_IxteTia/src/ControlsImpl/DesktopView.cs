@@ -414,7 +414,7 @@ namespace IxteTia.ControlsImpl
             {
                 this.GetLayoutAnchorable().CanHide = canHide;
             }
-            else
+            else if (this.LayoutContent != null)
             {
                 throw new Exception("Functionality not available to documents");
             }
