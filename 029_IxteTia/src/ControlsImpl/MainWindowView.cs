@@ -514,6 +514,7 @@ namespace IxteTia.ControlsImpl {
             if(contactServer) {
                 DesktopApplication.GraphicsDisconnectEventHandler ev = null;
                 App.DesktopApplication.GraphicsDisconnectEventHandlers += ev = delegate() {
+                    App.DesktopApplication.GraphicsDisconnectEventHandlers -= ev;
                     IBridgeCommandManager manager = this.mainWindow.CommandManager;
                     manager.RunAndWait(new ExitCommand());
 
@@ -719,8 +720,8 @@ namespace IxteTia.ControlsImpl {
         private bool IsFilteredAccelerator(KeyboardAccelerator keyboardAccelerator, string viewId) {
             if(viewId != null 
                 && keyboardAccelerator.keyStroke.KeyValue == 137 
-                && !(viewId.Equals(GetModelTreeView().ViewID 
-                    ) || GetStoredView(viewId).IsEditor()
+                && !((GetModelTreeView() != null && viewId.Equals(GetModelTreeView().ViewID 
+                    )) || GetStoredView(viewId).IsEditor()
                 )) 
             {
                 return true;
