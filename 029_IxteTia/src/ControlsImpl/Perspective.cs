@@ -437,6 +437,7 @@ namespace IxteTia.ControlsImpl {
                 //switch to a new docking manager that is clean
                 OriginalDockingManager = DockingManager;
                 DockingManager = new DockingManager();
+                DockingManager.Unloaded += DockingManager_Unloaded;
                 SetPerspective(DockingManager, this);
                 //set it up exactly as it was before
                 Deserialize(MainWindowView, DockingManager, saved);
