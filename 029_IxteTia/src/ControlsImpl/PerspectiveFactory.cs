@@ -56,7 +56,7 @@ namespace IxteTia.ControlsImpl
                     }
                 }
 
-                if (temporaryViews.Count > 0) {
+                if (temporaryViews.Count > 0 && parent is NPerspectiveObjectGroupContainer) {
                     NPerspectiveObjectGroupContainer container = parent as NPerspectiveObjectGroupContainer;
                     Boolean editorIsFirst = false;
                     foreach (NAbstractPerspectiveObjectGroup child in container.Children) {
