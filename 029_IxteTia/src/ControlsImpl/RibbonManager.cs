@@ -45,6 +45,7 @@ namespace IxteTia.ControlsImpl {
         private String selectedTab;
         private bool minimizeMute;
         private bool IsQuickAccessToolBarEnabled = true;
+        private bool ribbonContextMenuAdded;
         private Dictionary<String, QuickAccessEnabledState> QuickAccessToolBarEnableStates = new Dictionary<String, QuickAccessEnabledState>();
 
         #region Button manipulators
@@ -264,10 +265,13 @@ namespace IxteTia.ControlsImpl {
                     }
                 }
             }
-            ribbon.ApplicationMenu.DropDownOpened += (object s, EventArgs e) => {
-                mainWindow.CommandManager.RunAndWait(new UpdateDesktopMenuCommand(mainWindow, FILEMENU));
-            };
+            ribbon.ApplicationMenu.DropDownOpened -= ApplicationMenu_DropDownOpened;
+            ribbon.ApplicationMenu.DropDownOpened += ApplicationMenu_DropDownOpened;
             return some;
+        }
+
+        private void ApplicationMenu_DropDownOpened(object s, EventArgs e) {
+            mainWindow.CommandManager.RunAndWait(new UpdateDesktopMenuCommand(mainWindow, FILEMENU));
         }
 
         private void decorateApplicationMenuText(RibbonMenuItem menuItem, String text) {
@@ -376,7 +380,10 @@ namespace IxteTia.ControlsImpl {
         }
 
         public void FillRibbon(NRibbon nRibbon) {
-            this.AddRibbonContextMenu(ribbon);
+            if (!ribbonContextMenuAdded) {
+                this.AddRibbonContextMenu(ribbon);
+                ribbonContextMenuAdded = true;
+            }
             bool appTab = false;
             List<NMenu> tabs = nRibbon.Tabs;
             foreach (NMenu tab in tabs) {
@@ -718,7 +725,7 @@ namespace IxteTia.ControlsImpl {
             button.Tag = new WidgetPath(MAINCORETOOLBAR, nAction.Tag, nAction.Tag);
             String buttonMode = SystemUtil.GetProperty("cs.ribbonbuttonmode", "none");
             if (buttonMode == "debug" || buttonMode == "doc" && nAction.EnhancedToolTip == null) {
-                nAction.EnhancedToolTip = "Tag: " + nAction.Tag + "\nIcon: " + nAction.Icon.Name + "\n";
+                nAction.EnhancedToolTip = "Tag: " + nAction.Tag + "\nIcon: " + (nAction.Icon != null ? nAction.Icon.Name : null) + "\n";
             }
             if (nAction.ForceUseNormalTooltip || nAction.EnhancedToolTip != null && !nAction.EnhancedToolTip.Equals("") && (!nAction.EnhancedToolTip.StartsWith("tooltiptext_") || SystemUtil.IsDevelop())) {
                 AddEnhancedToolTip(button, nAction);
