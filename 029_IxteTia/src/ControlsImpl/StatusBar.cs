@@ -108,9 +108,11 @@ namespace IxteTia.ControlsImpl
                 mainView.ServerPort.Content = cm.Host + " : " + cm.Port;
                 if (data.UpdateClientMemory)
                 {
-                    Process currentProcess = Process.GetCurrentProcess();
-                    long privateBytes = currentProcess.PrivateMemorySize64 / 1048576L;
-                    mainView.ClientMemory.Content = data.ClientString + ": " + privateBytes + " MB";
+                    using (Process currentProcess = Process.GetCurrentProcess())
+                    {
+                        long privateBytes = currentProcess.PrivateMemorySize64 / 1048576L;
+                        mainView.ClientMemory.Content = data.ClientString + ": " + privateBytes + " MB";
+                    }
                 }
                 serverText = data.ServerString + ": " + serverText;
             }
