@@ -260,7 +260,7 @@ namespace IxteTia.FormEditor {
                         this.resizeType == ResizeType.RIGHT ? formEditorWidget.EntityPath : null,
                         this.resizeType == ResizeType.BOTTOM ? formEditorWidget.EntityPath : null);
                     this.tableLayoutManager.MainWindow.CommandManager.Run(new IxteTia.Bridge.FormEditorGridSelectCommand(tableLayoutManager.MainWindow, tableLayoutManager.getViewID(),
-                        formEditorWidget.EntityPath, (int)(this.resizeType == ResizeType.RIGHT ? currentWidget.Width : currentWidget.Height),
+                        formEditorWidget.EntityPath, (int)(this.resizeType == ResizeType.RIGHT ? (double.IsNaN(currentWidget.Width) ? currentWidget.ActualWidth : currentWidget.Width) : (double.IsNaN(currentWidget.Height) ? currentWidget.ActualHeight : currentWidget.Height)),
                         this.resizeType == ResizeType.RIGHT ? IxteTia.Bridge.FormEditorGridSelectCommand.Select.RECORD_WIDGET_WIDTH : IxteTia.Bridge.FormEditorGridSelectCommand.Select.RECORD_WIDGET_HEIGHT));
                 }
             }
