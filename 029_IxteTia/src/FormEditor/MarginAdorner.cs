@@ -94,6 +94,11 @@ namespace IxteTia.FormEditor
         {
             ReleaseMouseCapture();
 
+            if (!this.isDragging)
+            {
+                return;
+            }
+
             this.isDragging = false;
 
             OnMarginChanged(this.horizontal);
