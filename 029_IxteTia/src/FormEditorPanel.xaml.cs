@@ -1331,6 +1331,22 @@ namespace IxteTia
 			Action<SelectedControl, double> setLength, Action<SelectedControl, double> setPos, Action<double> resizeCanvas,
 			Func<SelectedControl, double> getStartPos, Func<SelectedControl, double> getStartLength, Func<SelectedControl, double> getMinLength)
 		{
+			if (fromNegative)
+			{
+				foreach (SelectedControl control in this.selectedControls)
+				{
+					if (control.EditorWidget == null || (isWidth && !control.EditorWidget.IsHorizontallyResizeable)
+						|| (!isWidth && !control.EditorWidget.IsVerticallyResizeable))
+					{
+						continue;
+					}
+					if (getStartPos(control) + dl < 0)
+					{
+						dl = -getStartPos(control);
+					}
+				}
+			}
+
 			foreach (SelectedControl control in this.selectedControls)
 			{
 				if (control.EditorWidget == null || (isWidth && !control.EditorWidget.IsHorizontallyResizeable) 
