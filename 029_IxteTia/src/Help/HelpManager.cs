@@ -135,10 +135,10 @@ namespace IxteTia.Help
         return;
       }
       
-      string activeTag = mainWindowView.GetActiveView();
+      string activeTag = activeViewTag;
       DependencyObject active = mainWindowView.GetActiveDependencyObject();
 
-      string metaTag = (active != null) ? activeViewTag : "";
+      string metaTag = activeTag;
 
       if (!"".Equals(activeTag))
       {
