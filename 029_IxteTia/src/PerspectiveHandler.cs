@@ -317,13 +317,13 @@ internal class PerspectiveHandler: IPerspectiveDefinitionContainer {
                                     if (width <= 0 || width > virSize.Width)
                                         width = virSize.Width;
 
-                                    if (left + width > virSize.Width)
+                                    if (left + width > virPoi.X + virSize.Width)
                                     {
-                                        left = virSize.Width - width;
+                                        left = virPoi.X + virSize.Width - width;
                                     }
-                                    if (top + height > virSize.Height)
+                                    if (top + height > virPoi.Y + virSize.Height)
                                     {
-                                        top = virSize.Height - height;
+                                        top = virPoi.Y + virSize.Height - height;
                                     }
 
                                     switch (IgnoreDeskopSizeOnLoad)
