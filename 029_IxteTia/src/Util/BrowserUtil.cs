@@ -12,7 +12,7 @@ namespace IxteTia.Util
 {
     public class BrowserUtil
     {
-        public const string HTML_ERROR_STYLE_STRING = "style=\"color=red; font-family: Verdana,Arial,Helvetica;font-size: 10pt;\"";
+        public const string HTML_ERROR_STYLE_STRING = "style=\"color:red; font-family: Verdana,Arial,Helvetica;font-size: 10pt;\"";
 
         [DllImport("wininet.dll", SetLastError = true)]
         public static extern bool InternetSetCookieEx(string url, string cookieName,
@@ -107,7 +107,7 @@ namespace IxteTia.Util
             string cookieString = cookie.ElementAt(0);
             foreach (string entry in cookieString.Split(';'))
             {
-                string[] nameValue = entry.Split('=');
+                string[] nameValue = entry.Split(new[] { '=' }, 2);
                 if (nameValue.Length > 1)
                 {
                     InternetSetCookieEx(uri, nameValue[0].Trim(),
