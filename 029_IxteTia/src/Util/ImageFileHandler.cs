@@ -74,11 +74,12 @@ namespace IxteTia.Util
         BitmapSource source = BitmapSource.Create (width, height, resolution, resolution, pf, null,
           pixels, stride);
 
-        FileStream fs = new FileStream (filePath, FileMode.Create);
-        PngBitmapEncoder encoder = new PngBitmapEncoder ();
-        encoder.Frames.Add (BitmapFrame.Create (source));
-        encoder.Save (fs);
-        fs.Close ();
+        using (FileStream fs = new FileStream (filePath, FileMode.Create))
+        {
+          PngBitmapEncoder encoder = new PngBitmapEncoder ();
+          encoder.Frames.Add (BitmapFrame.Create (source));
+          encoder.Save (fs);
+        }
 
         return new ImageInfo {Width = width, Height = height, Dpi = resolution};
       }
