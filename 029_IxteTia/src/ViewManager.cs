@@ -212,7 +212,7 @@ namespace IxteTia
 
                 if (container != null && perspective != PerspectiveUtil.PerspectiveType.WelcomeScreen)
                 {
-                    ShowView(view, null, container, mainWindow.MainView.GetPerspectiveDefinitionContainer().PerspectiveDefinition.ContainsKey(perspective) && mainWindow.MainView.GetPerspectiveDefinitionContainer().PerspectiveDefinition[perspective].AllNonTemporaryViews.ContainsKey(perspective.ToString()));
+                    ShowView(view, null, container, mainWindow.MainView.GetPerspectiveDefinitionContainer().PerspectiveDefinition.ContainsKey(perspective) && mainWindow.MainView.GetPerspectiveDefinitionContainer().PerspectiveDefinition[perspective].AllNonTemporaryViews.ContainsKey(view.ViewTag));
                 }
             }
             else if (view.ViewContainer.StartsWith("application_editor_view_form"))
@@ -529,7 +529,7 @@ namespace IxteTia
             NWidgetToWpf nWidgetToWpf = new NWidgetToWpf(this.mainWindow, this.mainWindow.MainView.GetView(nSection.ViewContainer), nSection.ViewContainer, nSection.ViewTag, IsDialogContainer(nSection.ViewContainer));
             Section section = nWidgetToWpf.CreateSection(nSection.Section, nSection.FormTag, panel, false);
 
-            int idx = nSection.Tags.IndexOf(WidgetUtil.GetWidgetName(nSection.Section.Tag));
+            int idx = nSection.Tags.IndexOf(nSection.Section.Tag);
 
             // count the number of model/plotgroup sections but skip toolbar sections
             HashSet<string> existingSections = new HashSet<string>();
