@@ -934,7 +934,7 @@ namespace IxteTia
 					if (appendValue.Count() > maximum)
 					{
 						// Trim as much old text as new text is inserted
-						appendValue = appendValue.Substring(appendValue.Count() - maximum - 1);
+						appendValue = appendValue.Substring(appendValue.Count() - maximum);
 						textArea.TextAreaBox.Text = "";
 					}
 					else
