@@ -1434,7 +1434,7 @@ namespace IxteTia.XFiles {
                         if (doSave("physics")) {
                             string ext = ".mphphb";
                             String path = SystemUtil.GetOutputRootDir("builder") +
-                                    sep + productTag + sep + name + sep + ext;
+                                    sep + productTag + sep + name + ext;
                             saveModelFile(path);
                         }
                         break;
@@ -1482,10 +1482,11 @@ namespace IxteTia.XFiles {
                                 String timesDir = SystemUtil.GetOutputRootDir("times") + sep + getXInfo().ProductTag;
                                 Directory.CreateDirectory(timesDir);
 
-                                StreamWriter logWriter = File.AppendText(timesDir + Path.DirectorySeparatorChar + "times.txt");
-                                logWriter.WriteLine(GetSolutionInfoString());
-                                // flush to file
-                                logWriter.Close();
+                                using (StreamWriter logWriter = File.AppendText(timesDir + Path.DirectorySeparatorChar + "times.txt")) {
+                                    logWriter.WriteLine(GetSolutionInfoString());
+                                    // flush to file
+                                    logWriter.Close();
+                                }
                             } catch (Exception e) {
                                 throw new CsException("Error while writing solution times.", e);
                             }
