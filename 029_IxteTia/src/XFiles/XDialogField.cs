@@ -220,7 +220,11 @@ namespace IxteTia.XFiles
                 var widget = (Xceed.Wpf.Toolkit.ColorPicker)GetControl(widgetTag);
                 widget.IsOpen = true;
                 widget.SelectedColor = Color.FromArgb((byte)a, (byte)r, (byte)g, (byte)b);
-                Task.Delay(500);
+            });
+            Thread.Sleep(500);
+            this.X.Player.Execute(() =>
+            {
+                var widget = (Xceed.Wpf.Toolkit.ColorPicker)GetControl(widgetTag);
                 widget.IsOpen = false;
             });
         }
@@ -622,12 +626,13 @@ namespace IxteTia.XFiles
             this.X.Player.Execute(() =>
             {
                 var list = (ListBox)GetControl(listTag);
+                int[] zeroBased = new int[indices.Length];
                 for (int i = 0; i < indices.Length; i++)
                 {
-                    indices[i] = indices[i] - 1;
+                    zeroBased[i] = indices[i] - 1;
                 }
                 list.SelectedItems.Clear();
-                foreach (int index in indices)
+                foreach (int index in zeroBased)
                 {
                     list.SelectedItems.Add(list.Items.GetItemAt(index));
                 }
