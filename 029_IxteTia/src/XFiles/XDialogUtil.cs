@@ -272,7 +272,7 @@ namespace IxteTia.XFiles{
                 }
                 else
                 {
-                    for (int i = selectedIndex; i < size; i++)
+                    for (int i = 0; i < size; i++)
                     {
                         object item = lbox.Items.GetItemAt(i);
                         if (selected.Contains(item))
@@ -473,8 +473,8 @@ namespace IxteTia.XFiles{
             String output = "";
             xDlg.X.Player.Execute(() =>
             {
-                TextBox tb = (TextBox)  xDlg.GetControl(widgetTag);
-                output = tb.Text;
+                Control control = xDlg.GetControl(widgetTag);
+                output = control is ComboBox ? ((ComboBox) control).Text : ((TextBox) control).Text;
             });
             return output;
         }
@@ -638,8 +638,8 @@ namespace IxteTia.XFiles{
                             }
                         }
                     }
-                    outData = output;
                 }
+                outData = output;
             });
             return (Boolean[][])outData;
         }
