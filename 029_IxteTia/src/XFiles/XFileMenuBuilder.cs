@@ -285,6 +285,7 @@ namespace IxteTia.XFiles
         private string geomrepPref, geomrepOpenPref;
         private string saveDocXMLPropClient;
         private string testApplicationsRootPropertyValue;
+        private bool testApplicationsRootPropertySet;
 
         private void SetUpRun()
         {
@@ -295,6 +296,7 @@ namespace IxteTia.XFiles
             if( apprefroot == "" || !Directory.Exists(apprefroot) ) {
                 if( Directory.Exists(default_comsolplateroot1) ) {
                     testApplicationsRootPropertyValue = SystemUtil.GetProperty("cs.tapplicationsroot");
+                    testApplicationsRootPropertySet = true;
                     SystemUtil.SetProperty("cs.tapplicationsroot", default_comsolplateroot1);
                 }
             }
@@ -312,11 +314,21 @@ namespace IxteTia.XFiles
             {
                 SystemUtil.SetProperty("cs.tsavedocxml", saveDocXMLPropClient);
             }
+            else
+            {
+                SystemUtil.ClearProperty("cs.tsavedocxml");
+            }
 
             if (testApplicationsRootPropertyValue != null)
             {
                 SystemUtil.SetProperty("cs.tapplicationsroot", testApplicationsRootPropertyValue);
             }
+            else if (testApplicationsRootPropertySet)
+            {
+                SystemUtil.ClearProperty("cs.tapplicationsroot");
+            }
+            testApplicationsRootPropertySet = false;
+            testApplicationsRootPropertyValue = null;
         }
 
         private class XFileInfo
@@ -384,7 +396,7 @@ namespace IxteTia.XFiles
                 {
                     return -1;
                 }
-                if (!c2)
+                if (c1 == c2)
                 {
                     return String.Compare(descr1, descr2);
                 }
