@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Xml.Linq;
 using IxteTia.Bridge;
+using IxteTia.XFiles;
 using IxteTia.XFiles.XML;
 using Xunit;
 
@@ -17,6 +18,12 @@ public class DesktopTests
     [Fact]
     public void XFileStatementsAreReadByTheirElementNamesAndAnUnknownOneIsRefused()
     {
+        // An X-file in a product's coded models folder takes that product and the folder's name.
+        Rennetor.Util.SystemUtil.SetProperty("cs.client.prodtagmodlibpairs", "acdc;acdc_module");
+        XInfo info = new XInfo(Path.Combine("tests", "ACDCCoded.models", "busbar.xml"));
+        Assert.Equal("acdc", info.ProductTag);
+        Assert.Equal("models.acdccoded", info.OutputSubdirectory);
+
         Assert.Equal(XMLX.Element.FORMSECTIONEXPAND, XMLX.GetElement("FormSectionExpand"));
         Assert.Equal("FormSectionExpand", XMLX.Element.FORMSECTIONEXPAND.GetName());
 

@@ -36,9 +36,9 @@ namespace IxteTia.XFiles
                         ProductTag = product;
                         NameSpace = ProductTag;
                     }
-                    else if (SystemUtil.IsProductTag(product.Replace("Coded", "")))
+                    else if (SystemUtil.IsProductTag(product.Replace("coded", "")))
                     {
-                        ProductTag = product.Replace("Coded", "");
+                        ProductTag = product.Replace("coded", "");
                         NameSpace = product;
                     }
                 }
