@@ -97,6 +97,9 @@ namespace IxteTia.XFiles.XML {
 					break;
 				}
 				case ActionContext.SECTION: {
+					if (sectiontagAttr == null) {
+						throw new ArgumentException("Invalid 'Action' instruction of type '" + actionctx.ToString().ToLowerInvariant() + "': Required attribute 'sectiontag' missing.");
+					}
 					string sectiontag = sectiontagAttr.Value;
 					if (menutagAttr != null) {
 						context.XDlg.sectionMenuRefresh(sectiontag, menutagAttr.Value);
@@ -105,6 +108,9 @@ namespace IxteTia.XFiles.XML {
 					break;
 				}
 				case ActionContext.WIDGET: {
+					if (widgettagAttr == null) {
+						throw new ArgumentException("Invalid 'Action' instruction of type '" + actionctx.ToString().ToLowerInvariant() + "': Required attribute 'widgettag' missing.");
+					}
 					string widgettag = widgettagAttr.Value;
 					if (menutagAttr != null) {
 						context.XDlg.widgetMenuRefresh(widgettag, menutagAttr.Value);
