@@ -39,9 +39,12 @@ public class DesktopTests
         // Show is read by the selection statement, as Hide and Select are.
         string show = WriteXFile("<Show type=\"nonsense\"/>");
         Assert.Contains("Undefined selection type", Assert.Throws<ArgumentException>(() => new XMLPlayer(show).RunX()).Message);
+        string hide = WriteXFile("<Hide type=\"object\"/>");
+        Assert.Contains("No 'selection' attribute", Assert.Throws<ArgumentException>(() => new XMLPlayer(hide).RunX()).Message);
         File.Delete(stop);
         File.Delete(unknown);
         File.Delete(show);
+        File.Delete(hide);
     }
 
     [Fact]

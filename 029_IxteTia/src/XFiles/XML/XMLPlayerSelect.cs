@@ -74,10 +74,16 @@ namespace IxteTia.XFiles.XML {
                                     }
                                     break;
                                 case XMLX.Element.HIDE:
+                                    if (selection == null) {
+                                        throw new ArgumentException("Invalid 'Select' instruction: No 'selection' attribute defined.");
+                                    }
                                     x.hide(selection.Value.Split(' '));
                                     break;
 
                                 case XMLX.Element.SHOW:
+                                    if (selection == null) {
+                                        throw new ArgumentException("Invalid 'Select' instruction: No 'selection' attribute defined.");
+                                    }
                                     x.show(selection.Value.Split(' '));
                                     break;
                             }
