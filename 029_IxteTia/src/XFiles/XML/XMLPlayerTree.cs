@@ -74,7 +74,7 @@ namespace IxteTia.XFiles.XML {
                             break;
                     }
 
-                    for (int i = 0; i < split.Length; i++) {
+                    for (int i = 0; split != null && i < split.Length; i++) {
                         if (split[i] != "_root") {
                             split[i] = Path.Combine(rootPath, split[i].Replace('/', Path.DirectorySeparatorChar));
                         }
