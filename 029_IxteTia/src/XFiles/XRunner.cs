@@ -49,6 +49,10 @@ namespace IxteTia.XFiles
                     {
                         HandleException(new Exception(e.Error.InnerException.Message, e.Error));
                     }
+                    else
+                    {
+                        HandleException(new Exception(e.Error.Message, e.Error));
+                    }
                 }
             }
         }
