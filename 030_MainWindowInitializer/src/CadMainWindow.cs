@@ -668,6 +668,8 @@ namespace MainWindowInitializer
                 return;
 
             Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().Where(candidate => candidate.GetName().Name.StartsWith("TestCore")).FirstOrDefault();
+            if (assembly == null)
+                return;
             Type[] types = assembly.GetTypes();
             foreach (Type type in types)
             {
