@@ -47,6 +47,7 @@ namespace MainWindowInitializer
                         }
                         catch (Exception exception)
                         {
+                            throw;
 
                         }
 
@@ -54,6 +55,7 @@ namespace MainWindowInitializer
             }
             catch (Exception exception)
             {
+                throw;
             }
     }
 
