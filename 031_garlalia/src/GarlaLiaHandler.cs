@@ -151,6 +151,7 @@ namespace garlalia
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
         }
