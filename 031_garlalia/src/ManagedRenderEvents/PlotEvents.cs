@@ -91,8 +91,9 @@ namespace garlalia.ManagedRenderEvents
                                                                 datasetListnormalIndexMap.ToList(),
                                                                 datasetListNormalsGroup.ToList());
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        System.Diagnostics.Trace.TraceError("FillPlot failed: " + ex);
                     }
                 }
             }
@@ -119,8 +120,9 @@ namespace garlalia.ManagedRenderEvents
                                                                 datasetListElementIndices.ToList(),
                                                                 datasetListVerticesGroup.ToList());
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        System.Diagnostics.Trace.TraceError("FillPlotInteractive failed: " + ex);
                     }
                 }
             }
@@ -166,8 +168,9 @@ namespace garlalia.ManagedRenderEvents
                                 managedRenderDataEventsHandler.SetColorTable(plotStyleEvent.PlotID, colorTableData.Name, colorTableData.IsContinous, colorTableData.Colors);
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            System.Diagnostics.Trace.TraceError("SetColorTable failed: " + ex);
                         }
                     }
 
