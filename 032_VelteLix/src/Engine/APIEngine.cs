@@ -163,7 +163,7 @@ namespace VelteLix.Engine {
 			if ( value.ClassName != null ) {
 				int i = value.ClassName.LastIndexOf( '.' );
 				String name = value.ClassName.Substring( i+1);
-				String pkg = value.ClassName.Substring(0, i - 1);
+				String pkg = value.ClassName.Substring(0, i + 1);
 
 				String platform = ".";
 				if(pkg.Contains(".physics.")) {
