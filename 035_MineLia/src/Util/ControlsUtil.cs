@@ -44,7 +44,7 @@ namespace MineLia.Util {
                     width = 24;
                 } else {
                     icon = icon.Replace("_add", "");
-                    return GetImageSource(icon);
+                    return GetImageSource(icon, showAdd, iconWidth);
                 }
             }
             if (iconWidth > 0) {
