@@ -92,7 +92,8 @@ namespace Rennetor.Bidirectional.Base
                         smb = new ServiceMetadataBehavior();
                     smb.HttpGetEnabled = false;
                     SetPolicyVersion(smb);
-                    _bidirServiceHost.Description.Behaviors.Add(smb);
+                    if (!_bidirServiceHost.Description.Behaviors.Contains(typeof(ServiceMetadataBehavior)))
+                        _bidirServiceHost.Description.Behaviors.Add(smb);
                     _bidirServiceHost.AddServiceEndpoint("IMetadataExchange", MetadataExchangeBindings.CreateMexNamedPipeBinding(), "mex");
                 }
 
@@ -119,7 +120,10 @@ namespace Rennetor.Bidirectional.Base
 
         public void CloseServiceHost()
         {
-            _bidirServiceHost.Close();
+            if (_bidirServiceHost.State == CommunicationState.Faulted)
+                _bidirServiceHost.Abort();
+            else
+                _bidirServiceHost.Close();
         }
 
         public string getDebugFolder() { return debugFolder; }
