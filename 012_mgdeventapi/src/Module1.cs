@@ -1,19 +1,19 @@
 internal partial class Module1
 {
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress.State progressState1;
+    internal static CrtImplementationDetails.Progress.State progressState1;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static bool initFlag;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress.State progressState2;
+    internal static CrtImplementationDetails.Progress.State progressState2;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress.State progressState3;
+    internal static CrtImplementationDetails.Progress.State progressState3;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static int uninitializerRan;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static int uninitializerRegistered;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress.State progressState4;
+    internal static CrtImplementationDetails.Progress.State progressState4;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static ulong __exit_list_size_app_domain;
     [System.Runtime.CompilerServices.FixedAddressValueType]
@@ -306,22 +306,22 @@ internal partial class Module1
 
     internal static void ThrowNestedModuleLoadException(System.Exception innerException, System.Exception nestedException)
     {
-        throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage)
     {
-        throw new b.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage, System.Exception innerException)
     {
-        throw new b.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void RegisterModuleUninitializer(System.EventHandler handler)
     {
-        b.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [System.Security.SecuritySafeCritical]
@@ -361,26 +361,26 @@ internal partial class Module1
 
     internal static void ResetProgressState1()
     {
-        progressState1 = b.Progress.State.NotStarted;
+        progressState1 = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static void ResetProgressState3()
     {
-        progressState3 = b.Progress.State.NotStarted;
+        progressState3 = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static void ResetProgressState4()
     {
-        progressState4 = b.Progress.State.NotStarted;
+        progressState4 = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static void ResetProgressState2()
     {
-        progressState2 = b.Progress.State.NotStarted;
+        progressState2 = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe void InitializeDefaultDomain(b.LanguageSupport* support)
+    internal static unsafe void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* support)
     {
         SetErrorMessage((ex*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         acx();
@@ -388,7 +388,7 @@ internal partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void RegisterUnloadEvents(b.LanguageSupport* support)
+    internal static unsafe void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* support)
     {
         SetErrorMessage((ex*)support, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new System.EventHandler(OnDomainUnload));
@@ -435,7 +435,7 @@ internal partial class Module1
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void Cleanup(b.LanguageSupport* support, System.Exception innerException)
+    internal static unsafe void Cleanup(CrtImplementationDetails.LanguageSupport* support, System.Exception innerException)
     {
         try
         {
@@ -455,14 +455,14 @@ internal partial class Module1
 
 
     [System.Security.SecurityCritical]
-    internal static unsafe b.LanguageSupport* LanguageSupportConstruct(b.LanguageSupport* support)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* LanguageSupportConstruct(CrtImplementationDetails.LanguageSupport* support)
     {
         GcHandleConstruct((ex*)support);
         return support;
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe void LanguageSupportDestruct(b.LanguageSupport* support)
+    internal static unsafe void LanguageSupportDestruct(CrtImplementationDetails.LanguageSupport* support)
     {
         GcHandleDestruct((ex*)support);
     }
@@ -470,7 +470,7 @@ internal partial class Module1
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void Initialize(b.LanguageSupport* support)
+    internal static unsafe void Initialize(CrtImplementationDetails.LanguageSupport* support)
     {
         bool counted = false;
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
@@ -690,7 +690,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static System.ModuleHandle GetThisModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [System.Security.SecurityCritical]

@@ -7,13 +7,13 @@ using System.Runtime.ConstrainedExecution;
 using System.Threading;
 
 internal unsafe static partial class Module1 {
-    [FixedAddressValueType] internal static b.Progress.State bn;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State bn;
     [FixedAddressValueType] internal static bool bp;
-    [FixedAddressValueType] internal static b.Progress.State bs;
-    [FixedAddressValueType] internal static b.Progress.State bv;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State bs;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State bv;
     [FixedAddressValueType] internal static int bz;
     [FixedAddressValueType] internal static int cb;
-    [FixedAddressValueType] internal static b.Progress.State ce;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State ce;
     [FixedAddressValueType] internal static ulong __exit_list_size_app_domain;
     [FixedAddressValueType] internal static delegate*<void>* __onexitbegin_app_domain;
     [FixedAddressValueType] internal static delegate*<void>* __onexitend_app_domain;
@@ -252,19 +252,19 @@ internal unsafe static partial class Module1 {
     }
 
     internal static void dz (Exception innerException, Exception nestedException) {
-        throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ea (string errorMessage) {
-        throw new b.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ea (string errorMessage, Exception innerException) {
-        throw new b.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void eb (EventHandler handler) {
-        b.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [SecuritySafeCritical]
@@ -297,30 +297,30 @@ internal unsafe static partial class Module1 {
     }
 
     internal static void eo () {
-        bn = (b.Progress.State) 0;
+        bn = (CrtImplementationDetails.Progress.State) 0;
     }
 
     internal static void ep () {
-        bv = (b.Progress.State) 0;
+        bv = (CrtImplementationDetails.Progress.State) 0;
     }
 
     internal static void eq () {
-        ce = (b.Progress.State) 0;
+        ce = (CrtImplementationDetails.Progress.State) 0;
     }
 
     internal static void er () {
-        bs = (b.Progress.State) 0;
+        bs = (CrtImplementationDetails.Progress.State) 0;
     }
 
     [SecurityCritical]
-    internal static void et (b.LanguageSupport* p) {
+    internal static void et (CrtImplementationDetails.LanguageSupport* p) {
         fj((v*) p, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         ek();
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void ex (b.LanguageSupport* p) {
+    internal static void ex (CrtImplementationDetails.LanguageSupport* p) {
         fj((v*) p, "The C++ module failed to load during registration for the unload events.\n");
         eb(fc);
     }
@@ -363,7 +363,7 @@ internal unsafe static partial class Module1 {
     [SecurityCritical]
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static void fd (b.LanguageSupport* p, Exception innerException) {
+    internal static void fd (CrtImplementationDetails.LanguageSupport* p, Exception innerException) {
         try {
             var wereWeTheLastInstance = Interlocked.Decrement(ref ch) == 0;
             ez();
@@ -379,20 +379,20 @@ internal unsafe static partial class Module1 {
     }
 
     [SecurityCritical]
-    internal static b.LanguageSupport* fe (b.LanguageSupport* p) {
+    internal static CrtImplementationDetails.LanguageSupport* fe (CrtImplementationDetails.LanguageSupport* p) {
         fh((v*) p);
         return p;
     }
 
     [SecurityCritical]
-    internal static void ff (b.LanguageSupport* p) {
+    internal static void ff (CrtImplementationDetails.LanguageSupport* p) {
         fi((v*) p);
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static void fg (b.LanguageSupport* p) {
+    internal static void fg (CrtImplementationDetails.LanguageSupport* p) {
         var wereWeTheLastInstance = false;
 
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -548,7 +548,7 @@ internal unsafe static partial class Module1 {
 
     [DebuggerStepThrough]
     internal static ModuleHandle fw () {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [DebuggerStepThrough]

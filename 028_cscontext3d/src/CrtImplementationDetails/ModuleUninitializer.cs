@@ -7,7 +7,7 @@ using System.Runtime.ConstrainedExecution;
 using System.Security;
 using System.Runtime.CompilerServices;
 
-namespace b
+namespace CrtImplementationDetails
 {
 	internal class ModuleUninitializer : Stack
 	{
