@@ -7,13 +7,13 @@ using System.Runtime.ConstrainedExecution;
 using System.Threading;
 
 internal unsafe static partial class Module1 {
-    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State bn;
-    [FixedAddressValueType] internal static bool bp;
-    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State bs;
-    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State bv;
-    [FixedAddressValueType] internal static int bz;
-    [FixedAddressValueType] internal static int cb;
-    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State ce;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State progressState1;
+    [FixedAddressValueType] internal static bool initFlag;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State progressState2;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State progressState3;
+    [FixedAddressValueType] internal static int uninitializerRan;
+    [FixedAddressValueType] internal static int uninitializerRegistered;
+    [FixedAddressValueType] internal static CrtImplementationDetails.Progress.State progressState4;
     [FixedAddressValueType] internal static ulong __exit_list_size_app_domain;
     [FixedAddressValueType] internal static delegate*<void>* __onexitbegin_app_domain;
     [FixedAddressValueType] internal static delegate*<void>* __onexitend_app_domain;
@@ -284,32 +284,32 @@ internal unsafe static partial class Module1 {
         return cf;
     }
 
-    internal static void el () {
-        cb = 0;
+    internal static void ClearUninitializerRegistered () {
+        uninitializerRegistered = 0;
     }
 
-    internal static void em () {
-        bz = 0;
+    internal static void ClearUninitializerRan () {
+        uninitializerRan = 0;
     }
 
-    internal static void en () {
-        bp = false;
+    internal static void ClearInitFlag () {
+        initFlag = false;
     }
 
-    internal static void eo () {
-        bn = (CrtImplementationDetails.Progress.State) 0;
+    internal static void ResetProgressState1 () {
+        progressState1 = (CrtImplementationDetails.Progress.State) 0;
     }
 
-    internal static void ep () {
-        bv = (CrtImplementationDetails.Progress.State) 0;
+    internal static void ResetProgressState3 () {
+        progressState3 = (CrtImplementationDetails.Progress.State) 0;
     }
 
-    internal static void eq () {
-        ce = (CrtImplementationDetails.Progress.State) 0;
+    internal static void ResetProgressState4 () {
+        progressState4 = (CrtImplementationDetails.Progress.State) 0;
     }
 
-    internal static void er () {
-        bs = (CrtImplementationDetails.Progress.State) 0;
+    internal static void ResetProgressState2 () {
+        progressState2 = (CrtImplementationDetails.Progress.State) 0;
     }
 
     [SecurityCritical]
@@ -350,7 +350,7 @@ internal unsafe static partial class Module1 {
     [PrePrepareMethod]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal static void fc (object source, EventArgs arguments) {
-        if ((cb != 0) && (Interlocked.Exchange(ref bz, 1) == 0)) {
+        if ((uninitializerRegistered != 0) && (Interlocked.Exchange(ref uninitializerRan, 1) == 0)) {
             var wereWeTheLastInstance = Interlocked.Decrement(ref ch) == 0;
             ez();
 
