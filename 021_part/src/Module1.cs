@@ -247,40 +247,40 @@ internal unsafe static partial class Module1 {
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dy () {
+    internal static bool IsSafeForManagedCode () {
         return __native_dllmain_reason == uint.MaxValue || __native_vcclrit_reason != uint.MaxValue || (__native_dllmain_reason != 1u && __native_dllmain_reason != 0u);
     }
 
-    internal static void dz (Exception innerException, Exception nestedException) {
+    internal static void ThrowNestedModuleLoadException (Exception innerException, Exception nestedException) {
         throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
-    internal static void ea (string errorMessage) {
+    internal static void ThrowModuleLoadException (string errorMessage) {
         throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
-    internal static void ea (string errorMessage, Exception innerException) {
+    internal static void ThrowModuleLoadException (string errorMessage, Exception innerException) {
         throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
-    internal static void eb (EventHandler handler) {
+    internal static void RegisterModuleUninitializer (EventHandler handler) {
         CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [SecuritySafeCritical]
-    internal static int ef (void* cookie) {
+    internal static int KeepAliveCallback (void* cookie) {
         GC.KeepAlive(int.MaxValue);
         return 0;
     }
 
     [SecuritySafeCritical]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool ei () {
+    internal static bool ShouldInitialize () {
         return (eg() && !cd) || (eh() && !cg && __native_startup_state == __enative_startup_state.__uninitialized);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool ej () {
+    internal static bool IsInitialized () {
         return cf;
     }
 
@@ -313,25 +313,25 @@ internal unsafe static partial class Module1 {
     }
 
     [SecurityCritical]
-    internal static void et (CrtImplementationDetails.LanguageSupport* p) {
-        fj((v*) p, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+    internal static void InitializeDefaultDomain (CrtImplementationDetails.LanguageSupport* p) {
+        SetErrorMessage((v*) p, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         ek();
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void ex (CrtImplementationDetails.LanguageSupport* p) {
-        fj((v*) p, "The C++ module failed to load during registration for the unload events.\n");
-        eb(fc);
+    internal static void RegisterUnloadEvents (CrtImplementationDetails.LanguageSupport* p) {
+        SetErrorMessage((v*) p, "The C++ module failed to load during registration for the unload events.\n");
+        RegisterModuleUninitializer(OnDomainUnload);
     }
 
     [SecurityCritical]
-    internal static void ez () {
+    internal static void InvokeAppExitCallback () {
         _app_exit_callback();
     }
 
     [SecurityCritical]
-    internal static int fa (void* cookie) {
+    internal static int OnDomainExit (void* cookie) {
         _exit_callback();
         cd = false;
 
@@ -349,10 +349,10 @@ internal unsafe static partial class Module1 {
     [SecurityCritical]
     [PrePrepareMethod]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static void fc (object source, EventArgs arguments) {
+    internal static void OnDomainUnload (object source, EventArgs arguments) {
         if ((uninitializerRegistered != 0) && (Interlocked.Exchange(ref uninitializerRan, 1) == 0)) {
             var wereWeTheLastInstance = Interlocked.Decrement(ref ch) == 0;
-            ez();
+            InvokeAppExitCallback();
 
             if (wereWeTheLastInstance) {
                 fb();
@@ -363,41 +363,41 @@ internal unsafe static partial class Module1 {
     [SecurityCritical]
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static void fd (CrtImplementationDetails.LanguageSupport* p, Exception innerException) {
+    internal static void Cleanup (CrtImplementationDetails.LanguageSupport* p, Exception innerException) {
         try {
             var wereWeTheLastInstance = Interlocked.Decrement(ref ch) == 0;
-            ez();
+            InvokeAppExitCallback();
             
             if (wereWeTheLastInstance) {
                 fb();
             }
         } catch (Exception e) {
-            dz(innerException, e);
+            ThrowNestedModuleLoadException(innerException, e);
         } catch {
-            dz(innerException, null);
+            ThrowNestedModuleLoadException(innerException, null);
         }
     }
 
     [SecurityCritical]
-    internal static CrtImplementationDetails.LanguageSupport* fe (CrtImplementationDetails.LanguageSupport* p) {
-        fh((v*) p);
+    internal static CrtImplementationDetails.LanguageSupport* LanguageSupportConstruct (CrtImplementationDetails.LanguageSupport* p) {
+        GcHandleConstruct((v*) p);
         return p;
     }
 
     [SecurityCritical]
-    internal static void ff (CrtImplementationDetails.LanguageSupport* p) {
-        fi((v*) p);
+    internal static void LanguageSupportDestruct (CrtImplementationDetails.LanguageSupport* p) {
+        GcHandleDestruct((v*) p);
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static void fg (CrtImplementationDetails.LanguageSupport* p) {
+    internal static void Initialize (CrtImplementationDetails.LanguageSupport* p) {
         var wereWeTheLastInstance = false;
 
         RuntimeHelpers.PrepareConstrainedRegions();
         try {
-            fj((v*) p, "The C++ module failed to load.\n");
+            SetErrorMessage((v*) p, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
 
             try {
@@ -409,22 +409,22 @@ internal unsafe static partial class Module1 {
             ey(p);
         } catch (Exception e) {
             if (wereWeTheLastInstance) {
-                fd(p, e);
+                Cleanup(p, e);
             }
 
-            ea(fk((v*) p), e);
+            ThrowModuleLoadException(GetErrorMessage((v*) p), e);
         } catch {
             if (wereWeTheLastInstance) {
-                fd(p, null);
+                Cleanup(p, null);
             }
 
-            ea(fk((v*) p), null);
+            ThrowModuleLoadException(GetErrorMessage((v*) p), null);
         }
     }
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static v* fh (v* p) {
+    internal static v* GcHandleConstruct (v* p) {
         var cookie = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(long*) p = (long) cookie.ToPointer();
         return p;
@@ -432,7 +432,7 @@ internal unsafe static partial class Module1 {
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static void fi (v* p) {
+    internal static void GcHandleDestruct (v* p) {
         var cookie = new IntPtr(*(long*) p);
         ((GCHandle) cookie).Free();
         *(long*) p = 0;
@@ -440,7 +440,7 @@ internal unsafe static partial class Module1 {
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static v* fj (v* p, string message) {
+    internal static v* SetErrorMessage (v* p, string message) {
         var cookie = new IntPtr(*(long*) p);
         var handle = (GCHandle) cookie;
         handle.Target = message;
@@ -448,7 +448,7 @@ internal unsafe static partial class Module1 {
     }
 
     [SecuritySafeCritical]
-    internal static string fk (v* p) {
+    internal static string GetErrorMessage (v* p) {
         var cookie = new IntPtr(*(long*) p);
         return (string) ((GCHandle) cookie).Target;
     }
