@@ -17,8 +17,8 @@ internal unsafe static partial class Module1 {
     [FixedAddressValueType] internal static ulong __exit_list_size_app_domain;
     [FixedAddressValueType] internal static delegate*<void>* __onexitbegin_app_domain;
     [FixedAddressValueType] internal static delegate*<void>* __onexitend_app_domain;
-    [FixedAddressValueType] internal static int cu;
-    [FixedAddressValueType] internal static void* cv;
+    [FixedAddressValueType] internal static int lockRefCount;
+    [FixedAddressValueType] internal static void* lockHandle;
 	[DllImport("KERNEL32.dll", EntryPoint = "DecodePointer")]
     [SecurityCritical]
     [SuppressUnmanagedCodeSecurity]
@@ -455,9 +455,9 @@ internal unsafe static partial class Module1 {
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static ValueType fm () {
-        if (cv != null) {
-            var cookie = new IntPtr(cv);
+    internal static ValueType GetLockHandleValue () {
+        if (lockHandle != null) {
+            var cookie = new IntPtr(lockHandle);
             return (ValueType) GCHandle.FromIntPtr(cookie);
         }
 
@@ -466,35 +466,35 @@ internal unsafe static partial class Module1 {
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void fn (object value) {
-        cv = null;
+    internal static void SetLockObject (object value) {
+        lockHandle = null;
         fo(value);
     }
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool fr () {
+    internal static bool HasLockObject () {
         return fp() != null;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static void fs () {
-        if (!fr()) {
-            fn(new object());
-            cu = 0;
+    internal static void AcquireLockReference () {
+        if (!HasLockObject()) {
+            SetLockObject(new object());
+            lockRefCount = 0;
         }
 
-        cu++;
+        lockRefCount++;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static void ft () {
-        cu--;
+    internal static void ReleaseLockReference () {
+        lockRefCount--;
 
-        if (cu == 0) {
+        if (lockRefCount == 0) {
             fq();
         }
     }
@@ -502,15 +502,15 @@ internal unsafe static partial class Module1 {
     [DebuggerStepThrough]
     [SecurityCritical]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool fu () {
-        fs();
-        return fr();
+    internal static bool InitializeLock () {
+        AcquireLockReference();
+        return HasLockObject();
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void fv () {
-        ft();
+    internal static void ReleaseLock () {
+        ReleaseLockReference();
     }
 
     [DebuggerStepThrough]
@@ -518,7 +518,7 @@ internal unsafe static partial class Module1 {
     internal static int _initatexit_m () {
         var result = 0;
 
-        if (fu() == true) {
+        if (InitializeLock() == true) {
             var methodList = Marshal.AllocHGlobal(256);
 
             cs = (delegate*<void>*) EncodePointer(methodList.ToPointer());
@@ -535,7 +535,7 @@ internal unsafe static partial class Module1 {
     internal static int _initatexit_app_domain () {
         var result = true;
 
-        if (fu() == result) {
+        if (InitializeLock() == result) {
             var methodList = Marshal.AllocHGlobal(256);
 
             __onexitbegin_app_domain = (delegate*<void>*) EncodePointer(methodList.ToPointer());
@@ -547,14 +547,14 @@ internal unsafe static partial class Module1 {
     }
 
     [DebuggerStepThrough]
-    internal static ModuleHandle fw () {
+    internal static ModuleHandle GetThisModuleHandle () {
         return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static delegate*<void*> fx (delegate*<void*> methodToken) {
-        var moduleHandle = fw();
+    internal static delegate*<void*> GetMethodPointer (delegate*<void*> methodToken) {
+        var moduleHandle = GetThisModuleHandle();
         var runtimeMethodHandle = moduleHandle.ResolveMethodHandle((int) (long) methodToken);
         var functionPointer = runtimeMethodHandle.GetFunctionPointer();
         return (delegate*<void*>) functionPointer.ToPointer();
