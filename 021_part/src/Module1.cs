@@ -235,7 +235,7 @@ internal unsafe static partial class Module1 {
         gb((void*) (*(long*) p));
     }
 
-    internal static void* du (flboost.detail.j* p, type_info* t) {
+    internal static void* SharedCountGetDeleter (flboost.detail.j* p, type_info* t) {
         return null;
     }
 
