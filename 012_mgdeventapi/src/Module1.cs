@@ -566,7 +566,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool HasLockObject()
     {
-        return (object)aed() != null;
+        return (object)GetLockObject() != null;
     }
 
     [System.Security.SecurityCritical]
@@ -597,14 +597,14 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static void EnterLock()
     {
-        System.Threading.Monitor.Enter(aed());
+        System.Threading.Monitor.Enter(GetLockObject());
     }
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
     internal static void ExitLock()
     {
-        System.Threading.Monitor.Exit(aed());
+        System.Threading.Monitor.Exit(GetLockObject());
     }
 
     [System.Security.SecurityCritical]

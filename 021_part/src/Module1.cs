@@ -475,7 +475,7 @@ internal unsafe static partial class Module1 {
     [SecuritySafeCritical]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasLockObject () {
-        return fp() != null;
+        return GetLockObject() != null;
     }
 
     [DebuggerStepThrough]
