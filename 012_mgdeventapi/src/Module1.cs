@@ -662,9 +662,9 @@ internal partial class Module1
         if (InitializeLock() == expected)
         {
             System.IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
-            qd = (delegate*<void>*)EncodePointer(buffer.ToPointer());
-            qe = qd;
-            qc = 32ul;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(buffer.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32ul;
             result = 1;
         }
 

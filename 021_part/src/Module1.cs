@@ -521,9 +521,9 @@ internal unsafe static partial class Module1 {
         if (InitializeLock() == true) {
             var methodList = Marshal.AllocHGlobal(256);
 
-            cs = (delegate*<void>*) EncodePointer(methodList.ToPointer());
-            ct = cs;
-            cr = 32;
+            __onexitbegin_m = (delegate*<void>*) EncodePointer(methodList.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32;
             result = 1;
         }
 
