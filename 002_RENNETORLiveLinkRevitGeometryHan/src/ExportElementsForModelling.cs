@@ -14,51 +14,51 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
         private static ILogger Logger => AssocHandler.Logger;
         public static List<string> ExporCurtainElements(Document document, Dictionary<ElementId, List<ElementId>> curtainElements, bool createSelections, List<string> elementsWithSelection)
         {
-            List<string> list = new List<string>();
-            ICollection<ElementId> collection = new List<ElementId>();
+            List<string> temporaryViewUniqueIds = new List<string>();
+            ICollection<ElementId> exportViewIds = new List<ElementId>();
             Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
             try
             {
-                List<string> list2 = new List<string>();
-                Dictionary<ElementId, string> dictionary = new Dictionary<ElementId, string>();
+                List<string> exportedFiles = new List<string>();
+                Dictionary<ElementId, string> viewNames = new Dictionary<ElementId, string>();
                 try
                 {
                     foreach (KeyValuePair<ElementId, List<ElementId>> curtainElement in curtainElements)
                     {
                         ElementId key = curtainElement.Key;
-                        collection = new List<ElementId>();
-                        foreach (ElementId item in curtainElement.Value)
+                        exportViewIds = new List<ElementId>();
+                        foreach (ElementId curtainMemberId in curtainElement.Value)
                         {
-                            string text = $"{Path.GetRandomFileName().Replace(".", "")}{item.IntegerValue}Curtains";
-                            dictionary.Add(item, text);
-                            View view = ViewUtils.GetView(text, document, ViewDetailLevel.Medium);
+                            string viewName = $"{Path.GetRandomFileName().Replace(".", "")}{curtainMemberId.IntegerValue}Curtains";
+                            viewNames.Add(curtainMemberId, viewName);
+                            View view = ViewUtils.GetView(viewName, document, ViewDetailLevel.Medium);
                             if (view != null)
                             {
-                                list.Add(view.UniqueId);
-                                view = ViewUtils.CreateViewForSynchronization(document, view, new List<ElementId> { key, item });
+                                temporaryViewUniqueIds.Add(view.UniqueId);
+                                view = ViewUtils.CreateViewForSynchronization(document, view, new List<ElementId> { key, curtainMemberId });
                                 view.DetailLevel = ViewDetailLevel.Medium;
-                                collection.Add(view.Id);
+                                exportViewIds.Add(view.Id);
                             }
                         }
-                        string text2 = Path.GetRandomFileName().Replace(".", "") + "_Curtains";
+                        string exportFileName = Path.GetRandomFileName().Replace(".", "") + "_Curtains";
                         SATExportOptions options = new SATExportOptions();
                         Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
-                        document.Export(SynchronizationOptions.ExportFolder, text2, collection, options);
-                        list2.AddRange(Directory.GetFiles(SynchronizationOptions.ExportFolder, text2 + "*.sat", SearchOption.TopDirectoryOnly));
+                        document.Export(SynchronizationOptions.ExportFolder, exportFileName, exportViewIds, options);
+                        exportedFiles.AddRange(Directory.GetFiles(SynchronizationOptions.ExportFolder, exportFileName + "*.sat", SearchOption.TopDirectoryOnly));
                     }
-                    foreach (KeyValuePair<ElementId, string> item2 in dictionary)
+                    foreach (KeyValuePair<ElementId, string> elementViewName in viewNames)
                     {
                         try
                         {
-                            string text3 = Directory.GetFiles(SynchronizationOptions.ExportFolder, $"*{item2.Value}.sat", SearchOption.TopDirectoryOnly).FirstOrDefault();
-                            string text4 = text3.Replace(".sat", ".txt");
-                            list2.Insert(list2.IndexOf(text3) + 1, text4);
+                            string satFilePath = Directory.GetFiles(SynchronizationOptions.ExportFolder, $"*{elementViewName.Value}.sat", SearchOption.TopDirectoryOnly).FirstOrDefault();
+                            string txtFilePath = satFilePath.Replace(".sat", ".txt");
+                            exportedFiles.Insert(exportedFiles.IndexOf(satFilePath) + 1, txtFilePath);
                             AssocOutputInfo assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
-                            ElementAssocInfo elementAssocInfo = new ElementAssocInfo(document.GetElement(item2.Key), null);
+                            ElementAssocInfo elementAssocInfo = new ElementAssocInfo(document.GetElement(elementViewName.Key), null);
                             elementAssocInfo.UpdateOldLabels(AssocHandler.XMLAssocInformation);
                             AssocHandler.ElementAssocInfos.Add(elementAssocInfo.UniqueId, elementAssocInfo);
                             elementAssocInfo.AddAssocMapping(assocOutputInfo);
-                            assocOutputInfo.WriteElementsToFile(text4, createSelections, elementsWithSelection.Where((string s) => s == elementAssocInfo.UniqueId).ToList());
+                            assocOutputInfo.WriteElementsToFile(txtFilePath, createSelections, elementsWithSelection.Where((string s) => s == elementAssocInfo.UniqueId).ToList());
                         }
                         catch (Exception ex)
                         {
@@ -71,87 +71,87 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                     Logger.Log("Failed to export curtain geometries ");
                     Logger.LogException(ex2);
                 }
-                return list2;
+                return exportedFiles;
             }
             finally
             {
-                foreach (string item3 in list)
+                foreach (string viewUniqueId in temporaryViewUniqueIds)
                 {
-                    document.Delete(document.GetElement(item3).Id);
+                    document.Delete(document.GetElement(viewUniqueId).Id);
                 }
             }
         }
 
         public static List<string> ExportSymbolElements(Document document, List<ElementAssocInfo> nonSimplifiedSymbolElements, List<string> spatialBoundaryElementIds, ConfigurationSettings configurationSettings)
         {
-            List<string> list = new List<string>();
-            ICollection<ElementId> collection = new List<ElementId>();
+            List<string> temporaryViewUniqueIds = new List<string>();
+            ICollection<ElementId> exportViewIds = new List<ElementId>();
             Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
-            List<string> list2 = new List<string>();
+            List<string> exportedFiles = new List<string>();
             try
             {
-                Dictionary<string, string> dictionary = new Dictionary<string, string>();
+                Dictionary<string, string> viewNames = new Dictionary<string, string>();
                 foreach (ElementAssocInfo nonSimplifiedSymbolElement in nonSimplifiedSymbolElements)
                 {
                     ElementId elementId = nonSimplifiedSymbolElement.ElementId;
-                    string text = $"{Path.GetRandomFileName().Replace(".", "")}";
-                    dictionary.Add(nonSimplifiedSymbolElement.UniqueId, text);
-                    View view = ViewUtils.GetView(text, document, ViewDetailLevel.Medium);
+                    string viewName = $"{Path.GetRandomFileName().Replace(".", "")}";
+                    viewNames.Add(nonSimplifiedSymbolElement.UniqueId, viewName);
+                    View view = ViewUtils.GetView(viewName, document, ViewDetailLevel.Medium);
                     if (view != null)
                     {
-                        list.Add(view.UniqueId);
+                        temporaryViewUniqueIds.Add(view.UniqueId);
                         view = ViewUtils.CreateViewForSynchronization(document, view, new List<ElementId> { elementId });
                         view.DetailLevel = ViewDetailLevel.Medium;
-                        collection.Add(view.Id);
+                        exportViewIds.Add(view.Id);
                     }
                 }
-                string text2 = Path.GetRandomFileName().Replace(".", "") + "_symbols";
+                string exportFileName = Path.GetRandomFileName().Replace(".", "") + "_symbols";
                 SATExportOptions options = new SATExportOptions();
                 Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
-                document.Export(SynchronizationOptions.ExportFolder, text2, collection, options);
-                list2.AddRange(Directory.GetFiles(SynchronizationOptions.ExportFolder, text2 + "*.sat", SearchOption.TopDirectoryOnly));
+                document.Export(SynchronizationOptions.ExportFolder, exportFileName, exportViewIds, options);
+                exportedFiles.AddRange(Directory.GetFiles(SynchronizationOptions.ExportFolder, exportFileName + "*.sat", SearchOption.TopDirectoryOnly));
                 AssocOutputInfo assocOutputInfo;
-                List<Tuple<string, string>> list3 = new List<Tuple<string, string>>();
-                foreach (ElementAssocInfo nonSimplifiedSymbolElement3 in nonSimplifiedSymbolElements)
+                List<Tuple<string, string>> txtSatFilePairs = new List<Tuple<string, string>>();
+                foreach (ElementAssocInfo nonSimplifiedSymbolElement in nonSimplifiedSymbolElements)
                 {
                     assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
-                    string symbolUniqueId2 = nonSimplifiedSymbolElement3.UniqueId;
-                    nonSimplifiedSymbolElements.Where((ElementAssocInfo eai) => eai.UniqueId == symbolUniqueId2).FirstOrDefault().AddAssocMapping(assocOutputInfo);
-                    string viewName2 = dictionary[symbolUniqueId2];
-                    string text5 = list2.Where((string file) => file.EndsWith(viewName2 + ".sat")).FirstOrDefault();
-                    if (string.IsNullOrWhiteSpace(text5))
+                    string symbolUniqueId = nonSimplifiedSymbolElement.UniqueId;
+                    nonSimplifiedSymbolElements.Where((ElementAssocInfo eai) => eai.UniqueId == symbolUniqueId).FirstOrDefault().AddAssocMapping(assocOutputInfo);
+                    string viewName = viewNames[symbolUniqueId];
+                    string satFilePath = exportedFiles.Where((string file) => file.EndsWith(viewName + ".sat")).FirstOrDefault();
+                    if (string.IsNullOrWhiteSpace(satFilePath))
                     {
                         continue;
                     }
 
-                    string text6 = text5.Replace(".sat", ".txt");
-                    if (spatialBoundaryElementIds.Contains(symbolUniqueId2))
+                    string txtFilePath = satFilePath.Replace(".sat", ".txt");
+                    if (spatialBoundaryElementIds.Contains(symbolUniqueId))
                     {
-                        assocOutputInfo.WriteElementsToFile(text6, configurationSettings.CreateBoundarySelections, new List<string> { symbolUniqueId2 });
+                        assocOutputInfo.WriteElementsToFile(txtFilePath, configurationSettings.CreateBoundarySelections, new List<string> { symbolUniqueId });
                     }
                     else
                     {
-                        assocOutputInfo.WriteElementsToFile(text6, configurationSettings.CreateElementsSelections, new List<string> { symbolUniqueId2 });
+                        assocOutputInfo.WriteElementsToFile(txtFilePath, configurationSettings.CreateElementsSelections, new List<string> { symbolUniqueId });
                     }
-                    list3.Add(new Tuple<string, string>(text6, text5));
+                    txtSatFilePairs.Add(new Tuple<string, string>(txtFilePath, satFilePath));
                 }
-                foreach (Tuple<string, string> item in list3)
+                foreach (Tuple<string, string> filePair in txtSatFilePairs)
                 {
-                    list2.Insert(list2.IndexOf(item.Item2) + 1, item.Item1);
+                    exportedFiles.Insert(exportedFiles.IndexOf(filePair.Item2) + 1, filePair.Item1);
                 }
-                return list2;
+                return exportedFiles;
             }
             catch (Exception ex)
             {
                 Logger.Log("Failed to export symbol geometries ");
                 Logger.LogException(ex);
-                return list2;
+                return exportedFiles;
             }
             finally
             {
-                foreach (string item2 in list)
+                foreach (string viewUniqueId in temporaryViewUniqueIds)
                 {
-                    document.Delete(document.GetElement(item2).Id);
+                    document.Delete(document.GetElement(viewUniqueId).Id);
                 }
             }
         }
