@@ -158,55 +158,55 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
         public static List<string> ExportElementsIn3DView(Document document, View view, ConfigurationSettings configurationSettings)
         {
-            List<string> list = new List<string>();
-            List<ElementId> list2 = new List<ElementId>();
+            List<string> exportedFiles = new List<string>();
+            List<ElementId> exportedElementIds = new List<ElementId>();
             List<ElementAssocInfo> elementAssocInfos = new List<ElementAssocInfo>();
             List<string> spatialBoundaryElementIds = new List<string>();
             ConfigurationSettingsElementsCompiler configurationSettingsElementsCompiler = configurationSettings.CompiledElements as ConfigurationSettingsElementsCompiler;
             List<string> createElementSelections = configurationSettingsElementsCompiler.CreateElementSelections;
             SpatialElementsBoundaryAdjacency spatialElementsBoundaryAdjacency = configurationSettingsElementsCompiler.SpatialElementsBoundaryAdjacency as SpatialElementsBoundaryAdjacency;
-            List<ElementId> list3 = new List<ElementId>();
+            List<ElementId> adjacentCurtainWallIds = new List<ElementId>();
             IEnumerable<ElementId> allAdjacentCurtainWalls = null;
             List<string> curtaiWallsUniqueId = new List<string>();
 
             if (spatialElementsBoundaryAdjacency != null)
             {
                 allAdjacentCurtainWalls = spatialElementsBoundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.CurtainWalls);
-                list3 = (from id in configurationSettingsElementsCompiler.NonSimplifiedElements
+                adjacentCurtainWallIds = (from id in configurationSettingsElementsCompiler.NonSimplifiedElements
                          where allAdjacentCurtainWalls.Contains(id)
                          select id).ToList();
-                List<ElementId> list4 = new List<ElementId>();
-                Dictionary<ElementId, List<ElementId>> dictionary = new Dictionary<ElementId, List<ElementId>>();
-                List<string> list5 = new List<string>();
-                foreach (ElementId item in list3)
+                List<ElementId> curtainWallIds = new List<ElementId>();
+                Dictionary<ElementId, List<ElementId>> curtainElements = new Dictionary<ElementId, List<ElementId>>();
+                List<string> curtainElementsWithSelection = new List<string>();
+                foreach (ElementId curtainWallId in adjacentCurtainWallIds)
                 {
-                    if (document.GetElement(item) is Wall { CurtainGrid: not null } wall)
+                    if (document.GetElement(curtainWallId) is Wall { CurtainGrid: not null } wall)
                     {
                         curtaiWallsUniqueId.Add(wall.UniqueId);
-                        list4.Add(item);
+                        curtainWallIds.Add(curtainWallId);
                         ICollection<ElementId> panelIds = wall.CurtainGrid.GetPanelIds();
-                        if (!dictionary.ContainsKey(item))
+                        if (!curtainElements.ContainsKey(curtainWallId))
                         {
-                            dictionary.Add(item, new List<ElementId>());
+                            curtainElements.Add(curtainWallId, new List<ElementId>());
                         }
-                        dictionary[item].AddRange(panelIds);
+                        curtainElements[curtainWallId].AddRange(panelIds);
                         ICollection<ElementId> mullionIds = wall.CurtainGrid.GetMullionIds();
-                        dictionary[item].AddRange(mullionIds);
+                        curtainElements[curtainWallId].AddRange(mullionIds);
                         if (createElementSelections.Contains(wall.UniqueId))
                         {
-                            list5.AddRange(panelIds.Select((ElementId id) => document.GetElement(id).UniqueId));
-                            list5.AddRange(mullionIds.Select((ElementId id) => document.GetElement(id).UniqueId));
+                            curtainElementsWithSelection.AddRange(panelIds.Select((ElementId id) => document.GetElement(id).UniqueId));
+                            curtainElementsWithSelection.AddRange(mullionIds.Select((ElementId id) => document.GetElement(id).UniqueId));
                             createElementSelections.Remove(wall.UniqueId);
                         }
 
-                        configurationSettingsElementsCompiler.NonSimplifiedElements.Remove(item);
+                        configurationSettingsElementsCompiler.NonSimplifiedElements.Remove(curtainWallId);
                     }
                 }
 
-                if (dictionary.Any())
+                if (curtainElements.Any())
                 {
-                    List<string> collection = ExporCurtainElements(document, dictionary, configurationSettings.CreateElementsSelections, list5);
-                    list.AddRange(collection);
+                    List<string> curtainFiles = ExporCurtainElements(document, curtainElements, configurationSettings.CreateElementsSelections, curtainElementsWithSelection);
+                    exportedFiles.AddRange(curtainFiles);
                 }
             }
 
@@ -214,12 +214,12 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
             {
                 if (allAdjacentCurtainWalls != null)
                 {
-                    list2.AddRange(spatialElementsBoundaryAdjacency.GetAllAdjacents().Where((ElementId id) => !allAdjacentCurtainWalls.Contains(id)).ToList());
+                    exportedElementIds.AddRange(spatialElementsBoundaryAdjacency.GetAllAdjacents().Where((ElementId id) => !allAdjacentCurtainWalls.Contains(id)).ToList());
                     elementAssocInfos.AddRange(spatialElementsBoundaryAdjacency.GetAssocInfos(document).Where((ElementAssocInfo eai) => !curtaiWallsUniqueId.Contains(eai.UniqueId)).ToList());
                 }
                 else
                 {
-                    list2.AddRange(spatialElementsBoundaryAdjacency.GetAllAdjacents().ToList());
+                    exportedElementIds.AddRange(spatialElementsBoundaryAdjacency.GetAllAdjacents().ToList());
                     elementAssocInfos.AddRange(spatialElementsBoundaryAdjacency.GetAssocInfos(document).ToList());
                 }
 
@@ -234,73 +234,73 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                                                 select eai.ElementId).ToList();
             if (symbolGeometries.Count > 0)
             {
-                List<ElementAssocInfo> list6 = (from eai in elementAssocInfos
+                List<ElementAssocInfo> symbolElementAssocInfos = (from eai in elementAssocInfos
                                                 where eai.IsSymbolGeoemtetry
                                                 select eai).ToList();
-                foreach (ElementAssocInfo item2 in list6)
+                foreach (ElementAssocInfo symbolElementAssocInfo in symbolElementAssocInfos)
                 {
-                    item2.UpdateOldLabels(AssocHandler.XMLAssocInformation);
-                    AssocHandler.ElementAssocInfos.Add(item2.UniqueId, item2);
-                    elementAssocInfos.Remove(item2);
-                    createElementSelections.Remove(item2.UniqueId);
+                    symbolElementAssocInfo.UpdateOldLabels(AssocHandler.XMLAssocInformation);
+                    AssocHandler.ElementAssocInfos.Add(symbolElementAssocInfo.UniqueId, symbolElementAssocInfo);
+                    elementAssocInfos.Remove(symbolElementAssocInfo);
+                    createElementSelections.Remove(symbolElementAssocInfo.UniqueId);
                 }
 
                 view.HideElements(symbolGeometries);
-                List<string> collection2 = ExportSymbolElements(document, list6, spatialBoundaryElementIds, configurationSettings);
-                list.AddRange(collection2);
+                List<string> symbolFiles = ExportSymbolElements(document, symbolElementAssocInfos, spatialBoundaryElementIds, configurationSettings);
+                exportedFiles.AddRange(symbolFiles);
             }
 
-            ICollection<ElementId> collection3 = new List<ElementId>();
+            ICollection<ElementId> exportViewIds = new List<ElementId>();
             Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
             view.DetailLevel = ViewDetailLevel.Medium;
-            collection3.Add(view.Id);
-            string text = Path.GetRandomFileName().Replace(".", "");
+            exportViewIds.Add(view.Id);
+            string exportFileName = Path.GetRandomFileName().Replace(".", "");
             SATExportOptions options = new SATExportOptions();
             Directory.CreateDirectory(SynchronizationOptions.ExportFolder);
-            document.Export(SynchronizationOptions.ExportFolder, text, collection3, options);
+            document.Export(SynchronizationOptions.ExportFolder, exportFileName, exportViewIds, options);
             List<ElementId> elementsMissingFaces = (from eai in elementAssocInfos
                                                     where !eai.HasFaces()
                                                     select eai.ElementId).ToList();
-            list2.AddRange(configurationSettingsElementsCompiler.NonSimplifiedElements);
-            int num = 0;
+            exportedElementIds.AddRange(configurationSettingsElementsCompiler.NonSimplifiedElements);
+            int unionedSymbolIndex = 0;
             if (configurationSettingsElementsCompiler.SimplifiedElements.Count > 0)
             {
-                List<ElementAssocInfo> list7 = new List<ElementAssocInfo>();
-                list7.AddRange(from id in configurationSettingsElementsCompiler.SimplifiedElements
+                List<ElementAssocInfo> simplifiedElementAssocInfos = new List<ElementAssocInfo>();
+                simplifiedElementAssocInfos.AddRange(from id in configurationSettingsElementsCompiler.SimplifiedElements
                                select new ElementAssocInfo(document.GetElement(id), null));
-                foreach (ElementAssocInfo item3 in list7)
+                foreach (ElementAssocInfo simplifiedElementAssocInfo in simplifiedElementAssocInfos)
                 {
-                    if (item3.IsSymbolGeoemtetry && document.GetElement(item3.ElementId).Location is LocationPoint original)
+                    if (simplifiedElementAssocInfo.IsSymbolGeoemtetry && document.GetElement(simplifiedElementAssocInfo.ElementId).Location is LocationPoint original)
                     {
-                        item3.UnionSymbolGeometry(document);
-                        if (item3.UnionedSymbolGeometry == null)
+                        simplifiedElementAssocInfo.UnionSymbolGeometry(document);
+                        if (simplifiedElementAssocInfo.UnionedSymbolGeometry == null)
                         {
                             continue;
                         }
 
-                        bool createSelection = createElementSelections.Contains(item3.UniqueId);
-                        List<string> collection4 = CreateSolidElementMass(document, $"{num++}_unioned_symbol_geometry", item3.UnionedSymbolGeometry, createSelection, original);
-                        if (collection4.Count > 0)
+                        bool createSelection = createElementSelections.Contains(simplifiedElementAssocInfo.UniqueId);
+                        List<string> unionedSymbolFiles = CreateSolidElementMass(document, $"{unionedSymbolIndex++}_unioned_symbol_geometry", simplifiedElementAssocInfo.UnionedSymbolGeometry, createSelection, original);
+                        if (unionedSymbolFiles.Count > 0)
                         {
-                            list.AddRange(collection4);
+                            exportedFiles.AddRange(unionedSymbolFiles);
                         }
                     }
                 }
             }
             if (configurationSettingsElementsCompiler.BoundingBoxSimplifiedElements.Count > 0)
             {
-                List<ElementAssocInfo> list8 = new List<ElementAssocInfo>();
-                list8.AddRange(from id in configurationSettingsElementsCompiler.BoundingBoxSimplifiedElements
+                List<ElementAssocInfo> boundingBoxElementAssocInfos = new List<ElementAssocInfo>();
+                boundingBoxElementAssocInfos.AddRange(from id in configurationSettingsElementsCompiler.BoundingBoxSimplifiedElements
                                select new ElementAssocInfo(document.GetElement(id), null));
-                int count = list8.Count;
-                List<Solid> list9 = new List<Solid>(count);
-                List<string> list10 = new List<string>(count);
+                int count = boundingBoxElementAssocInfos.Count;
+                List<Solid> boxSolids = new List<Solid>(count);
+                List<string> boxSelectionNames = new List<string>(count);
                 ElementCategoryFilter elementCategoryFilter = new ElementCategoryFilter(BuiltInCategory.OST_CADLinks);
-                List<ElementAssocInfo> list11 = new List<ElementAssocInfo>();
-                List<bool> list12 = new List<bool>();
-                foreach (ElementAssocInfo item4 in list8)
+                List<ElementAssocInfo> boxedElementAssocInfos = new List<ElementAssocInfo>();
+                List<bool> boxCreateSelections = new List<bool>();
+                foreach (ElementAssocInfo boundingBoxElementAssocInfo in boundingBoxElementAssocInfos)
                 {
-                    Element element = document.GetElement(item4.ElementId);
+                    Element element = document.GetElement(boundingBoxElementAssocInfo.ElementId);
                     if (elementCategoryFilter.PassesFilter(element))
                     {
                         continue;
@@ -308,29 +308,29 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
                     if (element != null)
                     {
-                        bool flag = element is ImportInstance;
-                        if (!flag)
+                        bool isImportInstance = element is ImportInstance;
+                        if (!isImportInstance)
                         {
                             BoundingBoxXYZ boundingBoxXYZ = element.get_BoundingBox(view);
                             XYZ min = boundingBoxXYZ.Min;
                             XYZ max = boundingBoxXYZ.Max;
                             double z = boundingBoxXYZ.Min.Z;
                             double height = max.Z - z;
-                            XYZ xYZ = min;
-                            XYZ xYZ2 = new XYZ(max.X, min.Y, z);
-                            XYZ xYZ3 = new XYZ(max.X, max.Y, z);
-                            XYZ xYZ4 = new XYZ(min.X, max.Y, z);
-                            List<CurveLoop> list13 = new List<CurveLoop>();
+                            XYZ corner1 = min;
+                            XYZ corner2 = new XYZ(max.X, min.Y, z);
+                            XYZ corner3 = new XYZ(max.X, max.Y, z);
+                            XYZ corner4 = new XYZ(min.X, max.Y, z);
+                            List<CurveLoop> profileLoops = new List<CurveLoop>();
                             CurveLoop curveLoop = new CurveLoop();
-                            curveLoop.Append(Line.CreateBound(xYZ, xYZ2));
-                            curveLoop.Append(Line.CreateBound(xYZ2, xYZ3));
-                            curveLoop.Append(Line.CreateBound(xYZ3, xYZ4));
-                            curveLoop.Append(Line.CreateBound(xYZ4, xYZ));
-                            list13.Add(curveLoop);
+                            curveLoop.Append(Line.CreateBound(corner1, corner2));
+                            curveLoop.Append(Line.CreateBound(corner2, corner3));
+                            curveLoop.Append(Line.CreateBound(corner3, corner4));
+                            curveLoop.Append(Line.CreateBound(corner4, corner1));
+                            profileLoops.Add(curveLoop);
                             Solid solid = null;
                             try
                             {
-                                solid = GeometryCreationUtilities.CreateExtrusionGeometry(list13, XYZ.BasisZ, height);
+                                solid = GeometryCreationUtilities.CreateExtrusionGeometry(profileLoops, XYZ.BasisZ, height);
                             }
                             catch (Exception ex)
                             {
@@ -340,34 +340,34 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
                             if (solid != null)
                             {
-                                list9.Add(solid);
-                                list10.Add(item4.ElementType.Item2);
-                                list11.Add(item4);
-                                list12.Add(createElementSelections.Contains(item4.UniqueId));
+                                boxSolids.Add(solid);
+                                boxSelectionNames.Add(boundingBoxElementAssocInfo.ElementType.Item2);
+                                boxedElementAssocInfos.Add(boundingBoxElementAssocInfo);
+                                boxCreateSelections.Add(createElementSelections.Contains(boundingBoxElementAssocInfo.UniqueId));
                             }
                         }
-                        else if (flag && element is ImportInstance importInstance)
+                        else if (isImportInstance && element is ImportInstance importInstance)
                         {
                             BoundingBoxXYZ boundingBoxXYZ2 = element.get_BoundingBox(null);
                             XYZ min2 = boundingBoxXYZ2.Min;
                             XYZ max2 = boundingBoxXYZ2.Max;
                             double z2 = boundingBoxXYZ2.Min.Z;
                             double height2 = max2.Z - z2;
-                            XYZ xYZ5 = min2;
-                            XYZ xYZ6 = new XYZ(max2.X, min2.Y, z2);
-                            XYZ xYZ7 = new XYZ(max2.X, max2.Y, z2);
-                            XYZ xYZ8 = new XYZ(min2.X, max2.Y, z2);
-                            List<CurveLoop> list14 = new List<CurveLoop>();
+                            XYZ corner1 = min2;
+                            XYZ corner2 = new XYZ(max2.X, min2.Y, z2);
+                            XYZ corner3 = new XYZ(max2.X, max2.Y, z2);
+                            XYZ corner4 = new XYZ(min2.X, max2.Y, z2);
+                            List<CurveLoop> profileLoops = new List<CurveLoop>();
                             CurveLoop curveLoop2 = new CurveLoop();
-                            curveLoop2.Append(Line.CreateBound(xYZ5, xYZ6));
-                            curveLoop2.Append(Line.CreateBound(xYZ6, xYZ7));
-                            curveLoop2.Append(Line.CreateBound(xYZ7, xYZ8));
-                            curveLoop2.Append(Line.CreateBound(xYZ8, xYZ5));
-                            list14.Add(curveLoop2);
+                            curveLoop2.Append(Line.CreateBound(corner1, corner2));
+                            curveLoop2.Append(Line.CreateBound(corner2, corner3));
+                            curveLoop2.Append(Line.CreateBound(corner3, corner4));
+                            curveLoop2.Append(Line.CreateBound(corner4, corner1));
+                            profileLoops.Add(curveLoop2);
                             Solid solid2 = null;
                             try
                             {
-                                solid2 = GeometryCreationUtilities.CreateExtrusionGeometry(list14, XYZ.BasisZ, height2);
+                                solid2 = GeometryCreationUtilities.CreateExtrusionGeometry(profileLoops, XYZ.BasisZ, height2);
                             }
                             catch (Exception ex2)
                             {
@@ -377,50 +377,50 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
                             if (solid2 != null)
                             {
-                                list9.Add(solid2);
-                                list10.Add(item4.ElementType.Item2);
-                                list11.Add(item4);
-                                list12.Add(createElementSelections.Contains(item4.UniqueId));
+                                boxSolids.Add(solid2);
+                                boxSelectionNames.Add(boundingBoxElementAssocInfo.ElementType.Item2);
+                                boxedElementAssocInfos.Add(boundingBoxElementAssocInfo);
+                                boxCreateSelections.Add(createElementSelections.Contains(boundingBoxElementAssocInfo.UniqueId));
                             }
                         }
                     }
                 }
 
-                foreach (ElementAssocInfo item5 in list11)
+                foreach (ElementAssocInfo boxedElementAssocInfo in boxedElementAssocInfos)
                 {
-                    elementAssocInfos.Remove(item5);
+                    elementAssocInfos.Remove(boxedElementAssocInfo);
                 }
 
-                List<string> collection5 = CreateSolidElementMass(document, "Simplified_elements", list9, list10, configurationSettings.CreateElementsSelections, list12);
-                if (collection5.Count > 0)
+                List<string> boxSimplifiedFiles = CreateSolidElementMass(document, "Simplified_elements", boxSolids, boxSelectionNames, configurationSettings.CreateElementsSelections, boxCreateSelections);
+                if (boxSimplifiedFiles.Count > 0)
                 {
-                    list.AddRange(collection5);
+                    exportedFiles.AddRange(boxSimplifiedFiles);
                 }
             }
 
             ElementAssocInfoComparer ieqComparer = new ElementAssocInfoComparer();
-            List<ElementAssocInfo> list15 = elementAssocInfos.Distinct(ieqComparer).ToList();
-            Dictionary<ElementId, ElementAssocInfo> elementAssocInfoDictionary = list15.ToDictionary((ElementAssocInfo eai) => eai.ElementId, (ElementAssocInfo eai) => eai);
-            IEnumerable<ElementAssocInfo> enumerable = from id in list2.Distinct()
+            List<ElementAssocInfo> distinctElementAssocInfos = elementAssocInfos.Distinct(ieqComparer).ToList();
+            Dictionary<ElementId, ElementAssocInfo> elementAssocInfoDictionary = distinctElementAssocInfos.ToDictionary((ElementAssocInfo eai) => eai.ElementId, (ElementAssocInfo eai) => eai);
+            IEnumerable<ElementAssocInfo> exportedElementAssocInfos = from id in exportedElementIds.Distinct()
                                                        where elementAssocInfoDictionary.ContainsKey(id) && (!elementsMissingFaces.Contains(id) || symbolGeometries.Contains(id))
                                                        select elementAssocInfos.Where((ElementAssocInfo eai) => eai.ElementId == id).FirstOrDefault();
             if (elementAssocInfos.Count <= 0)
             {
-                return list;
+                return exportedFiles;
             }
 
             AssocOutputInfo assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
-            string text2 = Path.Combine(SynchronizationOptions.ExportFolder, text + ".sat");
-            foreach (ElementAssocInfo item6 in enumerable)
+            string satFilePath = Path.Combine(SynchronizationOptions.ExportFolder, exportFileName + ".sat");
+            foreach (ElementAssocInfo exportedElementAssocInfo in exportedElementAssocInfos)
             {
-                item6.UpdateOldLabels(AssocHandler.XMLAssocInformation);
-                AssocHandler.ElementAssocInfos.Add(item6.UniqueId, item6);
-                item6.AddAssocMapping(assocOutputInfo);
+                exportedElementAssocInfo.UpdateOldLabels(AssocHandler.XMLAssocInformation);
+                AssocHandler.ElementAssocInfos.Add(exportedElementAssocInfo.UniqueId, exportedElementAssocInfo);
+                exportedElementAssocInfo.AddAssocMapping(assocOutputInfo);
             }
 
-            list.Add(text2);
-            assocOutputInfo.WriteElementsToFile(text2.Replace(".sat", ".txt"), configurationSettings.CreateBoundarySelections, configurationSettings.CreateElementsSelections, spatialBoundaryElementIds, createElementSelections.Where((string id) => !spatialBoundaryElementIds.Contains(id)).ToList());
-            return list;
+            exportedFiles.Add(satFilePath);
+            assocOutputInfo.WriteElementsToFile(satFilePath.Replace(".sat", ".txt"), configurationSettings.CreateBoundarySelections, configurationSettings.CreateElementsSelections, spatialBoundaryElementIds, createElementSelections.Where((string id) => !spatialBoundaryElementIds.Contains(id)).ToList());
+            return exportedFiles;
         }
 
         public static List<string> CreateSolidElementMass(Document document, string exportName, Solid solid, bool createSelection, LocationPoint originalLocation = null)
