@@ -425,39 +425,39 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
         public static List<string> CreateSolidElementMass(Document document, string exportName, Solid solid, bool createSelection, LocationPoint originalLocation = null)
         {
-            List<string> list = new List<string>();
+            List<string> exportedFiles = new List<string>();
             string conceptualMassTemplate = Paths.GetConceptualMassTemplate(document);
-            Document document2 = document.Application.NewFamilyDocument(conceptualMassTemplate);
+            Document familyDocument = document.Application.NewFamilyDocument(conceptualMassTemplate);
             try
             {
-            string text = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".rfa");
-            File.Delete(text);
-            File.Delete(text.Replace(".rfa", ".sat"));
-            document2.SaveAs(text, new SaveAsOptions
+            string familyFilePath = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".rfa");
+            File.Delete(familyFilePath);
+            File.Delete(familyFilePath.Replace(".rfa", ".sat"));
+            familyDocument.SaveAs(familyFilePath, new SaveAsOptions
             {
                 OverwriteExistingFile = true
             });
-            using (Transaction transaction = new Transaction(document2))
+            using (Transaction transaction = new Transaction(familyDocument))
             {
                 transaction.Start("Setting units of simplification export document");
-                document2.SetUnits(document.GetUnits());
+                familyDocument.SetUnits(document.GetUnits());
                 transaction.Commit();
             }
 
             AssocOutputInfo assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
             FreeFormElement freeFormElement = null;
-            using (Transaction transaction2 = new Transaction(document2, "SolidElementToMass"))
+            using (Transaction transaction2 = new Transaction(familyDocument, "SolidElementToMass"))
             {
                 transaction2.Start();
                 if (solid != null)
                 {
-                    freeFormElement = FreeFormElement.Create(document2, solid);
+                    freeFormElement = FreeFormElement.Create(familyDocument, solid);
                 }
 
                 transaction2.Commit();
             }
 
-            using (Transaction transaction3 = new Transaction(document2, "PositionElement"))
+            using (Transaction transaction3 = new Transaction(familyDocument, "PositionElement"))
             {
                 transaction3.Start();
                 if (originalLocation != null)
@@ -489,12 +489,12 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
             }
 
             View3D view3D = null;
-            using (Transaction transaction4 = new Transaction(document2, "Creating view for SolidElementToMass"))
+            using (Transaction transaction4 = new Transaction(familyDocument, "Creating view for SolidElementToMass"))
             {
                 transaction4.Start();
                 try
                 {
-                    document.Application.OpenBuildingComponentDocument(text);
+                    document.Application.OpenBuildingComponentDocument(familyFilePath);
                 }
                 catch (Exception ex2)
                 {
@@ -503,63 +503,63 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
                 try
                 {
-                    document.Application.OpenDocumentFile(text);
+                    document.Application.OpenDocumentFile(familyFilePath);
                 }
                 catch (Exception ex3)
                 {
                     Logger.LogException(ex3);
                 }
 
-                IList<Element> source = new FilteredElementCollector(document2).OfClass(typeof(ViewFamilyType)).ToElements();
+                IList<Element> source = new FilteredElementCollector(familyDocument).OfClass(typeof(ViewFamilyType)).ToElements();
                 ElementId typeId = source.Where((Element e) => e.Name == "3D View").First().Id;
-                view3D = View3D.CreateIsometric(document2, typeId);
-                ViewUtils.HideAnnotationsInFamilyDocumentView3D(document2, view3D);
-                Plane plane = document2.Application.Create.NewPlane(new XYZ(0.0, 0.0, 1.0), XYZ.Zero);
-                SketchPlane.Create(document2, plane);
+                view3D = View3D.CreateIsometric(familyDocument, typeId);
+                ViewUtils.HideAnnotationsInFamilyDocumentView3D(familyDocument, view3D);
+                Plane plane = familyDocument.Application.Create.NewPlane(new XYZ(0.0, 0.0, 1.0), XYZ.Zero);
+                SketchPlane.Create(familyDocument, plane);
                 transaction4.Commit();
             }
 
-            using (Transaction transaction5 = new Transaction(document2, "ExportSimplifiedSolidElementToMass"))
+            using (Transaction transaction5 = new Transaction(familyDocument, "ExportSimplifiedSolidElementToMass"))
             {
                 transaction5.Start();
                 List<ElementId> viewIds = new List<ElementId> { view3D.Id };
-                bool flag = document2.Export(SynchronizationOptions.ExportFolder, exportName + ".sat", viewIds, new SATExportOptions());
-                if (flag)
+                bool exported = familyDocument.Export(SynchronizationOptions.ExportFolder, exportName + ".sat", viewIds, new SATExportOptions());
+                if (exported)
                 {
-                    string text2 = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".sat");
-                    list.Add(text2);
-                    assocOutputInfo.WriteSimplifiedRoomToFile(text2.Replace(".sat", ".txt"), false);
+                    string satFilePath = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".sat");
+                    exportedFiles.Add(satFilePath);
+                    assocOutputInfo.WriteSimplifiedRoomToFile(satFilePath.Replace(".sat", ".txt"), false);
                 }
 
                 transaction5.Commit();
             }
 
-            document2.Save();
+            familyDocument.Save();
             }
             finally
             {
-                document2.Close(false);
+                familyDocument.Close(false);
             }
-            return list;
+            return exportedFiles;
         }
 
         public static List<string> CreateSolidElementMass(Document document, string exportName, List<Solid> solids, List<string> selectionNames, bool synchronizeSelections, List<bool> createSelection, List<LocationPoint> originalLocations = null)
         {
-            List<string> list = new List<string>();
-            List<string> list2 = new List<string>();
+            List<string> exportedFiles = new List<string>();
+            List<string> elementsWithSelection = new List<string>();
             string conceptualMassTemplate = Paths.GetConceptualMassTemplate(document);
-            Document document2 = document.Application.NewFamilyDocument(conceptualMassTemplate);
-            string text = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".rfa");
-            File.Delete(text);
-            File.Delete(text.Replace(".rfa", ".sat"));
-            document2.SaveAs(text, new SaveAsOptions
+            Document familyDocument = document.Application.NewFamilyDocument(conceptualMassTemplate);
+            string familyFilePath = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".rfa");
+            File.Delete(familyFilePath);
+            File.Delete(familyFilePath.Replace(".rfa", ".sat"));
+            familyDocument.SaveAs(familyFilePath, new SaveAsOptions
             {
                 OverwriteExistingFile = true
             });
-            using (Transaction transaction = new Transaction(document2))
+            using (Transaction transaction = new Transaction(familyDocument))
             {
                 transaction.Start("Setting units of simplification export document");
-                document2.SetUnits(document.GetUnits());
+                familyDocument.SetUnits(document.GetUnits());
                 transaction.Commit();
             }
 
@@ -574,19 +574,19 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 }
 
                 FreeFormElement freeFormElement = null;
-                string text2 = selectionNames[i];
-                using (Transaction transaction2 = new Transaction(document2, "SolidElementToMass"))
+                string selectionName = selectionNames[i];
+                using (Transaction transaction2 = new Transaction(familyDocument, "SolidElementToMass"))
                 {
                     transaction2.Start();
                     if (solid != null)
                     {
-                        freeFormElement = FreeFormElement.Create(document2, solid);
+                        freeFormElement = FreeFormElement.Create(familyDocument, solid);
                     }
 
                     transaction2.Commit();
                 }
 
-                using (Transaction transaction3 = new Transaction(document2, "PositionElement"))
+                using (Transaction transaction3 = new Transaction(familyDocument, "PositionElement"))
                 {
                     transaction3.Start();
                     if (locationPoint != null)
@@ -620,24 +620,24 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 if (freeFormElement != null)
                 {
                     ElementAssocInfo elementAssocInfo = new ElementAssocInfo(freeFormElement, null);
-                    elementAssocInfo.ElementType = new Tuple<ElementId, string>(freeFormElement.Id, text2);
+                    elementAssocInfo.ElementType = new Tuple<ElementId, string>(freeFormElement.Id, selectionName);
                     elementAssocInfo.UpdateOldLabels(AssocHandler.XMLAssocInformation);
                     AssocHandler.ElementAssocInfos.Add(elementAssocInfo.UniqueId, elementAssocInfo);
                     elementAssocInfo.AddAssocMapping(assocOutputInfo);
                     if (createSelection[i])
                     {
-                        list2.Add(elementAssocInfo.UniqueId);
+                        elementsWithSelection.Add(elementAssocInfo.UniqueId);
                     }
                 }
             }
 
             View3D view3D = null;
-            using (Transaction transaction4 = new Transaction(document2, "Creating view for SolidElementToMass"))
+            using (Transaction transaction4 = new Transaction(familyDocument, "Creating view for SolidElementToMass"))
             {
                 transaction4.Start();
                 try
                 {
-                    document.Application.OpenBuildingComponentDocument(text);
+                    document.Application.OpenBuildingComponentDocument(familyFilePath);
                 }
                 catch (Exception ex2)
                 {
@@ -646,40 +646,40 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
                 try
                 {
-                    document.Application.OpenDocumentFile(text);
+                    document.Application.OpenDocumentFile(familyFilePath);
                 }
                 catch (Exception ex3)
                 {
                     Logger.LogException(ex3);
                 }
 
-                IList<Element> source = new FilteredElementCollector(document2).OfClass(typeof(ViewFamilyType)).ToElements();
+                IList<Element> source = new FilteredElementCollector(familyDocument).OfClass(typeof(ViewFamilyType)).ToElements();
                 ElementId typeId = source.Where((Element e) => e.Name == "3D View").First().Id;
-                view3D = View3D.CreateIsometric(document2, typeId);
-                ViewUtils.HideAnnotationsInFamilyDocumentView3D(document2, view3D);
-                Plane plane = document2.Application.Create.NewPlane(new XYZ(0.0, 0.0, 1.0), XYZ.Zero);
-                SketchPlane.Create(document2, plane);
+                view3D = View3D.CreateIsometric(familyDocument, typeId);
+                ViewUtils.HideAnnotationsInFamilyDocumentView3D(familyDocument, view3D);
+                Plane plane = familyDocument.Application.Create.NewPlane(new XYZ(0.0, 0.0, 1.0), XYZ.Zero);
+                SketchPlane.Create(familyDocument, plane);
                 transaction4.Commit();
             }
 
-            using (Transaction transaction5 = new Transaction(document2, "ExportSimplifiedSolidElementToMass"))
+            using (Transaction transaction5 = new Transaction(familyDocument, "ExportSimplifiedSolidElementToMass"))
             {
                 transaction5.Start();
                 List<ElementId> viewIds = new List<ElementId> { view3D.Id };
-                bool flag = document2.Export(SynchronizationOptions.ExportFolder, exportName + ".sat", viewIds, new SATExportOptions());
-                if (flag)
+                bool exported = familyDocument.Export(SynchronizationOptions.ExportFolder, exportName + ".sat", viewIds, new SATExportOptions());
+                if (exported)
                 {
-                    string text3 = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".sat");
-                    list.Add(text3);
-                    assocOutputInfo.WriteElementsToFile(text3.Replace(".sat", ".txt"), synchronizeSelections, list2);
+                    string satFilePath = Path.Combine(SynchronizationOptions.ExportFolder, exportName + ".sat");
+                    exportedFiles.Add(satFilePath);
+                    assocOutputInfo.WriteElementsToFile(satFilePath.Replace(".sat", ".txt"), synchronizeSelections, elementsWithSelection);
                 }
 
                 transaction5.Commit();
             }
 
-            document2.Save();
-            document2.Close();
-            return list;
+            familyDocument.Save();
+            familyDocument.Close();
+            return exportedFiles;
         }
     }
 }
