@@ -130,12 +130,12 @@ namespace RENNETOR.LiveLink.Revit.UI
 			}
 			configurationsViewModel.CanExecute = false;
 			configurationsViewModel.OnEditConfiguration = EditConfiguration;
-			((ViewModelBase)configurationsViewModel).OnHelp = OnHelp;
-			((ViewModelBase)configurationsViewModel).OnCancel = () => this.configurationsWindow.Close();
-			((ViewModelBase)configurationsViewModel).OnOk = ApplyConfigurations;
+			configurationsViewModel.OnHelp = OnHelp;
+			configurationsViewModel.OnCancel = () => this.configurationsWindow.Close();
+			configurationsViewModel.OnOk = ApplyConfigurations;
 			configurationsViewModel.OnNewConfiguration = NewConfiguration;
 			configurationsViewModel.OnNewConfigurationFromView = NewConfigurationFromView;
-			((ViewModelBase)configurationsViewModel).OnPreviewConfiguration = PreviewConfiguration;
+			configurationsViewModel.OnPreviewConfiguration = PreviewConfiguration;
 			configurationsViewModel.OnDeleteConfiguration = DeleteConfiguration;
 			configurationsViewModel.OnClearAllCommand = ClearAllConfigurations;
 			configurationsViewModel.OnDuplicateConfiguration = DuplicateConfiguration;
@@ -296,12 +296,12 @@ namespace RENNETOR.LiveLink.Revit.UI
 			newFromViewWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
 			var newFromViewVm = new SelectViewModel();
 			newFromViewVm.Localize(this.Localization);
-			((ViewModelBase)newFromViewVm).OnOk = () =>
+			newFromViewVm.OnOk = () =>
 			{
 				if (newFromViewVm.SelectedView != null)
 					CreateConfigurationFromView(newFromViewVm.SelectedView.UniqueId, newFromViewVm.SelectedView.Name);
 			};
-			((ViewModelBase)newFromViewVm).OnCancel = CancelConfigurationFromView;
+			newFromViewVm.OnCancel = CancelConfigurationFromView;
 			newFromViewVm.AddViews(modelData.ThreeDimensionalViews, modelData.LevelViews);
 			var newFromView = new SelectView(newFromViewVm);
 			newFromViewWindow.Content = newFromView;
@@ -496,10 +496,10 @@ namespace RENNETOR.LiveLink.Revit.UI
 			configurationSettingsViewModel = new ConfigurationSettingsViewModel();
 			configurationSettingsViewModel.Localize(this.Localization);
 			configurationSettingsViewModel.LoadData(modelData, configuration);
-			((ViewModelBase)configurationSettingsViewModel).OnOk = () => ApplyConfigurationSettings(configuration);
-			((ViewModelBase)configurationSettingsViewModel).OnCancel = CancelConfigurationSettings;
-			((ViewModelBase)configurationSettingsViewModel).OnHelp = OnHelp;
-			((ViewModelBase)configurationSettingsViewModel).OnPreviewConfiguration = c =>
+			configurationSettingsViewModel.OnOk = () => ApplyConfigurationSettings(configuration);
+			configurationSettingsViewModel.OnCancel = CancelConfigurationSettings;
+			configurationSettingsViewModel.OnHelp = OnHelp;
+			configurationSettingsViewModel.OnPreviewConfiguration = c =>
 				PreviewConfigurationSettings(configurationSettingsViewModel.GetSettings(), configurationSettingsWindow);
 			var configurationSettingsView = new ConfigurationSettingsView(configurationSettingsViewModel);
 			configurationSettingsWindow.Content = configurationSettingsView;
