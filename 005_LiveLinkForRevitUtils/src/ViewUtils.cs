@@ -54,11 +54,11 @@ namespace LiveLinkForRevitUtils
         public static View GetView(string viewName, Document document,
             ViewDetailLevel viewDetailLevel = ViewDetailLevel.Medium)
         {
-            var obj =
+            var view =
                 (from v in new FilteredElementCollector(document).OfClass(typeof(View)).Cast<View>()
                  where v.Name == viewName
                  select v).FirstOrDefault();
-            if (obj == null)
+            if (view == null)
             {
                 try
                 {
@@ -67,14 +67,14 @@ namespace LiveLinkForRevitUtils
                         (from e in sourceElements
                          where e.Name == "3D View"
                          select e).First().Id;
-                    obj = View3D.CreateIsometric(document, elementoId);
+                    view = View3D.CreateIsometric(document, elementoId);
                     var orientation = new ViewOrientation3D(new XYZ(1.0, -1.0, -1.0), new XYZ(1.0, 1.0, 1.0),
                         new XYZ(1.0, 1.0, -2.0));
-                    var view3D = obj as View3D;
+                    var view3D = view as View3D;
                     view3D.SetOrientation(orientation);
                     view3D.SaveOrientation();
                     view3D.DetailLevel = viewDetailLevel;
-                    obj.Name = viewName;
+                    view.Name = viewName;
                 }
                 catch (Exception ex)
                 {
@@ -84,18 +84,18 @@ namespace LiveLinkForRevitUtils
                 }
             }
 
-            return obj;
+            return view;
         }
 
         public static View3D GetDefault3DView(Document document)
         {
-            var obj =
+            var view =
                 (from v in new FilteredElementCollector(document).OfClass(typeof(View)).Cast<View>()
                  where v.Name == "{3D}"
                  select v).FirstOrDefault();
             try
             {
-                return obj as View3D;
+                return view as View3D;
             }
             catch (Exception ex)
             {
@@ -107,11 +107,11 @@ namespace LiveLinkForRevitUtils
 
         public static List<View> GetViews(Document document, ViewType viewType)
         {
-            var enumerable =
+            var views =
                 from v in new FilteredElementCollector(document).OfClass(typeof(View)).Cast<View>()
                 where v.ViewType == viewType
                 select v;
-            return enumerable.ToList();
+            return views.ToList();
         }
 
         public static void HideAnnotationsInFamilyDocumentView3D(Document familyDocument, View3D view3D)
@@ -231,20 +231,20 @@ namespace LiveLinkForRevitUtils
             ISpatialElementsBoundaryAdjacency spatialElementsBoundaryAdjacencyImplementer, bool includeWindows = false)
         {
             var boundaryAdjacency = (SpatialElementsBoundaryAdjacency)spatialElementsBoundaryAdjacencyImplementer;
-            var list1 = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Walls).ToList();
-            HideAllOtherBoundaryElements(list1, view, BuiltInCategory.OST_Walls);
-            var list2 = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Roofs).ToList();
-            HideAllOtherBoundaryElements(list2, view, BuiltInCategory.OST_Roofs);
-            var list3 = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Floors).ToList();
-            HideAllOtherBoundaryElements(list3, view, BuiltInCategory.OST_Floors);
-            var list4 = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Ceiling).ToList();
-            HideAllOtherBoundaryElements(list4, view, BuiltInCategory.OST_Ceilings);
-            var list5 = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Columns).ToList();
-            HideAllOtherBoundaryElements(list5, view, BuiltInCategory.OST_StructuralColumns);
+            var adjacentWallIds = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Walls).ToList();
+            HideAllOtherBoundaryElements(adjacentWallIds, view, BuiltInCategory.OST_Walls);
+            var adjacentRoofIds = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Roofs).ToList();
+            HideAllOtherBoundaryElements(adjacentRoofIds, view, BuiltInCategory.OST_Roofs);
+            var adjacentFloorIds = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Floors).ToList();
+            HideAllOtherBoundaryElements(adjacentFloorIds, view, BuiltInCategory.OST_Floors);
+            var adjacentCeilingIds = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Ceiling).ToList();
+            HideAllOtherBoundaryElements(adjacentCeilingIds, view, BuiltInCategory.OST_Ceilings);
+            var adjacentColumnIds = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Columns).ToList();
+            HideAllOtherBoundaryElements(adjacentColumnIds, view, BuiltInCategory.OST_StructuralColumns);
             if (!includeWindows)
                 return;
-            var list6 = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Windows).ToList();
-            HideAllOtherBoundaryElements(list6, view, BuiltInCategory.OST_Windows);
+            var adjacentWindowIds = boundaryAdjacency.GetAllAdjacents(SpatialBoundaryType.Windows).ToList();
+            HideAllOtherBoundaryElements(adjacentWindowIds, view, BuiltInCategory.OST_Windows);
         }
 
         private static void HideAllOtherBoundaryElements(List<ElementId> boundaryElementsToShow, View view,
@@ -327,16 +327,16 @@ namespace LiveLinkForRevitUtils
         {
             var document = view.Document;
             var visibleElementsInView = new Dictionary<int, List<string>>();
-            var dictionary = SpatialElementUtils.GetFamilyInstancesContainedInRooms(view.Document, 
+            var roomFamilyInstances = SpatialElementUtils.GetFamilyInstancesContainedInRooms(view.Document, 
                 spatialElements.Cast<Room>().ToList());
             if (view.ViewType == ViewType.ThreeD)
             {
-                var dictionary1 = new Dictionary<Room, List<ElementId>>();
+                var familyInstancesInSectionBox = new Dictionary<Room, List<ElementId>>();
                 if (view is View3D view3D && view3D.IsSectionBoxActive)
                 {
                     var clippedWithinCropBox = view3D.GetSectionBox();
                     var toBoxLocal = clippedWithinCropBox.Transform.Inverse;
-                    foreach (var keyValuePair in dictionary)
+                    foreach (var keyValuePair in roomFamilyInstances)
                     foreach (var elementId in keyValuePair.Value)
                     {
                         var element = view.Document.GetElement(elementId);
@@ -347,9 +347,9 @@ namespace LiveLinkForRevitUtils
                             {
                                 if (!IsPointInside(toBoxLocal.OfPoint(locationPoint.Point), clippedWithinCropBox))
                                     continue;
-                                if (!dictionary1.ContainsKey(keyValuePair.Key))
-                                    dictionary1.Add(keyValuePair.Key, new List<ElementId>());
-                                dictionary1[keyValuePair.Key].Add(elementId);
+                                if (!familyInstancesInSectionBox.ContainsKey(keyValuePair.Key))
+                                    familyInstancesInSectionBox.Add(keyValuePair.Key, new List<ElementId>());
+                                familyInstancesInSectionBox[keyValuePair.Key].Add(elementId);
                                 break;
                             }
                             case LocationCurve locationCurve:
@@ -357,19 +357,19 @@ namespace LiveLinkForRevitUtils
                                 if (!IsPointInside(toBoxLocal.OfPoint(locationCurve.Curve.GetEndPoint(0)), clippedWithinCropBox) &&
                                     !IsPointInside(toBoxLocal.OfPoint(locationCurve.Curve.GetEndPoint(1)), clippedWithinCropBox))
                                     continue;
-                                if (!dictionary1.ContainsKey(keyValuePair.Key))
-                                    dictionary1.Add(keyValuePair.Key, new List<ElementId>());
-                                dictionary1[keyValuePair.Key].Add(elementId);
+                                if (!familyInstancesInSectionBox.ContainsKey(keyValuePair.Key))
+                                    familyInstancesInSectionBox.Add(keyValuePair.Key, new List<ElementId>());
+                                familyInstancesInSectionBox[keyValuePair.Key].Add(elementId);
                                 break;
                             }
                         }
                     }
 
-                    dictionary = dictionary1;
+                    roomFamilyInstances = familyInstancesInSectionBox;
                 }
             }
 
-            foreach (var keyValuePair in dictionary)
+            foreach (var keyValuePair in roomFamilyInstances)
             foreach (var elementId in keyValuePair.Value)
             {
                 var element = document.GetElement(elementId);
