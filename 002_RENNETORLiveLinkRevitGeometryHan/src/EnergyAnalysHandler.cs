@@ -826,9 +826,9 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 plane = familyDocument.Application.Create.NewPlane(polyloop.Direction, polyloop.Centroid.Subtract(translationInward));
                 sketchPlane = SketchPlane.Create(familyDocument, plane);
 
-                foreach (Curve item in modelCurves)
+                foreach (Curve curve in modelCurves)
                 {
-                    ModelCurve modelCurve = familyDocument.FamilyCreate.NewModelCurve(item, sketchPlane);
+                    ModelCurve modelCurve = familyDocument.FamilyCreate.NewModelCurve(curve, sketchPlane);
                     references.Append(modelCurve.GeometryCurve.Reference);
                 }
 
@@ -954,9 +954,9 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 sketchPlane = SketchPlane.Create(familyDocument, plane);
 
 
-                foreach (Curve item in modelCurves)
+                foreach (Curve curve in modelCurves)
                 {
-                    ModelCurve modelCurve = familyDocument.FamilyCreate.NewModelCurve(item, sketchPlane);
+                    ModelCurve modelCurve = familyDocument.FamilyCreate.NewModelCurve(curve, sketchPlane);
                     references.Append(modelCurve.GeometryCurve.Reference);
                 }
 
@@ -1079,9 +1079,9 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 plane = familyDocument.Application.Create.NewPlane(polyloop.Direction, polyloop.Centroid);
                 sketchPlane = SketchPlane.Create(familyDocument, plane);
 
-                foreach (Curve item in modelCurves)
+                foreach (Curve curve in modelCurves)
                 {
-                    ModelCurve modelCurve = familyDocument.FamilyCreate.NewModelCurve(item, sketchPlane);
+                    ModelCurve modelCurve = familyDocument.FamilyCreate.NewModelCurve(curve, sketchPlane);
                     references.Append(modelCurve.GeometryCurve.Reference);
                 }
 
@@ -1124,9 +1124,9 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                     var plane = familyDocument.Application.Create.NewPlane(polyloop.Direction, polyloop.Centroid);
                     var sketchPlane = SketchPlane.Create(familyDocument, plane);
 
-                    foreach (Curve item in modelCurves)
+                    foreach (Curve curve in modelCurves)
                     {
-                        var modelCurve = familyDocument.FamilyCreate.NewModelCurve(item, sketchPlane);
+                        var modelCurve = familyDocument.FamilyCreate.NewModelCurve(curve, sketchPlane);
                         references.Append(modelCurve.GeometryCurve.Reference);
                     }
 
