@@ -1604,8 +1604,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
             Line line = Line.CreateBound(point1, point2);
             Plane plane = familyDocument.Application.Create.NewPlane(normal, point2);
             SketchPlane sketchPlane = SketchPlane.Create(familyDocument, plane);
-            ModelCurve modelCurve = familyDocument.FamilyCreate.NewModelCurve(line, sketchPlane);
-            return modelCurve;
+            return familyDocument.FamilyCreate.NewModelCurve(line, sketchPlane);
         }
     }
 }
