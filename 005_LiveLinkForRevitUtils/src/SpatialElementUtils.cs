@@ -68,22 +68,19 @@ namespace LiveLinkForRevitUtils
         public static SpatialElement GetSpatialElementByName ( Document document, string spatialElementName )
         {
             var collector = new FilteredElementCollector(document);
-            var spatialElement = collector.OfClass(typeof(SpatialElement)).Where(e => e.Name == spatialElementName).FirstOrDefault() as SpatialElement;
-            return spatialElement;
+            return collector.OfClass(typeof(SpatialElement)).Where(e => e.Name == spatialElementName).FirstOrDefault() as SpatialElement;
         }
 
         public static SpatialElement GetSpatialElementByUniqueId(Document document, string uniqueId)
         {
             var collector = new FilteredElementCollector(document);
-            var spatialElement = collector.OfClass(typeof(SpatialElement)).Where(e => e.UniqueId == uniqueId).FirstOrDefault() as SpatialElement;
-            return spatialElement;
+            return collector.OfClass(typeof(SpatialElement)).Where(e => e.UniqueId == uniqueId).FirstOrDefault() as SpatialElement;
         }
 
         public static SpatialElement GetSpatialElementById(Document document, int spatialElementId)
         {
             var collector = new FilteredElementCollector(document);
-            var spatialElement = collector.OfClass(typeof(SpatialElement)).Where(e => e.Id.IntegerValue == spatialElementId).FirstOrDefault() as SpatialElement;
-            return spatialElement;
+            return collector.OfClass(typeof(SpatialElement)).Where(e => e.Id.IntegerValue == spatialElementId).FirstOrDefault() as SpatialElement;
         }
 
         public static List<SpatialElement> GetSpatialElementsByNames ( Document document, List<string> spatialElementNames, bool onlyRooms = true)
