@@ -194,8 +194,7 @@ namespace RENNETOR.LiveLink.Revit.VersionHandling
 
         private FileInfo GetVersionSelectXmlFile()
         {
-            FileInfo xmlfile = new FileInfo(Path.Combine(this.VersionSelectionFolder.FullName, selectedVersionXmlFileName));
-            return xmlfile;
+            return new FileInfo(Path.Combine(this.VersionSelectionFolder.FullName, selectedVersionXmlFileName));
         }
 
         public bool HasSelectedVersion()
