@@ -79,8 +79,7 @@ namespace RENNETOR.LiveLink.Revit.VersionHandling
 
         public static LiveLinkVersion ReadFromXmlFile(FileInfo xmlFile)
         {
-            LiveLinkVersion llv =  new LiveLinkVersion(XDocument.Load(xmlFile.FullName));
-            return llv;
+            return new LiveLinkVersion(XDocument.Load(xmlFile.FullName));
         }
 
         public bool Equals(ILiveLinkVersion other)
