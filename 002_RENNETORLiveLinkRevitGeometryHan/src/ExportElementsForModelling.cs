@@ -348,36 +348,36 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                         }
                         else if (isImportInstance && element is ImportInstance importInstance)
                         {
-                            BoundingBoxXYZ boundingBoxXYZ2 = element.get_BoundingBox(null);
-                            XYZ min2 = boundingBoxXYZ2.Min;
-                            XYZ max2 = boundingBoxXYZ2.Max;
-                            double z2 = boundingBoxXYZ2.Min.Z;
-                            double height2 = max2.Z - z2;
-                            XYZ corner1 = min2;
-                            XYZ corner2 = new XYZ(max2.X, min2.Y, z2);
-                            XYZ corner3 = new XYZ(max2.X, max2.Y, z2);
-                            XYZ corner4 = new XYZ(min2.X, max2.Y, z2);
+                            BoundingBoxXYZ boundingBoxXYZ = element.get_BoundingBox(null);
+                            XYZ min = boundingBoxXYZ.Min;
+                            XYZ max = boundingBoxXYZ.Max;
+                            double z = boundingBoxXYZ.Min.Z;
+                            double height = max.Z - z;
+                            XYZ corner1 = min;
+                            XYZ corner2 = new XYZ(max.X, min.Y, z);
+                            XYZ corner3 = new XYZ(max.X, max.Y, z);
+                            XYZ corner4 = new XYZ(min.X, max.Y, z);
                             List<CurveLoop> profileLoops = new List<CurveLoop>();
-                            CurveLoop curveLoop2 = new CurveLoop();
-                            curveLoop2.Append(Line.CreateBound(corner1, corner2));
-                            curveLoop2.Append(Line.CreateBound(corner2, corner3));
-                            curveLoop2.Append(Line.CreateBound(corner3, corner4));
-                            curveLoop2.Append(Line.CreateBound(corner4, corner1));
-                            profileLoops.Add(curveLoop2);
-                            Solid solid2 = null;
+                            CurveLoop curveLoop = new CurveLoop();
+                            curveLoop.Append(Line.CreateBound(corner1, corner2));
+                            curveLoop.Append(Line.CreateBound(corner2, corner3));
+                            curveLoop.Append(Line.CreateBound(corner3, corner4));
+                            curveLoop.Append(Line.CreateBound(corner4, corner1));
+                            profileLoops.Add(curveLoop);
+                            Solid solid = null;
                             try
                             {
-                                solid2 = GeometryCreationUtilities.CreateExtrusionGeometry(profileLoops, XYZ.BasisZ, height2);
+                                solid = GeometryCreationUtilities.CreateExtrusionGeometry(profileLoops, XYZ.BasisZ, height);
                             }
-                            catch (Exception ex2)
+                            catch (Exception ex)
                             {
                                 Logger.Log("Failed to box simplify " + element.Name);
-                                Logger.LogException(ex2);
+                                Logger.LogException(ex);
                             }
 
-                            if (solid2 != null)
+                            if (solid != null)
                             {
-                                boxSolids.Add(solid2);
+                                boxSolids.Add(solid);
                                 boxSelectionNames.Add(boundingBoxElementAssocInfo.ElementType.Item2);
                                 boxedElementAssocInfos.Add(boundingBoxElementAssocInfo);
                                 boxCreateSelections.Add(createElementSelections.Contains(boundingBoxElementAssocInfo.UniqueId));
