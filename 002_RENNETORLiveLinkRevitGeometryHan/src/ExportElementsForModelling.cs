@@ -446,20 +446,20 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
             AssocOutputInfo assocOutputInfo = new AssocOutputInfo((int)AssocFileType.CurtainGeometry);
             FreeFormElement freeFormElement = null;
-            using (Transaction transaction2 = new Transaction(familyDocument, "SolidElementToMass"))
+            using (Transaction transaction = new Transaction(familyDocument, "SolidElementToMass"))
             {
-                transaction2.Start();
+                transaction.Start();
                 if (solid != null)
                 {
                     freeFormElement = FreeFormElement.Create(familyDocument, solid);
                 }
 
-                transaction2.Commit();
+                transaction.Commit();
             }
 
-            using (Transaction transaction3 = new Transaction(familyDocument, "PositionElement"))
+            using (Transaction transaction = new Transaction(familyDocument, "PositionElement"))
             {
-                transaction3.Start();
+                transaction.Start();
                 if (originalLocation != null)
                 {
                     try
@@ -485,29 +485,29 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                     }
                 }
 
-                transaction3.Commit();
+                transaction.Commit();
             }
 
             View3D view3D = null;
-            using (Transaction transaction4 = new Transaction(familyDocument, "Creating view for SolidElementToMass"))
+            using (Transaction transaction = new Transaction(familyDocument, "Creating view for SolidElementToMass"))
             {
-                transaction4.Start();
+                transaction.Start();
                 try
                 {
                     document.Application.OpenBuildingComponentDocument(familyFilePath);
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    Logger.LogException(ex2);
+                    Logger.LogException(ex);
                 }
 
                 try
                 {
                     document.Application.OpenDocumentFile(familyFilePath);
                 }
-                catch (Exception ex3)
+                catch (Exception ex)
                 {
-                    Logger.LogException(ex3);
+                    Logger.LogException(ex);
                 }
 
                 IList<Element> source = new FilteredElementCollector(familyDocument).OfClass(typeof(ViewFamilyType)).ToElements();
@@ -516,12 +516,12 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 ViewUtils.HideAnnotationsInFamilyDocumentView3D(familyDocument, view3D);
                 Plane plane = familyDocument.Application.Create.NewPlane(new XYZ(0.0, 0.0, 1.0), XYZ.Zero);
                 SketchPlane.Create(familyDocument, plane);
-                transaction4.Commit();
+                transaction.Commit();
             }
 
-            using (Transaction transaction5 = new Transaction(familyDocument, "ExportSimplifiedSolidElementToMass"))
+            using (Transaction transaction = new Transaction(familyDocument, "ExportSimplifiedSolidElementToMass"))
             {
-                transaction5.Start();
+                transaction.Start();
                 List<ElementId> viewIds = new List<ElementId> { view3D.Id };
                 bool exported = familyDocument.Export(SynchronizationOptions.ExportFolder, exportName + ".sat", viewIds, new SATExportOptions());
                 if (exported)
@@ -531,7 +531,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                     assocOutputInfo.WriteSimplifiedRoomToFile(satFilePath.Replace(".sat", ".txt"), false);
                 }
 
-                transaction5.Commit();
+                transaction.Commit();
             }
 
             familyDocument.Save();
@@ -575,20 +575,20 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
 
                 FreeFormElement freeFormElement = null;
                 string selectionName = selectionNames[i];
-                using (Transaction transaction2 = new Transaction(familyDocument, "SolidElementToMass"))
+                using (Transaction transaction = new Transaction(familyDocument, "SolidElementToMass"))
                 {
-                    transaction2.Start();
+                    transaction.Start();
                     if (solid != null)
                     {
                         freeFormElement = FreeFormElement.Create(familyDocument, solid);
                     }
 
-                    transaction2.Commit();
+                    transaction.Commit();
                 }
 
-                using (Transaction transaction3 = new Transaction(familyDocument, "PositionElement"))
+                using (Transaction transaction = new Transaction(familyDocument, "PositionElement"))
                 {
-                    transaction3.Start();
+                    transaction.Start();
                     if (locationPoint != null)
                     {
                         try
@@ -614,7 +614,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                         }
                     }
 
-                    transaction3.Commit();
+                    transaction.Commit();
                 }
 
                 if (freeFormElement != null)
@@ -632,25 +632,25 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
             }
 
             View3D view3D = null;
-            using (Transaction transaction4 = new Transaction(familyDocument, "Creating view for SolidElementToMass"))
+            using (Transaction transaction = new Transaction(familyDocument, "Creating view for SolidElementToMass"))
             {
-                transaction4.Start();
+                transaction.Start();
                 try
                 {
                     document.Application.OpenBuildingComponentDocument(familyFilePath);
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    Logger.LogException(ex2);
+                    Logger.LogException(ex);
                 }
 
                 try
                 {
                     document.Application.OpenDocumentFile(familyFilePath);
                 }
-                catch (Exception ex3)
+                catch (Exception ex)
                 {
-                    Logger.LogException(ex3);
+                    Logger.LogException(ex);
                 }
 
                 IList<Element> source = new FilteredElementCollector(familyDocument).OfClass(typeof(ViewFamilyType)).ToElements();
@@ -659,12 +659,12 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                 ViewUtils.HideAnnotationsInFamilyDocumentView3D(familyDocument, view3D);
                 Plane plane = familyDocument.Application.Create.NewPlane(new XYZ(0.0, 0.0, 1.0), XYZ.Zero);
                 SketchPlane.Create(familyDocument, plane);
-                transaction4.Commit();
+                transaction.Commit();
             }
 
-            using (Transaction transaction5 = new Transaction(familyDocument, "ExportSimplifiedSolidElementToMass"))
+            using (Transaction transaction = new Transaction(familyDocument, "ExportSimplifiedSolidElementToMass"))
             {
-                transaction5.Start();
+                transaction.Start();
                 List<ElementId> viewIds = new List<ElementId> { view3D.Id };
                 bool exported = familyDocument.Export(SynchronizationOptions.ExportFolder, exportName + ".sat", viewIds, new SATExportOptions());
                 if (exported)
@@ -674,7 +674,7 @@ namespace RENNETOR.LiveLink.Revit.GeometryHandling
                     assocOutputInfo.WriteElementsToFile(satFilePath.Replace(".sat", ".txt"), synchronizeSelections, elementsWithSelection);
                 }
 
-                transaction5.Commit();
+                transaction.Commit();
             }
 
             familyDocument.Save();
