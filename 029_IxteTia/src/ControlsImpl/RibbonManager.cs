@@ -248,7 +248,7 @@ namespace IxteTia.ControlsImpl {
                         menuButton.Tag = new WidgetPath(MAINCORETOOLBAR, submenu.Tag, submenu.Tag);
                         menuButton.Header = decorateApplicationMenuText(submenu.Text);
                         if (submenu.Icon!=null) {
-                            menuButton.ImageSource = (ImageSource)WidgetUtil.GetLargeImageSource(submenu.Icon);
+                            menuButton.ImageSource = WidgetUtil.GetLargeImageSource(submenu.Icon);
                         }
                         GetApplicationSubMenu(submenu, menuButton);
                         menuButton.IsEnabled = submenu.IsEnabled;
@@ -369,7 +369,7 @@ namespace IxteTia.ControlsImpl {
             RibbonButton button = new RibbonButton();
             button.HorizontalAlignment = HorizontalAlignment.Right;
             button.Name = "HelpButton";
-            button.SmallImageSource = (ImageSource)WidgetUtil.GetImageSource("dynamic_help.png");
+            button.SmallImageSource = WidgetUtil.GetImageSource("dynamic_help.png");
             button.ToolTip = FlLocale.getString("Help");
             button.Click += (object s, RoutedEventArgs e) => {
                 mainWindow.HelpManager.GetContextHelp(false);
@@ -536,25 +536,25 @@ namespace IxteTia.ControlsImpl {
                 RibbonButton smallButton = (RibbonButton)button;
                 smallButton.ControlSizeDefinition = size;
                 smallButton.CanAddToQuickAccessToolBarDirectly = false;
-                smallButton.SmallImageSource = (ImageSource)WidgetUtil.GetSmallImageSource(icon);
+                smallButton.SmallImageSource = WidgetUtil.GetSmallImageSource(icon);
                 if (size.ImageSize.Equals(RibbonImageSize.Large)) {
-                    smallButton.LargeImageSource = (ImageSource)WidgetUtil.GetLargeImageSource(icon);
+                    smallButton.LargeImageSource = WidgetUtil.GetLargeImageSource(icon);
                 }
             } else if (button is RibbonToggleButton) {
                 RibbonToggleButton toggleButton = (RibbonToggleButton)button;
                 toggleButton.ControlSizeDefinition = size;
                 toggleButton.CanAddToQuickAccessToolBarDirectly = false;
-                toggleButton.SmallImageSource = (ImageSource)WidgetUtil.GetSmallImageSource(icon);
+                toggleButton.SmallImageSource = WidgetUtil.GetSmallImageSource(icon);
                 if (size.ImageSize.Equals(RibbonImageSize.Large)) {
-                    toggleButton.LargeImageSource = (ImageSource)WidgetUtil.GetLargeImageSource(icon);
+                    toggleButton.LargeImageSource = WidgetUtil.GetLargeImageSource(icon);
                 }
             } else if (button is RibbonMenuButton) {
                 RibbonMenuButton menuButton = (RibbonMenuButton)button;
                 menuButton.ControlSizeDefinition = size;
                 menuButton.CanAddToQuickAccessToolBarDirectly = false;
-                menuButton.SmallImageSource = (ImageSource)WidgetUtil.GetSmallImageSource(icon);
+                menuButton.SmallImageSource = WidgetUtil.GetSmallImageSource(icon);
                 if (size.ImageSize.Equals(RibbonImageSize.Large)) {
-                    menuButton.LargeImageSource = (ImageSource)WidgetUtil.GetLargeImageSource(icon);
+                    menuButton.LargeImageSource = WidgetUtil.GetLargeImageSource(icon);
                 }
             }
             AddRibbonContextMenu(button);
@@ -683,7 +683,7 @@ namespace IxteTia.ControlsImpl {
                     return;
                 };
             }
-            WidgetUtil.SetupMenuItem(menuItem as MenuItem, action, true, false);
+            WidgetUtil.SetupMenuItem(menuItem, action, true, false);
             menuItem.Tag = new WidgetPath(MAINCORETOOLBAR, action.Tag, action.Tag);
             menuItem.Name = WidgetUtil.GetWidgetName(action, nMenu.FullName, action);
             menuItem.Click += (object s, RoutedEventArgs e) => {
@@ -936,7 +936,7 @@ namespace IxteTia.ControlsImpl {
 
             RibbonToggleButton showGridButton = new RibbonToggleButton();
             showGridButton.Label = "Show Grid Lines";
-            showGridButton.SmallImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_small.png");
+            showGridButton.SmallImageSource = WidgetUtil.GetImageSource("rennetor_small.png");
             showGridButton.Click += (object s, RoutedEventArgs e) => {
                 NWidgetToWpf.ShowGridLines = showGridButton.IsChecked.Value;
             };
@@ -944,7 +944,7 @@ namespace IxteTia.ControlsImpl {
 
             RibbonButton setGuiSizeButton = new RibbonButton();
             setGuiSizeButton.Label = "Set Size to 1024x768";
-            setGuiSizeButton.SmallImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_small.png");
+            setGuiSizeButton.SmallImageSource = WidgetUtil.GetImageSource("rennetor_small.png");
             setGuiSizeButton.Click += (object s, RoutedEventArgs e) => {
                 Window.GetWindow(setGuiSizeButton).Width = 1024;
                 Window.GetWindow(setGuiSizeButton).Height = 768;
@@ -953,7 +953,7 @@ namespace IxteTia.ControlsImpl {
 
             RibbonButton setGuiSizeButton2 = new RibbonButton();
             setGuiSizeButton2.Label = "Set Size to 1280x1024";
-            setGuiSizeButton2.SmallImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_small.png");
+            setGuiSizeButton2.SmallImageSource = WidgetUtil.GetImageSource("rennetor_small.png");
             setGuiSizeButton2.Click += (object s, RoutedEventArgs e) => {
                 Window.GetWindow(setGuiSizeButton2).Width = 1280;
                 Window.GetWindow(setGuiSizeButton2).Height = 1024;
@@ -969,16 +969,16 @@ namespace IxteTia.ControlsImpl {
             if (xBuilder.HasXFiles()) {
                 RibbonMenuButton xButton = new RibbonMenuButton();
                 xButton.Name = "DevButton"+nr;
-                xButton.SmallImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_small.png");
-                xButton.LargeImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_medium.png", 32);
+                xButton.SmallImageSource = WidgetUtil.GetImageSource("rennetor_small.png");
+                xButton.LargeImageSource = WidgetUtil.GetImageSource("rennetor_medium.png", 32);
                 xButton.Label = "Run Model";
                 xBuilder.AddMenuItems(mainWindow, xButton);
                 xGroup.Items.Add(xButton);
             }
 
             RibbonMenuButton buildButton = new RibbonMenuButton();
-            buildButton.SmallImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_small.png");
-            buildButton.LargeImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_medium.png", 32);
+            buildButton.SmallImageSource = WidgetUtil.GetImageSource("rennetor_small.png");
+            buildButton.LargeImageSource = WidgetUtil.GetImageSource("rennetor_medium.png", 32);
             buildButton.Name = "DevButton" + nr;
             buildButton.Label = "Automatic Modeling";
             String[][] menuEntries = {
@@ -1000,7 +1000,7 @@ namespace IxteTia.ControlsImpl {
                 RibbonMenuItem menuItem = new RibbonMenuItem();
                 menuItem.Name = xType.ToString().ToLowerInvariant();
                 menuItem.Header = menuEntries[i][1];
-                menuItem.ImageSource = (ImageSource)WidgetUtil.GetImageSource(menuEntries[i][2]);
+                menuItem.ImageSource = WidgetUtil.GetImageSource(menuEntries[i][2]);
                 menuItem.Click += (object s, RoutedEventArgs e) => {
                     mainWindow.TriggerFocusLost();
                     XRunner runner = new XRunner();
@@ -1065,7 +1065,7 @@ namespace IxteTia.ControlsImpl {
             testGroup.Header = "Test";
 
             RibbonButton testButton = MakeSmallDevelopButton(nr++);
-            testButton.LargeImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_medium.png", 32);
+            testButton.LargeImageSource = WidgetUtil.GetImageSource("rennetor_medium.png", 32);
             testButton.Label = "Test Runner";
             testButton.Click += (object s, RoutedEventArgs e) => {
                 mainWindowView.StartTestRunner();
@@ -1074,7 +1074,7 @@ namespace IxteTia.ControlsImpl {
             testGroup.Items.Add(testButton);
 
             RibbonButton testWidgetsButton = MakeSmallDevelopButton(nr++);
-            testWidgetsButton.LargeImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_medium.png", 32);
+            testWidgetsButton.LargeImageSource = WidgetUtil.GetImageSource("rennetor_medium.png", 32);
             testWidgetsButton.Label = "Test Widgets";
             testWidgetsButton.Click += (object s, RoutedEventArgs e) => {
                 WidgetUtil.RunAction(this.mainWindow, "testwidgets");
@@ -1083,7 +1083,7 @@ namespace IxteTia.ControlsImpl {
             testGroup.Items.Add(testWidgetsButton);
 
             RibbonButton webappButton = MakeSmallDevelopButton(nr++);
-            webappButton.LargeImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_medium.png", 32);
+            webappButton.LargeImageSource = WidgetUtil.GetImageSource("rennetor_medium.png", 32);
             webappButton.Label = "Web Application";
             webappButton.Click += (object s, RoutedEventArgs e) => {
                 WidgetUtil.RunAction(this.mainWindow, "webapplication");
@@ -1107,7 +1107,7 @@ namespace IxteTia.ControlsImpl {
 
         private RibbonButton MakeSmallDevelopButton(int nr) {
             return new RibbonButton {
-                SmallImageSource = (ImageSource)WidgetUtil.GetImageSource("rennetor_small.png"),
+                SmallImageSource = WidgetUtil.GetImageSource("rennetor_small.png"),
                 Name = "DevButton" + nr,
                 Label = "Button " + nr
             };
