@@ -474,7 +474,7 @@ namespace IxteTia.Controls
             {
                 TreeViewItem parentItem = (TreeViewItem)treeItem.Parent;
                 parentItem.IsExpanded = true;
-                treeItem = (TreeViewItem)parentItem;
+                treeItem = parentItem;
             }
         }
 
