@@ -553,7 +553,7 @@ namespace IxteTia.ControlsImpl
         internal ILayoutPane Place()
         {
             ILayoutPane pane = null;
-            DockingManager dockingManager = this.MainWindowView.PerspectiveHandler.CurrentPerspective.DockingManager as DockingManager;
+            DockingManager dockingManager = this.MainWindowView.PerspectiveHandler.CurrentPerspective.DockingManager;
 
             if (this.LayoutContent is LayoutDocument)
             {
@@ -832,7 +832,7 @@ namespace IxteTia.ControlsImpl
 
         private void LayoutContentSanityCheck(LayoutContent lc)
         {
-            if (!Object.Equals((DesktopView)this, this.MainWindowView.GetStoredView(this.ViewID)))
+            if (!Object.Equals(this, this.MainWindowView.GetStoredView(this.ViewID)))
             {
                 throw new Exception("A DesktopView " + this.ViewID + " not in views collection listened to event.");
             }
