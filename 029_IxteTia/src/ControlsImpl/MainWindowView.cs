@@ -458,7 +458,7 @@ namespace IxteTia.ControlsImpl {
                                 foreach (DesktopView desktopView in GetViewsStartingWith(viewName)) {
                                     if (siblingView != null)
                                         break;
-                                    siblingView = (desktopView as DesktopView).ViewID;
+                                    siblingView = desktopView.ViewID;
                                     break;
                                 }
                             }
