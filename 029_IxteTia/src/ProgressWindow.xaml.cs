@@ -57,7 +57,7 @@ namespace IxteTia
         public ProgressWindow(MainWindow mainWindow)
         {
             InitializeComponent();
-            Icon = Controls.WidgetUtil.GetImageSource("rennetor_small.png") as System.Windows.Media.ImageSource;
+            Icon = Controls.WidgetUtil.GetImageSource("rennetor_small.png");
 
             AllowClose = false;
             ShowInTaskbar = false;
