@@ -32,7 +32,7 @@ namespace IxteTia {
         public RennetorServerBrowserWindow(string host, string port, bool encryption, string user, string passwordHash,
             ConnectWindow cw, WebSocketBridgeCommandManager mgr, MainWindow MainWindow) {
 
-            this.Icon = (ImageSource)WidgetUtil.GetImageSource("rennetor_server_32.png", 32);
+            this.Icon = WidgetUtil.GetImageSource("rennetor_server_32.png", 32);
             String url = (encryption ? "https://" : "http://") + host + ":" + port;
             InitializeComponent();
             Browser.Navigating += new System.Windows.Navigation.NavigatingCancelEventHandler((s, e) => {
