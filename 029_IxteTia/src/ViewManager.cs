@@ -481,14 +481,14 @@ namespace IxteTia
                 nWidgetToWpf.AddBreadcrumbHeader(grid, nView.BreadcrumbHeader, nView.ViewTag);
 
                 // Add the panel but at row with offset by 1
-                ((NWidget)nView.Panel).LayoutInfo.Row = ((NWidget)nView.Panel).LayoutInfo.Row + 1;
+                nView.Panel.LayoutInfo.Row = nView.Panel.LayoutInfo.Row + 1;
             }
 
             nWidgetToWpf.AddGridPanel(grid, nView.Panel);
 
-            if (((NWidget)nView.Panel).Background != null)
+            if (nView.Panel.Background != null)
             {
-                mainGrid.Background = nWidgetToWpf.GetColorBrush(((NWidget)nView.Panel).Background);
+                mainGrid.Background = nWidgetToWpf.GetColorBrush(nView.Panel.Background);
             }
 
             if (nView.VerticallyScrollable || nView.HorizontallyScrollable)
