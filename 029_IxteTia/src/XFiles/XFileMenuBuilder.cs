@@ -124,7 +124,7 @@ namespace IxteTia.XFiles
             string descr = "";
             if (SystemUtil.ProductsMap.ContainsKey(category))
             {
-                descr = (string)SystemUtil.ProductsMap[category];
+                descr = SystemUtil.ProductsMap[category];
             }
 
             if (descr == "")
@@ -357,13 +357,13 @@ namespace IxteTia.XFiles
                 string descr1 = "";
                 if (SystemUtil.ProductsMap.ContainsKey(dir1.Name))
                 {
-                    descr1 = (string)SystemUtil.ProductsMap[dir1.Name];
+                    descr1 = SystemUtil.ProductsMap[dir1.Name];
                 }
 
                 string descr2 = "";
                 if (SystemUtil.ProductsMap.ContainsKey(dir2.Name))
                 {
-                    descr2 = (string)SystemUtil.ProductsMap[dir2.Name];
+                    descr2 = SystemUtil.ProductsMap[dir2.Name];
                 }
 
                 if ("" == descr1 && "" == descr2)
