@@ -1430,7 +1430,7 @@ namespace IxteTia
 
 		internal void DisposeCanvases(IDesktopView desktopView, string viewTag)
 		{
-			((ICanvasCacheContainer)desktopView).GetCanvasCache().DisposeCanvases(viewTag);
+			desktopView.GetCanvasCache().DisposeCanvases(viewTag);
 		}
 
 		public void AddCsProglevelListener(ProgressBar progBar, int csProgressLevel, TextBlock progressMessageLabel)
