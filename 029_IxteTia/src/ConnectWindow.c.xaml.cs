@@ -365,7 +365,7 @@ namespace IxteTia
                                 );
                                 if (!"failed".Equals(result))
                                 {
-                                    var map = (Dictionary<string, object>)Rennetor.Communication.Util.JSONConverter.fromJSON(result);
+                                    var map = Rennetor.Communication.Util.JSONConverter.fromJSON(result);
                                     var api = (List<object>)map["uris"];
                                     var uris = new string[api.Count];
                                     for (var i = 0; i < api.Count; i++)
@@ -454,7 +454,7 @@ namespace IxteTia
 
         private Dictionary<string, object> getAppDataNode(WebSocketBridgeCommandManager mgr, string key)
         {
-            return getAppDataNode((Dictionary<string, object>)((Dictionary<string, object>)mgr.SessionInfo)
+            return getAppDataNode((Dictionary<string, object>)mgr.SessionInfo
                 ["availableApplications"], key);
         }
 
