@@ -1016,8 +1016,8 @@ namespace IxteTia
 			}
 			else if (control is Table)
 			{
-				Table m_table = (Table)control;
-				m_table.InsertText(change.GetValue());
+				Table table = (Table)control;
+				table.InsertText(change.GetValue());
 			}
 			else if (control is StyledTextArea)
 			{
