@@ -91,7 +91,7 @@ namespace IxteTia.ControlsImpl
             if (data.ServerMemory == null)
                 return;
             IBridgeCommandManager cm = mainWindow.CommandManager;
-            bool flag = cm != null && cm.Host != null && cm.Port != null;
+            bool hasHostAndPort = cm != null && cm.Host != null && cm.Port != null;
             bool showConnection = data.ShowConnection;
             bool showMemory = data.ShowMemory;
             bool showProgress = data.ShowProgress;
@@ -99,11 +99,11 @@ namespace IxteTia.ControlsImpl
             ProgressViewButtonEnabled = data.ShowProgress && data.ShowProgressViewButton;
             bool visible = showConnection || showMemory || showProgress;
             mainView.StatusBarGrid.Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
-            mainView.ClientMemory.Visibility = flag && showMemory ? Visibility.Visible : Visibility.Collapsed;
-            mainView.ServerPort.Visibility = flag && showConnection ? Visibility.Visible : Visibility.Collapsed;
+            mainView.ClientMemory.Visibility = hasHostAndPort && showMemory ? Visibility.Visible : Visibility.Collapsed;
+            mainView.ServerPort.Visibility = hasHostAndPort && showConnection ? Visibility.Visible : Visibility.Collapsed;
             mainView.ServerMemory.Visibility = showMemory ? Visibility.Visible : Visibility.Collapsed;
             string serverText = data.ServerMemory[0] + " | " + data.ServerMemory[1];
-            if (flag)
+            if (hasHostAndPort)
             {
                 mainView.ServerPort.Content = cm.Host + " : " + cm.Port;
                 if (data.UpdateClientMemory)
