@@ -1103,10 +1103,10 @@ namespace IxteTia.ControlsImpl {
         public void RunTest(string[] args) {
             Assembly assembly=Rennetor.Util.SystemUtil.LoadFrom(Rennetor.Util.SystemUtil.GetTestPath(),"TestCore");
             Type type=assembly.GetType("TestCore.TestRunner");
-            object obj=Activator.CreateInstance(type);
+            object testRunner=Activator.CreateInstance(type);
             MethodInfo mi=type.GetMethod("RunTests");
             ThreadStart ts=delegate() {
-                mi.Invoke(obj,new Object[] { args, false });
+                mi.Invoke(testRunner,new Object[] { args, false });
             };
             Thread thread=new Thread(ts);
             thread.Start();
