@@ -377,8 +377,8 @@ namespace IxteTia
 
                                     foreach (var applyOperation in ApplyOperations)
                                     {
-                                        var result2 = applyOperation.Apply(this, manager, host, port, encryption);
-                                        switch (result2)
+                                        var applyResult = applyOperation.Apply(this, manager, host, port, encryption);
+                                        switch (applyResult)
                                         {
                                             case ApplyResult.OK:
                                                 break;
