@@ -105,8 +105,7 @@ namespace IxteTia.ControlsImpl {
         /// <returns> The LayoutContent object </returns>
         internal LayoutContent GetLayoutContent(String viewTag) {
             var viewsQuery = from v in DockingManager.Layout.Descendents().OfType<LayoutContent>() where viewTag.Equals(v.ContentId) select v;
-            LayoutContent content = viewsQuery.Count() > 0 ? viewsQuery.First() : null;
-            return content;
+            return viewsQuery.Count() > 0 ? viewsQuery.First() : null;
         }
 
         internal bool Contains(LayoutContent LayoutContent) {
