@@ -588,8 +588,7 @@ namespace IxteTia
             Grid grid = GetView(viewContainer, viewTag);
             if (grid != null)
             {                
-                FrameworkElement fe = IxteTia.Controls.WidgetUtil.FindLogicalNode(grid, logicalTag);
-                return fe;
+                return IxteTia.Controls.WidgetUtil.FindLogicalNode(grid, logicalTag);
             }
             return null;
         }
