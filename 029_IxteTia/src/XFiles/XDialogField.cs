@@ -130,8 +130,7 @@ namespace IxteTia.XFiles
         public TableModel GetTableModel(string tableTag)
         {
             var table = (Table)GetControl(tableTag);
-            var model = (TableModel)table.DataContext;
-            return model;
+            return (TableModel)table.DataContext;
         }
 
         public System.Windows.Controls.StackPanel GetStackPanel(string tag)
