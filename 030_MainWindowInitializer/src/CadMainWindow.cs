@@ -457,8 +457,7 @@ namespace MainWindowInitializer
 
         public override IEnumerable<IDesktopView> GetViewsStartingWith(string viewID)
         {
-            var views = m_gridContainers.Where(view => view.Key.StartsWith(viewID)).Select(pair => pair.Value);
-            return views;
+            return m_gridContainers.Where(view => view.Key.StartsWith(viewID)).Select(pair => pair.Value);
         }
 
         public override List<FrameworkElement> GetViewPanels()
