@@ -27,8 +27,7 @@ namespace MineLia {
 
         public string[] GetUnitsInRennetor() {
             string unitsString = desktopUtils.RunBridgeCommandAndWait("GetUnitsInRennetor");
-            string[] units = unitsString.Split(';');
-            return units;
+            return unitsString.Split(';');
         }
 
         private string GetBool(bool value) {
