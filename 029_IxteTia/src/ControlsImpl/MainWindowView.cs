@@ -637,7 +637,7 @@ namespace IxteTia.ControlsImpl {
                 key=e.SystemKey;
             }
             int modifiers=KeyStrokeEventHandler.KeyStroke.GetCurrentPressedKeyboardModifiers();
-            if(Key.Tab==key && modifiers==1024) {
+            if(Key.Tab==key && modifiers==KeyStrokeEventHandler.KeyStroke.META) {
                 e.Handled=true;
                 return;
             }
@@ -665,12 +665,12 @@ namespace IxteTia.ControlsImpl {
                 key=e.SystemKey;
             }
             int modifiers=KeyStrokeEventHandler.KeyStroke.GetCurrentPressedKeyboardModifiers();
-            if(Key.LeftAlt==key && modifiers==256) {
+            if(Key.LeftAlt==key && modifiers==KeyStrokeEventHandler.KeyStroke.ALT) {
                 registeredAltDown=true;
                 e.Handled=true;
                 return;
             }
-            if(Key.F==key && modifiers==256) {
+            if(Key.F==key && modifiers==KeyStrokeEventHandler.KeyStroke.ALT) {
                 Ribbon.ApplicationMenu.IsDropDownOpen=true;
                 return;
             }
