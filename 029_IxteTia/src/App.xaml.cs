@@ -227,8 +227,8 @@ namespace IxteTia
       string arch = Environment.Is64BitProcess ? "win64" : "win32";
       string csRoot = di.Parent.FullName;
       string libPath = csRoot + @"\lib\" + arch;
-      DirectoryInfo di2 = new DirectoryInfo(libPath);
-      if ( !di2.Exists )
+      DirectoryInfo libDir = new DirectoryInfo(libPath);
+      if ( !libDir.Exists )
         throw new Exception("Could not find library directory for '" + arch + "' in " + libPath);
       var env = Environment.GetEnvironmentVariable("Path");
       string magickPath = csRoot + "/ext/graphicsmagick/" + arch;
