@@ -208,19 +208,19 @@ namespace IxteTia.Util
 
       string title = nDirectoryDialog.Title;
       string description = nDirectoryDialog.Description;
-      string description2 = title;
+      string dialogDescription = title;
       if (description.Length > 0)
       {
-        if (description2.Length > 0)
+        if (dialogDescription.Length > 0)
         {
-          description2 += ":\n";
+          dialogDescription += ":\n";
         }
-        description2 += description;
+        dialogDescription += description;
       }
 
       System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog();
       dlg.ShowNewFolderButton = true;
-      dlg.Description = description2;
+      dlg.Description = dialogDescription;
       dlg.SelectedPath = nDirectoryDialog.StartLocation;
       System.Windows.Forms.DialogResult showResult;
       if(owner != null)
