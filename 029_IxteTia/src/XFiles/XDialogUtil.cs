@@ -828,9 +828,9 @@ namespace IxteTia.XFiles{
                 output = new String[sections.Count()];
                 int i=0;
                 //iterate through the sections and record each one's tag
-                foreach (Section panel2 in sections)
+                foreach (Section section in sections)
                 {
-                    output[i++] = panel2.Tag is String ? panel2.Tag as String : panel2.Tag is WidgetPath ? (panel2.Tag as WidgetPath).WidgetTag : "";
+                    output[i++] = section.Tag is String ? section.Tag as String : section.Tag is WidgetPath ? (section.Tag as WidgetPath).WidgetTag : "";
                 }
             });
             return output;
