@@ -377,8 +377,7 @@ namespace IxteTia.FormEditor
                 foreach (string indicator in editorWidget.ActiveIndicators)
                 {
                     Rect rect = new Rect(cur, this.adornedElement.ActualHeight + TableLayoutConstants.SelectedWidgetBorderWidth - 8, 16, 16);
-                    var indicator2 = indicator;
-                    drawingContext.DrawImage(ControlsUtil.GetImageSource(indicator2, 16), rect);
+                    drawingContext.DrawImage(ControlsUtil.GetImageSource(indicator, 16), rect);
                     cur -= 20;
                 }
             }
