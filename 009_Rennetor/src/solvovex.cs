@@ -110,8 +110,7 @@ namespace Rennetor
 			Rennetor.RennetorMain.getNumberOfNUMANodes getNumberOfNUMANodes = (Rennetor.RennetorMain.getNumberOfNUMANodes)System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer(procAddress, typeof(Rennetor.RennetorMain.getNumberOfNUMANodes));
 			int result = getNumberOfNUMANodes();
 			Rennetor.RennetorMain.FreeLibrary(module);
-			int nodes = result;
-			return System.Math.Max(nodes, 1);
+			return System.Math.Max(result, 1);
 		}
 
 		private static string GetNpFromPreferences(string prefsDir)
