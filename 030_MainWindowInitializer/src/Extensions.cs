@@ -29,12 +29,12 @@ namespace MainWindowInitializer
 
         public static INativeHandleContract ViewHandleContract(this Window window)
         {
-            Func<INativeHandleContract> fuction = () => FrameworkElementAdapters.ViewToContractAdapter(window);
+            Func<INativeHandleContract> function = () => FrameworkElementAdapters.ViewToContractAdapter(window);
             if (window.CheckAccess())
             {
-                return fuction.Invoke();
+                return function.Invoke();
             }
-            return window.Dispatcher.Invoke(fuction);
+            return window.Dispatcher.Invoke(function);
         }
 
         /// <summary>
