@@ -2043,16 +2043,16 @@ namespace IxteTia.Controls
                 table.TableGrid.SelectedItems.Clear();
                 for (int i = 0; i < nDisplayTable.Selected.Length; i++)
                 {
-                    Object obj = tableData.Rows[nDisplayTable.Selected[i]];
-                    table.TableGrid.SelectedItems.Add(obj);
+                    Object selectedRow = tableData.Rows[nDisplayTable.Selected[i]];
+                    table.TableGrid.SelectedItems.Add(selectedRow);
                 }
             }
             else
             {
                 if (nDisplayTable.Selected.Length > 0)
                 {
-                    Object obj = tableData.Rows[nDisplayTable.Selected[0]];
-                    table.TableGrid.SelectedValue = obj;
+                    Object selectedRow = tableData.Rows[nDisplayTable.Selected[0]];
+                    table.TableGrid.SelectedValue = selectedRow;
                 }
                 else
                 {
