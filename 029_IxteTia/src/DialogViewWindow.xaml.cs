@@ -130,10 +130,8 @@ namespace IxteTia {
         }
 
         internal Size getMaximizedSize(Screen screen) {
-            Size ret;
             Matrix m = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
-            ret = (Size) m.Transform(new Vector(screen.WorkingArea.Width, screen.WorkingArea.Height));
-            return ret;
+            return (Size) m.Transform(new Vector(screen.WorkingArea.Width, screen.WorkingArea.Height));
         }
 
         internal Screen getScreen(Rect bounds){
