@@ -15,9 +15,7 @@ namespace MineLia {
         }
 
         public string ConvertFinalizedGeometry(bool exportFinalized) {
-            string result = "";
-            result = desktopUtils.RunBridgeCommandAndWait("ConvertFinalizedGeometry", "ExportFinalized", GetBool(exportFinalized));
-            return result;
+            return desktopUtils.RunBridgeCommandAndWait("ConvertFinalizedGeometry", "ExportFinalized", GetBool(exportFinalized));
         }
 
         public bool RefreshCadParameters() {
