@@ -77,8 +77,8 @@ namespace garlalia.ManagedRenderEvents
                     List<double[]> boundaryNormals = new List<double[]>();
 
                     // Adjacents data
-                    List<int> edgeIndicies2 = new List<int>();
-                    List<int> boundaryIndices2 = new List<int>();
+                    List<int> edgeIdentities = new List<int>();
+                    List<int> triangleIdentities = new List<int>();
 
                     Dictionary<int, List<int>> pointToSolidAdjacents = new Dictionary<int, List<int>>();
                     Dictionary<int, List<int>> edgeToSolidAdjacents = new Dictionary<int, List<int>>();
@@ -137,7 +137,7 @@ namespace garlalia.ManagedRenderEvents
 
                             edgeIndices.AddRange(Enumerable.Range(1, pointCount).Select(index => index + offset1));
 
-                            edgeIndicies2.AddRange(Enumerable.Repeat(curveNumber, pointCount));
+                            edgeIdentities.AddRange(Enumerable.Repeat(curveNumber, pointCount));
 
                             curveNumber++;
                         }
@@ -177,7 +177,7 @@ namespace garlalia.ManagedRenderEvents
                             
                             boundaryIndices.AddRange(boundaryData.TriangleIndices.Select(index => index + offset1 + 1));
 
-                            boundaryIndices2.AddRange(Enumerable.Repeat(boundaryNumber, boundaryData.TriangleIndices.Length));
+                            triangleIdentities.AddRange(Enumerable.Repeat(boundaryNumber, boundaryData.TriangleIndices.Length));
 
                             boundaryNumber++;
                         }
@@ -191,7 +191,7 @@ namespace garlalia.ManagedRenderEvents
                         }
                     }
                     
-                    managedRenderDataEventsHandler.NewRenderGeom(label, pointCoords, edgeVertexes, boundaryVertexes, boundaryTriangleIndices, boundaryNormals, pointMap, edgeMap, boundaryMap, domainMap, edgeIndicies2, boundaryIndices2,
+                    managedRenderDataEventsHandler.NewRenderGeom(label, pointCoords, edgeVertexes, boundaryVertexes, boundaryTriangleIndices, boundaryNormals, pointMap, edgeMap, boundaryMap, domainMap, edgeIdentities, triangleIdentities,
                     pointToSolidAdjacents, edgeToSolidAdjacents, boundaryToSolidAdjacents, domainToBoundary);
                 }
             }
