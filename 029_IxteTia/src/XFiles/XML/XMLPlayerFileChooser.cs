@@ -81,8 +81,8 @@ namespace IxteTia.XFiles.XML
             {
                 StringBuilder filepath = new StringBuilder();
                 // application: tag, namespace; product : tag
-                string p1 = "";
-                string p0 = "";
+                string categoryFolderName = "";
+                string productFolderName = "";
                 string dirsep = fna.Value;
                 string[] dirs = dirsep.Split('/');
                 switch (dtype)
@@ -99,8 +99,8 @@ namespace IxteTia.XFiles.XML
                                 "path of length 2.");
                         }
                         // Model input can be in relative path:
-                        p0 = x.getXInfo().ProductDirectory;
-                        p1 = dirs[0];
+                        productFolderName = x.getXInfo().ProductDirectory;
+                        categoryFolderName = dirs[0];
                         filepath.Append(XInfo.getApplicationsRoot()).Append(System.IO.Path.DirectorySeparatorChar)
                             .Append(x.getXInfo().ProductDirectory);
                         break;
@@ -112,8 +112,8 @@ namespace IxteTia.XFiles.XML
                                 "path of length 3.");
                         }
                         // Model input can be in relative path:
-                        p0 = dirs[0];
-                        p1 = dirs[1];
+                        productFolderName = dirs[0];
+                        categoryFolderName = dirs[1];
                         filepath.Append(XInfo.getApplicationsRoot());
                         break;
                     default:
@@ -131,7 +131,7 @@ namespace IxteTia.XFiles.XML
                 else
                 {
                     x.setFileChooserResponse(atype.ToString().ToLowerInvariant(), filepath.ToString(),
-                        p0, p1, isUserAction);
+                        productFolderName, categoryFolderName, isUserAction);
                 }
             }
             else if (fpa != null && fpa.Value.Length > 0)
