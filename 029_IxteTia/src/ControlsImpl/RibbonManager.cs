@@ -161,7 +161,7 @@ namespace IxteTia.ControlsImpl {
                 return;
             }
             EventHandler popupOpenedHandler = null;
-            popupOpenedHandler = (object param0, EventArgs param1) => {
+            popupOpenedHandler = (object s, EventArgs e) => {
                 Decorator dec = popup.Child as Decorator;
                 if (dec!=null) {
                     Grid grid = dec.Child as Grid;
