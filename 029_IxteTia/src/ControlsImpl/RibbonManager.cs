@@ -1013,9 +1013,9 @@ namespace IxteTia.ControlsImpl {
             }
             xGroup.Items.Add(buildButton);
 
-            RibbonButton xButton2 = MakeSmallDevelopButton(nr++);
-            xButton2.Label = "Run XML X-File";
-            xButton2.Click += (object s, RoutedEventArgs e) => {
+            RibbonButton runXmlXFileButton = MakeSmallDevelopButton(nr++);
+            runXmlXFileButton.Label = "Run XML X-File";
+            runXmlXFileButton.Click += (object s, RoutedEventArgs e) => {
                 OpenFileDialog fileDialog = new OpenFileDialog();
                 fileDialog.Filter = "XML X-File (.xml)|*.xml";
                 if (fileDialog.ShowDialog() == true) {
@@ -1024,39 +1024,39 @@ namespace IxteTia.ControlsImpl {
                 }
                 return;
             };
-            xGroup.Items.Add(xButton2);
+            xGroup.Items.Add(runXmlXFileButton);
 
-            RibbonButton xButton3 = MakeSmallDevelopButton(nr++);
-            xButton3.Label = "Save XML X-file";
-            xButton3.Click += (object s, RoutedEventArgs e) => {
+            RibbonButton saveXmlXFileButton = MakeSmallDevelopButton(nr++);
+            saveXmlXFileButton.Label = "Save XML X-file";
+            saveXmlXFileButton.Click += (object s, RoutedEventArgs e) => {
                 WidgetUtil.RunAction(this.mainWindow, "savexmlxfile");
                 return;
             };
-            xGroup.Items.Add(xButton3);
+            xGroup.Items.Add(saveXmlXFileButton);
 
-            RibbonButton xButton4 = MakeSmallDevelopButton(nr++);
-            xButton4.Label = "Save Java X-File";
-            xButton4.Click += (object s, RoutedEventArgs e) => {
+            RibbonButton saveJavaXFileButton = MakeSmallDevelopButton(nr++);
+            saveJavaXFileButton.Label = "Save Java X-File";
+            saveJavaXFileButton.Click += (object s, RoutedEventArgs e) => {
                 WidgetUtil.RunAction(this.mainWindow, "savexfile");
                 return;
             };
-            xGroup.Items.Add(xButton4);
+            xGroup.Items.Add(saveJavaXFileButton);
 
-            RibbonButton xButton5 = MakeSmallDevelopButton(nr++);
-            xButton5.Label = "Add X-File Comment";
-            xButton5.Click += (object s, RoutedEventArgs e) => {
+            RibbonButton addXFileCommentButton = MakeSmallDevelopButton(nr++);
+            addXFileCommentButton.Label = "Add X-File Comment";
+            addXFileCommentButton.Click += (object s, RoutedEventArgs e) => {
                 WidgetUtil.RunAction(this.mainWindow, "addxfilecomment");
                 return;
             };
-            xGroup.Items.Add(xButton5);
+            xGroup.Items.Add(addXFileCommentButton);
 
-            RibbonButton xButton6 = MakeSmallDevelopButton(nr++);
-            xButton6.Label = "Add X-File SaveImage Command";
-            xButton6.Click += (object s, RoutedEventArgs e) => {
+            RibbonButton addXFileSaveImageButton = MakeSmallDevelopButton(nr++);
+            addXFileSaveImageButton.Label = "Add X-File SaveImage Command";
+            addXFileSaveImageButton.Click += (object s, RoutedEventArgs e) => {
                 WidgetUtil.RunAction(this.mainWindow, "addxfiledocfig");
                 return;
             };
-            xGroup.Items.Add(xButton6);
+            xGroup.Items.Add(addXFileSaveImageButton);
 
             tab.Items.Add(xGroup);
 
