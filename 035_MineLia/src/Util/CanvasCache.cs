@@ -65,10 +65,10 @@ namespace MineLia.Util {
 
         public void CopyCanvases(CanvasCache copyTo) {
             if (canvases != null) {
-                foreach (KeyValuePair<string, Dictionary<string, ICanvas3D>> entry1 in canvases) {
-                    string viewTag = entry1.Key;
-                    foreach (KeyValuePair<string, ICanvas3D> entry2 in entry1.Value) {
-                        copyTo.AddCanvas(viewTag, entry2.Key, entry2.Value);
+                foreach (KeyValuePair<string, Dictionary<string, ICanvas3D>> viewEntry in canvases) {
+                    string viewTag = viewEntry.Key;
+                    foreach (KeyValuePair<string, ICanvas3D> canvasEntry in viewEntry.Value) {
+                        copyTo.AddCanvas(viewTag, canvasEntry.Key, canvasEntry.Value);
                     }
                 }
             }
