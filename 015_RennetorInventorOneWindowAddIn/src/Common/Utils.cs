@@ -152,11 +152,11 @@ namespace Rennetor.InventorOneWindowAddIn.Common
         /// <returns></returns>
         internal static Document GetInventorDocument(Inventor.Application inventorApplication, string internalName)
         {
-            foreach (Document document1 in inventorApplication.Documents)
+            foreach (Document document in inventorApplication.Documents)
             {
-                if (document1.InternalName.CompareTo(internalName) == 0)
+                if (document.InternalName.CompareTo(internalName) == 0)
                 {
-                    return document1;
+                    return document;
                 }
             }
 
