@@ -707,62 +707,62 @@ namespace Rennetor.CadInterface.Selections
             switch (objType)
             {
                 case ObjectTypeEnum.kFaceObject:
-                    return (int)SelectionEntityObject.FACE;
+                    return SelectionEntityObject.FACE;
 
                 case ObjectTypeEnum.kFaceProxyObject:
-                    return (int)SelectionEntityObject.FACE;
+                    return SelectionEntityObject.FACE;
 
                 case ObjectTypeEnum.kEdgeObject:
-                    return (int)SelectionEntityObject.EDGE;
+                    return SelectionEntityObject.EDGE;
 
                 case ObjectTypeEnum.kEdgeProxyObject:
-                    return (int)SelectionEntityObject.EDGE;
+                    return SelectionEntityObject.EDGE;
 
                 case ObjectTypeEnum.kVertexObject:
-                    return (int)SelectionEntityObject.VERTEX;
+                    return SelectionEntityObject.VERTEX;
 
                 case ObjectTypeEnum.kVertexProxyObject:
-                    return (int)SelectionEntityObject.VERTEX;
+                    return SelectionEntityObject.VERTEX;
 
                 case ObjectTypeEnum.kSurfaceBodyObject:
-                    return (int)SelectionEntityObject.BODY;
+                    return SelectionEntityObject.BODY;
 
                 case ObjectTypeEnum.kSurfaceBodyProxyObject:
-                    return (int)SelectionEntityObject.BODY;
+                    return SelectionEntityObject.BODY;
 
                 case ObjectTypeEnum.kComponentOccurrenceObject:
-                    return (int)SelectionEntityObject.COMPONENT;
+                    return SelectionEntityObject.COMPONENT;
 
                 case ObjectTypeEnum.kComponentOccurrenceProxyObject:
-                    return (int)SelectionEntityObject.COMPONENT;
+                    return SelectionEntityObject.COMPONENT;
 
                 case ObjectTypeEnum.kDerivedComponentOccurrenceObject:
-                    return (int)SelectionEntityObject.COMPONENT;
+                    return SelectionEntityObject.COMPONENT;
 
                 case ObjectTypeEnum.kDerivedComponentOccurrenceProxyObject:
-                    return (int)SelectionEntityObject.COMPONENT;
+                    return SelectionEntityObject.COMPONENT;
 
                 case ObjectTypeEnum.kOccurrencePatternObject:
-                    return (int)SelectionEntityObject.COMPONENT;
+                    return SelectionEntityObject.COMPONENT;
 
                 case ObjectTypeEnum.kOccurrencePatternOccurrenceProxyObject:
-                    return (int)SelectionEntityObject.COMPONENT;
+                    return SelectionEntityObject.COMPONENT;
                 case ObjectTypeEnum.kPartComponentDefinitionObject:
-                    return (int)SelectionEntityObject.OBJECT;
+                    return SelectionEntityObject.OBJECT;
                 case ObjectTypeEnum.kAssemblyComponentDefinitionObject:
-                    return (int)SelectionEntityObject.OBJECT;
+                    return SelectionEntityObject.OBJECT;
 
                 default:
                     if (obj is PartFeature && ((PartFeature)obj).SurfaceBodies.Count == 1)
                     {
-                        return (int)SelectionEntityObject.FACE;
+                        return SelectionEntityObject.FACE;
                     }
                     else if (obj is PartFeature && ((PartFeature)obj).SurfaceBodies.Count > 1)
                     {
-                        return (int)SelectionEntityObject.BODY;
+                        return SelectionEntityObject.BODY;
                     }
 
-                    return (int)SelectionEntityObject.UNKNOWN;
+                    return SelectionEntityObject.UNKNOWN;
 
             }
 
