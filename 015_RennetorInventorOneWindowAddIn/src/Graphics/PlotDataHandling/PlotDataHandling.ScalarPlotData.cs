@@ -33,8 +33,7 @@ namespace  Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
 		public IPlotData CreateData(string[] lines)
 		{
-			ScalarPlotData plotdata = new ScalarPlotData(lines);
-			return plotdata;
+			return new ScalarPlotData(lines);
 		}
 
 		public void ReadScalarsData(string[] lines)
