@@ -58,8 +58,7 @@ namespace  Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
 		public IPlotData CreateData(string[] lines)
 		{
-			LinePlotData plotdata = new LinePlotData(lines);
-			return plotdata;
+			return new LinePlotData(lines);
 		}
 
 		public void ReadLineData2(string[] lines)
