@@ -816,7 +816,7 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters {
 				IntPtr p    = IntPtr.Zero; 
 
 				seStream.Write(bytesArray, bytesArray.Length, p); 
-				seStream.Commit(1);
+				seStream.Commit((int)tagSTGC.STGC_OVERWRITE);
 			} catch (Exception ex) {
 				Debug.WriteLine("SaveParameterListToSEFile(): The parameter list storage could not be found in the active document.");
 				DebugMsgOutputer.writeExceptionToFile(ex, true);
@@ -858,7 +858,7 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters {
 				IntPtr p    = IntPtr.Zero;
 					
 				seStream.Write(bytesArray, bytesArray.Length, p); 
-				seStream.Commit(1);
+				seStream.Commit((int)tagSTGC.STGC_OVERWRITE);
 			} catch (Exception ex) {
 				Debug.WriteLine("RemoveParameterListFromSEFile(): The parameter list storage could not be found in the active document.");
 				DebugMsgOutputer.writeExceptionToFile(ex, true);
@@ -909,7 +909,7 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters {
 				byte[] bytesArray = new byte[seStreamAttribute.cbSize];
 				seStream.Read(bytesArray, bytesArray.Length, IntPtr.Zero);
 					
-				seStream.Commit(8);
+				seStream.Commit((int)tagSTGC.STGC_CONSOLIDATE);
 
 				// convert the bytes to a string and split it up to the _parameterSelectedList
 				string parametersString = Encoding.UTF8.GetString(bytesArray);
