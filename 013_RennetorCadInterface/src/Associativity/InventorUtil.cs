@@ -53,8 +53,7 @@ namespace Rennetor.CadInterface.Associativity
         {
            try
             {
-                object n = oDoc.ReferenceKeyManager.BindKeyToObject(ref refKey, keyContext, out MatchType);
-                return n;
+                return oDoc.ReferenceKeyManager.BindKeyToObject(ref refKey, keyContext, out MatchType);
             }
             catch (Exception)
             {
