@@ -67,7 +67,7 @@ namespace Rennetor.CadInterface
             Type currentAddinType = currentAddin.GetType();
             Version highestVersion = null;
             object highestVersionAddin = null;
-            #region LCSE-665
+            #region
             foreach (var item in System.Diagnostics.Process.GetCurrentProcess().Modules)
             {
                 if (item is ProcessModule && ((ProcessModule)item).FileName.Contains("selrivio"))
