@@ -36,7 +36,7 @@ namespace Rennetor.CadInterface
                 return new AssocGlobalMap();
             }
 
-            FileStream istream = File.OpenRead((string)filename);
+            FileStream istream = File.OpenRead(filename);
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new FormatterBinder();
             Rennetor.CadInterface.AssocGlobalMap retMap = new AssocGlobalMap();
