@@ -54,7 +54,7 @@ namespace Rennetor.CadInterface.Selections
                 int count;
                 for (count = 0; count < fileStream.Length; count++)
                 {
-                    int currentByte = (int)fileStream.ReadByte();
+                    int currentByte = fileStream.ReadByte();
                     if (currentByte != -1)
                     {
                         fileByteList.Add(Convert.ToByte(currentByte));
