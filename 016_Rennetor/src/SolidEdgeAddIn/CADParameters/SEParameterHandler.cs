@@ -322,7 +322,7 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters {
 					// https://forums.plm.automation.siemens.com/t5/Solid-Edge-Forum/Bug-with-the-ParseUnit-method-of-UnitsOfMeasure-object/m-p/438164
 
 					// Length: 1 in ->  0.0254 m
-					return 0.0254 * (double)(double.Parse(valueInUserUnits));
+					return 0.0254 * double.Parse(valueInUserUnits);
 				}
 			}
 			
