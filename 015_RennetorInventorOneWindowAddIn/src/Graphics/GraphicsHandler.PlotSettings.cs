@@ -171,7 +171,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                         case (3):
                             foreach (var colora in plotDataSet.PlotData.Data["Color"])
                             {
-                                var color = (double)colora;
+                                var color = colora;
                                 if (color > dataRange[1] || color < dataRange[0])
                                 {
                                     indexList.Add(drIterator);
@@ -215,7 +215,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                                 break;
                             foreach (var colora in plotDataSet.PlotData.Data["Color"])
                             {
-                                var color = (double)colora;
+                                var color = colora;
                                 if (color > dataRange[1] || color < dataRange[0])
                                 {
                                     indexList.Add(drIterator);
@@ -291,7 +291,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                             drIterator = 0;
                             foreach (var colora in plotDataSet.PlotData.Data["Color"])
                             {
-                                var color = (double)colora;
+                                var color = colora;
                                 if (color > dataRange[1] || color < dataRange[0])
                                 {
                                     indexList.Add(drIterator);
