@@ -38,7 +38,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                     {
                         foreach (double dt in potTicks)
                         {
-                            double ttest = (double)dt;
+                            double ttest = dt;
                             double Ntest = ((colorTable.m_maxValue - colorTable.m_minValue) / Math.Pow(10, Eformat)) / ttest;
                             if (Ntest < N && Ntest > 1)
                             {
