@@ -297,7 +297,7 @@ namespace Rennetor.CadInterface.Selections
 
                     Byte[] contextData = selectionEntityObject.ContextData;
                     object pEntityProxy = null;
-                    object pEntity1 = null;
+                    object matchType = null;
 
                     if (contextData.Count() != 0)
                     {
@@ -306,7 +306,7 @@ namespace Rennetor.CadInterface.Selections
 
                         try
                         {
-                            pEntityProxy = referenceKeyManager.BindKeyToObject(ref pRefKeyVar, contextID, out pEntity1);
+                            pEntityProxy = referenceKeyManager.BindKeyToObject(ref pRefKeyVar, contextID, out matchType);
                         }
                         catch (Exception)
                         {
@@ -777,7 +777,7 @@ namespace Rennetor.CadInterface.Selections
             {
                 Byte[] contextData = selectionEntityObject.ContextData;
                 object pEntityProxy = null;
-                object pEntity1 = null;
+                object matchType = null;
 
 
                 int contextID = document.ReferenceKeyManager.LoadContextFromArray(ref contextData);
@@ -785,7 +785,7 @@ namespace Rennetor.CadInterface.Selections
 
                 try
                 {
-                    pEntityProxy = document.ReferenceKeyManager.BindKeyToObject(ref pRefKeyVar, contextID, out pEntity1);
+                    pEntityProxy = document.ReferenceKeyManager.BindKeyToObject(ref pRefKeyVar, contextID, out matchType);
                 }
                 catch(Exception)
                 {
@@ -868,7 +868,7 @@ namespace Rennetor.CadInterface.Selections
                     }
 
                     object pEntityProxy = null;
-                    object pEntity1 = null;
+                    object matchType = null;
 
 
                     int contextID = document.ReferenceKeyManager.LoadContextFromArray(ref contextData);
@@ -876,7 +876,7 @@ namespace Rennetor.CadInterface.Selections
 
                     try
                     {
-                        pEntityProxy = document.ReferenceKeyManager.BindKeyToObject(ref pRefKeyVar, contextID, out pEntity1);
+                        pEntityProxy = document.ReferenceKeyManager.BindKeyToObject(ref pRefKeyVar, contextID, out matchType);
                     }
                     catch(Exception)
                     {
