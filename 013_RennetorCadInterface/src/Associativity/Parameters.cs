@@ -201,11 +201,11 @@ namespace Rennetor.CadInterface.Associativity
             else
             {
                 bool matched = false;
-                foreach (GeomBodyDictionary geomBodyDictionary1 in this[componentId])
+                foreach (GeomBodyDictionary existingGeomBodyDictionary in this[componentId])
                 {
                     foreach (byte[] key in geomBodyDictionary.Keys)
                     {
-                        if (!geomBodyDictionary1.ContainsKey(key))
+                        if (!existingGeomBodyDictionary.ContainsKey(key))
                         {
                             matched = false;
                         }
