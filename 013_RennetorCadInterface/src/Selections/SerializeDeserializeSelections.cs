@@ -25,14 +25,14 @@ namespace Rennetor.CadInterface.Selections
             {
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.Binder = new CustomFormatter();
-                DocumentDictionary dDict1 = new DocumentDictionary();
+                DocumentDictionary deserializedDictionary = new DocumentDictionary();
                 documentDictionary = new DocumentDictionary();
                 try
                 {
                     memoryStorage.Position = 0;
 
-                    dDict1 = (DocumentDictionary)formatter.Deserialize(memoryStorage);
-                    documentDictionary = AddDeserializedDataToDocumentDictionary(dDict1.infoSaved);
+                    deserializedDictionary = (DocumentDictionary)formatter.Deserialize(memoryStorage);
+                    documentDictionary = AddDeserializedDataToDocumentDictionary(deserializedDictionary.infoSaved);
                 }
                 catch (Exception)
                 {
