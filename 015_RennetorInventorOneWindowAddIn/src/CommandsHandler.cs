@@ -102,8 +102,8 @@ namespace Rennetor.InventorOneWindowAddIn
                     {
                         try
                         {
-                            string file1 = System.IO.Path.Combine(CsPaths.CsRoot, @"doc\html\rennetor\helpdesk.htm ");
-                            System.Diagnostics.Process.Start(@file1);
+                            string helpDeskPath = System.IO.Path.Combine(CsPaths.CsRoot, @"doc\html\rennetor\helpdesk.htm ");
+                            System.Diagnostics.Process.Start(@helpDeskPath);
                         }
                         catch (Exception exp)
                         {
