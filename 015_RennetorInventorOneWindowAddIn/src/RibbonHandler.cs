@@ -1507,8 +1507,8 @@ namespace Rennetor.InventorOneWindowAddIn
                 var largePath = iconName.Replace(".", "_32.");
                 if (m_largeImageList.Images.ContainsKey(largePath))
                 {
-                    var image2 = m_largeImageList.Images[largePath];
-                    largeImage = image2 != null ? ResourceHandler.ConvertToSize(image2, largePath, largeIconSize): largeDefaultBitmap;
+                    var image = m_largeImageList.Images[largePath];
+                    largeImage = image != null ? ResourceHandler.ConvertToSize(image, largePath, largeIconSize): largeDefaultBitmap;
                 }
                 else
                 {
