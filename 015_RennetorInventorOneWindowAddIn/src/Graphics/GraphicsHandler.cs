@@ -471,11 +471,11 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics
                 if (ClientGraphicsHandler.ScaledGraphicsNodes[m_currentRenderMode].Contains(node.Id))
                     continue;
                 ClientGraphicsHandler.ScaledGraphicsNodes[m_currentRenderMode].Add(node.Id);
-                var scale1 = node.Transformation.Cell[1, 1];
-                var matrix1 = node.Transformation;
-                matrix1.MultiplyBy(scalingMatrix);
-                node.Transformation = matrix1;
-                scale1 = node.Transformation.Cell[1, 1];
+                var scale = node.Transformation.Cell[1, 1];
+                var transformation = node.Transformation;
+                transformation.MultiplyBy(scalingMatrix);
+                node.Transformation = transformation;
+                scale = node.Transformation.Cell[1, 1];
 
             }
         }
