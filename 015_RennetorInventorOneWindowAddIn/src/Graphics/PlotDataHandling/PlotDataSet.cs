@@ -289,8 +289,8 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                 objectType = gridType;
                 var vertices = new List<double>(3 * dataVerticesGroup[t].GetLength(1));
                 var tIndices = new List<int>(3 * dataElementIndices[t].GetLength(1));
-                var data1 = new Dictionary<string, List<double>>();
-                var dataBounds1 = new Dictionary<string, double[]>();
+                var groupData = new Dictionary<string, List<double>>();
+                var groupDataBounds = new Dictionary<string, double[]>();
                 var normals = (List<double>) null;
                 var normalsIndices = (List<int>) null;
                 var colorLimits = new[] {0.0,0.0};
@@ -372,7 +372,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                     var temporaryData = new List<double>();
                     temporaryData.AddRange(data[t][dType]);
 
-                    data1.Add(type, temporaryData);
+                    groupData.Add(type, temporaryData);
 
                     // insert Min and max values to 
                     var temporaryDataBounds = new List<double>();
@@ -382,7 +382,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                         temporaryDataBounds.Add(dataBounds[t][a, dType]);
                     }
 
-                    dataBounds1.Add(type, temporaryDataBounds.ToArray());
+                    groupDataBounds.Add(type, temporaryDataBounds.ToArray());
 
                     // Inventor only interpolates colors - make sure that we get at least two distinct colores
                     if ((type.Equals("Color") || (type.Equals("IsoLevel") && !dataTypes.Contains("Color") && !dataTypes.Contains("MGD_Color"))))
@@ -424,7 +424,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
 
                 var plotDataSet = new PlotDataSet(objectType, plotID, vertices, tIndices, dataSetBounds, normals,
-                    normalsIndices, NormalBindingEnum.kPerVertexNormals, data1, dataBounds1, colorLimits, dataTypes);
+                    normalsIndices, NormalBindingEnum.kPerVertexNormals, groupData, groupDataBounds, colorLimits, dataTypes);
 
                 if (reindexedTriangles)
                 {
