@@ -819,22 +819,22 @@ namespace Rennetor.CadInterface.Selections
 
             List<SelectionEntityObject> tempRemoveList = new List<SelectionEntityObject>();
 
-            foreach (SelectionEntityObject s1 in tempList)
+            foreach (SelectionEntityObject selectionEntity in tempList)
             {
-                if (!tempDict.ContainsKey(s1.entity))
+                if (!tempDict.ContainsKey(selectionEntity.entity))
                 {
-                    tempDict.Add(s1.entity, s1);
+                    tempDict.Add(selectionEntity.entity, selectionEntity);
                 }
                 else
                 {
-                    tempRemoveList.Add(s1);
+                    tempRemoveList.Add(selectionEntity);
                 }
 
             }
-            foreach (SelectionEntityObject s2 in tempRemoveList)
+            foreach (SelectionEntityObject duplicateEntity in tempRemoveList)
             {
 
-                tempList.Remove(s2);
+                tempList.Remove(duplicateEntity);
             }
             return tempList;
 
@@ -849,12 +849,12 @@ namespace Rennetor.CadInterface.Selections
                 keysInDictionary.Add(key);
             }
 
-            foreach (string s1 in keysInDictionary)
+            foreach (string selectionName in keysInDictionary)
             {
 
                 List<SelectionEntityObject> tempEntityList = new List<SelectionEntityObject>();
                 List<SelectionEntityObject> selectionObjectList = new List<SelectionEntityObject>();
-                selectionObjectList.AddRange(documentDictionary[documentName][s1]);
+                selectionObjectList.AddRange(documentDictionary[documentName][selectionName]);
 
                 foreach (SelectionEntityObject selectionObject in selectionObjectList)
                 {
@@ -908,26 +908,26 @@ namespace Rennetor.CadInterface.Selections
 
                 List<SelectionEntityObject> tempRemoveList = new List<SelectionEntityObject>();
 
-                foreach (SelectionEntityObject s2 in tempEntityList)
+                foreach (SelectionEntityObject selectionEntity in tempEntityList)
                 {
-                    if (!tempDict.ContainsKey(s2.entity))
+                    if (!tempDict.ContainsKey(selectionEntity.entity))
                     {
-                        tempDict.Add(s2.entity, s2);
+                        tempDict.Add(selectionEntity.entity, selectionEntity);
                     }
                     else
                     {
-                        tempRemoveList.Add(s2);
+                        tempRemoveList.Add(selectionEntity);
                     }
 
                 }
-                foreach (SelectionEntityObject _s2 in tempRemoveList)
+                foreach (SelectionEntityObject duplicateEntity in tempRemoveList)
                 {
 
-                    tempEntityList.Remove(_s2);
+                    tempEntityList.Remove(duplicateEntity);
                 }
 
-                documentDictionary[documentName][s1].Clear();
-                documentDictionary[documentName][s1].AddRange(tempEntityList);
+                documentDictionary[documentName][selectionName].Clear();
+                documentDictionary[documentName][selectionName].AddRange(tempEntityList);
             }
         }
     }
