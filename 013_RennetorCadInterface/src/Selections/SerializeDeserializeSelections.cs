@@ -109,11 +109,11 @@ namespace Rennetor.CadInterface.Selections
                 mselectionDictionaryInfo = ValueSelectionDictionaryObject.infoSaved;
                 SelectionEntityObject[] _items = (SelectionEntityObject[])mselectionDictionaryInfo.GetValue("_items", typeof(SelectionEntityObject[]));
 
-                foreach (SelectionEntityObject s1 in _items)
+                foreach (SelectionEntityObject selectionEntity in _items)
                 {
-                    if (s1 != null)
+                    if (selectionEntity != null)
                     {
-                        mselectionDictionaryInfo = s1.infoSaved;
+                        mselectionDictionaryInfo = selectionEntity.infoSaved;
                         byte[] EntityId = (byte[])mselectionDictionaryInfo.GetValue("EntityId", typeof(byte[]));
                         byte[] ContextData = (byte[])mselectionDictionaryInfo.GetValue("ContextData", typeof(byte[]));
                         String DocumentGuid = (String)mselectionDictionaryInfo.GetValue("DocumentGuid", typeof(String));
