@@ -135,9 +135,9 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters
 		{
 			if (!this._ParameterListDictionary.ContainsKey(cadPathFileName))
 			{
-				List<string> tmpList = new List<string>();
-				tmpList.Add(parameterName);
-				this._ParameterListDictionary.Add(cadPathFileName, tmpList);
+				List<string> parameterNameList = new List<string>();
+				parameterNameList.Add(parameterName);
+				this._ParameterListDictionary.Add(cadPathFileName, parameterNameList);
 			}
 			else
 			{
@@ -149,9 +149,9 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters
 		{
 			if (!this._ParameterListDictionary.ContainsKey(cadPathFileName))
 			{
-				List<string> tmpList = new List<string>();
-				this._ParameterListDictionary.Add(cadPathFileName, tmpList);
-				return tmpList;
+				List<string> parameterNameList = new List<string>();
+				this._ParameterListDictionary.Add(cadPathFileName, parameterNameList);
+				return parameterNameList;
 			}
 			else
 			{
@@ -183,20 +183,20 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters
 		public string GetFullCADFileName(string pathFileName)
 		{
 			string ext;
-			string tmpStr = GetCADFileName(pathFileName, out ext);
-			return tmpStr + '.' + ext;
+			string fileName = GetCADFileName(pathFileName, out ext);
+			return fileName + '.' + ext;
 		}
 
 		public string GetCADFileName(string pathFileName)
 		{
-			string tmpStr = "";
+			string fileName = "";
 			int startIdx = pathFileName.LastIndexOf(@"\");
 			int endIdx = pathFileName.LastIndexOf(".");
 			if (startIdx != -1 && endIdx != -1)
 			{
-				tmpStr = pathFileName.Substring(startIdx + 1, endIdx - startIdx - 1);
+				fileName = pathFileName.Substring(startIdx + 1, endIdx - startIdx - 1);
 			}
-			return tmpStr;
+			return fileName;
 		}
 
 		public string GetFileNameWithExtension(string fullPathFileName)
@@ -219,15 +219,15 @@ namespace Rennetor.SolidEdgeAddIn.CADParameters
 
 		public string GetCADFileName(string pathFileName, out string ext)
 		{
-			string tmpStr = "";
+			string fileName = "";
 			int startIdx = pathFileName.LastIndexOf(@"\");
 			int endIdx = pathFileName.LastIndexOf(".");
 			if (startIdx != -1 && endIdx != -1)
 			{
-				tmpStr = pathFileName.Substring(startIdx + 1, endIdx - startIdx - 1);
+				fileName = pathFileName.Substring(startIdx + 1, endIdx - startIdx - 1);
 			}
 			ext = pathFileName.Substring(endIdx + 1);
-			return tmpStr;
+			return fileName;
 		}
 
 		public void ClearParameterList(string pathFileName)
