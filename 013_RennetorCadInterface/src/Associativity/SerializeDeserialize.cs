@@ -24,14 +24,14 @@ namespace Rennetor.CadInterface.Associativity
             GeomContextDataDictionary geomContextDataDictionary = null;
             using (FileStream fileStream = File.OpenRead(fileName))
             {
-                BinaryFormatter binard = new BinaryFormatter();
-                binard.Binder = new CustomFormatter();
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new CustomFormatter();
                 GeomContextDataDictionary tempGeomContextDataDictionary = new GeomContextDataDictionary();
                 geomContextDataDictionary = new GeomContextDataDictionary();
 
                 try
                 {
-                    tempGeomContextDataDictionary = (GeomContextDataDictionary)binard.Deserialize(fileStream);
+                    tempGeomContextDataDictionary = (GeomContextDataDictionary)formatter.Deserialize(fileStream);
                     geomContextDataDictionary = AddDeserializedDataToGeomContextDataDictionary(tempGeomContextDataDictionary.infoSaved);
                 }
                 catch (Exception)
@@ -57,9 +57,9 @@ namespace Rennetor.CadInterface.Associativity
             }
             using (FileStream fileStream = File.OpenRead(fileName))
             {
-                BinaryFormatter binard = new BinaryFormatter();
-                binard.Binder = new CustomFormatter();
-                GeomComponentDictionary tempGeomComponentDictionary = (GeomComponentDictionary)binard.Deserialize(fileStream);
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new CustomFormatter();
+                GeomComponentDictionary tempGeomComponentDictionary = (GeomComponentDictionary)formatter.Deserialize(fileStream);
                 fileStream.Close();
                 return AddDeserializedDataToGeomComponentDictionary(tempGeomComponentDictionary.infoSaved);
             }
@@ -77,9 +77,9 @@ namespace Rennetor.CadInterface.Associativity
             }
             using (FileStream fileStream = File.OpenRead(fileName))
             {
-                BinaryFormatter binard = new BinaryFormatter();
-                binard.Binder = new CustomFormatter();
-                GeomBodyDictionary tempGeomBodyDictionary = (GeomBodyDictionary)binard.Deserialize(fileStream);
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new CustomFormatter();
+                GeomBodyDictionary tempGeomBodyDictionary = (GeomBodyDictionary)formatter.Deserialize(fileStream);
                 fileStream.Close();
                 return AddDeserializedDataToGeomBodyDictionary(tempGeomBodyDictionary.infoSaved);
             }
@@ -97,9 +97,9 @@ namespace Rennetor.CadInterface.Associativity
             }
             using (FileStream fileStream = File.OpenRead(fileName))
             {
-                BinaryFormatter binard = new BinaryFormatter();
-                binard.Binder = new CustomFormatter();
-                GeomEntityDictionary tempGeomEntityDictionary = (GeomEntityDictionary)binard.Deserialize(fileStream);
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new CustomFormatter();
+                GeomEntityDictionary tempGeomEntityDictionary = (GeomEntityDictionary)formatter.Deserialize(fileStream);
                 fileStream.Close();
                 return AddDeserializedDataToGeomEntityDictionary(tempGeomEntityDictionary.infoSaved);
             }
