@@ -338,11 +338,11 @@ namespace Rennetor.CadInterface.Associativity
             GeomComponentDictionary[] componentList = new GeomComponentDictionary[0];
 
             GeomComponentDictionary tempGeomComponentDictionary = (GeomComponentDictionary)info.GetValue(string.Format("Item{0}", index), typeof(GeomComponentDictionary));
-            SerializationInfo infoSaved1 = tempGeomComponentDictionary.infoSaved;
-            contexData = (byte[])infoSaved1.GetValue("key", typeof(byte[]));
-            GeomComponentDictionary geomComponent = (GeomComponentDictionary)infoSaved1.GetValue("value", typeof(GeomComponentDictionary));
-            infoSaved1 = geomComponent.infoSaved;
-            componentList = (GeomComponentDictionary[])infoSaved1.GetValue("_items", typeof(GeomComponentDictionary[]));
+            SerializationInfo infoSaved = tempGeomComponentDictionary.infoSaved;
+            contexData = (byte[])infoSaved.GetValue("key", typeof(byte[]));
+            GeomComponentDictionary geomComponent = (GeomComponentDictionary)infoSaved.GetValue("value", typeof(GeomComponentDictionary));
+            infoSaved = geomComponent.infoSaved;
+            componentList = (GeomComponentDictionary[])infoSaved.GetValue("_items", typeof(GeomComponentDictionary[]));
 
             return componentList;
         }
@@ -354,11 +354,11 @@ namespace Rennetor.CadInterface.Associativity
         {
             GeomBodyDictionary[] bodyList = new GeomBodyDictionary[0];
             GeomBodyDictionary geomBody = (GeomBodyDictionary)info.GetValue(string.Format("Item{0}", index), typeof(GeomBodyDictionary));
-            SerializationInfo infoSaved1 = geomBody.infoSaved;
-            componentId = (byte[])infoSaved1.GetValue("key", typeof(byte[]));
-            GeomBodyDictionary geomBodyDictionary = (GeomBodyDictionary)infoSaved1.GetValue("value", typeof(GeomBodyDictionary));
-            infoSaved1 = geomBodyDictionary.infoSaved;
-            bodyList = (GeomBodyDictionary[])infoSaved1.GetValue("_items", typeof(GeomBodyDictionary[]));
+            SerializationInfo infoSaved = geomBody.infoSaved;
+            componentId = (byte[])infoSaved.GetValue("key", typeof(byte[]));
+            GeomBodyDictionary geomBodyDictionary = (GeomBodyDictionary)infoSaved.GetValue("value", typeof(GeomBodyDictionary));
+            infoSaved = geomBodyDictionary.infoSaved;
+            bodyList = (GeomBodyDictionary[])infoSaved.GetValue("_items", typeof(GeomBodyDictionary[]));
             return bodyList;
         }
 
@@ -369,24 +369,24 @@ namespace Rennetor.CadInterface.Associativity
         {
             GeomEntityDictionary geomEntityDictionary = new GeomEntityDictionary();
             GeomEntityDictionary geomEntitity = (GeomEntityDictionary)info.GetValue(string.Format("Item{0}", index), typeof(GeomEntityDictionary));
-            SerializationInfo infoSaved1 = geomEntitity.infoSaved;
-            bodyId = (byte[])infoSaved1.GetValue("key", typeof(byte[]));
-            GeomEntityDictionary geomEntityDictionaryItem = (GeomEntityDictionary)infoSaved1.GetValue("value", typeof(GeomEntityDictionary));
-            infoSaved1 = geomEntityDictionaryItem.infoSaved;
-            geomEntityDictionary.BodyNumber = infoSaved1.GetInt32("BodyNumber");
+            SerializationInfo infoSaved = geomEntitity.infoSaved;
+            bodyId = (byte[])infoSaved.GetValue("key", typeof(byte[]));
+            GeomEntityDictionary geomEntityDictionaryItem = (GeomEntityDictionary)infoSaved.GetValue("value", typeof(GeomEntityDictionary));
+            infoSaved = geomEntityDictionaryItem.infoSaved;
+            geomEntityDictionary.BodyNumber = infoSaved.GetInt32("BodyNumber");
 
-            int entityCount = infoSaved1.GetInt32("EntityCount");
+            int entityCount = infoSaved.GetInt32("EntityCount");
             for (int j = 0; j < entityCount; j++)
             {
-                EntityObject entityObject = (EntityObject)infoSaved1.GetValue(string.Format("Item{0}", j), typeof(EntityObject));
-                SerializationInfo infoSaved2 = entityObject.infoSaved;
-                byte[] entityKey = (byte[])infoSaved2.GetValue("key", typeof(byte[]));
-                EntityObject entity = (EntityObject)infoSaved2.GetValue("value", typeof(EntityObject));
-                infoSaved2 = entity.infoSaved;
-                int previousTransientKey = infoSaved2.GetInt32("PreviousTransientKey");
-                int currentTransientKey = infoSaved2.GetInt32("CurrentTransientKey");
-                int entityType = infoSaved2.GetInt32("EntityType");
-                byte[] entityId = (byte[])infoSaved2.GetValue("EntityId", typeof(byte[]));
+                EntityObject entityObject = (EntityObject)infoSaved.GetValue(string.Format("Item{0}", j), typeof(EntityObject));
+                SerializationInfo entityInfoSaved = entityObject.infoSaved;
+                byte[] entityKey = (byte[])entityInfoSaved.GetValue("key", typeof(byte[]));
+                EntityObject entity = (EntityObject)entityInfoSaved.GetValue("value", typeof(EntityObject));
+                entityInfoSaved = entity.infoSaved;
+                int previousTransientKey = entityInfoSaved.GetInt32("PreviousTransientKey");
+                int currentTransientKey = entityInfoSaved.GetInt32("CurrentTransientKey");
+                int entityType = entityInfoSaved.GetInt32("EntityType");
+                byte[] entityId = (byte[])entityInfoSaved.GetValue("EntityId", typeof(byte[]));
                 geomEntityDictionary.Add(entityKey, new EntityObject(entityId, previousTransientKey, currentTransientKey, entityType));
             }
 
