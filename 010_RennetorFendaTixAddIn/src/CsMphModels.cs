@@ -52,20 +52,20 @@ namespace Rennetor.FendaTix.AddIn
             }
 
             // The writer is disposed, and so flushed, even if an exception escapes the loop.
-            using (TextWriter tw2 = outPutFile.CreateText())
+            using (TextWriter reportWriter = outPutFile.CreateText())
             {
                 int i;
-                DirectoryInfo di1 = modelsFolderDirectoryInfo;
+                DirectoryInfo modelsFolder = modelsFolderDirectoryInfo;
                 // Reported paths start at the last occurrence of "models" in the folder path; for
                 // folder C:\lib\models and file C:\lib\models\heat\a.mph, i is 7 and the report
                 // shows models\heat\a.mph.
-                i = di1.FullName.LastIndexOf("models");
+                i = modelsFolder.FullName.LastIndexOf("models");
                 int numberOfModels = 0;
                 List<string> possibleCandidateList = new List<string>();
                 // Searches all subfolders; with a three-character extension pattern, .NET also
                 // returns extensions that merely begin with .mph (such as .mphx), and the
                 // extension check below filters those out.
-                FileInfo[] rgFiles = di1.GetFiles("*.mph", SearchOption.AllDirectories);
+                FileInfo[] rgFiles = modelsFolder.GetFiles("*.mph", SearchOption.AllDirectories);
                 foreach (FileInfo fi in rgFiles)
                 {
                     try
@@ -165,11 +165,11 @@ namespace Rennetor.FendaTix.AddIn
                             // The candidate summary and the per-file line use the same trimmed
                             // path.
                             possibleCandidateList.Add(fi.FullName.Remove(0, i));
-                            tw2.WriteLine("Possible Candidate : " + fi.FullName.Remove(0, i) + " Notes: " + sbNonCompatible.ToString());
+                            reportWriter.WriteLine("Possible Candidate : " + fi.FullName.Remove(0, i) + " Notes: " + sbNonCompatible.ToString());
                         }
                         else
                         {
-                            tw2.WriteLine("Non compatible     : " + fi.FullName.Remove(0, i) + " Notes: " + sbNonCompatible.ToString());
+                            reportWriter.WriteLine("Non compatible     : " + fi.FullName.Remove(0, i) + " Notes: " + sbNonCompatible.ToString());
                         }
 
                     }
@@ -177,22 +177,22 @@ namespace Rennetor.FendaTix.AddIn
                     {
                         // The blank lines set the exception message apart; any notes already
                         // collected for this file are dropped.
-                        tw2.WriteLine();
-                        tw2.WriteLine("Exception while parsing model " + fi.FullName.Remove(0, i));
-                        tw2.WriteLine();
+                        reportWriter.WriteLine();
+                        reportWriter.WriteLine("Exception while parsing model " + fi.FullName.Remove(0, i));
+                        reportWriter.WriteLine();
                     }
 
                 }
 
                 // The summary follows the per-file lines; numberOfModels counts every .mph file
                 // tried, including those that threw.
-                tw2.WriteLine();
-                tw2.WriteLine("Number of mph files in model library root = " + numberOfModels);
-                tw2.WriteLine("");
-                tw2.WriteLine("Summary of Possible Candidates (#" + possibleCandidateList.Count + "):");
+                reportWriter.WriteLine();
+                reportWriter.WriteLine("Number of mph files in model library root = " + numberOfModels);
+                reportWriter.WriteLine("");
+                reportWriter.WriteLine("Summary of Possible Candidates (#" + possibleCandidateList.Count + "):");
                 foreach (string s in possibleCandidateList)
                 {
-                    tw2.WriteLine(s);
+                    reportWriter.WriteLine(s);
                 }
             }
 
