@@ -231,8 +231,8 @@ namespace Rennetor.FendaTix.AddIn
 
             // First we have to verify that the model is saved in a supported format
             // version.
-            Version v1 = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-            Version csFendaTixVersion = new Version(v1.Major, v1.Minor, v1.Build);
+            Version assemblyVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+            Version csFendaTixVersion = new Version(assemblyVersion.Major, assemblyVersion.Minor, assemblyVersion.Build);
             Version mphModelversion = new Version(mphModelInfo.RennetorVersion.Major, mphModelInfo.RennetorVersion.Minor, mphModelInfo.RennetorVersion.Build);
 
             // If the model is saved in a newer version, there is no way we can open it.
