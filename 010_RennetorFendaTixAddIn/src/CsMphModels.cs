@@ -510,8 +510,8 @@ namespace Rennetor.FendaTix.AddIn
                                                 // the XPath becomes value[@tag=""].
                                                 if (node.SelectSingleNode("./value[@tag=\"" + geomsNode.Key + "\"]") != null)
                                                 {
-                                                    XmlNode dummyNode = node.SelectSingleNode("./value[@tag=\"" + geomsNode.Key + "\"]");
-                                                    XmlNodeList features = dummyNode.SelectNodes(".//features");
+                                                    XmlNode taggedValueNode = node.SelectSingleNode("./value[@tag=\"" + geomsNode.Key + "\"]");
+                                                    XmlNodeList features = taggedValueNode.SelectNodes(".//features");
                                                     if (features != null)
                                                     {
                                                         foreach (XmlNode feature in features)
@@ -519,24 +519,24 @@ namespace Rennetor.FendaTix.AddIn
                                                             FeatureNode featureNode = new FeatureNode();
                                                             // In this layout each feature's data sits on its own
                                                             // value child.
-                                                            XmlNode dummyNode2 = feature.SelectSingleNode("./value");
-                                                            if (dummyNode2.Attributes != null)
+                                                            XmlNode featureValueNode = feature.SelectSingleNode("./value");
+                                                            if (featureValueNode.Attributes != null)
                                                             {
-                                                                if (dummyNode2.Attributes.GetNamedItem("operationID") != null)
+                                                                if (featureValueNode.Attributes.GetNamedItem("operationID") != null)
                                                                 {
-                                                                    featureNode.GeometryOperationId = dummyNode2.Attributes.GetNamedItem("operationID").Value;
+                                                                    featureNode.GeometryOperationId = featureValueNode.Attributes.GetNamedItem("operationID").Value;
 
                                                                     if ((featureNode.GeometryOperationId.CompareTo("LiveLinkCAD") == 0) &&
-                                                                        ((dummyNode2.SelectSingleNode("./properties[@key=\"cadconnection\"]") != null)))
+                                                                        ((featureValueNode.SelectSingleNode("./properties[@key=\"cadconnection\"]") != null)))
                                                                     {
                                                                         // The connection text is the value attribute of the
                                                                         // value child of the cadconnection properties
                                                                         // element; each step is checked, so a partial entry
                                                                         // leaves CadConnection null.
-                                                                        XmlNode dummyNode3 = dummyNode2.SelectSingleNode("./properties[@key=\"cadconnection\"]").SelectSingleNode("./value");
-                                                                        if ((dummyNode3 != null) && (dummyNode3.Attributes != null) && (dummyNode3.Attributes.GetNamedItem("value") != null))
+                                                                        XmlNode cadConnectionValueNode = featureValueNode.SelectSingleNode("./properties[@key=\"cadconnection\"]").SelectSingleNode("./value");
+                                                                        if ((cadConnectionValueNode != null) && (cadConnectionValueNode.Attributes != null) && (cadConnectionValueNode.Attributes.GetNamedItem("value") != null))
                                                                         {
-                                                                            featureNode.CadConnection = dummyNode3.Attributes.GetNamedItem("value").Value;
+                                                                            featureNode.CadConnection = cadConnectionValueNode.Attributes.GetNamedItem("value").Value;
                                                                         }
                                                                     }
 
@@ -547,7 +547,7 @@ namespace Rennetor.FendaTix.AddIn
                                                         }
                                                     }
 
-                                                    XmlNode geomNativeNode = dummyNode.SelectSingleNode("./geomnative");
+                                                    XmlNode geomNativeNode = taggedValueNode.SelectSingleNode("./geomnative");
                                                     if (geomNativeNode != null)
                                                     {
                                                         int spaceDimV2 = 0;
