@@ -47,7 +47,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
             foreach (var renderMeshData in renderMeshDatas)
             {
                 int currentCoordinatesNumber = Coordinates.Count / 3;
-                int offset1 = currentCoordinatesNumber;
+                int indexOffset = currentCoordinatesNumber;
                 if (renderMeshData.Edges != null)
                 {
                     if (Edges == null)
@@ -60,15 +60,15 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
                         EdgesEntities = new List<int>();
                     }
 
-                    Edges.AddRange(renderMeshData.Edges.Select(index => index + offset1));
-                    EdgesEntities.AddRange(renderMeshData.EdgesEntities.Select(index => index + offset1));
+                    Edges.AddRange(renderMeshData.Edges.Select(index => index + indexOffset));
+                    EdgesEntities.AddRange(renderMeshData.EdgesEntities.Select(index => index + indexOffset));
                 }
 
                 if (renderMeshData.Triangles != null || renderMeshData.Quadrilaterals != null)
                 {
-                    if (offset1 > 0)
+                    if (indexOffset > 0)
                     {
-                        offset1++;
+                        indexOffset++;
                     }
                 }
 
@@ -84,8 +84,8 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
                         TrianglesEntities = new List<int>();
                     }
 
-                    Triangles.AddRange(renderMeshData.Triangles.Select(index => index + offset1));
-                    TrianglesEntities.AddRange(renderMeshData.TrianglesEntities.Select(index => index + offset1));
+                    Triangles.AddRange(renderMeshData.Triangles.Select(index => index + indexOffset));
+                    TrianglesEntities.AddRange(renderMeshData.TrianglesEntities.Select(index => index + indexOffset));
                 }
 
                 if (renderMeshData.Quadrilaterals != null)
@@ -100,8 +100,8 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
                         QuadrilateralsEntities = new List<int>();
                     }
 
-                    Quadrilaterals.AddRange(renderMeshData.Quadrilaterals.Select(index => index + offset1));
-                    QuadrilateralsEntities.AddRange(renderMeshData.QuadrilateralsEntities.Select(index => index + offset1));
+                    Quadrilaterals.AddRange(renderMeshData.Quadrilaterals.Select(index => index + indexOffset));
+                    QuadrilateralsEntities.AddRange(renderMeshData.QuadrilateralsEntities.Select(index => index + indexOffset));
                 }
 
                 Coordinates.AddRange(renderMeshData.Coordinates);
