@@ -27,7 +27,7 @@ namespace Rennetor.FendaTix.AddIn.ProgressHandling
 		public delegate void ProgressLogUpdatedHandler(string desktopTag, string text);
 		public static event ProgressLogUpdatedHandler ProgressLogUpdated;
 
-		public delegate void ProgressStartedHandler(string desktopTag, int i, int i1, string title);
+		public delegate void ProgressStartedHandler(string desktopTag, int start, int end, string title);
 		public static event ProgressStartedHandler ProgressStarted;
 
 		public delegate void ProgressStopButtonVisibilityUpdatedHandler(string desktopTag, int row, bool visible);
