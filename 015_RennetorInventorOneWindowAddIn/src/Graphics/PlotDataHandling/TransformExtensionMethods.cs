@@ -176,9 +176,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
                 if (normals[i].LengthSquared > 0) normals[i].Normalize();
             }
 
-            TransformedCoordinates transformedCoordinates = new TransformedCoordinates(points.ConvertToDouble(), normals.ConvertToDouble());
-
-            return transformedCoordinates;
+            return new TransformedCoordinates(points.ConvertToDouble(), normals.ConvertToDouble());
         }
 
     }
