@@ -752,18 +752,13 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
         public static List<double> ReadDataValues(string[] lines, ref int index, CultureInfo cultureInformation)
         {
-            var temporaryData = new List<double>();
-
-            return temporaryData;
+            return new List<double>();
         }
 
 
         public static List<double> ReadCoordinates(string[] lines, ref int index, CultureInfo cultureInformation)
         {
-            var temporaryCoordinates = new List<double>();
-
-
-            return temporaryCoordinates;
+            return new List<double>();
         }
 
 
@@ -771,9 +766,7 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
 
         public static List<int> ReadElementIndexes(string[] lines, ref int index, CultureInfo cultureInformation)
         {
-            var temporaryElements = new List<int>();
-
-            return temporaryElements;
+            return new List<int>();
         }
 
 
