@@ -804,9 +804,7 @@ namespace Rennetor.InventorOneWindowAddIn.FileHandling
             // Create the document via import of the loaded ACIS entitites.
             object targetObject;
             translator.Open(dataMedium, context, options, out targetObject);
-            Inventor.PartDocument doc = targetObject as Inventor.PartDocument;
-
-            return doc;
+            return targetObject as Inventor.PartDocument;
         }
 
         /// <summary>
