@@ -24,14 +24,14 @@ namespace Rennetor.InventorOneWindowAddIn
         /// Defines the selection filters acceptable by CSLiveLink
         /// </summary>
         private List<SelectionFilterEnum> m_invSelectionTypes = new List<SelectionFilterEnum> {
-            (SelectionFilterEnum)15883,
-            (SelectionFilterEnum)15873,
-            (SelectionFilterEnum)15877,
-            (SelectionFilterEnum)15890
+            SelectionFilterEnum.kPartVertexFilter,
+            SelectionFilterEnum.kPartEdgeFilter,
+            SelectionFilterEnum.kPartFaceFilter,
+            SelectionFilterEnum.kPartBodyFilter
         };
 
         private List<SelectionFilterEnum> m_currentSelectionfilters = new List<SelectionFilterEnum> {
-            (SelectionFilterEnum)15890,
+            SelectionFilterEnum.kPartBodyFilter,
             (SelectionFilterEnum)18436
         };
 
