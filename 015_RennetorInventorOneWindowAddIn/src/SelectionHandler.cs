@@ -515,7 +515,7 @@ namespace Rennetor.InventorOneWindowAddIn
                     ObjectTypeEnum objectType = Utils.GetInventorObjectTypeEnum(selection);
                     switch(objectType)
                     {
-                        case (ObjectTypeEnum)50356736:
+                        case ObjectTypeEnum.kGraphicsNodeObject:
                             GraphicsNode node = selection as GraphicsNode;
                             if (node != null)
                             {
