@@ -68,7 +68,7 @@ namespace Rennetor.CadInterface.Selections
                 IntPtr ptr = IntPtr.Zero;
                 iStream.Write(arrayOfBytesInFile, arrayOfBytesInFile.Length, ptr);
                 iStream.Commit((int)tagSTGC.STGC_OVERWRITE);
-                storage.Commit((uint)tagSTGC.STGC_OVERWRITE);
+                storage.Commit(tagSTGC.STGC_OVERWRITE);
             }
             catch (Exception)
             {
@@ -126,7 +126,7 @@ namespace Rennetor.CadInterface.Selections
                 IntPtr ptr = IntPtr.Zero;
                 iStream.Write(encodedBytes, encodedBytes.Length, ptr);
                 iStream.Commit((int)tagSTGC.STGC_OVERWRITE);
-                storage.Commit((uint)tagSTGC.STGC_OVERWRITE);
+                storage.Commit(tagSTGC.STGC_OVERWRITE);
             }
             catch (Exception)
             {
