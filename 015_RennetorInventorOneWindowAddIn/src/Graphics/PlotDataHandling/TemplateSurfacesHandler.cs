@@ -382,9 +382,9 @@ namespace Rennetor.InventorOneWindowAddIn.Graphics.PlotDataHandling
             {
                 if( rawDataDestinationFilesFolder != null && surfaceBodyObject.Key != null)
                 {
-                    var fileName = surfaceBodyObject.Key as string;
+                    var fileName = surfaceBodyObject.Key;
                     var outputFile = System.IO.Path.Combine(rawDataDestinationFilesFolder, fileName);
-                    var surfaceBodyList = surfaceBodyObject.Value as List<SurfaceBody>;
+                    var surfaceBodyList = surfaceBodyObject.Value;
                     if(surfaceBodyList.Count>=1)
                         WriteSurfaceBodyToRawData(surfaceBodyList[0], outputFile);
                 }
