@@ -13,13 +13,13 @@ namespace Rennetor.CadInterface.TelvaDex {
 
 		public override int Add(DataGridViewColumn dataGridViewColumn) {
 			if (Count == 0)
-				dataGridViewColumn.CellTemplate = (DataGridViewCell) new TreeDataGridViewCell(null);
+				dataGridViewColumn.CellTemplate = new TreeDataGridViewCell(null);
 			else {
 				if ((dataGridViewColumn as DataGridViewCheckBoxColumn) == null) {
-					dataGridViewColumn.CellTemplate = (DataGridViewCell)new TreeDataGridViewCellBase();
+					dataGridViewColumn.CellTemplate = new TreeDataGridViewCellBase();
 				}
 				else {
-					dataGridViewColumn.CellTemplate = (DataGridViewCell)new TreeDataGridViewCheckBoxCell();
+					dataGridViewColumn.CellTemplate = new TreeDataGridViewCheckBoxCell();
 				}
 			}
 
@@ -32,7 +32,7 @@ namespace Rennetor.CadInterface.TelvaDex {
 				return (base.Add(new DataGridViewColumn() {
 					Name = columnName,
 					HeaderText = headerText,
-					CellTemplate = (DataGridViewCell) new TreeDataGridViewCell()
+					CellTemplate = new TreeDataGridViewCell()
 				}));
 			else
 				return base.Add(columnName, headerText);
