@@ -29,9 +29,9 @@ namespace VelteLix
 
 		public override bool Equals(Object obj)
 		{
-			var obj2 = obj as PrimitiveModelEntityImpl;
+			var that = obj as PrimitiveModelEntityImpl;
 
-			return ((obj2 != null) && (this.ModelID == obj2.ModelID) && (this.ObjectID == obj2.ObjectID));
+			return ((that != null) && (this.ModelID == that.ModelID) && (this.ObjectID == that.ObjectID));
 		}
 
 		public override int GetHashCode() {
