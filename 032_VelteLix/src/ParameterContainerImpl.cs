@@ -26,8 +26,8 @@ namespace VelteLix
 
         public override bool Equals(Object obj)
         {
-            ParameterContainerImpl obj2 = obj as ParameterContainerImpl;
-            return (obj2 != null) ? this.ModelID == obj2.ModelID && this.ObjectID == obj2.ObjectID : false;
+            ParameterContainerImpl that = obj as ParameterContainerImpl;
+            return (that != null) ? this.ModelID == that.ModelID && this.ObjectID == that.ObjectID : false;
         }
 
         public override int GetHashCode()
