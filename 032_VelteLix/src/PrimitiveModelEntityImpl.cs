@@ -17,14 +17,12 @@ namespace VelteLix
 
 		public string getDisplayString()
 		{
-			string result = (string)APIEngine.RunMethod(this, "getDisplayString");
-			return result;
+			return (string)APIEngine.RunMethod(this, "getDisplayString");
 		}
 
 		public PrimitiveModelEntity getContainer()
 		{
-			PrimitiveModelEntity result = (PrimitiveModelEntity)APIEngine.RunMethod(this, "getContainer");
-			return result;
+			return (PrimitiveModelEntity)APIEngine.RunMethod(this, "getContainer");
 		}
 
 		public override bool Equals(Object obj)
@@ -40,8 +38,7 @@ namespace VelteLix
       
 		public override string ToString()
 		{
-			string result = (string)APIEngine.RunMethod(this, "toString");
-			return result;
+			return (string)APIEngine.RunMethod(this, "toString");
 		}
 	}
 }
