@@ -8,140 +8,117 @@ namespace VelteLix
 
 		public ModelEntity active(bool flag)
 		{
-			ModelEntity result = (ModelEntity)APIEngine.RunMethod(this, "active", 3, flag);
-			return result;
+			return (ModelEntity)APIEngine.RunMethod(this, "active", 3, flag);
 		}
 
 		public bool isActive()
 		{
-			bool result = (bool)APIEngine.RunMethod(this, "isActive");
-			return result;
+			return (bool)APIEngine.RunMethod(this, "isActive");
 		}
 
 		public string tag()
 		{
-			string result = (string)APIEngine.RunMethod(this, "tag");
-			return result;
+			return (string)APIEngine.RunMethod(this, "tag");
 		}
 
 		public ModelEntity tag(string tag)
 		{
-			ModelEntity result = (ModelEntity)APIEngine.RunMethod(this, "tag", 0, tag);
-			return result;
+			return (ModelEntity)APIEngine.RunMethod(this, "tag", 0, tag);
 		}
 
 		public string label()
 		{
-			string result = (string)APIEngine.RunMethod(this, "label");
-			return result;
+			return (string)APIEngine.RunMethod(this, "label");
 		}
 
 		public ModelEntity label(string label)
 		{
-			ModelEntity result = (ModelEntity)APIEngine.RunMethod(this, "label", 0, label);
-			return result;
+			return (ModelEntity)APIEngine.RunMethod(this, "label", 0, label);
 		}
 
 		public string comments()
 		{
-			string result = (string)APIEngine.RunMethod(this, "comments");
-			return result;
+			return (string)APIEngine.RunMethod(this, "comments");
 		}
 
 		public ModelEntity comments(string comment)
 		{
-			ModelEntity result = (ModelEntity)APIEngine.RunMethod(this, "comments", 0, comment);
-			return result;
+			return (ModelEntity)APIEngine.RunMethod(this, "comments", 0, comment);
 		}
 
 		public string author()
 		{
-			string result = (string)APIEngine.RunMethod(this, "author");
-			return result;
+			return (string)APIEngine.RunMethod(this, "author");
 		}
 
 		public ModelEntity author(string name)
 		{
-			ModelEntity result = (ModelEntity)APIEngine.RunMethod(this, "author", 0, name);
-			return result;
+			return (ModelEntity)APIEngine.RunMethod(this, "author", 0, name);
 		}
 
 		public string dateCreated()
 		{
-			string result = (string)APIEngine.RunMethod(this, "dateCreated");
-			return result;
+			return (string)APIEngine.RunMethod(this, "dateCreated");
 		}
 
 		public string version()
 		{
-			string result = (string)APIEngine.RunMethod(this, "version");
-			return result;
+			return (string)APIEngine.RunMethod(this, "version");
 		}
 
 		public ModelEntity version(string version)
 		{
-			ModelEntity result = (ModelEntity)APIEngine.RunMethod(this, "version", 0, version);
-			return result;
+			return (ModelEntity)APIEngine.RunMethod(this, "version", 0, version);
 		}
 
 		public string model()
 		{
-			string result = (string)APIEngine.RunMethod(this, "model");
-			return result;
+			return (string)APIEngine.RunMethod(this, "model");
 		}
 
 		public ModelEntity model(string modelTag)
 		{
-			ModelEntity result = (ModelEntity)APIEngine.RunMethod(this, "model", 0, modelTag);
-			return result;
+			return (ModelEntity)APIEngine.RunMethod(this, "model", 0, modelTag);
 		}
 
 		public string scope()
 		{
-			string result = (string)APIEngine.RunMethod(this, "scope");
-			return result;
+			return (string)APIEngine.RunMethod(this, "scope");
 		}
 
 		public string dateModified()
 		{
-			string result = (string)APIEngine.RunMethod(this, "dateModified");
-			return result;
+			return (string)APIEngine.RunMethod(this, "dateModified");
 		}
 
 		public string lastModifiedBy()
 		{
-			string result = (string)APIEngine.RunMethod(this, "lastModifiedBy");
-			return result;
+			return (string)APIEngine.RunMethod(this, "lastModifiedBy");
 		}
 
 		public string help()
 		{
-			string result = (string)APIEngine.RunMethod(this, "help");
-			return result;
+			return (string)APIEngine.RunMethod(this, "help");
 		}
 
 		public string help(string name)
 		{
-			string result = (string)APIEngine.RunMethod(this, "help", 0, name);
-			return result;
+			return (string)APIEngine.RunMethod(this, "help", 0, name);
 		}
 
 		public ModelEntity resetAuthor(string name)
 		{
-			ModelEntity result = (ModelEntity)APIEngine.RunMethod(this, "resetAuthor", 0, name);
-			return result;
+			return (ModelEntity)APIEngine.RunMethod(this, "resetAuthor", 0, name);
 		}
 
 		public string name()
 		{
-			string result = (string)APIEngine.RunMethod(this, "name");
-			return result;
+			return (string)APIEngine.RunMethod(this, "name");
 		}
 
 		public ModelEntity name(string name)
 		{
-			ModelEntity result = (ModelEntity)APIEngine.RunMethod(this, "name", 0, name);
-			return result;
+			return (ModelEntity)APIEngine.RunMethod(this, "name", 0, name);
 		}
 	}
 }
