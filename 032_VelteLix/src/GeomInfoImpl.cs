@@ -20,139 +20,139 @@ namespace VelteLix
 
     public double[] edgeCurvature(int edge, double[] s)
     {
-      object[] Params = {5, edge, 13, s};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge, PrimitiveDataTypeSerializer.DOUBLEARRAY, s};
       return (double[])(APIEngine.RunMethod(this, "edgeCurvature", Params));
     }
 
     public double[][] edgeDDDX(int edge, double[] s)
     {
-      object[] Params = {5, edge, 13, s};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge, PrimitiveDataTypeSerializer.DOUBLEARRAY, s};
       return (double[][])(APIEngine.RunMethod(this, "edgeDDDX", Params));
     }
 
     public double[][] edgeDDX(int edge, double[] s)
     {
-      object[] Params = {5, edge, 13, s};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge, PrimitiveDataTypeSerializer.DOUBLEARRAY, s};
       return (double[][])(APIEngine.RunMethod(this, "edgeDDX", Params));
     }
 
     public double[][] edgeDX(int edge, double[] s)
     {
-      object[] Params = {5, edge, 13, s};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge, PrimitiveDataTypeSerializer.DOUBLEARRAY, s};
       return (double[][])(APIEngine.RunMethod(this, "edgeDX", Params));
     }
 
     public double[] edgeMaxFaceAngle(int[] edge, int[] face1, int[] face2)
     {
-      object[] Params = {6, edge, 6, face1, 6, face2};
+      object[] Params = {PrimitiveDataTypeSerializer.INTARRAY, edge, PrimitiveDataTypeSerializer.INTARRAY, face1, PrimitiveDataTypeSerializer.INTARRAY, face2};
       return (double[])(APIEngine.RunMethod(this, "edgeMaxFaceAngle", Params));
     }
 
     public double[][] edgeNormal(int edge, double[] s)
     {
-      object[] Params = {5, edge, 13, s};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge, PrimitiveDataTypeSerializer.DOUBLEARRAY, s};
       return (double[][])(APIEngine.RunMethod(this, "edgeNormal", Params));
     }
 
     public double[] edgeParamRange(int edge)
     {
-      object[] Params = {5, edge};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge};
       return (double[])(APIEngine.RunMethod(this, "edgeParamRange", Params));
     }
 
     public double[] edgeTorsion(int edge, double[] s)
     {
-      object[] Params = {5, edge, 13, s};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge, PrimitiveDataTypeSerializer.DOUBLEARRAY, s};
       return (double[])(APIEngine.RunMethod(this, "edgeTorsion", Params));
     }
 
     public double[][] edgeX(int edge, double[] s)
     {
-      object[] Params = {5, edge, 13, s};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge, PrimitiveDataTypeSerializer.DOUBLEARRAY, s};
       return (double[][])(APIEngine.RunMethod(this, "edgeX", Params));
     }
 
     public double[][][][] faceDDX(int face, double[][] param)
     {
-      object[] Params = {5, face, 14, param};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, face, PrimitiveDataTypeSerializer.DOUBLEMATRIX, param};
       return (double[][][][])(APIEngine.RunMethod(this, "faceDDX", Params));
     }
 
     public double[][][] faceDX(int face, double[][] param)
     {
-      object[] Params = {5, face, 14, param};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, face, PrimitiveDataTypeSerializer.DOUBLEMATRIX, param};
       return (double[][][])(APIEngine.RunMethod(this, "faceDX", Params));
     }
 
     public double[][][] faceFF1(int face, double[][] param)
     {
-      object[] Params = {5, face, 14, param};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, face, PrimitiveDataTypeSerializer.DOUBLEMATRIX, param};
       return (double[][][])(APIEngine.RunMethod(this, "faceFF1", Params));
     }
 
     public double[][][] faceFF2(int face, double[][] param)
     {
-      object[] Params = {5, face, 14, param};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, face, PrimitiveDataTypeSerializer.DOUBLEMATRIX, param};
       return (double[][][])(APIEngine.RunMethod(this, "faceFF2", Params));
     }
 
     public double[] faceGaussCurvature(int face, double[][] param)
     {
-      object[] Params = {5, face, 14, param};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, face, PrimitiveDataTypeSerializer.DOUBLEMATRIX, param};
       return (double[])(APIEngine.RunMethod(this, "faceGaussCurvature", Params));
     }
 
     public double[] faceMeanCurvature(int face, double[][] param)
     {
-      object[] Params = {5, face, 14, param};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, face, PrimitiveDataTypeSerializer.DOUBLEMATRIX, param};
       return (double[])(APIEngine.RunMethod(this, "faceMeanCurvature", Params));
     }
 
     public double[][] faceNormal(int face, double[][] param)
     {
-      object[] Params = {5, face, 14, param};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, face, PrimitiveDataTypeSerializer.DOUBLEMATRIX, param};
       return (double[][])(APIEngine.RunMethod(this, "faceNormal", Params));
     }
 
     public double[] faceParamRange(int face)
     {
-      object[] Params = {5, face};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, face};
       return (double[])(APIEngine.RunMethod(this, "faceParamRange", Params));
     }
 
     public double[][] faceX(int face, double[][] param)
     {
-      object[] Params = {5, face, 14, param};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, face, PrimitiveDataTypeSerializer.DOUBLEMATRIX, param};
       return (double[][])(APIEngine.RunMethod(this, "faceX", Params));
     }
 
     public int[][] getAdj(int fromDim, int toDim)
     {
-      object[] Params = {5, fromDim, 5, toDim};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, fromDim, PrimitiveDataTypeSerializer.INT, toDim};
       return (int[][])(APIEngine.RunMethod(this, "getAdj", Params));
     }
 
     public int[] getAdj(int fromDim, int toDim, int fromIdx)
     {
-      object[] Params = {5, fromDim, 5, toDim, 5, fromIdx};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, fromDim, PrimitiveDataTypeSerializer.INT, toDim, PrimitiveDataTypeSerializer.INT, fromIdx};
       return (int[])(APIEngine.RunMethod(this, "getAdj", Params));
     }
 
     public int[][] getAdjOrient(int fromDim, int toDim)
     {
-      object[] Params = {5, fromDim, 5, toDim};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, fromDim, PrimitiveDataTypeSerializer.INT, toDim};
       return (int[][])(APIEngine.RunMethod(this, "getAdjOrient", Params));
     }
 
     public int[] getAdjOrient(int fromDim, int toDim, int fromIdx)
     {
-      object[] Params = {5, fromDim, 5, toDim, 5, fromIdx};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, fromDim, PrimitiveDataTypeSerializer.INT, toDim, PrimitiveDataTypeSerializer.INT, fromIdx};
       return (int[])(APIEngine.RunMethod(this, "getAdjOrient", Params));
     }
 
     public int[][] getAdjSparse(int fromDim, int toDim)
     {
-      object[] Params = {5, fromDim, 5, toDim};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, fromDim, PrimitiveDataTypeSerializer.INT, toDim};
       return (int[][])(APIEngine.RunMethod(this, "getAdjSparse", Params));
     }
 
