@@ -31,17 +31,17 @@ namespace VelteLix
 
   public int[] entities(int dim)
   {
-   return (int[])APIEngine.RunMethod(this, "entities", new Object[] { 5, dim, });
+   return (int[])APIEngine.RunMethod(this, "entities", new Object[] { PrimitiveDataTypeSerializer.INT, dim, });
   }
 
   public int[] entities(String oname, int dim)
   {
-   return (int[])APIEngine.RunMethod(this, "entities", new Object[] { 0, oname, 5, dim, });
+   return (int[])APIEngine.RunMethod(this, "entities", new Object[] { PrimitiveDataTypeSerializer.STRING, oname, PrimitiveDataTypeSerializer.INT, dim, });
   }
 
   public int[] interiorEntities(int dim)
   {
-   return (int[])APIEngine.RunMethod(this, "interiorEntities", new Object[] { 5, dim, });
+   return (int[])APIEngine.RunMethod(this, "interiorEntities", new Object[] { PrimitiveDataTypeSerializer.INT, dim, });
   }
 
   public bool isInheriting()
