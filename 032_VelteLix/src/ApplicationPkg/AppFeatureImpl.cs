@@ -16,17 +16,17 @@ namespace VelteLix.ApplicationPkg
 
   public AppFeature feature(String tag)
   {
-   return (AppFeature)APIEngine.RunMethod(this, "feature", new Object[] { 0, tag, });
+   return (AppFeature)APIEngine.RunMethod(this, "feature", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, });
   }
 
   public String[] run(String action)
   {
-   return (String[])APIEngine.RunMethod(this, "run", new Object[] { 0, action, });
+   return (String[])APIEngine.RunMethod(this, "run", new Object[] { PrimitiveDataTypeSerializer.STRING, action, });
   }
 
   public AppFeature create(String tag, String oper)
   {
-   return (AppFeature)APIEngine.RunMethod(this, "create", new Object[] { 0, tag, 0, oper, });
+   return (AppFeature)APIEngine.RunMethod(this, "create", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper, });
   }
  }
 }
