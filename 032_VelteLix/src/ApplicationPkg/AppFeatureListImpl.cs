@@ -11,7 +11,7 @@ namespace VelteLix.ApplicationPkg
 
   public AppFeature create(String tag, String oper)
   {
-   return (AppFeature)APIEngine.RunMethod(this, "create", new Object[] { 0, tag, 0, oper, });
+   return (AppFeature)APIEngine.RunMethod(this, "create", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper, });
   }
  }
 }
