@@ -12,7 +12,7 @@ namespace VelteLix
 
         public LocalSelection selection(String name)
         {
-            return (LocalSelection)APIEngine.RunMethod(this, "selection", 0, name);
+            return (LocalSelection)APIEngine.RunMethod(this, "selection", PrimitiveDataTypeSerializer.STRING, name);
         }
     }
 }
