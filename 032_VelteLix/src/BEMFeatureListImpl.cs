@@ -14,7 +14,7 @@ namespace VelteLix
 
         public BEMFeature create(String tag, String type)
         {
-            return (BEMFeature)APIEngine.RunMethod(this, "create", 0, tag, 0, type);
+            return (BEMFeature)APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, type);
         }
     }
 }
