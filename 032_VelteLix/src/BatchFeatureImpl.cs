@@ -21,12 +21,12 @@ namespace VelteLix
 
   public BatchFeature feature(String tag)
   {
-   return (BatchFeature)APIEngine.RunMethod(this, "feature", new Object[] { 0, tag, });
+   return (BatchFeature)APIEngine.RunMethod(this, "feature", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, });
   }
 
   public void attach(String study)
   {
-   APIEngine.RunMethod(this, "attach", new Object[] { 0, study, });
+   APIEngine.RunMethod(this, "attach", new Object[] { PrimitiveDataTypeSerializer.STRING, study, });
   }
 
   public void detach()
@@ -36,7 +36,7 @@ namespace VelteLix
 
   public void study(String tag)
   {
-   APIEngine.RunMethod(this, "study", new Object[] { 0, tag, });
+   APIEngine.RunMethod(this, "study", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, });
   }
 
   public String study()
@@ -46,7 +46,7 @@ namespace VelteLix
 
   public BatchFeature create(String tag, String oper)
   {
-   return (BatchFeature)APIEngine.RunMethod(this, "create", new Object[] { 0, tag, 0, oper, });
+   return (BatchFeature)APIEngine.RunMethod(this, "create", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper, });
   }
 
   public void continueRun()
