@@ -11,12 +11,12 @@ namespace VelteLix
 
   public BatchFeature create(String tag, String oper)
   {
-   return (BatchFeature)APIEngine.RunMethod(this, "create", new Object[] { 0, tag, 0, oper, });
+   return (BatchFeature)APIEngine.RunMethod(this, "create", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper, });
   }
 
   public void move(String tag, int newPosition)
   {
-   APIEngine.RunMethod(this, "move", new Object[] { 0, tag, 5, newPosition, });
+   APIEngine.RunMethod(this, "move", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, newPosition, });
   }
  }
 }
