@@ -12,12 +12,12 @@ namespace VelteLix
 
         public BatchFeature create(String tag, String type)
         {
-            return (BatchFeature)APIEngine.RunMethod(this, "create", 0, tag, 0, type);
+            return (BatchFeature)APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, type);
         }
 
         public void remove(String tag)
         {
-            APIEngine.RunMethod(this, "remove", 0, tag);
+            APIEngine.RunMethod(this, "remove", PrimitiveDataTypeSerializer.STRING, tag);
         }
 
         public BatchFeatureList feature()
@@ -37,7 +37,7 @@ namespace VelteLix
 
         public BatchFeature get(String tag)
         {
-            return (BatchFeature)APIEngine.RunMethod(this, "get", 0, tag);
+            return (BatchFeature)APIEngine.RunMethod(this, "get", PrimitiveDataTypeSerializer.STRING, tag);
         }
     }
 }
