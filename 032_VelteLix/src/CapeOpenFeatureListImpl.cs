@@ -12,7 +12,7 @@ namespace VelteLix
 
         public new CapeOpenFeature create(String tag, String oper)
         {
-            return (CapeOpenFeature)APIEngine.RunMethod(this, "create", 0, tag, 0, oper);
+            return (CapeOpenFeature)APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper);
         }
     }
 }
