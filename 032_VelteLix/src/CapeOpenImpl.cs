@@ -17,12 +17,12 @@ namespace VelteLix
 
         public CapeOpenFeature feature(String tag)
         {
-            return (CapeOpenFeature)APIEngine.RunMethod(this, "feature", 0, tag);
+            return (CapeOpenFeature)APIEngine.RunMethod(this, "feature", PrimitiveDataTypeSerializer.STRING, tag);
         }
 
         public CapeOpenFeature create(String tag, String oper)
         {
-            return (CapeOpenFeature)APIEngine.RunMethod(this, "create", 0, tag, 0, oper);
+            return (CapeOpenFeature)APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper);
         }
     }
 }
