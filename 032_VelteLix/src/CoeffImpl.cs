@@ -14,12 +14,12 @@ namespace VelteLix
 
         public Coeff field(String[] fields)
         {
-            return (Coeff)APIEngine.RunMethod(this, "field", 1, fields);
+            return (Coeff)APIEngine.RunMethod(this, "field", PrimitiveDataTypeSerializer.STRINGARRAY, fields);
         }
 
         public new Coeff field(int pos, String field)
         {
-            return (Coeff)APIEngine.RunMethod(this, "field", 5, pos, 0, field);
+            return (Coeff)APIEngine.RunMethod(this, "field", PrimitiveDataTypeSerializer.INT, pos, PrimitiveDataTypeSerializer.STRING, field);
         }
 
         public String[] field()
@@ -34,12 +34,12 @@ namespace VelteLix
 
         public Coeff intRule(String[] irlist)
         {
-            return (Coeff)APIEngine.RunMethod(this, "intRule", 1, irlist);
+            return (Coeff)APIEngine.RunMethod(this, "intRule", PrimitiveDataTypeSerializer.STRINGARRAY, irlist);
         }
 
         public Coeff intRule(int pos, String irule)
         {
-            return (Coeff)APIEngine.RunMethod(this, "intRule", 5, pos, 0, irule);
+            return (Coeff)APIEngine.RunMethod(this, "intRule", PrimitiveDataTypeSerializer.INT, pos, PrimitiveDataTypeSerializer.STRING, irule);
         }
 
         public String[] intRule()
@@ -49,12 +49,12 @@ namespace VelteLix
 
         public CoeffFeature feature(String tag)
         {
-            return (CoeffFeature)APIEngine.RunMethod(this, "feature", 0, tag);
+            return (CoeffFeature)APIEngine.RunMethod(this, "feature", PrimitiveDataTypeSerializer.STRING, tag);
         }
 
         public new CoeffFeature create(String tag)
         {
-            return (CoeffFeature)APIEngine.RunMethod(this, "create", 0, tag);
+            return (CoeffFeature)APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag);
         }
     }
 }
