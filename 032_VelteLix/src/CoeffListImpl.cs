@@ -12,12 +12,12 @@ namespace VelteLix
 
         public Coeff create(String tag, String[] fields)
         {
-            return (Coeff)APIEngine.RunMethod(this, "create", 0, tag, 1, fields);
+            return (Coeff)APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRINGARRAY, fields);
         }
 
         public Coeff create(String tag, String field)
         {
-            return (Coeff)APIEngine.RunMethod(this, "create", 0, tag, 0, field);
+            return (Coeff)APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, field);
         }
     }
 }
