@@ -19,7 +19,7 @@ namespace VelteLix
 
         public XDLocalSelection selection(String name)
         {
-            return (XDLocalSelection)APIEngine.RunMethod(this, "selection", 0, name);
+            return (XDLocalSelection)APIEngine.RunMethod(this, "selection", PrimitiveDataTypeSerializer.STRING, name);
         }
 
     }
