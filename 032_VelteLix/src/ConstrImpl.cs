@@ -17,11 +17,11 @@ namespace VelteLix
 			}
 		public Constr global(System.Int32 nglobal)
 		{
-			return (Constr) APIEngine.RunMethod(this,"global",new System.Object[]{5,nglobal});
+			return (Constr) APIEngine.RunMethod(this,"global",new System.Object[]{PrimitiveDataTypeSerializer.INT,nglobal});
 			}
 		public Constr shape(System.String[] shtags)
 		{
-			return (Constr) APIEngine.RunMethod(this,"shape",new System.Object[]{1,shtags});
+			return (Constr) APIEngine.RunMethod(this,"shape",new System.Object[]{PrimitiveDataTypeSerializer.STRINGARRAY,shtags});
 			}
 		public System.String[] shape()
 		{
@@ -33,11 +33,11 @@ namespace VelteLix
 			}
 		public ConstrFeature feature(System.String tag)
 		{
-			return (ConstrFeature) APIEngine.RunMethod(this,"feature",new System.Object[]{0,tag});
+			return (ConstrFeature) APIEngine.RunMethod(this,"feature",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag});
 			}
 		public ConstrFeature create(System.String tag)
 		{
-			return (ConstrFeature) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag});
+			return (ConstrFeature) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag});
 		}
     }
 }
