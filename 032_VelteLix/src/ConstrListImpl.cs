@@ -13,11 +13,11 @@ namespace VelteLix
 		}
 		public Constr create(System.String tag,System.Int32 nglobal)
 		{
-			return (Constr) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,5,nglobal});
+			return (Constr) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.INT,nglobal});
 			}
 		public Constr create(System.String tag,System.String[] shtags)
 		{
-			return (Constr) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,1,shtags});
+			return (Constr) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRINGARRAY,shtags});
 			}
     }
 }
