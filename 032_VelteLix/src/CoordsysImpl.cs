@@ -30,7 +30,7 @@ namespace VelteLix
 			}
 		public FeatureInfo featureInfo(System.String tag)
 		{
-			return (FeatureInfo) APIEngine.RunMethod(this,"featureInfo",new System.Object[]{0,tag});
+			return (FeatureInfo) APIEngine.RunMethod(this,"featureInfo",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag});
 		}
     }
 }
