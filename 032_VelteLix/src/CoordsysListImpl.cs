@@ -15,11 +15,11 @@ namespace VelteLix
 		}
 		public Coordsys create(System.String tag,System.String geom,System.String type)
 		{
-			return (Coordsys) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,geom,0,type});
+			return (Coordsys) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,geom,PrimitiveDataTypeSerializer.STRING,type});
 			}
 		public void move(System.String tag,System.Int32 newPosition)
 		{
-			APIEngine.RunMethod(this,"move",new System.Object[]{0,tag,5,newPosition});
+			APIEngine.RunMethod(this,"move",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.INT,newPosition});
 		}
     }
 }
