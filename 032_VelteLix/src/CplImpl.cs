@@ -17,11 +17,11 @@ namespace VelteLix
 			}
 		public Cpl feature(System.String tag)
 		{
-			return (Cpl) APIEngine.RunMethod(this,"feature",new System.Object[]{0,tag});
+			return (Cpl) APIEngine.RunMethod(this,"feature",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag});
 			}
 		public LocalSelection selection(System.String name)
 		{
-			return (LocalSelection) APIEngine.RunMethod(this,"selection",new System.Object[]{0,name});
+			return (LocalSelection) APIEngine.RunMethod(this,"selection",new System.Object[]{PrimitiveDataTypeSerializer.STRING,name});
 			}
 		public System.String type()
 		{
@@ -29,7 +29,7 @@ namespace VelteLix
 			}
 		public Cpl create(System.String tag,System.String oper)
 		{
-			return (Cpl) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,oper});
+			return (Cpl) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,oper});
 		}
     }
 }
