@@ -13,15 +13,15 @@ namespace VelteLix
 		}
 		public Cpl create(System.String tag,System.String type)
 		{
-			return (Cpl) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,type});
+			return (Cpl) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,type});
 			}
 		public Cpl create(System.String tag,System.String type,System.String geom)
 		{
-			return (Cpl) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,type,0,geom});
+			return (Cpl) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,type,PrimitiveDataTypeSerializer.STRING,geom});
 			}
 		public void move(System.String tag,System.Int32 newPosition)
 		{
-			APIEngine.RunMethod(this,"move",new System.Object[]{0,tag,5,newPosition});
+			APIEngine.RunMethod(this,"move",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.INT,newPosition});
 		}
     }
 }
