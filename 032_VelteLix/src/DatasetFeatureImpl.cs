@@ -17,7 +17,7 @@ namespace VelteLix
 			}
 		public DatasetFeature feature(System.String tag)
 		{
-			return (DatasetFeature) APIEngine.RunMethod(this,"feature",new System.Object[]{0,tag});
+			return (DatasetFeature) APIEngine.RunMethod(this,"feature",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag});
 			}
 		public void  run()
 		{
@@ -25,11 +25,11 @@ namespace VelteLix
 			}
 		public void  createDeformedConfig(System.String gtag,System.String mtag)
 		{
-			APIEngine.RunMethod(this,"createDeformedConfig",new System.Object[]{0,gtag,0,mtag});
+			APIEngine.RunMethod(this,"createDeformedConfig",new System.Object[]{PrimitiveDataTypeSerializer.STRING,gtag,PrimitiveDataTypeSerializer.STRING,mtag});
 			}
 		public DatasetFeature create(System.String tag,System.String oper)
 		{
-			return (DatasetFeature) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,oper});
+			return (DatasetFeature) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,oper});
 		}
     }
 }
