@@ -13,11 +13,11 @@ namespace VelteLix
 		}
 		public DatasetFeature create(System.String tag,System.String oper)
 		{
-			return (DatasetFeature) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,oper});
+			return (DatasetFeature) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,oper});
 			}
 		public void move(System.String tag,System.Int32 newPosition)
 		{
-			APIEngine.RunMethod(this,"move",new System.Object[]{0,tag,5,newPosition});
+			APIEngine.RunMethod(this,"move",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.INT,newPosition});
 		}
     }
 }
