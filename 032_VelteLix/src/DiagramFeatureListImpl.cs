@@ -13,7 +13,7 @@ namespace VelteLix
 		}
 		public DiagramFeature create(System.String tag,System.String oper)
 		{
-			return (DiagramFeature) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,oper});
+			return (DiagramFeature) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,oper});
 		}
     }
 }
