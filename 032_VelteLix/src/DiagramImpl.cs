@@ -17,7 +17,7 @@ namespace VelteLix
 			}
 		public DiagramFeature feature(System.String tag)
 		{
-			return (DiagramFeature) APIEngine.RunMethod(this,"feature",new System.Object[]{0,tag});
+			return (DiagramFeature) APIEngine.RunMethod(this,"feature",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag});
 			}
 		public View view()
 		{
@@ -25,7 +25,7 @@ namespace VelteLix
 			}
 		public DiagramFeature create(System.String tag,System.String oper)
 		{
-			return (DiagramFeature) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,oper});
+			return (DiagramFeature) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,oper});
 		}
     }
 }
