@@ -17,7 +17,7 @@ namespace VelteLix
 			}
 		public ElemFeature field(System.String name)
 		{
-			return (ElemFeature) APIEngine.RunMethod(this,"field",new System.Object[]{0,name});
+			return (ElemFeature) APIEngine.RunMethod(this,"field",new System.Object[]{PrimitiveDataTypeSerializer.STRING,name});
 			}
 		public ElemFeatureList pos()
 		{
@@ -25,7 +25,7 @@ namespace VelteLix
 			}
 		public ElemFeature pos(System.Int32 index)
 		{
-			return (ElemFeature) APIEngine.RunMethod(this,"pos",new System.Object[]{5,index});
+			return (ElemFeature) APIEngine.RunMethod(this,"pos",new System.Object[]{PrimitiveDataTypeSerializer.INT,index});
 			}
 		public System.String value()
 		{
@@ -33,19 +33,19 @@ namespace VelteLix
 			}
 		public ElemFeature value(System.String value)
 		{
-			return (ElemFeature) APIEngine.RunMethod(this,"value",new System.Object[]{0,value});
+			return (ElemFeature) APIEngine.RunMethod(this,"value",new System.Object[]{PrimitiveDataTypeSerializer.STRING,value});
 			}
 		public ElemFeature set(System.String name,System.String value)
 		{
-			return (ElemFeature) APIEngine.RunMethod(this,"set",new System.Object[]{0,name,0,value});
+			return (ElemFeature) APIEngine.RunMethod(this,"set",new System.Object[]{PrimitiveDataTypeSerializer.STRING,name,PrimitiveDataTypeSerializer.STRING,value});
 			}
 		public ElemFeature set(System.String name,System.String[] value)
 		{
-			return (ElemFeature) APIEngine.RunMethod(this,"set",new System.Object[]{0,name,1,value});
+			return (ElemFeature) APIEngine.RunMethod(this,"set",new System.Object[]{PrimitiveDataTypeSerializer.STRING,name,PrimitiveDataTypeSerializer.STRINGARRAY,value});
 			}
 		public ElemFeature set(System.String name,System.String[][] value)
 		{
-			return (ElemFeature) APIEngine.RunMethod(this,"set",new System.Object[]{0,name,2,value});
+			return (ElemFeature) APIEngine.RunMethod(this,"set",new System.Object[]{PrimitiveDataTypeSerializer.STRING,name,PrimitiveDataTypeSerializer.STRINGMATRIX,value});
 		}
     }
 }
