@@ -13,11 +13,11 @@ namespace VelteLix
 		}
 		public ElemFeature create(System.String tag,System.String type)
 		{
-			return (ElemFeature) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,type});
+			return (ElemFeature) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,type});
 			}
 		public ElemFeature create(System.String type)
 		{
-			return (ElemFeature) APIEngine.RunMethod(this,"create",new System.Object[]{0,type});
+			return (ElemFeature) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,type});
 		}
     }
 }
