@@ -13,7 +13,7 @@ namespace VelteLix
 		}
 		public Element create(System.String tag,System.String type)
 		{
-			return (Element) APIEngine.RunMethod(this,"create",new System.Object[]{0,tag,0,type});
+			return (Element) APIEngine.RunMethod(this,"create",new System.Object[]{PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,type});
 		}
     }
 }
