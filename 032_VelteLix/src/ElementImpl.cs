@@ -17,7 +17,7 @@ namespace VelteLix
 			}
 		public ElemFeature src(System.String prefix)
 		{
-			return (ElemFeature) APIEngine.RunMethod(this,"src",new System.Object[]{0,prefix});
+			return (ElemFeature) APIEngine.RunMethod(this,"src",new System.Object[]{PrimitiveDataTypeSerializer.STRING,prefix});
 			}
 		public ElemFeatureList geomdim()
 		{
@@ -25,7 +25,7 @@ namespace VelteLix
 			}
 		public ElemFeature geomdim(System.String prefix)
 		{
-			return (ElemFeature) APIEngine.RunMethod(this,"geomdim",new System.Object[]{0,prefix});
+			return (ElemFeature) APIEngine.RunMethod(this,"geomdim",new System.Object[]{PrimitiveDataTypeSerializer.STRING,prefix});
 		}
     }
 }
