@@ -17,27 +17,27 @@ namespace VelteLix
 			}
 		public void  loadFile(System.String path)
 		{
-			APIEngine.RunMethod(this,"loadFile",new System.Object[]{0,path});
+			APIEngine.RunMethod(this,"loadFile",new System.Object[]{PrimitiveDataTypeSerializer.STRING,path});
 			}
 		public void  loadFile(System.String path,char delim)
 		{
-			APIEngine.RunMethod(this,"loadFile",new System.Object[]{0,path,21,delim});
+			APIEngine.RunMethod(this,"loadFile",new System.Object[]{PrimitiveDataTypeSerializer.STRING,path,PrimitiveDataTypeSerializer.CHAR,delim});
 			}
 		public void  loadFile(System.String path,System.String sheet,System.String cell)
 		{
-			APIEngine.RunMethod(this,"loadFile",new System.Object[]{0,path,0,sheet,0,cell});
+			APIEngine.RunMethod(this,"loadFile",new System.Object[]{PrimitiveDataTypeSerializer.STRING,path,PrimitiveDataTypeSerializer.STRING,sheet,PrimitiveDataTypeSerializer.STRING,cell});
 			}
 		public void  saveFile(System.String path)
 		{
-			APIEngine.RunMethod(this,"saveFile",new System.Object[]{0,path});
+			APIEngine.RunMethod(this,"saveFile",new System.Object[]{PrimitiveDataTypeSerializer.STRING,path});
 			}
 		public void  saveFile(System.String path,char delim)
 		{
-			APIEngine.RunMethod(this,"saveFile",new System.Object[]{0,path,21,delim});
+			APIEngine.RunMethod(this,"saveFile",new System.Object[]{PrimitiveDataTypeSerializer.STRING,path,PrimitiveDataTypeSerializer.CHAR,delim});
 			}
 		public void  saveFile(System.String path,System.String sheet,System.String cell,System.Boolean includeHeaders,System.Boolean overwrite)
 		{
-			APIEngine.RunMethod(this,"saveFile",new System.Object[]{0,path,0,sheet,0,cell,3,includeHeaders,3,overwrite});
+			APIEngine.RunMethod(this,"saveFile",new System.Object[]{PrimitiveDataTypeSerializer.STRING,path,PrimitiveDataTypeSerializer.STRING,sheet,PrimitiveDataTypeSerializer.STRING,cell,PrimitiveDataTypeSerializer.BOOLEAN,includeHeaders,PrimitiveDataTypeSerializer.BOOLEAN,overwrite});
 		}
     }
 }
