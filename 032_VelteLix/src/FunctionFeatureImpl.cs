@@ -19,12 +19,12 @@ namespace VelteLix
 
         public FunctionFeature feature(String tag)
         {
-            return (FunctionFeature)APIEngine.RunMethod(this, "feature", 0, tag);
+            return (FunctionFeature)APIEngine.RunMethod(this, "feature", PrimitiveDataTypeSerializer.STRING, tag);
         }
 
         public FunctionFeature model(String model)
         {
-            return (FunctionFeature)APIEngine.RunMethod(this, "model", 0, model);
+            return (FunctionFeature)APIEngine.RunMethod(this, "model", PrimitiveDataTypeSerializer.STRING, model);
         }
 
         public void importData()
@@ -34,7 +34,7 @@ namespace VelteLix
 
         public void exportData(String filename)
         {
-            APIEngine.RunMethod(this, "exportData", 0, filename);
+            APIEngine.RunMethod(this, "exportData", PrimitiveDataTypeSerializer.STRING, filename);
         }
 
         public void discardData()
@@ -49,7 +49,7 @@ namespace VelteLix
 
         public FunctionFeature create(String tag, String oper)
         {
-            return (FunctionFeature)APIEngine.RunMethod(this, "create", 0, tag, 0, oper);
+            return (FunctionFeature)APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper);
         }
     }
 }
