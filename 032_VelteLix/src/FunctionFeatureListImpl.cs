@@ -12,12 +12,12 @@ namespace VelteLix
 
         public FunctionFeature create(String tag, String oper)
         {
-            return (FunctionFeature)APIEngine.RunMethod(this, "create", 0, tag, 0, oper);
+            return (FunctionFeature)APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper);
         }
 
         public void move(String tag, int newPosition)
         {
-            APIEngine.RunMethod(this, "move", 0, tag, 5, newPosition);
+            APIEngine.RunMethod(this, "move", PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, newPosition);
         }
     }
 }
