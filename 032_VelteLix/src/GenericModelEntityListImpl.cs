@@ -12,7 +12,7 @@ namespace VelteLix
 
         public T create(String tag)
         {
-            return (T)APIEngine.RunMethod(this, "create", 0, tag);
+            return (T)APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag);
         }
     }
 }
