@@ -15,13 +15,13 @@ namespace VelteLix
 
     public GeomFeature delete(string tag)
     {
-      object[] Params = {0, tag};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, tag};
       return (GeomFeature)(APIEngine.RunMethod(this, "delete", Params));
     }
 
     public GeomFeature deleteAll(string tag)
     {
-      object[] Params = {0, tag};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, tag};
       return (GeomFeature)(APIEngine.RunMethod(this, "deleteAll", Params));
     }
 
