@@ -20,7 +20,7 @@ namespace VelteLix
 
     public void setCompat(string value)
     {
-      object[] Params = {0, value};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, value};
       APIEngine.RunMethod(this, "setCompat", Params);
     }
 
@@ -31,7 +31,7 @@ namespace VelteLix
 
     public void setSTLFormat(string value)
     {
-      object[] Params = {0, value};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, value};
       APIEngine.RunMethod(this, "setSTLFormat", Params);
     }
 
@@ -42,7 +42,7 @@ namespace VelteLix
 
     public void setLengthUnit(string unit)
     {
-      object[] Params = {0, unit};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, unit};
       APIEngine.RunMethod(this, "setLengthUnit", Params);
     }
 
@@ -53,7 +53,7 @@ namespace VelteLix
 
     public void setAcisVersion(string version)
     {
-      object[] Params = {0, version};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, version};
       APIEngine.RunMethod(this, "setAcisVersion", Params);
     }
 
