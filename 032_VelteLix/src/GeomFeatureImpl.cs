@@ -40,13 +40,13 @@ namespace VelteLix
 
     public GeomProblemFeature problem(string fTag)
     {
-      object[] Params = {0, fTag};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, fTag};
       return (GeomProblemFeature)(APIEngine.RunMethod(this, "problem", Params));
     }
 
     public GeomObjectSelection selection(string name)
     {
-      object[] Params = {0, name};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, name};
       return (GeomObjectSelection)(APIEngine.RunMethod(this, "selection", Params));
     }
 
@@ -62,25 +62,25 @@ namespace VelteLix
 
     public void vertexDelete(int vertex)
     {
-      object[] Params = {5, vertex};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, vertex};
       APIEngine.RunMethod(this, "vertexDelete", Params);
     }
 
     public void vertexSnap(int vertex)
     {
-      object[] Params = {5, vertex};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, vertex};
       APIEngine.RunMethod(this, "vertexSnap", Params);
     }
 
     public void startVertexDisconnect(int edge)
     {
-      object[] Params = {5, edge};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge};
       APIEngine.RunMethod(this, "startVertexDisconnect", Params);
     }
 
     public void endVertexDisconnect(int edge)
     {
-      object[] Params = {5, edge};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge};
       APIEngine.RunMethod(this, "endVertexDisconnect", Params);
     }
 
@@ -91,7 +91,7 @@ namespace VelteLix
 
     public void edgeDelete(int edge)
     {
-      object[] Params = {5, edge};
+      object[] Params = {PrimitiveDataTypeSerializer.INT, edge};
       APIEngine.RunMethod(this, "edgeDelete", Params);
     }
 
@@ -102,7 +102,7 @@ namespace VelteLix
 
     public void updateCadParamTable(bool addParameters, bool overwriteValues)
     {
-      object[] Params = {3, addParameters, 3, overwriteValues};
+      object[] Params = {PrimitiveDataTypeSerializer.BOOLEAN, addParameters, PrimitiveDataTypeSerializer.BOOLEAN, overwriteValues};
       APIEngine.RunMethod(this, "updateCadParamTable", Params);
     }
 
