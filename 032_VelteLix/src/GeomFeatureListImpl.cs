@@ -15,19 +15,19 @@ namespace VelteLix
 
     public GeomFeature create(string featureTag, string featureType)
     {
-      object[] Params = {0, featureTag, 0, featureType};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, featureTag, PrimitiveDataTypeSerializer.STRING, featureType};
       return (GeomFeature)(APIEngine.RunMethod(this, "create", Params));
     }
 
     public GeomFeature createAfter(string featureTag, string featureType, string positionTag)
     {
-      object[] Params = {0, featureTag, 0, featureType, 0, positionTag};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, featureTag, PrimitiveDataTypeSerializer.STRING, featureType, PrimitiveDataTypeSerializer.STRING, positionTag};
       return (GeomFeature)(APIEngine.RunMethod(this, "createAfter", Params));
     }
 
     public void move(string tag, int newPosition)
     {
-      object[] Params = {0, tag, 5, newPosition};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, newPosition};
       APIEngine.RunMethod(this, "move", Params);
     }
 
