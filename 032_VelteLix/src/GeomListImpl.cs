@@ -15,13 +15,13 @@ namespace VelteLix
 
     public GeomSequence create(string tag, int sdim)
     {
-      object[] Params = {0, tag, 5, sdim};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, sdim};
       return (GeomSequence)(APIEngine.RunMethod(this, "create", Params));
     }
 
     public GeomSequence create(string geomTag, string meshTag, string fileName)
     {
-      object[] Params = {0, geomTag, 0, meshTag, 0, fileName};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, geomTag, PrimitiveDataTypeSerializer.STRING, meshTag, PrimitiveDataTypeSerializer.STRING, fileName};
       return (GeomSequence)(APIEngine.RunMethod(this, "create", Params));
     }
 
@@ -32,25 +32,25 @@ namespace VelteLix
 
     public GeomSequence create(string tag, string type, int sdim)
     {
-      object[] Params = {0, tag, 0, type, 5, sdim};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, type, PrimitiveDataTypeSerializer.INT, sdim};
       return (GeomSequence)(APIEngine.RunMethod(this, "create", Params));
     }
 
     public void load(string[] tags, string filename, string[] partTagsInFile)
     {
-      object[] Params = {1, tags, 0, filename, 1, partTagsInFile};
+      object[] Params = {PrimitiveDataTypeSerializer.STRINGARRAY, tags, PrimitiveDataTypeSerializer.STRING, filename, PrimitiveDataTypeSerializer.STRINGARRAY, partTagsInFile};
       APIEngine.RunMethod(this, "load", Params);
     }
 
     public void link(string[] tags, string filename, string[] partTagsInFile)
     {
-      object[] Params = {1, tags, 0, filename, 1, partTagsInFile};
+      object[] Params = {PrimitiveDataTypeSerializer.STRINGARRAY, tags, PrimitiveDataTypeSerializer.STRING, filename, PrimitiveDataTypeSerializer.STRINGARRAY, partTagsInFile};
       APIEngine.RunMethod(this, "link", Params);
     }
 
     public void move(string tag, int newPosition)
     {
-      object[] Params = {0, tag, 5, newPosition};
+      object[] Params = {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, newPosition};
       APIEngine.RunMethod(this, "move", Params);
     }
 
