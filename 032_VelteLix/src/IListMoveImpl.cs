@@ -16,7 +16,7 @@ namespace VelteLix
 
 		public void move(String tag, int newPosition)
 		{
-			APIEngine.RunMethod(this,"move",0,tag,5,newPosition);
+			APIEngine.RunMethod(this,"move",PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.INT,newPosition);
 		}
 
 		public override bool Equals(object obj)
