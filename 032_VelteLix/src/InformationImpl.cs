@@ -22,12 +22,12 @@ namespace VelteLix
 
 		public Information title(String title)
 		{
-			return (Information) APIEngine.RunMethod(this,"title",0,title);
+			return (Information) APIEngine.RunMethod(this,"title",PrimitiveDataTypeSerializer.STRING,title);
 		}
 
 		public Information body(String text)
 		{
-			return (Information) APIEngine.RunMethod(this,"body",0,text);
+			return (Information) APIEngine.RunMethod(this,"body",PrimitiveDataTypeSerializer.STRING,text);
 		}
 	}
 
