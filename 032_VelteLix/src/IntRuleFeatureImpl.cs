@@ -16,7 +16,7 @@ namespace VelteLix
 
 		public void order(int gporder)
 		{
-			APIEngine.RunMethod(this,"order",5,gporder);
+			APIEngine.RunMethod(this,"order",PrimitiveDataTypeSerializer.INT,gporder);
 		}
 	}
 
