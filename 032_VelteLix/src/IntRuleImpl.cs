@@ -17,7 +17,7 @@ namespace VelteLix
 
 		public IntRuleFeature feature(String tag)
 		{
-			return (IntRuleFeature) APIEngine.RunMethod(this,"feature",0,tag);
+			return (IntRuleFeature) APIEngine.RunMethod(this,"feature",PrimitiveDataTypeSerializer.STRING,tag);
 		}
 
 		public String frame()
@@ -27,12 +27,12 @@ namespace VelteLix
 
 		public IntRule frame(String frameTag)
 		{
-			return (IntRule) APIEngine.RunMethod(this,"frame",0,frameTag);
+			return (IntRule) APIEngine.RunMethod(this,"frame",PrimitiveDataTypeSerializer.STRING,frameTag);
 		}
 
 		public IntRuleFeature create(String tag)
 		{
-			return (IntRuleFeature) APIEngine.RunMethod(this,"create",0,tag);
+			return (IntRuleFeature) APIEngine.RunMethod(this,"create",PrimitiveDataTypeSerializer.STRING,tag);
 		}
 	}
 
@@ -45,7 +45,7 @@ namespace VelteLix
 
 		public IntRule create(String tag, String frameTag)
 		{
-			return (IntRule) APIEngine.RunMethod(this,"create",0,tag,0,frameTag);
+			return (IntRule) APIEngine.RunMethod(this,"create",PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,frameTag);
 		}
 	}
 }
