@@ -17,7 +17,7 @@ namespace VelteLix
 
 		public Information info(String name)
 		{
-			return (Information) APIEngine.RunMethod(this,"info",0,name);
+			return (Information) APIEngine.RunMethod(this,"info",PrimitiveDataTypeSerializer.STRING,name);
 		}
 
 		public MaterialModelList propertyGroup()
@@ -27,7 +27,7 @@ namespace VelteLix
 
 		public MaterialModel propertyGroup(String group)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"propertyGroup",0,group);
+			return (MaterialModel) APIEngine.RunMethod(this,"propertyGroup",PrimitiveDataTypeSerializer.STRING,group);
 		}
 
 		public String materialType()
@@ -37,7 +37,7 @@ namespace VelteLix
 
 		public Material materialType(String name)
 		{
-			return (Material) APIEngine.RunMethod(this,"materialType",0,name);
+			return (Material) APIEngine.RunMethod(this,"materialType",PrimitiveDataTypeSerializer.STRING,name);
 		}
 
 		public XDLocalSelection selection()
@@ -52,7 +52,7 @@ namespace VelteLix
 
 		public Material feature(String tag)
 		{
-			return (Material) APIEngine.RunMethod(this,"feature",0,tag);
+			return (Material) APIEngine.RunMethod(this,"feature",PrimitiveDataTypeSerializer.STRING,tag);
 		}
 	}
 
@@ -65,22 +65,22 @@ namespace VelteLix
 
 		public Material create(String tag)
 		{
-			return (Material) APIEngine.RunMethod(this,"create",0,tag);
+			return (Material) APIEngine.RunMethod(this,"create",PrimitiveDataTypeSerializer.STRING,tag);
 		}
 
 		public Material create(String tag, String type)
 		{
-			return (Material) APIEngine.RunMethod(this,"create",0,tag,0,type);
+			return (Material) APIEngine.RunMethod(this,"create",PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,type);
 		}
 
 		public Material create(String tag, String type, String component)
 		{
-			return (Material) APIEngine.RunMethod(this,"create",0,tag,0,type,0,component);
+			return (Material) APIEngine.RunMethod(this,"create",PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,type,PrimitiveDataTypeSerializer.STRING,component);
 		}
 
 		public void move(String tag, int newPosition)
 		{
-			APIEngine.RunMethod(this,"move",0,tag,5,newPosition);
+			APIEngine.RunMethod(this,"move",PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.INT,newPosition);
 		}
 	}
 }
