@@ -17,12 +17,12 @@ namespace VelteLix
 
 		public MaterialModel addInput(String quantity)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"addInput",0,quantity);
+			return (MaterialModel) APIEngine.RunMethod(this,"addInput",PrimitiveDataTypeSerializer.STRING,quantity);
 		}
 
 		public MaterialModel removeInput(String quantity)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"removeInput",0,quantity);
+			return (MaterialModel) APIEngine.RunMethod(this,"removeInput",PrimitiveDataTypeSerializer.STRING,quantity);
 		}
 
 		public InformationList info()
@@ -32,68 +32,68 @@ namespace VelteLix
 
 		public Information info(String name)
 		{
-			return (Information) APIEngine.RunMethod(this,"info",0,name);
+			return (Information) APIEngine.RunMethod(this,"info",PrimitiveDataTypeSerializer.STRING,name);
 		}
 
 		/* Interface: ParameterContainer */
 		public String getString(String pname)
 		{
-			return (String) APIEngine.RunMethod(this,"getString",0,pname);
+			return (String) APIEngine.RunMethod(this,"getString",PrimitiveDataTypeSerializer.STRING,pname);
 		}
 
 		public String[] getStringArray(String pname)
 		{
-			return (String[]) APIEngine.RunMethod(this,"getStringArray",0,pname);
+			return (String[]) APIEngine.RunMethod(this,"getStringArray",PrimitiveDataTypeSerializer.STRING,pname);
 		}
 
 		public MaterialModel set(String pname, String value)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"set",0,pname,0,value);
+			return (MaterialModel) APIEngine.RunMethod(this,"set",PrimitiveDataTypeSerializer.STRING,pname,PrimitiveDataTypeSerializer.STRING,value);
 		}
 
 		public MaterialModel set(String pname, double value)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"set",0,pname,12,value);
+			return (MaterialModel) APIEngine.RunMethod(this,"set",PrimitiveDataTypeSerializer.STRING,pname,PrimitiveDataTypeSerializer.DOUBLE,value);
 		}
 
 		public MaterialModel set(String pname, String[] value)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"set",0,pname,1,value);
+			return (MaterialModel) APIEngine.RunMethod(this,"set",PrimitiveDataTypeSerializer.STRING,pname,PrimitiveDataTypeSerializer.STRINGARRAY,value);
 		}
 
 		public MaterialModel set(String pname, double[] value)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"set",0,pname,13,value);
+			return (MaterialModel) APIEngine.RunMethod(this,"set",PrimitiveDataTypeSerializer.STRING,pname,PrimitiveDataTypeSerializer.DOUBLEARRAY,value);
 		}
 
 		public MaterialModel set(String pname, int pos, String value)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"set",0,pname,5,pos,0,value);
+			return (MaterialModel) APIEngine.RunMethod(this,"set",PrimitiveDataTypeSerializer.STRING,pname,PrimitiveDataTypeSerializer.INT,pos,PrimitiveDataTypeSerializer.STRING,value);
 		}
 
 		public MaterialModel set(String pname, int pos, double value)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"set",0,pname,5,pos,12,value);
+			return (MaterialModel) APIEngine.RunMethod(this,"set",PrimitiveDataTypeSerializer.STRING,pname,PrimitiveDataTypeSerializer.INT,pos,PrimitiveDataTypeSerializer.DOUBLE,value);
 		}
 
 		public bool hasParam(String pname)
 		{
-			return (bool) APIEngine.RunMethod(this,"hasParam",0,pname);
+			return (bool) APIEngine.RunMethod(this,"hasParam",PrimitiveDataTypeSerializer.STRING,pname);
 		}
 
 		public String getValueType(String name)
 		{
-			return (String) APIEngine.RunMethod(this,"getValueType",0,name);
+			return (String) APIEngine.RunMethod(this,"getValueType",PrimitiveDataTypeSerializer.STRING,name);
 		}
 
 		public int[] size(String pname)
 		{
-			return (int[]) APIEngine.RunMethod(this,"size",0,pname);
+			return (int[]) APIEngine.RunMethod(this,"size",PrimitiveDataTypeSerializer.STRING,pname);
 		}
 
 		public MaterialModel size(String pname, int[] size)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"size",0,pname,6,size);
+			return (MaterialModel) APIEngine.RunMethod(this,"size",PrimitiveDataTypeSerializer.STRING,pname,PrimitiveDataTypeSerializer.INTARRAY,size);
 		}
 
 		public FunctionFeatureList func()
@@ -103,7 +103,7 @@ namespace VelteLix
 
 		public FunctionFeature func(String tag)
 		{
-			return (FunctionFeature) APIEngine.RunMethod(this,"func",0,tag);
+			return (FunctionFeature) APIEngine.RunMethod(this,"func",PrimitiveDataTypeSerializer.STRING,tag);
 		}
 
 		public String[] param()
@@ -121,7 +121,7 @@ namespace VelteLix
 
 		public MaterialModel create(String tag, String descr)
 		{
-			return (MaterialModel) APIEngine.RunMethod(this,"create",0,tag,0,descr);
+			return (MaterialModel) APIEngine.RunMethod(this,"create",PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,descr);
 		}
 	}
 }
