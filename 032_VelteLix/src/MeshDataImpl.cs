@@ -17,57 +17,57 @@ namespace VelteLix
 
 		public double[][] getVertex(int position, int number)
 		{
-			return (double[][]) APIEngine.RunMethod(this,"getVertex",5,position,5,number);
+			return (double[][]) APIEngine.RunMethod(this,"getVertex",PrimitiveDataTypeSerializer.INT,position,PrimitiveDataTypeSerializer.INT,number);
 		}
 
 		public int[][] getElem(String type)
 		{
-			return (int[][]) APIEngine.RunMethod(this,"getElem",0,type);
+			return (int[][]) APIEngine.RunMethod(this,"getElem",PrimitiveDataTypeSerializer.STRING,type);
 		}
 
 		public int[][] getElem(String type, int position, int number)
 		{
-			return (int[][]) APIEngine.RunMethod(this,"getElem",0,type,5,position,5,number);
+			return (int[][]) APIEngine.RunMethod(this,"getElem",PrimitiveDataTypeSerializer.STRING,type,PrimitiveDataTypeSerializer.INT,position,PrimitiveDataTypeSerializer.INT,number);
 		}
 
 		public int[] getElemEntity(String type)
 		{
-			return (int[]) APIEngine.RunMethod(this,"getElemEntity",0,type);
+			return (int[]) APIEngine.RunMethod(this,"getElemEntity",PrimitiveDataTypeSerializer.STRING,type);
 		}
 
 		public int[] getElemEntity(String type, int position, int number)
 		{
-			return (int[]) APIEngine.RunMethod(this,"getElemEntity",0,type,5,position,5,number);
+			return (int[]) APIEngine.RunMethod(this,"getElemEntity",PrimitiveDataTypeSerializer.STRING,type,PrimitiveDataTypeSerializer.INT,position,PrimitiveDataTypeSerializer.INT,number);
 		}
 
 		public MeshData setVertex(double[][] vtx)
 		{
-			return (MeshData) APIEngine.RunMethod(this,"setVertex",14,vtx);
+			return (MeshData) APIEngine.RunMethod(this,"setVertex",PrimitiveDataTypeSerializer.DOUBLEMATRIX,vtx);
 		}
 
 		public MeshData setElem(String type, int[][] elem)
 		{
-			return (MeshData) APIEngine.RunMethod(this,"setElem",0,type,7,elem);
+			return (MeshData) APIEngine.RunMethod(this,"setElem",PrimitiveDataTypeSerializer.STRING,type,PrimitiveDataTypeSerializer.INTMATRIX,elem);
 		}
 
 		public MeshData setElem(String type, int position, int[][] elem)
 		{
-			return (MeshData) APIEngine.RunMethod(this,"setElem",0,type,5,position,7,elem);
+			return (MeshData) APIEngine.RunMethod(this,"setElem",PrimitiveDataTypeSerializer.STRING,type,PrimitiveDataTypeSerializer.INT,position,PrimitiveDataTypeSerializer.INTMATRIX,elem);
 		}
 
 		public MeshData setElemEntity(String type, int[] elem)
 		{
-			return (MeshData) APIEngine.RunMethod(this,"setElemEntity",0,type,6,elem);
+			return (MeshData) APIEngine.RunMethod(this,"setElemEntity",PrimitiveDataTypeSerializer.STRING,type,PrimitiveDataTypeSerializer.INTARRAY,elem);
 		}
 
 		public MeshData setElemEntity(String type, int position, int[] elem)
 		{
-			return (MeshData) APIEngine.RunMethod(this,"setElemEntity",0,type,5,position,6,elem);
+			return (MeshData) APIEngine.RunMethod(this,"setElemEntity",PrimitiveDataTypeSerializer.STRING,type,PrimitiveDataTypeSerializer.INT,position,PrimitiveDataTypeSerializer.INTARRAY,elem);
 		}
 
 		public MeshData setVertex(int position, double[][] vtx)
 		{
-			return (MeshData) APIEngine.RunMethod(this,"setVertex",5,position,14,vtx);
+			return (MeshData) APIEngine.RunMethod(this,"setVertex",PrimitiveDataTypeSerializer.INT,position,PrimitiveDataTypeSerializer.DOUBLEMATRIX,vtx);
 		}
 
 		public void createMesh()
@@ -82,7 +82,7 @@ namespace VelteLix
 
 		public int getNumElem(String type)
 		{
-			return (int) APIEngine.RunMethod(this,"getNumElem",0,type);
+			return (int) APIEngine.RunMethod(this,"getNumElem",PrimitiveDataTypeSerializer.STRING,type);
 		}
 
 		public String[] getTypes()
@@ -102,7 +102,7 @@ namespace VelteLix
 
 		public void transferMesh(String tag)
 		{
-			APIEngine.RunMethod(this,"transferMesh",0,tag);
+			APIEngine.RunMethod(this,"transferMesh",PrimitiveDataTypeSerializer.STRING,tag);
 		}
 	}
 }
