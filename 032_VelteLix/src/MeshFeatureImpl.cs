@@ -17,7 +17,7 @@ namespace VelteLix
 
 		public MeshFeature create(String tag, String oper)
 		{
-			return (MeshFeature) APIEngine.RunMethod(this,"create",0,tag,0,oper);
+			return (MeshFeature) APIEngine.RunMethod(this,"create",PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,oper);
 		}
 
 		public MeshFeatureList feature()
@@ -27,12 +27,12 @@ namespace VelteLix
 
 		public MeshFeature feature(String tag)
 		{
-			return (MeshFeature) APIEngine.RunMethod(this,"feature",0,tag);
+			return (MeshFeature) APIEngine.RunMethod(this,"feature",PrimitiveDataTypeSerializer.STRING,tag);
 		}
 
 		public LocalSelection selection(String name)
 		{
-			return (LocalSelection) APIEngine.RunMethod(this,"selection",0,name);
+			return (LocalSelection) APIEngine.RunMethod(this,"selection",PrimitiveDataTypeSerializer.STRING,name);
 		}
 
 		public MeshSelection selection()
@@ -47,7 +47,7 @@ namespace VelteLix
 
 		public MeshProblemFeature problem(String tag)
 		{
-			return (MeshProblemFeature) APIEngine.RunMethod(this,"problem",0,tag);
+			return (MeshProblemFeature) APIEngine.RunMethod(this,"problem",PrimitiveDataTypeSerializer.STRING,tag);
 		}
 	}
 
@@ -60,7 +60,7 @@ namespace VelteLix
 
 		public MeshFeature create(String tag, String oper)
 		{
-			return (MeshFeature) APIEngine.RunMethod(this,"create",0,tag,0,oper);
+			return (MeshFeature) APIEngine.RunMethod(this,"create",PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,oper);
 		}
 
 		public String[] problemNames()
@@ -70,7 +70,7 @@ namespace VelteLix
 
 		public void move(String tag, int newPosition)
 		{
-			APIEngine.RunMethod(this,"move",0,tag,5,newPosition);
+			APIEngine.RunMethod(this,"move",PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.INT,newPosition);
 		}
 	}
 }
