@@ -17,7 +17,7 @@ namespace VelteLix
 
 		public MeshSequence create(String tag, String gtag)
 		{
-			return (MeshSequence) APIEngine.RunMethod(this,"create",0,tag,0,gtag);
+			return (MeshSequence) APIEngine.RunMethod(this,"create",PrimitiveDataTypeSerializer.STRING,tag,PrimitiveDataTypeSerializer.STRING,gtag);
 		}
 
 		public void run()
