@@ -17,7 +17,7 @@ namespace VelteLix
 
 		public MeshProblemFeature get(int depthIndex)
 		{
-			return (MeshProblemFeature) APIEngine.RunMethod(this,"get",5,depthIndex);
+			return (MeshProblemFeature) APIEngine.RunMethod(this,"get",PrimitiveDataTypeSerializer.INT,depthIndex);
 		}
 	}
 
