@@ -17,7 +17,7 @@ namespace VelteLix
     }
     public Double getMinQuality(String type)
     {
-      return (Double)APIEngine.RunMethod(this, "getMinQuality", new object[] { 0, type });
+      return (Double)APIEngine.RunMethod(this, "getMinQuality", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Double getMeanQuality()
     {
@@ -25,15 +25,15 @@ namespace VelteLix
     }
     public Double getMeanQuality(String type)
     {
-      return (Double)APIEngine.RunMethod(this, "getMeanQuality", new object[] { 0, type });
+      return (Double)APIEngine.RunMethod(this, "getMeanQuality", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Int32[] getQualityDistr(Int32 size)
     {
-      return (Int32[])APIEngine.RunMethod(this, "getQualityDistr", new object[] { 5, size });
+      return (Int32[])APIEngine.RunMethod(this, "getQualityDistr", new object[] { PrimitiveDataTypeSerializer.INT, size });
     }
     public Int32[] getQualityDistr(String type, Int32 size)
     {
-      return (Int32[])APIEngine.RunMethod(this, "getQualityDistr", new object[] { 0, type, 5, size });
+      return (Int32[])APIEngine.RunMethod(this, "getQualityDistr", new object[] { PrimitiveDataTypeSerializer.STRING, type, PrimitiveDataTypeSerializer.INT, size });
     }
     public Double getMaxGrowthRate()
     {
@@ -49,7 +49,7 @@ namespace VelteLix
     }
     public Double getMinVolume(String type)
     {
-      return (Double)APIEngine.RunMethod(this, "getMinVolume", new object[] { 0, type });
+      return (Double)APIEngine.RunMethod(this, "getMinVolume", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Double getMaxVolume()
     {
@@ -57,7 +57,7 @@ namespace VelteLix
     }
     public Double getMaxVolume(String type)
     {
-      return (Double)APIEngine.RunMethod(this, "getMaxVolume", new object[] { 0, type });
+      return (Double)APIEngine.RunMethod(this, "getMaxVolume", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Double getVolume()
     {
@@ -65,7 +65,7 @@ namespace VelteLix
     }
     public Double getVolume(String type)
     {
-      return (Double)APIEngine.RunMethod(this, "getVolume", new object[] { 0, type });
+      return (Double)APIEngine.RunMethod(this, "getVolume", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
 
     public VelteLix.MeshStatistics stat()
@@ -83,7 +83,7 @@ namespace VelteLix
     }
     public Int32 getNumElem(String type)
     {
-      return (Int32)APIEngine.RunMethod(this, "getNumElem", new object[] { 0, type });
+      return (Int32)APIEngine.RunMethod(this, "getNumElem", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public String[] getTypes()
     {
@@ -105,7 +105,7 @@ namespace VelteLix
 
     public VelteLix.MeshFeature create(String tag, String oper)
     {
-      return (VelteLix.MeshFeature)APIEngine.RunMethod(this, "create", new object[] { 0, tag, 0, oper });
+      return (VelteLix.MeshFeature)APIEngine.RunMethod(this, "create", new object[] { PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper });
     }
     public Boolean isAutomatic()
     {
@@ -113,7 +113,7 @@ namespace VelteLix
     }
     public void automatic(Boolean automatic)
     {
-      APIEngine.RunMethod(this, "automatic", new object[] { 3, automatic });
+      APIEngine.RunMethod(this, "automatic", new object[] { PrimitiveDataTypeSerializer.BOOLEAN, automatic });
       return;
     }
     public Double autoMeshSize()
@@ -123,7 +123,7 @@ namespace VelteLix
 
     public VelteLix.MeshSequence autoMeshSize(Double size)
     {
-      return (VelteLix.MeshSequence)APIEngine.RunMethod(this, "autoMeshSize", new object[] { 12, size });
+      return (VelteLix.MeshSequence)APIEngine.RunMethod(this, "autoMeshSize", new object[] { PrimitiveDataTypeSerializer.DOUBLE, size });
     }
     public void clearMesh()
     {
@@ -132,7 +132,7 @@ namespace VelteLix
     }
     public Int32[] getGeomEntities(String type)
     {
-      return (Int32[])APIEngine.RunMethod(this, "getGeomEntities", new object[] { 0, type });
+      return (Int32[])APIEngine.RunMethod(this, "getGeomEntities", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
 
     public Int32 getNumVertex()
@@ -150,27 +150,27 @@ namespace VelteLix
     }
     public Double[][] getVertex(Int32 position, Int32 number)
     {
-      return (Double[][])APIEngine.RunMethod(this, "getVertex", new object[] { 5, position, 5, number });
+      return (Double[][])APIEngine.RunMethod(this, "getVertex", new object[] { PrimitiveDataTypeSerializer.INT, position, PrimitiveDataTypeSerializer.INT, number });
     }
     public Int32[][] getElem(String type)
     {
-      return (Int32[][])APIEngine.RunMethod(this, "getElem", new object[] { 0, type });
+      return (Int32[][])APIEngine.RunMethod(this, "getElem", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Int32[][] getElem(String type, Int32 position, Int32 number)
     {
-      return (Int32[][])APIEngine.RunMethod(this, "getElem", new object[] { 0, type, 5, position, 5, number });
+      return (Int32[][])APIEngine.RunMethod(this, "getElem", new object[] { PrimitiveDataTypeSerializer.STRING, type, PrimitiveDataTypeSerializer.INT, position, PrimitiveDataTypeSerializer.INT, number });
     }
     public Int32[] getElemEntity(String type)
     {
-      return (Int32[])APIEngine.RunMethod(this, "getElemEntity", new object[] { 0, type });
+      return (Int32[])APIEngine.RunMethod(this, "getElemEntity", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Int32[] getElemEntity(String type, Int32 position, Int32 number)
     {
-      return (Int32[])APIEngine.RunMethod(this, "getElemEntity", new object[] { 0, type, 5, position, 5, number });
+      return (Int32[])APIEngine.RunMethod(this, "getElemEntity", new object[] { PrimitiveDataTypeSerializer.STRING, type, PrimitiveDataTypeSerializer.INT, position, PrimitiveDataTypeSerializer.INT, number });
     }
     public void export(String filename)
     {
-      APIEngine.RunMethod(this, "export", new object[] { 0, filename });
+      APIEngine.RunMethod(this, "export", new object[] { PrimitiveDataTypeSerializer.STRING, filename });
       return;
     }
     public Boolean hasProblems()
@@ -185,7 +185,7 @@ namespace VelteLix
 
     public VelteLix.MeshFeature feature(String fname)
     {
-      return (VelteLix.MeshFeature)APIEngine.RunMethod(this, "feature", new object[] { 0, fname });
+      return (VelteLix.MeshFeature)APIEngine.RunMethod(this, "feature", new object[] { PrimitiveDataTypeSerializer.STRING, fname });
     }
     public String geom()
     {
@@ -203,7 +203,7 @@ namespace VelteLix
     }
     public void run(String fname)
     {
-      APIEngine.RunMethod(this, "run", new object[] { 0, fname });
+      APIEngine.RunMethod(this, "run", new object[] { PrimitiveDataTypeSerializer.STRING, fname });
       return;
     }
     public String current()
@@ -213,7 +213,7 @@ namespace VelteLix
 
     public VelteLix.MeshSequence current(String fname)
     {
-      return (VelteLix.MeshSequence)APIEngine.RunMethod(this, "current", new object[] { 0, fname });
+      return (VelteLix.MeshSequence)APIEngine.RunMethod(this, "current", new object[] { PrimitiveDataTypeSerializer.STRING, fname });
     }
 
     public VelteLix.GeomInfo info()
