@@ -17,7 +17,7 @@ namespace VelteLix
     }
     public Int32 getNumElem(String type)
     {
-      return (Int32)APIEngine.RunMethod(this, "getNumElem", new object[] { 0, type });
+      return (Int32)APIEngine.RunMethod(this, "getNumElem", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public String[] getTypes()
     {
@@ -33,7 +33,7 @@ namespace VelteLix
     }
     public Double getMinQuality(String type)
     {
-      return (Double)APIEngine.RunMethod(this, "getMinQuality", new object[] { 0, type });
+      return (Double)APIEngine.RunMethod(this, "getMinQuality", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Double getMeanQuality()
     {
@@ -41,19 +41,19 @@ namespace VelteLix
     }
     public Double getMeanQuality(String type)
     {
-      return (Double)APIEngine.RunMethod(this, "getMeanQuality", new object[] { 0, type });
+      return (Double)APIEngine.RunMethod(this, "getMeanQuality", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Int32[] getQualityDistr(Int32 size)
     {
-      return (Int32[])APIEngine.RunMethod(this, "getQualityDistr", new object[] { 5, size });
+      return (Int32[])APIEngine.RunMethod(this, "getQualityDistr", new object[] { PrimitiveDataTypeSerializer.INT, size });
     }
     public Int32[] getQualityDistr(String type, Int32 size)
     {
-      return (Int32[])APIEngine.RunMethod(this, "getQualityDistr", new object[] { 0, type, 5, size });
+      return (Int32[])APIEngine.RunMethod(this, "getQualityDistr", new object[] { PrimitiveDataTypeSerializer.STRING, type, PrimitiveDataTypeSerializer.INT, size });
     }
     public Int32 getMaxDimension(String type)
     {
-      return (Int32)APIEngine.RunMethod(this, "getMaxDimension", new object[] { 0, type });
+      return (Int32)APIEngine.RunMethod(this, "getMaxDimension", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Double getMinVolume()
     {
@@ -61,7 +61,7 @@ namespace VelteLix
     }
     public Double getMinVolume(String type)
     {
-      return (Double)APIEngine.RunMethod(this, "getMinVolume", new object[] { 0, type });
+      return (Double)APIEngine.RunMethod(this, "getMinVolume", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Double getMaxVolume()
     {
@@ -69,7 +69,7 @@ namespace VelteLix
     }
     public Double getMaxVolume(String type)
     {
-      return (Double)APIEngine.RunMethod(this, "getMaxVolume", new object[] { 0, type });
+      return (Double)APIEngine.RunMethod(this, "getMaxVolume", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Double getVolume()
     {
@@ -77,7 +77,7 @@ namespace VelteLix
     }
     public Double getVolume(String type)
     {
-      return (Double)APIEngine.RunMethod(this, "getVolume", new object[] { 0, type });
+      return (Double)APIEngine.RunMethod(this, "getVolume", new object[] { PrimitiveDataTypeSerializer.STRING, type });
     }
     public Double getMaxGrowthRate()
     {
