@@ -8,7 +8,7 @@ namespace VelteLix
 
 		public ModelEntity active(bool flag)
 		{
-			return (ModelEntity)APIEngine.RunMethod(this, "active", 3, flag);
+			return (ModelEntity)APIEngine.RunMethod(this, "active", PrimitiveDataTypeSerializer.BOOLEAN, flag);
 		}
 
 		public bool isActive()
@@ -23,7 +23,7 @@ namespace VelteLix
 
 		public ModelEntity tag(string tag)
 		{
-			return (ModelEntity)APIEngine.RunMethod(this, "tag", 0, tag);
+			return (ModelEntity)APIEngine.RunMethod(this, "tag", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public string label()
@@ -33,7 +33,7 @@ namespace VelteLix
 
 		public ModelEntity label(string label)
 		{
-			return (ModelEntity)APIEngine.RunMethod(this, "label", 0, label);
+			return (ModelEntity)APIEngine.RunMethod(this, "label", PrimitiveDataTypeSerializer.STRING, label);
 		}
 
 		public string comments()
@@ -43,7 +43,7 @@ namespace VelteLix
 
 		public ModelEntity comments(string comment)
 		{
-			return (ModelEntity)APIEngine.RunMethod(this, "comments", 0, comment);
+			return (ModelEntity)APIEngine.RunMethod(this, "comments", PrimitiveDataTypeSerializer.STRING, comment);
 		}
 
 		public string author()
@@ -53,7 +53,7 @@ namespace VelteLix
 
 		public ModelEntity author(string name)
 		{
-			return (ModelEntity)APIEngine.RunMethod(this, "author", 0, name);
+			return (ModelEntity)APIEngine.RunMethod(this, "author", PrimitiveDataTypeSerializer.STRING, name);
 		}
 
 		public string dateCreated()
@@ -68,7 +68,7 @@ namespace VelteLix
 
 		public ModelEntity version(string version)
 		{
-			return (ModelEntity)APIEngine.RunMethod(this, "version", 0, version);
+			return (ModelEntity)APIEngine.RunMethod(this, "version", PrimitiveDataTypeSerializer.STRING, version);
 		}
 
 		public string model()
@@ -78,7 +78,7 @@ namespace VelteLix
 
 		public ModelEntity model(string modelTag)
 		{
-			return (ModelEntity)APIEngine.RunMethod(this, "model", 0, modelTag);
+			return (ModelEntity)APIEngine.RunMethod(this, "model", PrimitiveDataTypeSerializer.STRING, modelTag);
 		}
 
 		public string scope()
@@ -103,12 +103,12 @@ namespace VelteLix
 
 		public string help(string name)
 		{
-			return (string)APIEngine.RunMethod(this, "help", 0, name);
+			return (string)APIEngine.RunMethod(this, "help", PrimitiveDataTypeSerializer.STRING, name);
 		}
 
 		public ModelEntity resetAuthor(string name)
 		{
-			return (ModelEntity)APIEngine.RunMethod(this, "resetAuthor", 0, name);
+			return (ModelEntity)APIEngine.RunMethod(this, "resetAuthor", PrimitiveDataTypeSerializer.STRING, name);
 		}
 
 		public string name()
@@ -118,7 +118,7 @@ namespace VelteLix
 
 		public ModelEntity name(string name)
 		{
-			return (ModelEntity)APIEngine.RunMethod(this, "name", 0, name);
+			return (ModelEntity)APIEngine.RunMethod(this, "name", PrimitiveDataTypeSerializer.STRING, name);
 		}
 	}
 }
