@@ -88,12 +88,12 @@ namespace VelteLix
 
   public T duplicate(String newTag, String tag)
   {
-   return (T)APIEngine.RunMethod(this, "duplicate", new Object[] { 0, newTag, 0, tag, });
+   return (T)APIEngine.RunMethod(this, "duplicate", new Object[] { PrimitiveDataTypeSerializer.STRING, newTag, PrimitiveDataTypeSerializer.STRING, tag, });
   }
 
   public T duplicateTo(String newTag, String tag, String insertAfter)
   {
-   return (T)APIEngine.RunMethod(this, "duplicateTo", new Object[] { 0, newTag, 0, tag, 0, insertAfter, });
+   return (T)APIEngine.RunMethod(this, "duplicateTo", new Object[] { PrimitiveDataTypeSerializer.STRING, newTag, PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, insertAfter, });
   }
 
   public String[] tags()
@@ -108,22 +108,22 @@ namespace VelteLix
 
   public void remove(String tag)
   {
-   APIEngine.RunMethod(this, "remove", new Object[] { 0, tag, });
+   APIEngine.RunMethod(this, "remove", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, });
   }
 
   public String uniquetag(String tag)
   {
-   return (String)APIEngine.RunMethod(this, "uniquetag", new Object[] { 0, tag, });
+   return (String)APIEngine.RunMethod(this, "uniquetag", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, });
   }
 
   public int index(String tag)
   {
-   return (int)APIEngine.RunMethod(this, "index", new Object[] { 0, tag, });
+   return (int)APIEngine.RunMethod(this, "index", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, });
   }
 
   public T get(String tag)
   {
-   return (T)APIEngine.RunMethod(this, "get", new Object[] { 0, tag, });
+   return (T)APIEngine.RunMethod(this, "get", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, });
   }
 
   public void clear()
@@ -133,17 +133,17 @@ namespace VelteLix
 
   public T copy(String newTag, String tag)
   {
-   return (T)APIEngine.RunMethod(this, "copy", new Object[] { 0, newTag, 0, tag, });
+   return (T)APIEngine.RunMethod(this, "copy", new Object[] { PrimitiveDataTypeSerializer.STRING, newTag, PrimitiveDataTypeSerializer.STRING, tag, });
   }
 
   public T copy(String newTag, String tag, String model)
   {
-   return (T)APIEngine.RunMethod(this, "copy", new Object[] { 0, newTag, 0, tag, 0, model, });
+   return (T)APIEngine.RunMethod(this, "copy", new Object[] { PrimitiveDataTypeSerializer.STRING, newTag, PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, model, });
   }
 
   public T copyTo(String newTag, String tag, String insertAfter)
   {
-   return (T)APIEngine.RunMethod(this, "copyTo", new Object[] { 0, newTag, 0, tag, 0, insertAfter, });
+   return (T)APIEngine.RunMethod(this, "copyTo", new Object[] { PrimitiveDataTypeSerializer.STRING, newTag, PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, insertAfter, });
   }
  }
 }
