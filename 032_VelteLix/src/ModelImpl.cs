@@ -35,7 +35,7 @@ namespace VelteLix
 		}
 
 		public VelteLix.ApplicationPkg.AppFeature appFeature(string tag) {
-			return (VelteLix.ApplicationPkg.AppFeature) APIEngine.RunMethod(this, "appFeature", 0, tag);
+			return (VelteLix.ApplicationPkg.AppFeature) APIEngine.RunMethod(this, "appFeature", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
@@ -47,17 +47,17 @@ namespace VelteLix
 
 
 		public string getLastComputationTime(string format) {
-			return (string) APIEngine.RunMethod(this, "getLastComputationTime", 0, format);
+			return (string) APIEngine.RunMethod(this, "getLastComputationTime", PrimitiveDataTypeSerializer.STRING, format);
 		}
 
 		public void setLastComputationTime(Int64 timeInMs) {
-			APIEngine.RunMethod(this, "setLastComputationTime", 11, timeInMs);
+			APIEngine.RunMethod(this, "setLastComputationTime", PrimitiveDataTypeSerializer.LONG, timeInMs);
 		}
 
 
 
 		public Study study(string tag) {
-			return (Study) APIEngine.RunMethod(this, "study", 0, tag);
+			return (Study) APIEngine.RunMethod(this, "study", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public StudyList study() {
@@ -67,7 +67,7 @@ namespace VelteLix
 
 
 		public void save(string filename) {
-			APIEngine.RunMethod(this, "save", 0, filename);
+			APIEngine.RunMethod(this, "save", PrimitiveDataTypeSerializer.STRING, filename);
 		}
 
 		public void save() {
@@ -75,7 +75,7 @@ namespace VelteLix
 		}
 
 		public void save(string filename, string type) {
-			APIEngine.RunMethod(this, "save", 0, filename, 0, type);
+			APIEngine.RunMethod(this, "save", PrimitiveDataTypeSerializer.STRING, filename, PrimitiveDataTypeSerializer.STRING, type);
 		}
 
 
@@ -85,13 +85,13 @@ namespace VelteLix
 		}
 
 		public IntRule intRule(string tag) {
-			return (IntRule) APIEngine.RunMethod(this, "intRule", 0, tag);
+			return (IntRule) APIEngine.RunMethod(this, "intRule", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
 
 		public Frame frame(string tag) {
-			return (Frame) APIEngine.RunMethod(this, "frame", 0, tag);
+			return (Frame) APIEngine.RunMethod(this, "frame", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public FrameList frame() {
@@ -101,7 +101,7 @@ namespace VelteLix
 
 
 		public GeomSequence geom(string tag) {
-			return (GeomSequence) APIEngine.RunMethod(this, "geom", 0, tag);
+			return (GeomSequence) APIEngine.RunMethod(this, "geom", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public GeomList geom() {
@@ -111,7 +111,7 @@ namespace VelteLix
 
 
 		public Shape shape(string tag) {
-			return (Shape) APIEngine.RunMethod(this, "shape", 0, tag);
+			return (Shape) APIEngine.RunMethod(this, "shape", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public ShapeList shape() {
@@ -121,7 +121,7 @@ namespace VelteLix
 
 
 		public Weak weak(string tag) {
-			return (Weak) APIEngine.RunMethod(this, "weak", 0, tag);
+			return (Weak) APIEngine.RunMethod(this, "weak", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public WeakList weak() {
@@ -135,13 +135,13 @@ namespace VelteLix
 		}
 
 		public VelteLix.PhysicsPkg.Physics physics(string tag) {
-			return (VelteLix.PhysicsPkg.Physics) APIEngine.RunMethod(this, "physics", 0, tag);
+			return (VelteLix.PhysicsPkg.Physics) APIEngine.RunMethod(this, "physics", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
 
 		public BatchFeature batch(string tag) {
-			return (BatchFeature) APIEngine.RunMethod(this, "batch", 0, tag);
+			return (BatchFeature) APIEngine.RunMethod(this, "batch", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public BatchList batch() {
@@ -151,7 +151,7 @@ namespace VelteLix
 
 
 		public Field field(string tag) {
-			return (Field) APIEngine.RunMethod(this, "field", 0, tag);
+			return (Field) APIEngine.RunMethod(this, "field", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public FieldList field() {
@@ -165,11 +165,11 @@ namespace VelteLix
 		}
 
 		public Ode ode(string tag) {
-			return (Ode) APIEngine.RunMethod(this, "ode", 0, tag);
+			return (Ode) APIEngine.RunMethod(this, "ode", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public Constr constr(string tag) {
-			return (Constr) APIEngine.RunMethod(this, "constr", 0, tag);
+			return (Constr) APIEngine.RunMethod(this, "constr", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public ConstrList constr() {
@@ -177,7 +177,7 @@ namespace VelteLix
 		}
 
 		public Coeff coeff(string tag) {
-			return (Coeff) APIEngine.RunMethod(this, "coeff", 0, tag);
+			return (Coeff) APIEngine.RunMethod(this, "coeff", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public CoeffList coeff() {
@@ -189,7 +189,7 @@ namespace VelteLix
 		}
 
 		public Cpl cpl(string tag) {
-			return (Cpl) APIEngine.RunMethod(this, "cpl", 0, tag);
+			return (Cpl) APIEngine.RunMethod(this, "cpl", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public InitList init() {
@@ -197,7 +197,7 @@ namespace VelteLix
 		}
 
 		public Init init(string tag) {
-			return (Init) APIEngine.RunMethod(this, "init", 0, tag);
+			return (Init) APIEngine.RunMethod(this, "init", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
@@ -207,7 +207,7 @@ namespace VelteLix
 		}
 
 		public Expr variable(string tag) {
-			return (Expr) APIEngine.RunMethod(this, "variable", 0, tag);
+			return (Expr) APIEngine.RunMethod(this, "variable", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
@@ -217,7 +217,7 @@ namespace VelteLix
 		}
 
 		public Material material(string tag) {
-			return (Material) APIEngine.RunMethod(this, "material", 0, tag);
+			return (Material) APIEngine.RunMethod(this, "material", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
@@ -227,7 +227,7 @@ namespace VelteLix
 		}
 
 		public SelectionFeature selection(string tag) {
-			return (SelectionFeature) APIEngine.RunMethod(this, "selection", 0, tag);
+			return (SelectionFeature) APIEngine.RunMethod(this, "selection", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
@@ -237,13 +237,13 @@ namespace VelteLix
 		}
 
 		public View view(string tag) {
-			return (View) APIEngine.RunMethod(this, "view", 0, tag);
+			return (View) APIEngine.RunMethod(this, "view", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
 
 		public MeshSequence mesh(string tag) {
-			return (MeshSequence) APIEngine.RunMethod(this, "mesh", 0, tag);
+			return (MeshSequence) APIEngine.RunMethod(this, "mesh", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public MeshList mesh() {
@@ -253,7 +253,7 @@ namespace VelteLix
 
 
 		public ModelNode modelNode(string tag) {
-			return (ModelNode) APIEngine.RunMethod(this, "modelNode", 0, tag);
+			return (ModelNode) APIEngine.RunMethod(this, "modelNode", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public ModelNodeList modelNode() {
@@ -275,7 +275,7 @@ namespace VelteLix
 
 
 		public ResultFeature result(string tag) {
-			return (ResultFeature) APIEngine.RunMethod(this, "result", 0, tag);
+			return (ResultFeature) APIEngine.RunMethod(this, "result", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public Results result() {
@@ -287,11 +287,11 @@ namespace VelteLix
 		}
 
 		public Element elem(string tag) {
-			return (Element) APIEngine.RunMethod(this, "elem", 0, tag);
+			return (Element) APIEngine.RunMethod(this, "elem", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public SolverSequence sol(string tag) {
-			return (SolverSequence) APIEngine.RunMethod(this, "sol", 0, tag);
+			return (SolverSequence) APIEngine.RunMethod(this, "sol", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public SolverSequenceList sol() {
@@ -309,7 +309,7 @@ namespace VelteLix
 		}
 
 		public UnitSystem unitSystem(string tag) {
-			return (UnitSystem) APIEngine.RunMethod(this, "unitSystem", 0, tag);
+			return (UnitSystem) APIEngine.RunMethod(this, "unitSystem", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
@@ -319,13 +319,13 @@ namespace VelteLix
 		}
 
 		public ElementSet elementSet(string tag) {
-			return (ElementSet) APIEngine.RunMethod(this, "elementSet", 0, tag);
+			return (ElementSet) APIEngine.RunMethod(this, "elementSet", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
 
 		public Coordsys coordSystem(string tag) {
-			return (Coordsys) APIEngine.RunMethod(this, "coordSystem", 0, tag);
+			return (Coordsys) APIEngine.RunMethod(this, "coordSystem", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public CoordsysList coordSystem() {
@@ -339,7 +339,7 @@ namespace VelteLix
 		}
 
 		public FunctionFeature func(string tag) {
-			return (FunctionFeature) APIEngine.RunMethod(this, "func", 0, tag);
+			return (FunctionFeature) APIEngine.RunMethod(this, "func", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public SavePointDataList savePoint() {
@@ -355,7 +355,7 @@ namespace VelteLix
 		}
 
 		public Pair pair(string tag) {
-			return (Pair) APIEngine.RunMethod(this, "pair", 0, tag);
+			return (Pair) APIEngine.RunMethod(this, "pair", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public CapeOpen capeopen() {
@@ -369,7 +369,7 @@ namespace VelteLix
 		}
 
 		public ProbeFeature probe(string tag) {
-			return (ProbeFeature) APIEngine.RunMethod(this, "probe", 0, tag);
+			return (ProbeFeature) APIEngine.RunMethod(this, "probe", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
@@ -379,7 +379,7 @@ namespace VelteLix
 		}
 
 		public FileResource file(string name) {
-			return (FileResource) APIEngine.RunMethod(this, "file", 0, name);
+			return (FileResource) APIEngine.RunMethod(this, "file", PrimitiveDataTypeSerializer.STRING, name);
 		}
 
 
@@ -389,13 +389,13 @@ namespace VelteLix
 		}
 
 		public Model baseSystem(string name) {
-			return (Model) APIEngine.RunMethod(this, "baseSystem", 0, name);
+			return (Model) APIEngine.RunMethod(this, "baseSystem", PrimitiveDataTypeSerializer.STRING, name);
 		}
 
 
 
 		public SavePointData savePoint(string tag) {
-			return (SavePointData) APIEngine.RunMethod(this, "savePoint", 0, tag);
+			return (SavePointData) APIEngine.RunMethod(this, "savePoint", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 
@@ -405,7 +405,7 @@ namespace VelteLix
 		}
 
 		public void modelPath(string path) {
-			APIEngine.RunMethod(this, "modelPath", 0, path);
+			APIEngine.RunMethod(this, "modelPath", PrimitiveDataTypeSerializer.STRING, path);
 		}
 
 
@@ -421,7 +421,7 @@ namespace VelteLix
 		}
 
 		public void fontFamily(string family) {
-			APIEngine.RunMethod(this, "fontFamily", 0, family);
+			APIEngine.RunMethod(this, "fontFamily", PrimitiveDataTypeSerializer.STRING, family);
 		}
 
 
@@ -431,13 +431,13 @@ namespace VelteLix
 		}
 
 		public void fontSize(int size) {
-			APIEngine.RunMethod(this, "fontSize", 5, size);
+			APIEngine.RunMethod(this, "fontSize", PrimitiveDataTypeSerializer.INT, size);
 		}
 
 
 
 		public Boolean disableUpdates(Boolean state) {
-			return (Boolean) APIEngine.RunMethod(this, "disableUpdates", 3, state );
+			return (Boolean) APIEngine.RunMethod(this, "disableUpdates", PrimitiveDataTypeSerializer.BOOLEAN, state );
 		}
 
 		public Boolean disableUpdates() {
@@ -453,7 +453,7 @@ namespace VelteLix
 
 
 		public Event solverEvent(string tag) {
-			return (Event) APIEngine.RunMethod(this, "solverEvent", 0, tag);
+			return (Event) APIEngine.RunMethod(this, "solverEvent", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public EventList solverEvent() {
@@ -461,7 +461,7 @@ namespace VelteLix
 		}
 
 		public Group group(string tag) {
-			return (Group) APIEngine.RunMethod(this, "group", 0, tag);
+			return (Group) APIEngine.RunMethod(this, "group", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public GroupList group() {
@@ -473,7 +473,7 @@ namespace VelteLix
 		}
 
 		public ExtraDimFeature extraDim(string tag) {
-			return (ExtraDimFeature) APIEngine.RunMethod(this, "extraDim", 0, tag);
+			return (ExtraDimFeature) APIEngine.RunMethod(this, "extraDim", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public MultiphysicsCouplingList multiphysics() {
@@ -485,11 +485,11 @@ namespace VelteLix
 		}
 
 		public BEMFeature bem(string tag) {
-			return (BEMFeature) APIEngine.RunMethod(this, "bem", 0, tag);
+			return (BEMFeature) APIEngine.RunMethod(this, "bem", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public MultiphysicsCoupling multiphysics(string tag) {
-			return (MultiphysicsCoupling) APIEngine.RunMethod(this, "multiphysics", 0, tag);
+			return (MultiphysicsCoupling) APIEngine.RunMethod(this, "multiphysics", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public ProbeFeatureList massProp() {
@@ -497,7 +497,7 @@ namespace VelteLix
 		}
 
 		public ProbeFeature massProp(string tag) {
-			return (ProbeFeature) APIEngine.RunMethod(this, "massProp", 0, tag);
+			return (ProbeFeature) APIEngine.RunMethod(this, "massProp", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		#endregion
