@@ -23,7 +23,7 @@ namespace VelteLix
 		}
 
 		public ModelNode baseSystem(string name) {
-			return (ModelNode) APIEngine.RunMethod(this, "baseSystem", 0, name);
+			return (ModelNode) APIEngine.RunMethod(this, "baseSystem", PrimitiveDataTypeSerializer.STRING, name);
 		}
 
 
@@ -33,7 +33,7 @@ namespace VelteLix
 		}
 
 		public ModelNode sorder(string sorder) {
-			return (ModelNode)APIEngine.RunMethod(this, "sorder", 0, sorder);
+			return (ModelNode)APIEngine.RunMethod(this, "sorder", PrimitiveDataTypeSerializer.STRING, sorder);
 		}
 
 
@@ -43,7 +43,7 @@ namespace VelteLix
 		}
 
 		public ModelNode defineLocalCoord(Boolean define) {
-			return (ModelNode) APIEngine.RunMethod(this, "defineLocalCoord", 3, define);
+			return (ModelNode) APIEngine.RunMethod(this, "defineLocalCoord", PrimitiveDataTypeSerializer.BOOLEAN, define);
 		}
 
 		#endregion
