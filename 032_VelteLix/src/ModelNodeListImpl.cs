@@ -15,11 +15,11 @@ namespace VelteLix
 		#region Methods
 
 		public ModelNode create(string tag) {
-			return (ModelNode) APIEngine.RunMethod(this, "create", 0, tag);
+			return (ModelNode) APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public ModelNode createExtraDim(string tag) {
-			return (ModelNode) APIEngine.RunMethod(this, "createExtraDim", 0, tag);
+			return (ModelNode) APIEngine.RunMethod(this, "createExtraDim", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		#endregion
