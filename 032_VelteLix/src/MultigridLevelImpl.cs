@@ -17,19 +17,19 @@ namespace VelteLix
 		#region Methods
 
 		public string mesh(string geom) {
-			return (string) APIEngine.RunMethod(this, "mesh", 0, geom);
+			return (string) APIEngine.RunMethod(this, "mesh", PrimitiveDataTypeSerializer.STRING, geom);
 		}
 
 		public MultigridLevel mesh(string geom, string mesh) {
-			return (MultigridLevel) APIEngine.RunMethod(this, "mesh", 0, geom, 0, mesh);
+			return (MultigridLevel) APIEngine.RunMethod(this, "mesh", PrimitiveDataTypeSerializer.STRING, geom, PrimitiveDataTypeSerializer.STRING, mesh);
 		}
 
 		public MultigridLevel discretization(string physics, string disc) {
-			return (MultigridLevel) APIEngine.RunMethod(this, "discretization", 0, physics, 0, disc);
+			return (MultigridLevel) APIEngine.RunMethod(this, "discretization", PrimitiveDataTypeSerializer.STRING, physics, PrimitiveDataTypeSerializer.STRING, disc);
 		}
 
 		public string discretization(string physics) {
-			return (string) APIEngine.RunMethod(this, "discretization", 0, physics);
+			return (string) APIEngine.RunMethod(this, "discretization", PrimitiveDataTypeSerializer.STRING, physics);
 		}
 
 		#endregion
