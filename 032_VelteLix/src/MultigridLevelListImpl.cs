@@ -14,11 +14,11 @@ namespace VelteLix
 		#region Methods
 
 		public MultigridLevel create(string tag) {
-			return (MultigridLevel) APIEngine.RunMethod(this, "create", 0, tag);
+			return (MultigridLevel) APIEngine.RunMethod(this, "create", PrimitiveDataTypeSerializer.STRING, tag);
 		}
 
 		public void move(string tag, int newPosition) {
-			APIEngine.RunMethod(this, "move", 0, tag, 5, newPosition);
+			APIEngine.RunMethod(this, "move", PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, newPosition);
 		}
 
 		#endregion
