@@ -10,7 +10,7 @@ internal NumericalFeatureImpl(int ModelID, int ObjectID):base(ModelID, ObjectID)
 }
 public void setInterpolationCoordinates(double[][] @value)
 {
-APIEngine.RunMethod(this, "setInterpolationCoordinates", new object[]{14, @value});
+APIEngine.RunMethod(this, "setInterpolationCoordinates", new object[]{PrimitiveDataTypeSerializer.DOUBLEMATRIX, @value});
 }
 public void run()
 {
@@ -22,15 +22,15 @@ return (double[][] )APIEngine.RunMethod(this,"getReal", new object[]{});
 }
 public double[][] getReal(bool columnwise)
 {
-return (double[][] )APIEngine.RunMethod(this,"getReal", new object[]{3, columnwise});
+return (double[][] )APIEngine.RunMethod(this,"getReal", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, columnwise});
 }
 public double[][] getReal(int outersolnum)
 {
-return (double[][] )APIEngine.RunMethod(this,"getReal", new object[]{5, outersolnum});
+return (double[][] )APIEngine.RunMethod(this,"getReal", new object[]{PrimitiveDataTypeSerializer.INT, outersolnum});
 }
 public double[][] getReal(bool columnwise, int outersolnum)
 {
-return (double[][] )APIEngine.RunMethod(this,"getReal", new object[]{3, columnwise, 5, outersolnum});
+return (double[][] )APIEngine.RunMethod(this,"getReal", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, columnwise, PrimitiveDataTypeSerializer.INT, outersolnum});
 }
 public double[][] getImag()
 {
@@ -38,15 +38,15 @@ return (double[][] )APIEngine.RunMethod(this,"getImag", new object[]{});
 }
 public double[][] getImag(int outersolnum)
 {
-return (double[][] )APIEngine.RunMethod(this,"getImag", new object[]{5, outersolnum});
+return (double[][] )APIEngine.RunMethod(this,"getImag", new object[]{PrimitiveDataTypeSerializer.INT, outersolnum});
 }
 public double[][] getImag(bool allocate, bool columnwise)
 {
-return (double[][] )APIEngine.RunMethod(this,"getImag", new object[]{3, allocate, 3, columnwise});
+return (double[][] )APIEngine.RunMethod(this,"getImag", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, allocate, PrimitiveDataTypeSerializer.BOOLEAN, columnwise});
 }
 public double[][] getImag(bool allocate, bool columnwise, int outersolnum)
 {
-return (double[][] )APIEngine.RunMethod(this,"getImag", new object[]{3, allocate, 3, columnwise, 5, outersolnum});
+return (double[][] )APIEngine.RunMethod(this,"getImag", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, allocate, PrimitiveDataTypeSerializer.BOOLEAN, columnwise, PrimitiveDataTypeSerializer.INT, outersolnum});
 }
 public int getNData()
 {
@@ -54,7 +54,7 @@ return (int)APIEngine.RunMethod(this,"getNData", new object[]{});
 }
 public int getNData(int outersolnum)
 {
-return (int)APIEngine.RunMethod(this,"getNData", new object[]{5, outersolnum});
+return (int)APIEngine.RunMethod(this,"getNData", new object[]{PrimitiveDataTypeSerializer.INT, outersolnum});
 }
 public bool isComplex()
 {
@@ -62,7 +62,7 @@ return (bool)APIEngine.RunMethod(this,"isComplex", new object[]{});
 }
 public bool isComplex(int outersolnum)
 {
-return (bool)APIEngine.RunMethod(this,"isComplex", new object[]{5, outersolnum});
+return (bool)APIEngine.RunMethod(this,"isComplex", new object[]{PrimitiveDataTypeSerializer.INT, outersolnum});
 }
 public double[][] getCoordinates()
 {
@@ -82,7 +82,7 @@ return (double[][][] )APIEngine.RunMethod(this,"getData", new object[]{});
 }
 public double[][] getData(int expressionIndex)
 {
-return (double[][] )APIEngine.RunMethod(this,"getData", new object[]{5, expressionIndex});
+return (double[][] )APIEngine.RunMethod(this,"getData", new object[]{PrimitiveDataTypeSerializer.INT, expressionIndex});
 }
 public double[][][] getImagData()
 {
@@ -90,7 +90,7 @@ return (double[][][] )APIEngine.RunMethod(this,"getImagData", new object[]{});
 }
 public double[][] getImagData(int expressionIndex)
 {
-return (double[][] )APIEngine.RunMethod(this,"getImagData", new object[]{5, expressionIndex});
+return (double[][] )APIEngine.RunMethod(this,"getImagData", new object[]{PrimitiveDataTypeSerializer.INT, expressionIndex});
 }
 public void setResult()
 {
