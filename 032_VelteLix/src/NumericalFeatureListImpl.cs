@@ -14,11 +14,11 @@ APIEngine.RunMethod(this, "run", new object[]{});
 }
 public VelteLix.NumericalFeature create(string tag, string oper)
 {
-return (VelteLix.NumericalFeature )APIEngine.RunMethod(this,"create", new object[]{0, tag, 0, oper});
+return (VelteLix.NumericalFeature )APIEngine.RunMethod(this,"create", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper});
 }
 public void move(string tag, int newPosition)
 {
-APIEngine.RunMethod(this, "move", new object[]{0, tag, 5, newPosition});
+APIEngine.RunMethod(this, "move", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, newPosition});
 }
 
 }
