@@ -10,23 +10,23 @@ internal OptFeatureImpl(int ModelID, int ObjectID):base(ModelID, ObjectID)
 }
 public void constr(string constrExpr)
 {
-APIEngine.RunMethod(this, "constr", new object[]{0, constrExpr});
+APIEngine.RunMethod(this, "constr", new object[]{PrimitiveDataTypeSerializer.STRING, constrExpr});
 }
 public void lbound(string boundExpr)
 {
-APIEngine.RunMethod(this, "lbound", new object[]{0, boundExpr});
+APIEngine.RunMethod(this, "lbound", new object[]{PrimitiveDataTypeSerializer.STRING, boundExpr});
 }
 public void ubound(string boundExpr)
 {
-APIEngine.RunMethod(this, "ubound", new object[]{0, boundExpr});
+APIEngine.RunMethod(this, "ubound", new object[]{PrimitiveDataTypeSerializer.STRING, boundExpr});
 }
 public void comp(string compName)
 {
-APIEngine.RunMethod(this, "comp", new object[]{0, compName});
+APIEngine.RunMethod(this, "comp", new object[]{PrimitiveDataTypeSerializer.STRING, compName});
 }
 public void scale(string scaleExpr)
 {
-APIEngine.RunMethod(this, "scale", new object[]{0, scaleExpr});
+APIEngine.RunMethod(this, "scale", new object[]{PrimitiveDataTypeSerializer.STRING, scaleExpr});
 }
 public string constr()
 {
