@@ -10,7 +10,7 @@ internal OptFeatureListImpl(int ModelID, int ObjectID):base(ModelID, ObjectID)
 }
 public VelteLix.OptFeature create(string tag)
 {
-return (VelteLix.OptFeature )APIEngine.RunMethod(this,"create", new object[]{0, tag});
+return (VelteLix.OptFeature )APIEngine.RunMethod(this,"create", new object[]{PrimitiveDataTypeSerializer.STRING, tag});
 }
 
 }
