@@ -14,11 +14,11 @@ return (VelteLix.OptFeatureList )APIEngine.RunMethod(this,"objective", new objec
 }
 public VelteLix.OptFeature objective(string tag)
 {
-return (VelteLix.OptFeature )APIEngine.RunMethod(this,"objective", new object[]{0, tag});
+return (VelteLix.OptFeature )APIEngine.RunMethod(this,"objective", new object[]{PrimitiveDataTypeSerializer.STRING, tag});
 }
 public VelteLix.Constr constr(string tag)
 {
-return (VelteLix.Constr )APIEngine.RunMethod(this,"constr", new object[]{0, tag});
+return (VelteLix.Constr )APIEngine.RunMethod(this,"constr", new object[]{PrimitiveDataTypeSerializer.STRING, tag});
 }
 public VelteLix.ConstrList constr()
 {
@@ -30,7 +30,7 @@ return (VelteLix.OptFeatureList )APIEngine.RunMethod(this,"gconstr", new object[
 }
 public VelteLix.OptFeature gconstr(string tag)
 {
-return (VelteLix.OptFeature )APIEngine.RunMethod(this,"gconstr", new object[]{0, tag});
+return (VelteLix.OptFeature )APIEngine.RunMethod(this,"gconstr", new object[]{PrimitiveDataTypeSerializer.STRING, tag});
 }
 public VelteLix.OptFeatureList bound()
 {
@@ -38,7 +38,7 @@ return (VelteLix.OptFeatureList )APIEngine.RunMethod(this,"bound", new object[]{
 }
 public VelteLix.OptFeature bound(string tag)
 {
-return (VelteLix.OptFeature )APIEngine.RunMethod(this,"bound", new object[]{0, tag});
+return (VelteLix.OptFeature )APIEngine.RunMethod(this,"bound", new object[]{PrimitiveDataTypeSerializer.STRING, tag});
 }
 public VelteLix.OptFeatureList scale()
 {
@@ -46,7 +46,7 @@ return (VelteLix.OptFeatureList )APIEngine.RunMethod(this,"scale", new object[]{
 }
 public VelteLix.OptFeature scale(string tag)
 {
-return (VelteLix.OptFeature )APIEngine.RunMethod(this,"scale", new object[]{0, tag});
+return (VelteLix.OptFeature )APIEngine.RunMethod(this,"scale", new object[]{PrimitiveDataTypeSerializer.STRING, tag});
 }
 
 }
