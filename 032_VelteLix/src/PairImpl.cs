@@ -10,7 +10,7 @@ internal PairImpl(int ModelID, int ObjectID):base(ModelID, ObjectID)
 }
 public VelteLix.Pair type(string type)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"type", new object[]{0, type});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"type", new object[]{PrimitiveDataTypeSerializer.STRING, type});
 }
 public string type()
 {
@@ -18,7 +18,7 @@ return (string)APIEngine.RunMethod(this,"type", new object[]{});
 }
 public VelteLix.Pair pairName(string name)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"pairName", new object[]{0, name});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"pairName", new object[]{PrimitiveDataTypeSerializer.STRING, name});
 }
 public string pairName()
 {
@@ -26,7 +26,7 @@ return (string)APIEngine.RunMethod(this,"pairName", new object[]{});
 }
 public VelteLix.Pair srcFrame(string frame)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"srcFrame", new object[]{0, frame});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"srcFrame", new object[]{PrimitiveDataTypeSerializer.STRING, frame});
 }
 public string srcFrame()
 {
@@ -34,7 +34,7 @@ return (string)APIEngine.RunMethod(this,"srcFrame", new object[]{});
 }
 public VelteLix.Pair dstFrame(string frame)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"dstFrame", new object[]{0, frame});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"dstFrame", new object[]{PrimitiveDataTypeSerializer.STRING, frame});
 }
 public string dstFrame()
 {
@@ -42,7 +42,7 @@ return (string)APIEngine.RunMethod(this,"dstFrame", new object[]{});
 }
 public VelteLix.Pair searchMethod(string method)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"searchMethod", new object[]{0, method});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"searchMethod", new object[]{PrimitiveDataTypeSerializer.STRING, method});
 }
 public string searchMethod()
 {
@@ -50,7 +50,7 @@ return (string)APIEngine.RunMethod(this,"searchMethod", new object[]{});
 }
 public VelteLix.Pair manualDist(bool manual)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"manualDist", new object[]{3, manual});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"manualDist", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, manual});
 }
 public bool manualDist()
 {
@@ -58,7 +58,7 @@ return (bool)APIEngine.RunMethod(this,"manualDist", new object[]{});
 }
 public VelteLix.Pair searchDist(string dist)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"searchDist", new object[]{0, dist});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"searchDist", new object[]{PrimitiveDataTypeSerializer.STRING, dist});
 }
 public string searchDist()
 {
@@ -66,7 +66,7 @@ return (string)APIEngine.RunMethod(this,"searchDist", new object[]{});
 }
 public VelteLix.Pair searchTol(string tol)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"searchTol", new object[]{0, tol});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"searchTol", new object[]{PrimitiveDataTypeSerializer.STRING, tol});
 }
 public string searchTol()
 {
@@ -78,15 +78,15 @@ return (VelteLix.Pair )APIEngine.RunMethod(this,"swap", new object[]{});
 }
 public string opName(bool src2dst)
 {
-return (string)APIEngine.RunMethod(this,"opName", new object[]{3, src2dst});
+return (string)APIEngine.RunMethod(this,"opName", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, src2dst});
 }
 public string mphOpName(bool src2dst)
 {
-return (string)APIEngine.RunMethod(this,"mphOpName", new object[]{3, src2dst});
+return (string)APIEngine.RunMethod(this,"mphOpName", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, src2dst});
 }
 public string gapName(bool src2dst)
 {
-return (string)APIEngine.RunMethod(this,"gapName", new object[]{3, src2dst});
+return (string)APIEngine.RunMethod(this,"gapName", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, src2dst});
 }
 public bool hasAutoSelection()
 {
@@ -94,7 +94,7 @@ return (bool)APIEngine.RunMethod(this,"hasAutoSelection", new object[]{});
 }
 public VelteLix.Pair manualSelection(bool manualSelection)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"manualSelection", new object[]{3, manualSelection});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"manualSelection", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, manualSelection});
 }
 public bool manualSelection()
 {
