@@ -10,15 +10,15 @@ internal PairListImpl(int ModelID, int ObjectID):base(ModelID, ObjectID)
 }
 public VelteLix.Pair create(string tag, string type, string geom)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"create", new object[]{0, tag, 0, type, 0, geom});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"create", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, type, PrimitiveDataTypeSerializer.STRING, geom});
 }
 public VelteLix.Pair create(string tag, string type, string geom, int dim)
 {
-return (VelteLix.Pair )APIEngine.RunMethod(this,"create", new object[]{0, tag, 0, type, 0, geom, 5, dim});
+return (VelteLix.Pair )APIEngine.RunMethod(this,"create", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, type, PrimitiveDataTypeSerializer.STRING, geom, PrimitiveDataTypeSerializer.INT, dim});
 }
 public void move(string tag, int newPosition)
 {
-APIEngine.RunMethod(this, "move", new object[]{0, tag, 5, newPosition});
+APIEngine.RunMethod(this, "move", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, newPosition});
 }
 
 }
