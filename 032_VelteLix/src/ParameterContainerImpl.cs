@@ -16,7 +16,7 @@ namespace VelteLix
 
         public bool hasParam(String pname)
         {
-            return (bool)APIEngine.RunMethod(this, "hasParam", new Object[] { 0, pname });
+            return (bool)APIEngine.RunMethod(this, "hasParam", new Object[] { PrimitiveDataTypeSerializer.STRING, pname });
         }
 
         public String[] param()
