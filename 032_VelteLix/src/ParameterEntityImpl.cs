@@ -12,177 +12,177 @@ namespace VelteLix
 
         public string getString(String name)
         {
-            return (string)APIEngine.RunMethod(this, "getString", 0, name);
+            return (string)APIEngine.RunMethod(this, "getString", PrimitiveDataTypeSerializer.STRING, name);
         }
 
         public String[] getStringArray(String name)
         {
-            return (String[])APIEngine.RunMethod(this, "getStringArray", 0, name);
+            return (String[])APIEngine.RunMethod(this, "getStringArray", PrimitiveDataTypeSerializer.STRING, name);
         }
 
         public String[][] getDblStringArray(String name)
         {
-            return (String[][])APIEngine.RunMethod(this, "getDblStringArray", 0, name);
+            return (String[][])APIEngine.RunMethod(this, "getDblStringArray", PrimitiveDataTypeSerializer.STRING, name);
         }
 
         public String[][] getStringMatrix(String name)
         {
-            return (String[][])APIEngine.RunMethod(this, "getStringMatrix", 0, name);
+            return (String[][])APIEngine.RunMethod(this, "getStringMatrix", PrimitiveDataTypeSerializer.STRING, name);
         }
 
         public double[] getDoubleArray(String name)
         {
-            return (double[])APIEngine.RunMethod(this, "getDoubleArray", 0, name);
+            return (double[])APIEngine.RunMethod(this, "getDoubleArray", PrimitiveDataTypeSerializer.STRING, name);
         }
 
         public double[][] getDoubleMatrix(String name)
         {
-            return (double[][])APIEngine.RunMethod(this, "getDoubleMatrix", 0, name);
+            return (double[][])APIEngine.RunMethod(this, "getDoubleMatrix", PrimitiveDataTypeSerializer.STRING, name);
         }
 
         public ParameterEntity set(String name, String value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 0, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.STRING, value);
         }
 
         public ParameterEntity set(String name, double value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 12, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.DOUBLE, value);
         }
 
         public ParameterEntity set(String name, int value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 5, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, value);
         }
 
         public ParameterEntity set(String name, String[] value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 1, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.STRINGARRAY, value);
         }
 
         public ParameterEntity set(String name, double[] value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 13, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.DOUBLEARRAY, value);
         }
 
         public ParameterEntity set(String name, int[] value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 6, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INTARRAY, value);
         }
 
         public ParameterEntity set(String name, String[][] value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 2, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.STRINGMATRIX, value);
         }
 
         public ParameterEntity set(String name, double[][] value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 14, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.DOUBLEMATRIX, value);
         }
 
         public ParameterEntity set(String name, int[][] value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 7, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INTMATRIX, value);
         }
 
         public ParameterEntity set(String name, int pos, String value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 5, pos, 0, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, pos, PrimitiveDataTypeSerializer.STRING, value);
         }
 
         public ParameterEntity set(String name, int pos, double value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 5, pos, 12, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, pos, PrimitiveDataTypeSerializer.DOUBLE, value);
         }
 
         public ParameterEntity set(String name, int pos, int value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 5, pos, 5, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, pos, PrimitiveDataTypeSerializer.INT, value);
         }
 
         public ParameterEntity set(String name, int pos, String[] value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 5, pos, 1, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, pos, PrimitiveDataTypeSerializer.STRINGARRAY, value);
         }
 
         public ParameterEntity set(String name, int pos, double[] value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 5, pos, 13, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, pos, PrimitiveDataTypeSerializer.DOUBLEARRAY, value);
         }
 
         public ParameterEntity set(String name, int pos, int[] value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 5, pos, 6, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, pos, PrimitiveDataTypeSerializer.INTARRAY, value);
         }
 
         public ParameterEntity set(String name, int pos1, int pos2, String value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 5, pos1, 5, pos2, 0, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, pos1, PrimitiveDataTypeSerializer.INT, pos2, PrimitiveDataTypeSerializer.STRING, value);
         }
 
         public ParameterEntity set(String name, int pos1, int pos2, double value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 5, pos1, 5, pos2, 12, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, pos1, PrimitiveDataTypeSerializer.INT, pos2, PrimitiveDataTypeSerializer.DOUBLE, value);
         }
 
         public ParameterEntity set(String name, int pos1, int pos2, int value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 5, pos1, 5, pos2, 5, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, pos1, PrimitiveDataTypeSerializer.INT, pos2, PrimitiveDataTypeSerializer.INT, value);
         }
 
         public ParameterEntity setIndex(String name, String value, int index)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", 0, name, 0, value, 5, index);
+            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.STRING, value, PrimitiveDataTypeSerializer.INT, index);
         }
 
         public ParameterEntity setIndex(String name, String value, int firstIndex, int secondIndex)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", 0, name, 0, value, 5, firstIndex, 5, secondIndex);
+            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.STRING, value, PrimitiveDataTypeSerializer.INT, firstIndex, PrimitiveDataTypeSerializer.INT, secondIndex);
         }
 
         public ParameterEntity setIndex(String name, String[] value, int index)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", 0, name, 1, value, 5, index);
+            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.STRINGARRAY, value, PrimitiveDataTypeSerializer.INT, index);
         }
 
         public ParameterEntity setIndex(String name, double value, int index)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", 0, name, 12, value, 5, index);
+            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.DOUBLE, value, PrimitiveDataTypeSerializer.INT, index);
         }
 
         public ParameterEntity setIndex(String name, double value, int firstIndex, int secondIndex)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", 0, name, 12, value, 5, firstIndex, 5, secondIndex);
+            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.DOUBLE, value, PrimitiveDataTypeSerializer.INT, firstIndex, PrimitiveDataTypeSerializer.INT, secondIndex);
         }
 
         public ParameterEntity setIndex(String name, double[] value, int index)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", 0, name, 13, value, 5, index);
+            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.DOUBLEARRAY, value, PrimitiveDataTypeSerializer.INT, index);
         }
 
         public ParameterEntity setIndex(String name, int value, int index)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", 0, name, 5, value, 5, index);
+            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, value, PrimitiveDataTypeSerializer.INT, index);
         }
 
         public ParameterEntity setIndex(String name, int value, int firstIndex, int secondIndex)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", 0, name, 5, value, 5, firstIndex, 5, secondIndex);
+            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INT, value, PrimitiveDataTypeSerializer.INT, firstIndex, PrimitiveDataTypeSerializer.INT, secondIndex);
         }
 
         public ParameterEntity setIndex(String name, int[] value, int index)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", 0, name, 6, value, 5, index);
+            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.INTARRAY, value, PrimitiveDataTypeSerializer.INT, index);
         }
 
         public String getValueType(String name)
         {
-            return (String)APIEngine.RunMethod(this, "getValueType", 0, name);
+            return (String)APIEngine.RunMethod(this, "getValueType", PrimitiveDataTypeSerializer.STRING, name);
         }
 
         public bool hasProperty(String name)
         {
-            return (bool)APIEngine.RunMethod(this, "hasProperty", 0, name);
+            return (bool)APIEngine.RunMethod(this, "hasProperty", PrimitiveDataTypeSerializer.STRING, name);
         }
 
         public String[] properties()
@@ -192,27 +192,27 @@ namespace VelteLix
 
         public String[] getAllowedPropertyValues(String name)
         {
-            return (String[])APIEngine.RunMethod(this, "getAllowedPropertyValues", 0, name);
+            return (String[])APIEngine.RunMethod(this, "getAllowedPropertyValues", PrimitiveDataTypeSerializer.STRING, name);
         }
 
         public ParameterEntity set(String name, bool value)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "set", 0, name, 3, value);
+            return (ParameterEntity)APIEngine.RunMethod(this, "set", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.BOOLEAN, value);
         }
 
         public ParameterEntity setIndex(String name, bool value, int index)
         {
-            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", 0, name, 3, value, 5, index);
+            return (ParameterEntity)APIEngine.RunMethod(this, "setIndex", PrimitiveDataTypeSerializer.STRING, name, PrimitiveDataTypeSerializer.BOOLEAN, value, PrimitiveDataTypeSerializer.INT, index);
         }
 
         public bool getBoolean(String name)
         {
-            return (bool)APIEngine.RunMethod(this, "getBoolean", 0, name);
+            return (bool)APIEngine.RunMethod(this, "getBoolean", PrimitiveDataTypeSerializer.STRING, name);
         }
 
         public bool hasParam(String pname)
         {
-            return (bool)APIEngine.RunMethod(this, "hasParam", 0, pname);
+            return (bool)APIEngine.RunMethod(this, "hasParam", PrimitiveDataTypeSerializer.STRING, pname);
         }
 
         public String[] param()
