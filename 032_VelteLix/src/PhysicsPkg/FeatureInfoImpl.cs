@@ -12,7 +12,7 @@ namespace VelteLix.PhysicsPkg
     public string[][] getInfoTable(string id)
     {
       return (string[][])APIEngine.RunMethod(this, "getInfoTable", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         id
       });
     }
@@ -21,9 +21,9 @@ namespace VelteLix.PhysicsPkg
     public string[][] getInfoTable(string id, params string[] options)
     {
       return (string[][])APIEngine.RunMethod(this, "getInfoTable", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         id,
-        1,
+        PrimitiveDataTypeSerializer.STRINGARRAY,
         options
       });
     }
@@ -32,9 +32,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.FeatureInfo set(string name, string[] expr)
     {
       return (VelteLix.PhysicsPkg.FeatureInfo)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        1,
+        PrimitiveDataTypeSerializer.STRINGARRAY,
         expr
       });
     }
@@ -43,11 +43,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.FeatureInfo set(string name, int sdim, string[] expr)
     {
       return (VelteLix.PhysicsPkg.FeatureInfo)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         sdim,
-        1,
+        PrimitiveDataTypeSerializer.STRINGARRAY,
         expr
       });
     }
@@ -56,7 +56,7 @@ namespace VelteLix.PhysicsPkg
     public string[] getStringArray(string name)
     {
       return (string[])APIEngine.RunMethod(this, "getStringArray", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
@@ -65,9 +65,9 @@ namespace VelteLix.PhysicsPkg
     public string[] getStringArray(string name, int sdim)
     {
       return (string[])APIEngine.RunMethod(this, "getStringArray", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         sdim
       });
     }
@@ -76,7 +76,7 @@ namespace VelteLix.PhysicsPkg
     public bool isLocked(string name)
     {
       return (bool)APIEngine.RunMethod(this, "isLocked", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
@@ -85,7 +85,7 @@ namespace VelteLix.PhysicsPkg
     public string removeLock(string name)
     {
       return (string)APIEngine.RunMethod(this, "removeLock", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
