@@ -18,7 +18,7 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.FeatureInfo featureInfo(string tag)
     {
       return (VelteLix.PhysicsPkg.FeatureInfo)APIEngine.RunMethod(this, "featureInfo", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag
       });
     }
