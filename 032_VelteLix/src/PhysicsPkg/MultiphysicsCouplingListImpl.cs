@@ -12,13 +12,13 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.MultiphysicsCoupling create(string tag, string feature, string geom, int dim)
     {
       return (VelteLix.PhysicsPkg.MultiphysicsCoupling)APIEngine.RunMethod(this, "create", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         feature,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         geom,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         dim
       });
     }
@@ -27,11 +27,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.MultiphysicsCoupling create(string tag, string feature, string geom)
     {
       return (VelteLix.PhysicsPkg.MultiphysicsCoupling)APIEngine.RunMethod(this, "create", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         feature,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         geom
       });
     }
@@ -40,9 +40,9 @@ namespace VelteLix.PhysicsPkg
     public void move(string tag, int newPosition)
     {
       APIEngine.RunMethod(this, "move", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         newPosition
       });
     }
