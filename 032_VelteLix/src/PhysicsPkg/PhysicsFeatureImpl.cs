@@ -18,7 +18,7 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsFeature feature(string tag)
     {
       return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "feature", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag
       });
     }
@@ -39,7 +39,7 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.FeatureInfo featureInfo(string tag)
     {
       return (VelteLix.PhysicsPkg.FeatureInfo)APIEngine.RunMethod(this, "featureInfo", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag
       });
     }
@@ -54,9 +54,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature)
     {
       return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         feature
       });
     }
@@ -65,11 +65,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature, int dim)
     {
       return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         feature,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         dim
       });
     }
