@@ -12,9 +12,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature)
     {
       return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         feature
       });
     }
@@ -23,11 +23,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature, int dim)
     {
       return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         feature,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         dim
       });
     }
@@ -36,9 +36,9 @@ namespace VelteLix.PhysicsPkg
     public void move(string tag, int newPosition)
     {
       APIEngine.RunMethod(this, "move", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         newPosition
       });
     }
