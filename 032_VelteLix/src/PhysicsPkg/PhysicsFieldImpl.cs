@@ -12,7 +12,7 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsField component(string[] names)
     {
       return (VelteLix.PhysicsPkg.PhysicsField)APIEngine.RunMethod(this, "component", new object[] {
-        1,
+        PrimitiveDataTypeSerializer.STRINGARRAY,
         names
       });
     }
@@ -21,9 +21,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsField component(int pos, string name)
     {
       return (VelteLix.PhysicsPkg.PhysicsField)APIEngine.RunMethod(this, "component", new object[] {
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
@@ -44,7 +44,7 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsField field(string name)
     {
       return (VelteLix.PhysicsPkg.PhysicsField)APIEngine.RunMethod(this, "field", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
