@@ -30,7 +30,7 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsFeature feature(string tag)
     {
       return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "feature", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag
       });
     }
@@ -39,7 +39,7 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsField field(string field)
     {
       return (VelteLix.PhysicsPkg.PhysicsField)APIEngine.RunMethod(this, "field", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         field
       });
     }
@@ -48,7 +48,7 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp prop(string propname)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "prop", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         propname
       });
     }
@@ -81,7 +81,7 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.FeatureInfo featureInfo(string tag)
     {
       return (VelteLix.PhysicsPkg.FeatureInfo)APIEngine.RunMethod(this, "featureInfo", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag
       });
     }
@@ -90,9 +90,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature)
     {
       return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         feature
       });
     }
@@ -101,11 +101,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsFeature create(string tag, string feature, int dim)
     {
       return (VelteLix.PhysicsPkg.PhysicsFeature)APIEngine.RunMethod(this, "create", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         tag,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         feature,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         dim
       });
     }
