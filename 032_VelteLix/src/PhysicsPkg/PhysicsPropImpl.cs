@@ -12,7 +12,7 @@ namespace VelteLix.PhysicsPkg
     public string getString(string pname)
     {
       return (string)APIEngine.RunMethod(this, "getString", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname
       });
     }
@@ -21,7 +21,7 @@ namespace VelteLix.PhysicsPkg
     public string[] getStringArray(string pname)
     {
       return (string[])APIEngine.RunMethod(this, "getStringArray", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname
       });
     }
@@ -30,7 +30,7 @@ namespace VelteLix.PhysicsPkg
     public string[][] getDblStringArray(string pname)
     {
       return (string[][])APIEngine.RunMethod(this, "getDblStringArray", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname
       });
     }
@@ -39,7 +39,7 @@ namespace VelteLix.PhysicsPkg
     public string[][] getStringMatrix(string pname)
     {
       return (string[][])APIEngine.RunMethod(this, "getStringMatrix", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname
       });
     }
@@ -48,7 +48,7 @@ namespace VelteLix.PhysicsPkg
     public double[] getDoubleArray(string name)
     {
       return (double[])APIEngine.RunMethod(this, "getDoubleArray", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
@@ -57,7 +57,7 @@ namespace VelteLix.PhysicsPkg
     public double[][] getDoubleMatrix(string name)
     {
       return (double[][])APIEngine.RunMethod(this, "getDoubleMatrix", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
@@ -66,9 +66,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, string value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         value
       });
     }
@@ -77,9 +77,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, double value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        12,
+        PrimitiveDataTypeSerializer.DOUBLE,
         value
       });
     }
@@ -88,9 +88,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         value
       });
     }
@@ -99,9 +99,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, string[] value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        1,
+        PrimitiveDataTypeSerializer.STRINGARRAY,
         value
       });
     }
@@ -110,9 +110,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, double[] value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        13,
+        PrimitiveDataTypeSerializer.DOUBLEARRAY,
         value
       });
     }
@@ -121,9 +121,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int[] value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        6,
+        PrimitiveDataTypeSerializer.INTARRAY,
         value
       });
     }
@@ -132,9 +132,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, string[][] value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        2,
+        PrimitiveDataTypeSerializer.STRINGMATRIX,
         value
       });
     }
@@ -143,9 +143,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, double[][] value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        14,
+        PrimitiveDataTypeSerializer.DOUBLEMATRIX,
         value
       });
     }
@@ -154,9 +154,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int[][] value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        7,
+        PrimitiveDataTypeSerializer.INTMATRIX,
         value
       });
     }
@@ -165,11 +165,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int pos, string value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         value
       });
     }
@@ -178,11 +178,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int pos, double value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos,
-        12,
+        PrimitiveDataTypeSerializer.DOUBLE,
         value
       });
     }
@@ -191,11 +191,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int pos, int value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         value
       });
     }
@@ -204,11 +204,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int pos, string[] value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos,
-        1,
+        PrimitiveDataTypeSerializer.STRINGARRAY,
         value
       });
     }
@@ -217,11 +217,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int pos, double[] value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos,
-        13,
+        PrimitiveDataTypeSerializer.DOUBLEARRAY,
         value
       });
     }
@@ -230,11 +230,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int pos, int[] value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos,
-        6,
+        PrimitiveDataTypeSerializer.INTARRAY,
         value
       });
     }
@@ -243,13 +243,13 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int pos1, int pos2, string value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos1,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos2,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         value
       });
     }
@@ -258,13 +258,13 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int pos1, int pos2, double value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos1,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos2,
-        12,
+        PrimitiveDataTypeSerializer.DOUBLE,
         value
       });
     }
@@ -273,13 +273,13 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string pname, int pos1, int pos2, int value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos1,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         pos2,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         value
       });
     }
@@ -288,11 +288,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp setIndex(string name, string value, int index)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "setIndex", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         value,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         index
       });
     }
@@ -301,13 +301,13 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp setIndex(string name, string value, int firstIndex, int secondIndex)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "setIndex", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         value,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         firstIndex,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         secondIndex
       });
     }
@@ -316,11 +316,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp setIndex(string name, string[] value, int index)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "setIndex", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        1,
+        PrimitiveDataTypeSerializer.STRINGARRAY,
         value,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         index
       });
     }
@@ -329,11 +329,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp setIndex(string name, double value, int index)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "setIndex", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        12,
+        PrimitiveDataTypeSerializer.DOUBLE,
         value,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         index
       });
     }
@@ -342,13 +342,13 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp setIndex(string name, double value, int firstIndex, int secondIndex)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "setIndex", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        12,
+        PrimitiveDataTypeSerializer.DOUBLE,
         value,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         firstIndex,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         secondIndex
       });
     }
@@ -357,11 +357,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp setIndex(string name, double[] value, int index)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "setIndex", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        13,
+        PrimitiveDataTypeSerializer.DOUBLEARRAY,
         value,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         index
       });
     }
@@ -370,11 +370,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp setIndex(string name, int value, int index)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "setIndex", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         value,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         index
       });
     }
@@ -383,13 +383,13 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp setIndex(string name, int value, int firstIndex, int secondIndex)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "setIndex", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         value,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         firstIndex,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         secondIndex
       });
     }
@@ -398,11 +398,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp setIndex(string name, int[] value, int index)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "setIndex", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        6,
+        PrimitiveDataTypeSerializer.INTARRAY,
         value,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         index
       });
     }
@@ -411,7 +411,7 @@ namespace VelteLix.PhysicsPkg
     public string getValueType(string name)
     {
       return (string)APIEngine.RunMethod(this, "getValueType", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
@@ -420,7 +420,7 @@ namespace VelteLix.PhysicsPkg
     public bool hasProperty(string name)
     {
       return (bool)APIEngine.RunMethod(this, "hasProperty", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
@@ -435,7 +435,7 @@ namespace VelteLix.PhysicsPkg
     public string[] getAllowedPropertyValues(string name)
     {
       return (string[])APIEngine.RunMethod(this, "getAllowedPropertyValues", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
@@ -444,9 +444,9 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp set(string name, bool value)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "set", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        3,
+        PrimitiveDataTypeSerializer.BOOLEAN,
         value
       });
     }
@@ -455,11 +455,11 @@ namespace VelteLix.PhysicsPkg
     public VelteLix.PhysicsPkg.PhysicsProp setIndex(string name, bool value, int index)
     {
       return (VelteLix.PhysicsPkg.PhysicsProp)APIEngine.RunMethod(this, "setIndex", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name,
-        3,
+        PrimitiveDataTypeSerializer.BOOLEAN,
         value,
-        5,
+        PrimitiveDataTypeSerializer.INT,
         index
       });
     }
@@ -468,7 +468,7 @@ namespace VelteLix.PhysicsPkg
     public bool getBoolean(string name)
     {
       return (bool)APIEngine.RunMethod(this, "getBoolean", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         name
       });
     }
@@ -477,7 +477,7 @@ namespace VelteLix.PhysicsPkg
     public bool hasParam(string pname)
     {
       return (bool)APIEngine.RunMethod(this, "hasParam", new object[] {
-        0,
+        PrimitiveDataTypeSerializer.STRING,
         pname
       });
     }
