@@ -14,19 +14,19 @@ return (VelteLix.ProbeFeatureList )APIEngine.RunMethod(this,"feature", new objec
 }
 public VelteLix.ProbeFeature feature(string tag)
 {
-return (VelteLix.ProbeFeature )APIEngine.RunMethod(this,"feature", new object[]{0, tag});
+return (VelteLix.ProbeFeature )APIEngine.RunMethod(this,"feature", new object[]{PrimitiveDataTypeSerializer.STRING, tag});
 }
 public void genResult(string solution)
 {
-APIEngine.RunMethod(this, "genResult", new object[]{0, solution});
+APIEngine.RunMethod(this, "genResult", new object[]{PrimitiveDataTypeSerializer.STRING, solution});
 }
 public VelteLix.LocalSelection selection(string name)
 {
-return (VelteLix.LocalSelection )APIEngine.RunMethod(this,"selection", new object[]{0, name});
+return (VelteLix.LocalSelection )APIEngine.RunMethod(this,"selection", new object[]{PrimitiveDataTypeSerializer.STRING, name});
 }
 public VelteLix.ProbeFeature create(string tag, string oper)
 {
-return (VelteLix.ProbeFeature )APIEngine.RunMethod(this,"create", new object[]{0, tag, 0, oper});
+return (VelteLix.ProbeFeature )APIEngine.RunMethod(this,"create", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper});
 }
 public VelteLix.PhysicsPkg.FeatureInfoList featureInfo()
 {
@@ -34,7 +34,7 @@ return (VelteLix.PhysicsPkg.FeatureInfoList )APIEngine.RunMethod(this,"featureIn
 }
 public PhysicsPkg.FeatureInfo featureInfo(string tag)
 {
-return (PhysicsPkg.FeatureInfo )APIEngine.RunMethod(this,"featureInfo", new object[]{0, tag});
+return (PhysicsPkg.FeatureInfo )APIEngine.RunMethod(this,"featureInfo", new object[]{PrimitiveDataTypeSerializer.STRING, tag});
 }
 
 }
