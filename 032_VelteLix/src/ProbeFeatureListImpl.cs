@@ -10,11 +10,11 @@ internal ProbeFeatureListImpl(int ModelID, int ObjectID):base(ModelID, ObjectID)
 }
 public VelteLix.ProbeFeature create(string tag, string oper)
 {
-return (VelteLix.ProbeFeature )APIEngine.RunMethod(this,"create", new object[]{0, tag, 0, oper});
+return (VelteLix.ProbeFeature )APIEngine.RunMethod(this,"create", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper});
 }
 public void move(string tag, int newPosition)
 {
-APIEngine.RunMethod(this, "move", new object[]{0, tag, 5, newPosition});
+APIEngine.RunMethod(this, "move", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, newPosition});
 }
 
 }
