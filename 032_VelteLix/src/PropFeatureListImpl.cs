@@ -11,7 +11,7 @@ namespace VelteLix
 
   public PropFeature create(String tag, String oper)
   {
-   return (PropFeature)APIEngine.RunMethod(this, "create", new Object[] { 0, tag, 0, oper, });
+   return (PropFeature)APIEngine.RunMethod(this, "create", new Object[] { PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper, });
   }
  }
 }
