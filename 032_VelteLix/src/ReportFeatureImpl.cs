@@ -14,7 +14,7 @@ return (VelteLix.ReportFeatureList )APIEngine.RunMethod(this,"feature", new obje
 }
 public VelteLix.ReportFeature feature(string tag)
 {
-return (VelteLix.ReportFeature )APIEngine.RunMethod(this,"feature", new object[]{0, tag});
+return (VelteLix.ReportFeature )APIEngine.RunMethod(this,"feature", new object[]{PrimitiveDataTypeSerializer.STRING, tag});
 }
 public void run()
 {
@@ -22,7 +22,7 @@ APIEngine.RunMethod(this, "run", new object[]{});
 }
 public VelteLix.ReportFeature create(string tag, string type)
 {
-return (VelteLix.ReportFeature )APIEngine.RunMethod(this,"create", new object[]{0, tag, 0, type});
+return (VelteLix.ReportFeature )APIEngine.RunMethod(this,"create", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, type});
 }
 
 }
