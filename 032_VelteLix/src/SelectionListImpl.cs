@@ -10,17 +10,17 @@ namespace VelteLix
 
 		public new SelectionFeature create(string tag)
 		{
-			return (SelectionFeature)APIEngine.RunMethod(this, "create", new object[] {0, tag});
+			return (SelectionFeature)APIEngine.RunMethod(this, "create", new object[] {PrimitiveDataTypeSerializer.STRING, tag});
 		}
 
 		public new SelectionFeature create(string tag, string featureType)
 		{
-			return (SelectionFeature)APIEngine.RunMethod(this, "create", new object[] {0, tag, 0, featureType});
+			return (SelectionFeature)APIEngine.RunMethod(this, "create", new object[] {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, featureType});
 		}
 
 		public new void move(string tag, int newPosition)
 		{
-			APIEngine.RunMethod(this, "move", new object[] {0, tag, 5, newPosition});
+			APIEngine.RunMethod(this, "move", new object[] {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, newPosition});
 		}
     }
 }
