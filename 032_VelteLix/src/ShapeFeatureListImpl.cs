@@ -10,7 +10,7 @@ namespace VelteLix
 
 		public ShapeFeature create(string tag, string sfname)
 		{
-			return (ShapeFeature)APIEngine.RunMethod(this, "create", new object[] {0, tag, 0, sfname});
+			return (ShapeFeature)APIEngine.RunMethod(this, "create", new object[] {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, sfname});
 		}
     }
 }
