@@ -16,7 +16,7 @@ namespace VelteLix
         }
         public Shape frame(System.String frameTag)
         {
-            return ((Shape)APIEngine.RunMethod(this, "frame", new object[]{0, frameTag}));
+            return ((Shape)APIEngine.RunMethod(this, "frame", new object[]{PrimitiveDataTypeSerializer.STRING, frameTag}));
         }
         public System.String valuetype()
         {
@@ -24,11 +24,11 @@ namespace VelteLix
         }
         public Shape valuetype(System.String type)
         {
-            return ((Shape)APIEngine.RunMethod(this, "valuetype", new object[]{0, type}));
+            return ((Shape)APIEngine.RunMethod(this, "valuetype", new object[]{PrimitiveDataTypeSerializer.STRING, type}));
         }
         public ShapeFeature feature(System.String tag)
         {
-            return ((ShapeFeature)APIEngine.RunMethod(this, "feature", new object[]{0, tag}));
+            return ((ShapeFeature)APIEngine.RunMethod(this, "feature", new object[]{PrimitiveDataTypeSerializer.STRING, tag}));
         }
         public System.String[] fieldVariable()
         {
@@ -40,7 +40,7 @@ namespace VelteLix
         }
         public Shape elementSet(System.String expr)
         {
-            return ((Shape)APIEngine.RunMethod(this, "elementSet", new object[]{0, expr}));
+            return ((Shape)APIEngine.RunMethod(this, "elementSet", new object[]{PrimitiveDataTypeSerializer.STRING, expr}));
         }
         public LocalSelection slits()
         {
@@ -52,7 +52,7 @@ namespace VelteLix
         }
         public Shape upFlux(System.String fluxName)
         {
-            return ((Shape)APIEngine.RunMethod(this, "upFlux", new object[]{0, fluxName}));
+            return ((Shape)APIEngine.RunMethod(this, "upFlux", new object[]{PrimitiveDataTypeSerializer.STRING, fluxName}));
         }
         public System.String downFlux()
         {
@@ -60,11 +60,11 @@ namespace VelteLix
         }
         public Shape downFlux(System.String fluxName)
         {
-            return ((Shape)APIEngine.RunMethod(this, "downFlux", new object[]{0, fluxName}));
+            return ((Shape)APIEngine.RunMethod(this, "downFlux", new object[]{PrimitiveDataTypeSerializer.STRING, fluxName}));
         }
         public Shape domainFlux(System.String[][] domFlux, System.String frameTag)
         {
-            return ((Shape)APIEngine.RunMethod(this, "domainFlux", new object[]{2, domFlux, 0, frameTag}));
+            return ((Shape)APIEngine.RunMethod(this, "domainFlux", new object[]{PrimitiveDataTypeSerializer.STRINGMATRIX, domFlux, PrimitiveDataTypeSerializer.STRING, frameTag}));
         }
         public bool smoothBoundaryFlux()
         {
@@ -72,7 +72,7 @@ namespace VelteLix
         }
         public Shape smoothBoundaryFlux(bool smooth)
         {
-            return ((Shape)APIEngine.RunMethod(this, "smoothBoundaryFlux", new object[]{3, smooth}));
+            return ((Shape)APIEngine.RunMethod(this, "smoothBoundaryFlux", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, smooth}));
         }
         public XDLocalSelection selection()
         {
@@ -80,7 +80,7 @@ namespace VelteLix
         }
         public ShapeFeature create(System.String tag, System.String sfname)
         {
-            return ((ShapeFeature)APIEngine.RunMethod(this, "create", new object[]{0, tag, 0, sfname}));
+            return ((ShapeFeature)APIEngine.RunMethod(this, "create", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, sfname}));
         }
     }
 }
