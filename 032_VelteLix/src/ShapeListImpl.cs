@@ -8,7 +8,7 @@ namespace VelteLix
         internal ShapeListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID) { }
         public Shape create(System.String tag, System.String frameTag)
         {
-            return ((Shape)APIEngine.RunMethod(this, "create", new object[]{0, tag, 0, frameTag}));
+            return ((Shape)APIEngine.RunMethod(this, "create", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, frameTag}));
         }
     }
 }
