@@ -40,23 +40,23 @@ namespace VelteLix
         }
         public System.String getName(int level)
         {
-            return ((System.String)APIEngine.RunMethod(this, "getName", new object[]{5, level}));
+            return ((System.String)APIEngine.RunMethod(this, "getName", new object[]{PrimitiveDataTypeSerializer.INT, level}));
         }
         public System.String[] getSplitName(int level)
         {
-            return ((System.String[])APIEngine.RunMethod(this, "getSplitName", new object[]{5, level}));
+            return ((System.String[])APIEngine.RunMethod(this, "getSplitName", new object[]{PrimitiveDataTypeSerializer.INT, level}));
         }
         public System.String[] getSolDescriptions(int level, int[] levels, bool paramInclusion, bool indexInclusion)
         {
-            return ((System.String[])APIEngine.RunMethod(this, "getSolDescriptions", new object[]{5, level, 6, levels, 3, paramInclusion, 3, indexInclusion}));
+            return ((System.String[])APIEngine.RunMethod(this, "getSolDescriptions", new object[]{PrimitiveDataTypeSerializer.INT, level, PrimitiveDataTypeSerializer.INTARRAY, levels, PrimitiveDataTypeSerializer.BOOLEAN, paramInclusion, PrimitiveDataTypeSerializer.BOOLEAN, indexInclusion}));
         }
         public int[] getIndicies(int level, int[] levels)
         {
-            return ((int[])APIEngine.RunMethod(this, "getIndicies", new object[]{5, level, 6, levels}));
+            return ((int[])APIEngine.RunMethod(this, "getIndicies", new object[]{PrimitiveDataTypeSerializer.INT, level, PrimitiveDataTypeSerializer.INTARRAY, levels}));
         }
         public int[] getSolnum(int outersolnum, bool strict)
         {
-            return ((int[])APIEngine.RunMethod(this, "getSolnum", new object[]{5, outersolnum, 3, strict}));
+            return ((int[])APIEngine.RunMethod(this, "getSolnum", new object[]{PrimitiveDataTypeSerializer.INT, outersolnum, PrimitiveDataTypeSerializer.BOOLEAN, strict}));
         }
         public int[] getOuterSolnum()
         {
@@ -64,27 +64,27 @@ namespace VelteLix
         }
         public double[][] getVals(int level, int[] levels)
         {
-            return ((double[][])APIEngine.RunMethod(this, "getVals", new object[]{5, level, 6, levels}));
+            return ((double[][])APIEngine.RunMethod(this, "getVals", new object[]{PrimitiveDataTypeSerializer.INT, level, PrimitiveDataTypeSerializer.INTARRAY, levels}));
         }
         public int[][] mapToSolnum(int[][] levelSetting, bool expandInput)
         {
-            return ((int[][])APIEngine.RunMethod(this, "mapToSolnum", new object[]{7, levelSetting, 3, expandInput}));
+            return ((int[][])APIEngine.RunMethod(this, "mapToSolnum", new object[]{PrimitiveDataTypeSerializer.INTMATRIX, levelSetting, PrimitiveDataTypeSerializer.BOOLEAN, expandInput}));
         }
         public int[][] mapToLevel(int[] outersolnum, int[] innersolnum, bool compressedOutput)
         {
-            return ((int[][])APIEngine.RunMethod(this, "mapToLevel", new object[]{6, outersolnum, 6, innersolnum, 3, compressedOutput}));
+            return ((int[][])APIEngine.RunMethod(this, "mapToLevel", new object[]{PrimitiveDataTypeSerializer.INTARRAY, outersolnum, PrimitiveDataTypeSerializer.INTARRAY, innersolnum, PrimitiveDataTypeSerializer.BOOLEAN, compressedOutput}));
         }
         public int[] getISol(int outersolnum, int innersolnum)
         {
-            return ((int[])APIEngine.RunMethod(this, "getISol", new object[]{5, outersolnum, 5, innersolnum}));
+            return ((int[])APIEngine.RunMethod(this, "getISol", new object[]{PrimitiveDataTypeSerializer.INT, outersolnum, PrimitiveDataTypeSerializer.INT, innersolnum}));
         }
         public int getISol(int outersolnum, double t)
         {
-            return ((int)APIEngine.RunMethod(this, "getISol", new object[]{5, outersolnum, 12, t}));
+            return ((int)APIEngine.RunMethod(this, "getISol", new object[]{PrimitiveDataTypeSerializer.INT, outersolnum, PrimitiveDataTypeSerializer.DOUBLE, t}));
         }
         public int getMaxInner(int[] outersolnum)
         {
-            return ((int)APIEngine.RunMethod(this, "getMaxInner", new object[]{6, outersolnum}));
+            return ((int)APIEngine.RunMethod(this, "getMaxInner", new object[]{PrimitiveDataTypeSerializer.INTARRAY, outersolnum}));
         }
         public bool isValid()
         {
@@ -92,11 +92,11 @@ namespace VelteLix
         }
         public System.String getLevelDescription(int level)
         {
-            return ((System.String)APIEngine.RunMethod(this, "getLevelDescription", new object[]{5, level}));
+            return ((System.String)APIEngine.RunMethod(this, "getLevelDescription", new object[]{PrimitiveDataTypeSerializer.INT, level}));
         }
         public System.String getSol(int outersolnum)
         {
-            return ((System.String)APIEngine.RunMethod(this, "getSol", new object[]{5, outersolnum}));
+            return ((System.String)APIEngine.RunMethod(this, "getSol", new object[]{PrimitiveDataTypeSerializer.INT, outersolnum}));
         }
         public System.String[] getSplitLevelUnits()
         {
@@ -104,19 +104,19 @@ namespace VelteLix
         }
         public bool isValid(bool checkNative)
         {
-            return ((bool)APIEngine.RunMethod(this, "isValid", new object[]{3, checkNative}));
+            return ((bool)APIEngine.RunMethod(this, "isValid", new object[]{PrimitiveDataTypeSerializer.BOOLEAN, checkNative}));
         }
         public int[][] mapToLevel(int[] outersolnum, int[] innersolnum, bool compressedOutput, bool checkNative)
         {
-            return ((int[][])APIEngine.RunMethod(this, "mapToLevel", new object[]{6, outersolnum, 6, innersolnum, 3, compressedOutput, 3, checkNative}));
+            return ((int[][])APIEngine.RunMethod(this, "mapToLevel", new object[]{PrimitiveDataTypeSerializer.INTARRAY, outersolnum, PrimitiveDataTypeSerializer.INTARRAY, innersolnum, PrimitiveDataTypeSerializer.BOOLEAN, compressedOutput, PrimitiveDataTypeSerializer.BOOLEAN, checkNative}));
         }
         public System.String[] getSplitUnit(int level)
         {
-            return ((System.String[])APIEngine.RunMethod(this, "getSplitUnit", new object[]{5, level}));
+            return ((System.String[])APIEngine.RunMethod(this, "getSplitUnit", new object[]{PrimitiveDataTypeSerializer.INT, level}));
         }
         public System.String getUnit(System.String name)
         {
-            return ((System.String)APIEngine.RunMethod(this, "getUnit", new object[]{0, name}));
+            return ((System.String)APIEngine.RunMethod(this, "getUnit", new object[]{PrimitiveDataTypeSerializer.STRING, name}));
         }
     }
 }
