@@ -12,7 +12,7 @@ namespace VelteLix
         }
         public SolverFeature feature(System.String tag)
         {
-            return ((SolverFeature)APIEngine.RunMethod(this, "feature", new object[]{0, tag}));
+            return ((SolverFeature)APIEngine.RunMethod(this, "feature", new object[]{PrimitiveDataTypeSerializer.STRING, tag}));
         }
         public bool hasError()
         {
@@ -32,71 +32,71 @@ namespace VelteLix
         }
         public SolverProblemFeature problem(System.String fname)
         {
-            return ((SolverProblemFeature)APIEngine.RunMethod(this, "problem", new object[]{0, fname}));
+            return ((SolverProblemFeature)APIEngine.RunMethod(this, "problem", new object[]{PrimitiveDataTypeSerializer.STRING, fname}));
         }
         public bool isReal(System.String mName)
         {
-            return ((bool)APIEngine.RunMethod(this, "isReal", new object[]{0, mName}));
+            return ((bool)APIEngine.RunMethod(this, "isReal", new object[]{PrimitiveDataTypeSerializer.STRING, mName}));
         }
         public int getM(System.String mName)
         {
-            return ((int)APIEngine.RunMethod(this, "getM", new object[]{0, mName}));
+            return ((int)APIEngine.RunMethod(this, "getM", new object[]{PrimitiveDataTypeSerializer.STRING, mName}));
         }
         public int getN(System.String mName)
         {
-            return ((int)APIEngine.RunMethod(this, "getN", new object[]{0, mName}));
+            return ((int)APIEngine.RunMethod(this, "getN", new object[]{PrimitiveDataTypeSerializer.STRING, mName}));
         }
         public int getNnz(System.String mName)
         {
-            return ((int)APIEngine.RunMethod(this, "getNnz", new object[]{0, mName}));
+            return ((int)APIEngine.RunMethod(this, "getNnz", new object[]{PrimitiveDataTypeSerializer.STRING, mName}));
         }
         public double[] getSparseMatrixVal(System.String mName)
         {
-            return ((double[])APIEngine.RunMethod(this, "getSparseMatrixVal", new object[]{0, mName}));
+            return ((double[])APIEngine.RunMethod(this, "getSparseMatrixVal", new object[]{PrimitiveDataTypeSerializer.STRING, mName}));
         }
         public int[] getSparseMatrixCol(System.String mName)
         {
-            return ((int[])APIEngine.RunMethod(this, "getSparseMatrixCol", new object[]{0, mName}));
+            return ((int[])APIEngine.RunMethod(this, "getSparseMatrixCol", new object[]{PrimitiveDataTypeSerializer.STRING, mName}));
         }
         public int[] getSparseMatrixRow(System.String mName)
         {
-            return ((int[])APIEngine.RunMethod(this, "getSparseMatrixRow", new object[]{0, mName}));
+            return ((int[])APIEngine.RunMethod(this, "getSparseMatrixRow", new object[]{PrimitiveDataTypeSerializer.STRING, mName}));
         }
         public double[] getVector(System.String mName)
         {
-            return ((double[])APIEngine.RunMethod(this, "getVector", new object[]{0, mName}));
+            return ((double[])APIEngine.RunMethod(this, "getVector", new object[]{PrimitiveDataTypeSerializer.STRING, mName}));
         }
         public double[] getSparseMatrixValImag(System.String mName)
         {
-            return ((double[])APIEngine.RunMethod(this, "getSparseMatrixValImag", new object[]{0, mName}));
+            return ((double[])APIEngine.RunMethod(this, "getSparseMatrixValImag", new object[]{PrimitiveDataTypeSerializer.STRING, mName}));
         }
         public double[] getVectorImag(System.String mName)
         {
-            return ((double[])APIEngine.RunMethod(this, "getVectorImag", new object[]{0, mName}));
+            return ((double[])APIEngine.RunMethod(this, "getVectorImag", new object[]{PrimitiveDataTypeSerializer.STRING, mName}));
         }
         public double[] getSparseMatrixValBlock(System.String mName, int start, int stop)
         {
-            return ((double[])APIEngine.RunMethod(this, "getSparseMatrixValBlock", new object[]{0, mName, 5, start, 5, stop}));
+            return ((double[])APIEngine.RunMethod(this, "getSparseMatrixValBlock", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.INT, start, PrimitiveDataTypeSerializer.INT, stop}));
         }
         public int[] getSparseMatrixColBlock(System.String mName, int start, int stop)
         {
-            return ((int[])APIEngine.RunMethod(this, "getSparseMatrixColBlock", new object[]{0, mName, 5, start, 5, stop}));
+            return ((int[])APIEngine.RunMethod(this, "getSparseMatrixColBlock", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.INT, start, PrimitiveDataTypeSerializer.INT, stop}));
         }
         public int[] getSparseMatrixRowBlock(System.String mName, int start, int stop)
         {
-            return ((int[])APIEngine.RunMethod(this, "getSparseMatrixRowBlock", new object[]{0, mName, 5, start, 5, stop}));
+            return ((int[])APIEngine.RunMethod(this, "getSparseMatrixRowBlock", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.INT, start, PrimitiveDataTypeSerializer.INT, stop}));
         }
         public double[] getVectorBlock(System.String mName, int start, int stop)
         {
-            return ((double[])APIEngine.RunMethod(this, "getVectorBlock", new object[]{0, mName, 5, start, 5, stop}));
+            return ((double[])APIEngine.RunMethod(this, "getVectorBlock", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.INT, start, PrimitiveDataTypeSerializer.INT, stop}));
         }
         public double[] getSparseMatrixValImagBlock(System.String mName, int start, int stop)
         {
-            return ((double[])APIEngine.RunMethod(this, "getSparseMatrixValImagBlock", new object[]{0, mName, 5, start, 5, stop}));
+            return ((double[])APIEngine.RunMethod(this, "getSparseMatrixValImagBlock", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.INT, start, PrimitiveDataTypeSerializer.INT, stop}));
         }
         public double[] getVectorImagBlock(System.String mName, int start, int stop)
         {
-            return ((double[])APIEngine.RunMethod(this, "getVectorImagBlock", new object[]{0, mName, 5, start, 5, stop}));
+            return ((double[])APIEngine.RunMethod(this, "getVectorImagBlock", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.INT, start, PrimitiveDataTypeSerializer.INT, stop}));
         }
         public XmeshInfo xmeshInfo()
         {
@@ -104,7 +104,7 @@ namespace VelteLix
         }
         public XmeshInfo xmeshInfo(System.String meshCase)
         {
-            return ((XmeshInfo)APIEngine.RunMethod(this, "xmeshInfo", new object[]{0, meshCase}));
+            return ((XmeshInfo)APIEngine.RunMethod(this, "xmeshInfo", new object[]{PrimitiveDataTypeSerializer.STRING, meshCase}));
         }
         public SolverFeature clearXmesh()
         {
@@ -112,39 +112,39 @@ namespace VelteLix
         }
         public void createSparseMatrix(System.String mName, int M, int N, int Nnz, bool isReal)
         {
-            APIEngine.RunMethod(this, "createSparseMatrix", new object[]{0, mName, 5, M, 5, N, 5, Nnz, 3, isReal});
+            APIEngine.RunMethod(this, "createSparseMatrix", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.INT, M, PrimitiveDataTypeSerializer.INT, N, PrimitiveDataTypeSerializer.INT, Nnz, PrimitiveDataTypeSerializer.BOOLEAN, isReal});
         }
         public void createVector(System.String mName, int M, bool isReal)
         {
-            APIEngine.RunMethod(this, "createVector", new object[]{0, mName, 5, M, 3, isReal});
+            APIEngine.RunMethod(this, "createVector", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.INT, M, PrimitiveDataTypeSerializer.BOOLEAN, isReal});
         }
         public void addSparseMatrixVal(System.String mName, int[] row, int[] col, double[] val)
         {
-            APIEngine.RunMethod(this, "addSparseMatrixVal", new object[]{0, mName, 6, row, 6, col, 13, val});
+            APIEngine.RunMethod(this, "addSparseMatrixVal", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.INTARRAY, row, PrimitiveDataTypeSerializer.INTARRAY, col, PrimitiveDataTypeSerializer.DOUBLEARRAY, val});
         }
         public void addSparseMatrixValImag(System.String mName, int[] row, int[] col, double[] val)
         {
-            APIEngine.RunMethod(this, "addSparseMatrixValImag", new object[]{0, mName, 6, row, 6, col, 13, val});
+            APIEngine.RunMethod(this, "addSparseMatrixValImag", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.INTARRAY, row, PrimitiveDataTypeSerializer.INTARRAY, col, PrimitiveDataTypeSerializer.DOUBLEARRAY, val});
         }
         public void setVector(System.String mName, double[] val)
         {
-            APIEngine.RunMethod(this, "setVector", new object[]{0, mName, 13, val});
+            APIEngine.RunMethod(this, "setVector", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.DOUBLEARRAY, val});
         }
         public void setVectorImag(System.String mName, double[] val)
         {
-            APIEngine.RunMethod(this, "setVectorImag", new object[]{0, mName, 13, val});
+            APIEngine.RunMethod(this, "setVectorImag", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.DOUBLEARRAY, val});
         }
         public void setVectorBlock(System.String mName, double[] val, int start)
         {
-            APIEngine.RunMethod(this, "setVectorBlock", new object[]{0, mName, 13, val, 5, start});
+            APIEngine.RunMethod(this, "setVectorBlock", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.DOUBLEARRAY, val, PrimitiveDataTypeSerializer.INT, start});
         }
         public void setVectorImagBlock(System.String mName, double[] val, int start)
         {
-            APIEngine.RunMethod(this, "setVectorImagBlock", new object[]{0, mName, 13, val, 5, start});
+            APIEngine.RunMethod(this, "setVectorImagBlock", new object[]{PrimitiveDataTypeSerializer.STRING, mName, PrimitiveDataTypeSerializer.DOUBLEARRAY, val, PrimitiveDataTypeSerializer.INT, start});
         }
         public SolverFeature create(System.String tag, System.String oper)
         {
-            return ((SolverFeature)APIEngine.RunMethod(this, "create", new object[]{0, tag, 0, oper}));
+            return ((SolverFeature)APIEngine.RunMethod(this, "create", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, oper}));
         }
     }
 }
