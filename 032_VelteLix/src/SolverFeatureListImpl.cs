@@ -8,11 +8,11 @@ namespace VelteLix
         internal SolverFeatureListImpl(int ModelID, int ObjectID) : base(ModelID, ObjectID) { }
         public SolverFeature create(System.String tag, System.String type)
         {
-            return ((SolverFeature)APIEngine.RunMethod(this, "create", new object[]{0, tag, 0, type}));
+            return ((SolverFeature)APIEngine.RunMethod(this, "create", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, type}));
         }
         public void move(System.String tag, int newPosition)
         {
-            APIEngine.RunMethod(this, "move", new object[]{0, tag, 5, newPosition});
+            APIEngine.RunMethod(this, "move", new object[]{PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, newPosition});
         }
     }
 }
