@@ -17,7 +17,7 @@ using System.Collections.Generic;
 public sealed class ModelUtil {
 
   public static Model create(string tag) {
-    return (Model) APIEngine.RunUtil("create", new Object[]{0, tag});
+    return (Model) APIEngine.RunUtil("create", new Object[]{PrimitiveDataTypeSerializer.STRING, tag});
   }
 
   public static Model createUnique(string prefix) {
@@ -25,7 +25,7 @@ public sealed class ModelUtil {
   }
 
   public static void remove(string tag) {
-    APIEngine.RunUtil("remove", new Object[]{0, tag});
+    APIEngine.RunUtil("remove", new Object[]{PrimitiveDataTypeSerializer.STRING, tag});
   }
 
   public static void clear() {
@@ -57,26 +57,26 @@ public sealed class ModelUtil {
   }
 
   public static string getEntityPath(PrimitiveModelEntity entity, string divider) {
-    return (string) APIEngine.RunUtil("getEntityPath", new Object[]{1000, entity, 0, divider});
+    return (string) APIEngine.RunUtil("getEntityPath", new Object[]{PrimitiveDataTypeSerializer.PRIMITIVE_MODEL_ENTITY, entity, PrimitiveDataTypeSerializer.STRING, divider});
   }
 
   public static Model model(string tag) {
-    return (Model) APIEngine.RunUtil("model", new Object[] {0, tag});
+    return (Model) APIEngine.RunUtil("model", new Object[] {PrimitiveDataTypeSerializer.STRING, tag});
   }
 
   public static Model load(string tag, string filename) {
-    return (Model) APIEngine.RunUtil("load", new Object[] {0, tag, 0, filename});
+    return (Model) APIEngine.RunUtil("load", new Object[] {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, filename});
   }
   public static Model loadProtected(string tag, string filename, string password) {
-    return (Model) APIEngine.RunUtil("loadProtected",  new Object[] {0, tag, 0, filename, 0, password});
+    return (Model) APIEngine.RunUtil("loadProtected",  new Object[] {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, filename, PrimitiveDataTypeSerializer.STRING, password});
   }
 
   public static Model loadCopy(string tag, string filename) {
-    return (Model) APIEngine.RunUtil("loadCopy", new Object[] {0, tag, 0, filename});
+    return (Model) APIEngine.RunUtil("loadCopy", new Object[] {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, filename});
   }
 
   public static Model loadRecovery(string tag, string foldername) {
-    return (Model) APIEngine.RunUtil("loadRecovery", new Object[] {0, tag, 0, foldername});
+    return (Model) APIEngine.RunUtil("loadRecovery", new Object[] {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, foldername});
   }
 
   /// <summary>
@@ -193,7 +193,7 @@ public sealed class ModelUtil {
   }
 
   public static void closeWindow(string tag) {
-    APIEngine.RunUtil("closeWindow", new Object[]{0, tag});
+    APIEngine.RunUtil("closeWindow", new Object[]{PrimitiveDataTypeSerializer.STRING, tag});
   }
 
   /// <summary>
@@ -201,18 +201,18 @@ public sealed class ModelUtil {
   /// the console.
   /// </summary>
   public static bool showProgress(bool progress) {
-    bool ret = (bool) APIEngine.RunUtil("showProgress", new Object[]{3, progress});
+    bool ret = (bool) APIEngine.RunUtil("showProgress", new Object[]{PrimitiveDataTypeSerializer.BOOLEAN, progress});
     if (!ret)
       Console.WriteLine(FlLocale.getString("Progress_bar_display_is_not_supported_on_Mac_OS_X"));
     return ret;
   }
 
   public static void showProgress(string fileName) {
-    APIEngine.RunUtil("showProgress", new Object[]{0, fileName});
+    APIEngine.RunUtil("showProgress", new Object[]{PrimitiveDataTypeSerializer.STRING, fileName});
   }
 
   public static void setOpenGeometryKernel(string openKernel) {
-    APIEngine.RunUtil("setOpenGeometryKernel", new Object[]{0, openKernel});
+    APIEngine.RunUtil("setOpenGeometryKernel", new Object[]{PrimitiveDataTypeSerializer.STRING, openKernel});
   }
 
   public static string getOpenGeometryKernel() {
@@ -220,7 +220,7 @@ public sealed class ModelUtil {
   }
 
   public static void setDefaultGeometryKernel(string defaultKernel) {
-    APIEngine.RunUtil("setDefaultGeometryKernel", new Object[]{0, defaultKernel});
+    APIEngine.RunUtil("setDefaultGeometryKernel", new Object[]{PrimitiveDataTypeSerializer.STRING, defaultKernel});
   }
 
   public static string getDefaultGeometryKernel() {
@@ -253,13 +253,13 @@ public sealed class ModelUtil {
   }
 
   public static string getPreference(string prefName) {
-      return (string) APIEngine.RunUtil("getPreference", new Object[]{0, prefName});
+      return (string) APIEngine.RunUtil("getPreference", new Object[]{PrimitiveDataTypeSerializer.STRING, prefName});
   }
 
   public static void setPreference(string prefName, string value) {
       // Both name and value are sent as strings. Any conversion or validation happens on the
       // server side.
-      APIEngine.RunUtil("setPreference", new Object[]{0, prefName, 0, value});
+      APIEngine.RunUtil("setPreference", new Object[]{PrimitiveDataTypeSerializer.STRING, prefName, PrimitiveDataTypeSerializer.STRING, value});
   }
 
   public static string listPreferences() {
@@ -267,14 +267,14 @@ public sealed class ModelUtil {
   }
 
   public static void serverDisplay(string message) {
-    APIEngine.RunUtil("serverDisplay", new Object[]{0, message});
+    APIEngine.RunUtil("serverDisplay", new Object[]{PrimitiveDataTypeSerializer.STRING, message});
   }
 
   /// <summary>
   /// Prints a message to the server log.
   /// </summary>
   public static void serverLog(string message) {
-    APIEngine.RunUtil("serverLog", new Object[]{0, message});
+    APIEngine.RunUtil("serverLog", new Object[]{PrimitiveDataTypeSerializer.STRING, message});
   }
 }
 
