@@ -15,7 +15,7 @@ namespace VelteLix
 
 		public HideDraw hideObjects(string tag)
 		{
-			return (HideDraw)APIEngine.RunMethod(this, "hideObjects", new object[] {0, tag});
+			return (HideDraw)APIEngine.RunMethod(this, "hideObjects", new object[] {PrimitiveDataTypeSerializer.STRING, tag});
 		}
 
 		public HideGeomList hideEntities()
@@ -25,7 +25,7 @@ namespace VelteLix
 
 		public HideGeom hideEntities(string tag)
 		{
-			return (HideGeom)APIEngine.RunMethod(this, "hideEntities", new object[] {0, tag});
+			return (HideGeom)APIEngine.RunMethod(this, "hideEntities", new object[] {PrimitiveDataTypeSerializer.STRING, tag});
 		}
 
 		public ViewFeature axis()
@@ -45,7 +45,7 @@ namespace VelteLix
 
 		public ViewFeature light(string tag)
 		{
-			return (ViewFeature)APIEngine.RunMethod(this, "light", new object[] {0, tag});
+			return (ViewFeature)APIEngine.RunMethod(this, "light", new object[] {PrimitiveDataTypeSerializer.STRING, tag});
 		}
     }
 }
