@@ -10,17 +10,17 @@ namespace VelteLix
 
 		public View create(string tag, string geom)
 		{
-			return (View)APIEngine.RunMethod(this, "create", new object[] {0, tag, 0, geom});
+			return (View)APIEngine.RunMethod(this, "create", new object[] {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, geom});
 		}
 
 		public View create(string tag, string geom, string workPlane)
 		{
-			return (View)APIEngine.RunMethod(this, "create", new object[] {0, tag, 0, geom, 0, workPlane});
+			return (View)APIEngine.RunMethod(this, "create", new object[] {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.STRING, geom, PrimitiveDataTypeSerializer.STRING, workPlane});
 		}
 
 		public View create(string tag, int viewdim)
 		{
-			return (View)APIEngine.RunMethod(this, "create", new object[] {0, tag, 5, viewdim});
+			return (View)APIEngine.RunMethod(this, "create", new object[] {PrimitiveDataTypeSerializer.STRING, tag, PrimitiveDataTypeSerializer.INT, viewdim});
 		}
     }
 }
