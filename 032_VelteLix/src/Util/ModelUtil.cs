@@ -140,7 +140,7 @@ public sealed class ModelUtil {
         if (ClientType.Client.Equals(commandMgr.ClientType)) {
             commandMgr.RunAndWait(new ConnectCommand());
             commandMgr.RunAndWait(new AuthenticateCommand(commandMgr.Username, commandMgr.PasswordHash, commandMgr.SessionToken));
-            if (commandMgr != null) {commandMgr.handleServiceAnswer(commandMgr.RunAndWait(new ServiceCommand(null, new int[] { 80 })));}
+            if (commandMgr != null) {commandMgr.handleServiceAnswer(commandMgr.RunAndWait(new ServiceCommand(null, new int[] { ServiceCommand.GET_SESSION_INFO })));}
             var strNewClient = commandMgr.NewClient(commandMgr.Host, commandMgr.Port, commandMgr.Encryption, ClientType.Client, "new=VELTELIX|VELTELIX Client");
             // NewClient signals failure with the literal string "failed" instead of throwing, so
             // it is checked before the reply is parsed as JSON.
