@@ -81,7 +81,7 @@ namespace Rennetor.Communication
                 hsServiceMessage.Add("description", description);
                 hsServiceMessage.Add("username", Username);
 
-                CommandAnswer answer = RunAndWait(new ServiceCommand(hsServiceMessage, new int[] { 40 }));
+                CommandAnswer answer = RunAndWait(new ServiceCommand(hsServiceMessage, new int[] { ServiceCommand.START_RENNETOR_SERVER_COMMAND }));
 
                 handleServiceAnswer(answer);
 
@@ -146,7 +146,7 @@ namespace Rennetor.Communication
                     hsServiceMessage.Add("user", (sharewith != null && sharewith.Length > 0 ? "shared" : (make_public ? "all" : Username)));
                     hsServiceMessage.Add("sharewith", sharewith);
 
-                    CommandAnswer answer = RunAndWait(new ServiceCommand(hsServiceMessage, new int[] { 110 }));
+                    CommandAnswer answer = RunAndWait(new ServiceCommand(hsServiceMessage, new int[] { ServiceCommand.FILE_UPLOAD_COMMAND }));
 
                     handleServiceAnswer(answer);
                 }
@@ -166,7 +166,7 @@ namespace Rennetor.Communication
             hsServiceMessage.Add("uri", uri);
             hsServiceMessage.Add("version", Version.GetFullName());
 
-            CommandAnswer answer = RunAndWait(new ServiceCommand(hsServiceMessage, new int[] { 60 }));
+            CommandAnswer answer = RunAndWait(new ServiceCommand(hsServiceMessage, new int[] { ServiceCommand.STOP_RENNETOR_SERVER_COMMAND }));
 
             handleServiceAnswer(answer);
         }
