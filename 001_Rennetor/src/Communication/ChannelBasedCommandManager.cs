@@ -469,13 +469,13 @@ namespace Rennetor.Communication
 					int operationID = Int32.Parse((String)jsonMap["operationid"]);
 						switch (operationID)
 						{
-							case 10:
-							case 20:
-							case 30:
-							case 50:
-							case 60:
-							case 90:
-							case 92:
+							case ServiceCommand.START_DOC_SERVER_COMMAND:
+							case ServiceCommand.GET_DOC_SERVER_STATUS:
+							case ServiceCommand.STOP_DOC_SERVER_COMMAND:
+							case ServiceCommand.GET_RENNETOR_SERVER_STATUS:
+							case ServiceCommand.STOP_RENNETOR_SERVER_COMMAND:
+							case ServiceCommand.GET_USER_INFO:
+							case ServiceCommand.GET_USER_INFO_ALL_USERS:
 							break;
 							case ServiceOperationID.GETSERVERLIST_OPID:
 								if (jsonMap.Keys.Contains("uri")) {
@@ -525,7 +525,7 @@ namespace Rennetor.Communication
 									this.sessionInfo.Add("currentServerUri", jsonMap["uri"]);
 								}
 							break;
-							case 100:
+							case ServiceCommand.ADMIN_COMMAND:
 								int subCommand = Int32.Parse((string)jsonMap["subcommandid"]), 
 								transmittedUpTo= Int32.Parse((string)jsonMap["command_target"]);
 							break;
