@@ -102,7 +102,7 @@ public class ConnectTests : IDisposable
         // ConnectApplyOperation, SessionInfoOperation
         manager.RunAndWait(new ConnectCommand());
         Assert.NotEqual(ServerAnswerType.LOCKED, manager.RunAndWait(new AuthenticateCommand(manager.Username, manager.PasswordHash, manager.SessionToken)).ServerAnswer());
-        manager.handleServiceAnswer(manager.RunAndWait(new ServiceCommand(null, new[] { 80 })));
+        manager.handleServiceAnswer(manager.RunAndWait(new ServiceCommand(null, new[] { ServiceCommand.GET_SESSION_INFO })));
         Assert.IsType<Dictionary<string, object>>(manager.SessionInfo["availableApplications"]);
 
         // A server for the application (operation 40), then the desktop connects to it and goes on with its own apply operations.
