@@ -652,7 +652,7 @@ namespace Rennetor.CommunicationUtil
                 }
                 if (line.Contains("OMP:"))
                 {
-                    // suppress OpenMP messages, see Bug 71676
+                    // suppress OpenMP messages
                     return;
                 }
 
