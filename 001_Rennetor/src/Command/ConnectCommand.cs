@@ -68,7 +68,7 @@ namespace Rennetor.Command
 			AddParameter("ClientRoot", Rennetor.Util.SystemUtil.GetCsRoot()); // Used in the CommunicationSystemsAgent for FwConfig.
 			AddParameter("SettingsDir", Rennetor.Util.SystemUtil.getSettingsDirName());
 			AddParameter("Version", Rennetor.Util.Version.GetFullName());
-			AddParameter("ClientUserAccount", Rennetor.Util.SystemUtil.GetUserName()); // The client user account to determine if it is an admin for attach file functionality comparison with superadmins list (#993428)
+			AddParameter("ClientUserAccount", Rennetor.Util.SystemUtil.GetUserName()); // The client user account to determine if it is an admin for attach file functionality comparison with superadmins list
 			LibraryManager.ResetRefreshModelInfoMapFile();
 		}
 
