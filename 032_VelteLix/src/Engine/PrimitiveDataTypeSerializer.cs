@@ -288,7 +288,7 @@ namespace VelteLix.Engine
 		private static void writeString(MemoryStream stream, string value)
 		{
 			byte[] strValue = Encoding.UTF8.GetBytes(value);
-			writeInt(stream, (int) strValue.Length);
+			writeInt(stream, strValue.Length);
 			stream.Write(strValue, 0, strValue.Length);
 		}
 
@@ -332,7 +332,7 @@ namespace VelteLix.Engine
 				{
 					stream.WriteByte(1);
 					bytes = Encoding.UTF8.GetBytes(s);
-					writeInt(stream, (int) bytes.Length);
+					writeInt(stream, bytes.Length);
 					stream.Write(bytes, 0, bytes.Length);
 				}
 			}
@@ -700,7 +700,7 @@ namespace VelteLix.Engine
 			
 			foreach (double d in value)
 			{
-				tmp = (double) d;
+				tmp = d;
 				writeDouble(stream, tmp);
 			}
 		}
@@ -877,7 +877,7 @@ namespace VelteLix.Engine
 			
 			foreach (float d in value)
 			{
-				tmp = (float) d;
+				tmp = d;
 				writeFloat(stream, tmp);
 			}
 		}
