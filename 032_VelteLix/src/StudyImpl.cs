@@ -16,7 +16,7 @@ namespace VelteLix {
 			global::VelteLix.StudyImpl target = this;
 			string methodName = "feature";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = study;
 			return ((global::VelteLix.StudyFeature)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -36,7 +36,7 @@ namespace VelteLix {
 			global::VelteLix.StudyImpl target = this;
 			string methodName = "createAutoSequences";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = type;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -46,7 +46,7 @@ namespace VelteLix {
 			global::VelteLix.StudyImpl target = this;
 			string methodName = "showAutoSequences";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = type;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -56,7 +56,7 @@ namespace VelteLix {
 			global::VelteLix.StudyImpl target = this;
 			string methodName = "getSolverSequences";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = type;
 			return ((string[])(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -66,9 +66,9 @@ namespace VelteLix {
 			global::VelteLix.StudyImpl target = this;
 			string methodName = "create";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = tag;
-			arguments[2] = ((int)(0));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[3] = type;
 			return ((global::VelteLix.StudyFeature)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
