@@ -16,7 +16,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "setColumnHeaders";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(1));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRINGARRAY;
 			arguments[1] = value;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -26,9 +26,9 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "addColumns";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(1));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRINGARRAY;
 			arguments[1] = headers;
-			arguments[2] = ((int)(14));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLEMATRIX;
 			arguments[3] = realData;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -38,11 +38,11 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "addColumns";
 			object[] arguments = new object[6];
-			arguments[0] = ((int)(1));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRINGARRAY;
 			arguments[1] = headers;
-			arguments[2] = ((int)(14));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLEMATRIX;
 			arguments[3] = realData;
-			arguments[4] = ((int)(14));
+			arguments[4] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLEMATRIX;
 			arguments[5] = imagData;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -52,7 +52,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "addRow";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(13));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLEARRAY;
 			arguments[1] = realData;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -62,9 +62,9 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "addRow";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(13));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLEARRAY;
 			arguments[1] = realData;
-			arguments[2] = ((int)(13));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLEARRAY;
 			arguments[3] = imagData;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -94,7 +94,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "getRealRow";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(5));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INT;
 			arguments[1] = index;
 			return ((double[])(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -104,7 +104,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "getImagRow";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(5));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INT;
 			arguments[1] = index;
 			return ((double[])(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -119,7 +119,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "setTableData";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(14));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLEMATRIX;
 			arguments[1] = realData;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -129,9 +129,9 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "setTableData";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(14));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLEMATRIX;
 			arguments[1] = realData;
-			arguments[2] = ((int)(14));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLEMATRIX;
 			arguments[3] = imagData;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -141,7 +141,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "getTableData";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(3));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.BOOLEAN;
 			arguments[1] = fullPrecision;
 			return ((string[][])(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -151,9 +151,9 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "getTableRow";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(5));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INT;
 			arguments[1] = index;
-			arguments[2] = ((int)(3));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.BOOLEAN;
 			arguments[3] = fullPrecision;
 			return ((string[])(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -173,7 +173,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "removeRow";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(5));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INT;
 			arguments[1] = index;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -183,7 +183,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "removeColumn";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(5));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INT;
 			arguments[1] = index;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -193,7 +193,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "save";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = filename;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -203,9 +203,9 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "save";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = filename;
-			arguments[2] = ((int)(3));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.BOOLEAN;
 			arguments[3] = fullPrecision;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -215,7 +215,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "importData";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = filename;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -225,7 +225,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "loadFile";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = path;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -235,11 +235,11 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "loadFile";
 			object[] arguments = new object[6];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = path;
-			arguments[2] = ((int)(0));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[3] = sheet;
-			arguments[4] = ((int)(0));
+			arguments[4] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[5] = cell;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -249,7 +249,7 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "saveFile";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = path;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
@@ -259,15 +259,15 @@ namespace VelteLix {
 			global::VelteLix.TableFeatureImpl target = this;
 			string methodName = "saveFile";
 			object[] arguments = new object[10];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = path;
-			arguments[2] = ((int)(0));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[3] = sheet;
-			arguments[4] = ((int)(0));
+			arguments[4] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[5] = cell;
-			arguments[6] = ((int)(3));
+			arguments[6] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.BOOLEAN;
 			arguments[7] = includeHeaders;
-			arguments[8] = ((int)(3));
+			arguments[8] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.BOOLEAN;
 			arguments[9] = overwrite;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
