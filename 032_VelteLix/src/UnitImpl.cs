@@ -31,9 +31,9 @@ namespace VelteLix {
 			global::VelteLix.UnitImpl target = this;
 			string methodName = "definition";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(1));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRINGARRAY;
 			arguments[1] = units;
-			arguments[2] = ((int)(6));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INTARRAY;
 			arguments[3] = powers;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -43,7 +43,7 @@ namespace VelteLix {
 			global::VelteLix.UnitImpl target = this;
 			string methodName = "symbol";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = symbol;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -53,7 +53,7 @@ namespace VelteLix {
 			global::VelteLix.UnitImpl target = this;
 			string methodName = "scale";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(12));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLE;
 			arguments[1] = scale;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -63,7 +63,7 @@ namespace VelteLix {
 			global::VelteLix.UnitImpl target = this;
 			string methodName = "offset";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(12));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.DOUBLE;
 			arguments[1] = offset;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -78,7 +78,7 @@ namespace VelteLix {
 			global::VelteLix.UnitImpl target = this;
 			string methodName = "quantity";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = id;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -93,7 +93,7 @@ namespace VelteLix {
 			global::VelteLix.UnitImpl target = this;
 			string methodName = "aliases";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(1));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRINGARRAY;
 			arguments[1] = aliases;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
