@@ -11,11 +11,11 @@ namespace VelteLix {
 			global::VelteLix.UnitListImpl target = this;
 			string methodName = "create";
 			object[] arguments = new object[6];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = name;
-			arguments[2] = ((int)(0));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[3] = symbol;
-			arguments[4] = ((int)(0));
+			arguments[4] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[5] = quantity;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -25,9 +25,9 @@ namespace VelteLix {
 			global::VelteLix.UnitListImpl target = this;
 			string methodName = "create";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = name;
-			arguments[2] = ((int)(6));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INTARRAY;
 			arguments[3] = dim;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -37,11 +37,11 @@ namespace VelteLix {
 			global::VelteLix.UnitListImpl target = this;
 			string methodName = "create";
 			object[] arguments = new object[6];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = name;
-			arguments[2] = ((int)(1));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRINGARRAY;
 			arguments[3] = units;
-			arguments[4] = ((int)(6));
+			arguments[4] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INTARRAY;
 			arguments[5] = powers;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
