@@ -26,7 +26,7 @@ namespace VelteLix {
 			global::VelteLix.UnitSystemImpl target = this;
 			string methodName = "baseUnit";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = name;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -36,7 +36,7 @@ namespace VelteLix {
 			global::VelteLix.UnitSystemImpl target = this;
 			string methodName = "derivedUnit";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = name;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -46,7 +46,7 @@ namespace VelteLix {
 			global::VelteLix.UnitSystemImpl target = this;
 			string methodName = "additionalUnit";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = name;
 			return ((global::VelteLix.Unit)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
