@@ -11,7 +11,7 @@ namespace VelteLix {
 			global::VelteLix.UnitSystemListImpl target = this;
 			string methodName = "create";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = name;
 			return ((global::VelteLix.UnitSystem)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
