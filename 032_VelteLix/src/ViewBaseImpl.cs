@@ -16,7 +16,7 @@ namespace VelteLix {
 			global::VelteLix.ViewBaseImpl target = this;
 			string methodName = "hideObjects";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = tag;
 			return ((global::VelteLix.HideDraw)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -31,7 +31,7 @@ namespace VelteLix {
 			global::VelteLix.ViewBaseImpl target = this;
 			string methodName = "hideEntities";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = tag;
 			return ((global::VelteLix.HideGeom)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -56,7 +56,7 @@ namespace VelteLix {
 			global::VelteLix.ViewBaseImpl target = this;
 			string methodName = "light";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = tag;
 			return ((global::VelteLix.ViewFeature)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
