@@ -11,9 +11,9 @@ namespace VelteLix {
 			global::VelteLix.ViewFeatureListImpl target = this;
 			string methodName = "create";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = tag;
-			arguments[2] = ((int)(0));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[3] = type;
 			return ((global::VelteLix.ViewFeature)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -23,9 +23,9 @@ namespace VelteLix {
 			global::VelteLix.ViewFeatureListImpl target = this;
 			string methodName = "move";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = tag;
-			arguments[2] = ((int)(5));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INT;
 			arguments[3] = newPosition;
 			global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments);
 		}
