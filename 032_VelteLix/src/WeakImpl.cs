@@ -11,7 +11,7 @@ namespace VelteLix {
 			global::VelteLix.WeakImpl target = this;
 			string methodName = "intRule";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(1));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRINGARRAY;
 			arguments[1] = irlist;
 			return ((global::VelteLix.Weak)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -21,9 +21,9 @@ namespace VelteLix {
 			global::VelteLix.WeakImpl target = this;
 			string methodName = "intRule";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(5));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INT;
 			arguments[1] = pos;
-			arguments[2] = ((int)(0));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[3] = irule;
 			return ((global::VelteLix.Weak)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -38,7 +38,7 @@ namespace VelteLix {
 			global::VelteLix.WeakImpl target = this;
 			string methodName = "intRule";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = irule;
 			return ((global::VelteLix.Weak)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -53,7 +53,7 @@ namespace VelteLix {
 			global::VelteLix.WeakImpl target = this;
 			string methodName = "weak";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(1));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRINGARRAY;
 			arguments[1] = wlist;
 			return ((global::VelteLix.Weak)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -63,7 +63,7 @@ namespace VelteLix {
 			global::VelteLix.WeakImpl target = this;
 			string methodName = "weak";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = wname;
 			return ((global::VelteLix.Weak)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -73,9 +73,9 @@ namespace VelteLix {
 			global::VelteLix.WeakImpl target = this;
 			string methodName = "weak";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(5));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.INT;
 			arguments[1] = pos;
-			arguments[2] = ((int)(0));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[3] = wexpr;
 			return ((global::VelteLix.Weak)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -90,7 +90,7 @@ namespace VelteLix {
 			global::VelteLix.WeakImpl target = this;
 			string methodName = "condition";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = condition;
 			return ((global::VelteLix.Weak)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
