@@ -16,7 +16,7 @@ namespace VelteLix {
 			global::VelteLix.XDLocalSelectionImpl target = this;
 			string methodName = "extraDim";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = attachdimtag;
 			return ((global::VelteLix.XDLocalSelection)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -26,7 +26,7 @@ namespace VelteLix {
 			global::VelteLix.XDLocalSelectionImpl target = this;
 			string methodName = "extraDimSel";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = xdgeomtag;
 			return ((global::VelteLix.LocalSelection)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
