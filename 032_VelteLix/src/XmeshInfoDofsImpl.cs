@@ -26,7 +26,7 @@ namespace VelteLix {
 			global::VelteLix.XmeshInfoDofsImpl target = this;
 			string methodName = "coords";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = xdGeomTag;
 			return ((double[][])(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
