@@ -26,7 +26,7 @@ namespace VelteLix {
 			global::VelteLix.XmeshInfoImpl target = this;
 			string methodName = "nodes";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = geomTag;
 			return ((global::VelteLix.XmeshInfoNodes)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -36,7 +36,7 @@ namespace VelteLix {
 			global::VelteLix.XmeshInfoImpl target = this;
 			string methodName = "elements";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = meshType;
 			return ((global::VelteLix.XmeshInfoElements)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -46,9 +46,9 @@ namespace VelteLix {
 			global::VelteLix.XmeshInfoImpl target = this;
 			string methodName = "elements";
 			object[] arguments = new object[4];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = meshType;
-			arguments[2] = ((int)(0));
+			arguments[2] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[3] = geomTag;
 			return ((global::VelteLix.XmeshInfoElements)(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
@@ -68,7 +68,7 @@ namespace VelteLix {
 			global::VelteLix.XmeshInfoImpl target = this;
 			string methodName = "meshTypes";
 			object[] arguments = new object[2];
-			arguments[0] = ((int)(0));
+			arguments[0] = global::VelteLix.Engine.PrimitiveDataTypeSerializer.STRING;
 			arguments[1] = geomTag;
 			return ((string[])(global::VelteLix.Engine.APIEngine.RunMethod(target, methodName, arguments)));
 		}
