@@ -540,7 +540,7 @@ namespace LLutil
 
                             infile.Read(ContentsBytes, 0, ComLength[0]);
                             string zipContents = System.Text.Encoding.ASCII.GetString(ContentsBytes);
-                            infile.Position = (int)StartingDisk[0];
+                            infile.Position = StartingDisk[0];
                             break;
                         }
                     }
