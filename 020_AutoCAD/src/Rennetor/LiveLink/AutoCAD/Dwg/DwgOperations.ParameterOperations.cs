@@ -1047,7 +1047,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
         {
             if (Active.Database.Insunits != UnitsValue.Undefined)
             {
-                return ((UnitsValue)Active.Database.Insunits).ToString();
+                return Active.Database.Insunits.ToString();
             }
             var insUnitInt = Convert.ToInt32(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("INSUNITSDEFTARGET"));
 
