@@ -24,7 +24,7 @@ namespace Communication.Util
                 else if (args[i].GetType().IsArray)
                 {
                     // Convert Enum[] into a string array.
-                    Array valueArray = (Array)(args[i] as Array);
+                    Array valueArray = args[i] as Array;
                     String[] strValueArray = new String[valueArray.Length];
                     if (valueArray.Rank != 1)
                         throw new ArgumentException("Unsupported argument type in CommunicationUtil.AddObjectArguments: " + args[i].GetType().Name);
