@@ -43,7 +43,7 @@ namespace Rennetor.LiveLink.AutoCAD.Common
             dataEntry = !string.IsNullOrEmpty(_ParameterEntity.ParameterType) ? string.Format("Parameter Type: {0}", _ParameterEntity.ParameterType) : "Parameter type not recorded";
             streamWriter.WriteLine(dataEntry);
             
-            IDrawingEntity drawingEntity = (IDrawingEntity)_ParameterEntity;
+            IDrawingEntity drawingEntity = _ParameterEntity;
             
             dataEntry = string.Format("AutoCAD handle id: {0}", drawingEntity.Handle.ToString());
             streamWriter.WriteLine(dataEntry);
