@@ -243,7 +243,7 @@ namespace IxteTia
                                 return;
                             case ApplyResult.CLOSEDIALOG:
                                 Close();
-                                break;
+                                return;
                             default:
                                 throw new Exception("Unknown apply result.");
                         }
@@ -387,7 +387,7 @@ namespace IxteTia
                                                 return;
                                             case ApplyResult.CLOSEDIALOG:
                                                 Close();
-                                                break;
+                                                return;
                                             default:
                                                 throw new Exception("Unknown apply result.");
                                         }
