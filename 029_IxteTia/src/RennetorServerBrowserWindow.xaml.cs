@@ -125,7 +125,7 @@ namespace IxteTia {
                             return;
                         case ApplyResult.CLOSEDIALOG:
                             this.Close();
-                            break;
+                            return;
                         default:
                             throw new Exception("Unknown apply result.");
                     }
