@@ -377,12 +377,12 @@ namespace IxteTia.Controls
 		#region Event handlers
 
 		/// <summary>
-		/// An undefined MinHeight falls back to 40. With a floor of 40, an actual height of 100 and
+		/// An unset or zero MinHeight falls back to 40. With a floor of 40, an actual height of 100 and
 		/// a drag of -80 give 40, not 20.
 		/// </summary>
 		private void TableThumb_DragDelta(object sender, DragDeltaEventArgs e)
 		{
-			double minHeight = double.IsNaN(MinHeight) ? 40 : MinHeight;
+			double minHeight = double.IsNaN(MinHeight) || MinHeight == 0 ? 40 : MinHeight;
 			this.Height = Math.Max(minHeight, this.ActualHeight + e.VerticalChange);
 		}
 
