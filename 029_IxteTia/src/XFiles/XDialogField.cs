@@ -721,6 +721,18 @@ namespace IxteTia.XFiles
             }
         }
 
+        public virtual void treeCollapsePath(string widgetTag, string[] path)
+        {
+            if (path != null && path.Length > 1)
+            {
+                this.X.Player.Execute(() =>
+                {
+                    var model = GetMultiTreeViewModel(widgetTag);
+                    model.GetTreeNode(path[path.Length - 1]).IsExpanded = false;
+                });
+            }
+        }
+
         public virtual void treeDeleteNode(string widgetTag, string[] path)
         {
             if (path != null && path.Length > 1)

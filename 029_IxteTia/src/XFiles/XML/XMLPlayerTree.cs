@@ -89,6 +89,12 @@ namespace IxteTia.XFiles.XML {
                 case ActionType.CLEAR:
                     context.XDlg.treeSelect(tag.Value, new String[] { });
                     break;
+                case ActionType.COLLAPSE:
+                    if (nodepath == null) {
+                        throw new ArgumentException("Invalid 'TreeCollapse' instruction: Required attribute 'nodepath' not specified.");
+                    }
+                    context.XDlg.treeCollapsePath(tag.Value, split);
+                    break;
                 case ActionType.DELETE:
                     if (nodes == null) {
                         throw new ArgumentException("Invalid 'TreeDelete' instruction: Required attribute 'nodes' not specified.");
