@@ -114,7 +114,6 @@ namespace MainWindowInitializer
             cButtonImproved = thisButton;
             cButtonImproved.MaxHeight = 30;
             cButtonImproved.Style = (Style)cButtonImproved.FindResource("ConnectButton");
-            cButtonImproved.Click += ErrorDialogOkButtonClick;
             argSender.UpdateLayout();
           }
           childTextBoxes = DesktopViewGrid.FindVisualChildrenByType<TextBox>(argSender);
