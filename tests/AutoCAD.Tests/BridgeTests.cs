@@ -36,6 +36,15 @@ public class BridgeTests
     }
 
     [Fact]
+    public void SetEquationsReportsAnExpressionTheDrawingRefuses()
+    {
+        Host.NewDrawing("Refused.dwg", true);
+        Host.SelectParameters(false, "width");
+        Assert.Equal(0, Host.Bridge.setEquations(1, new[] { "width" }, new[] { "abc" }));
+        Assert.Equal("Failed to set equations for the entities.", Host.Bridge.getLastError());
+    }
+
+    [Fact]
     public void ExportWritesEachSolidAndItsDescription()
     {
         var database = Host.NewDrawing("Export.dwg", true).Database;

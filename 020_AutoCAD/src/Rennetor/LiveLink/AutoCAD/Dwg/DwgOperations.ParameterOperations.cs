@@ -1839,7 +1839,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                                         {
                                             resbuf.Dispose();
                                         }
-                                        operation.OperationCode = OperationCode.OperationSuccess;
+                                        if (operation.Exception == null) operation.OperationCode = OperationCode.OperationSuccess;
                                         LastOperation = operation;
                                     }
                                 }
@@ -1854,7 +1854,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             }
 
             operation.LastWarning = SetParametersNotFoundWarning (parametersNotFound);
-            operation.OperationCode = OperationCode.OperationSuccess;
+            if (operation.Exception == null) operation.OperationCode = OperationCode.OperationSuccess;
             LastOperation = operation;
         }
 
