@@ -183,7 +183,7 @@ namespace Rennetor.LiveLink.AutoCAD
 
             _AutocadFileCommandExecuting = false;
 
-            if (string.IsNullOrEmpty(opReturn.LastError))
+            if (string.IsNullOrEmpty(this.DataBag.LastOperation.LastError))
             {
                 opReturn.OperationCode = OperationCode.OperationSuccess;
                 this.DataBag.LastOperation = opReturn;
