@@ -25,7 +25,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
 			}
 		}
 
-		public int Compare(Tuple<int, int, string, int, int> a, Tuple<int, int, string, int, int> b)
+		public int Compare(Tuple<int, int, string, decimal, int> a, Tuple<int, int, string, decimal, int> b)
 		{
 			if (a.Item1 > b.Item1)
 			{
@@ -104,26 +104,26 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
 			return subminor;
 		}
 
-		private int SetUpdate(string[] minorsplit)
+		private decimal SetUpdate(string[] minorsplit)
 		{
-			var update = 0;
-			int.TryParse(minorsplit[2], NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out update);
+			var update = 0m;
+			decimal.TryParse(minorsplit[2], NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out update);
 
 			return update;
 		}
 
 
-		public Tuple<int, int, string, int, int> ConvertToNumber(string a)
+		public Tuple<int, int, string, decimal, int> ConvertToNumber(string a)
 		{
-			var result = default(Tuple<int, int, string, int, int>);
+			var result = default(Tuple<int, int, string, decimal, int>);
 
 			var major = 0;
 			var minor = 0;
 			var subminor = string.Empty;
-			var update = 0;
+			var update = 0m;
 			var build = 0;
 
-			var split = a.Split(new char[] { '.' });
+			var split = a.Split(new char[] { '.' }, 2);
 
 			if (split.Count() > 0)
 			{
@@ -141,7 +141,7 @@ namespace Rennetor.LiveLink.AutoCAD.Loader
 					else
 					{
 						// 4.3a, split length == 1
-						// 4.3a Update 6.2 Patch 1, split length == 3
+						// 4.3a Update 6.2 Patch 1, split length == 5
 						var minorsplit = split[1].Split(new char[] { ' ' });
 
 						if (minorsplit.Count() > 0)

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using Rennetor.LiveLink.AutoCAD.Common;
 using Rennetor.LiveLink.AutoCAD.Interfaces;
+using Rennetor.LiveLink.AutoCAD.Loader;
 using Xunit;
 
 public class RuleTests
@@ -48,5 +49,13 @@ public class RuleTests
         Assert.Equal("0.5r", result["r"]);
         Assert.Equal("N30d30'0\"E", result["s"]);
         Assert.Equal("12", result["l"]);
+    }
+
+    [Fact]
+    public void PartNumbersCompareTheUpdateDecimalAndThePatch()
+    {
+        var comparer = new PartNumberComparer();
+        Assert.Equal("4.3a Update 6.2", comparer.Max("4.3a Update 6.1", "4.3a Update 6.2"));
+        Assert.Equal("4.3a Update 6.2 Patch 2", comparer.Max("4.3a Update 6.2 Patch 1", "4.3a Update 6.2 Patch 2"));
     }
 }
