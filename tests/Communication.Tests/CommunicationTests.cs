@@ -79,6 +79,16 @@ public class CommunicationTests : IDisposable
     }
 
     [Fact]
+    public void AnswerCreatesNoTypeOutsideTheAnswerTypes()
+    {
+        var server = new LoopbackServer();
+        server.SendServerCommand(1000, "<CommandAnswer " + LoopbackServer.NS + " xmlns:t=\"clr-namespace:;assembly=Communication.Tests\">"
+            + "<CommandAnswer.MainWindows><t:OtherType/></CommandAnswer.MainWindows></CommandAnswer>");
+        Assert.False(OtherType.Created);
+        Assert.NotEmpty(server.Errors);
+    }
+
+    [Fact]
     public void FileIsSavedAndReadBackInBlocks()
     {
         var fileManager = new FileManager();
@@ -209,4 +219,10 @@ class AddInService
         var values = new Dictionary<string, string> { { "width", "0.5" }, { "height", "2.5" } };
         return (inNames ?? values.Keys.ToArray()).SelectMany(n => new[] { n, "m", values[n] }).ToArray();
     }
+}
+
+public class OtherType
+{
+    public static bool Created;
+    public OtherType() { Created = true; }
 }

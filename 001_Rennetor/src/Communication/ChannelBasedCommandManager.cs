@@ -68,6 +68,23 @@ namespace Rennetor.Communication
 
 		private readonly object SyncLock = new Object();
 
+		/// <summary>
+		/// Reads answers creating only the answer types and the plain values, arrays and lists they hold
+		/// </summary>
+		private static readonly XamlSchemaContext AnswerSchema = new AnswerSchemaContext();
+
+		private class AnswerSchemaContext : XamlSchemaContext
+		{
+			protected override XamlType GetXamlType(string xamlNamespace, string name, params XamlType[] typeArguments)
+			{
+				XamlType type = base.GetXamlType(xamlNamespace, name, typeArguments);
+				Type t = type == null ? null : type.UnderlyingType;
+				return t != null && (t.Assembly == typeof(CommandAnswer).Assembly && t.Namespace == typeof(CommandAnswer).Namespace
+					|| t.Assembly == typeof(System.Windows.Markup.ArrayExtension).Assembly && t.Namespace == typeof(System.Windows.Markup.ArrayExtension).Namespace
+					|| t.IsPrimitive || t == typeof(string) || t.IsGenericType && t.Namespace == typeof(List<>).Namespace) ? type : null;
+			}
+		}
+
 		public ChannelBasedCommandManager(bool singleProcess, ICommandAnswerHandler[] answerHandlers, IClientBlocker clientBlocker,
 			ICommunicationErrorHandler communicationErrorHandler)
 			: base(singleProcess, answerHandlers, clientBlocker, communicationErrorHandler)
@@ -337,7 +354,7 @@ namespace Rennetor.Communication
 				answer = cache.Get(partAnswerStr);
 				if (answer == null)
 				{
-					answer = XamlServices.Parse(partAnswerStr) as CommandAnswer;
+					answer = XamlServices.Load(new XamlXmlReader(System.Xml.XmlReader.Create(new StringReader(partAnswerStr)), AnswerSchema)) as CommandAnswer;
 					if (answer != null)
 						cache.Add(partAnswerStr, answer);
 				}
