@@ -1013,9 +1013,9 @@ namespace LLutil
                 }
                 #region Extracting
                 string outFileName;
-                if (fileEntry.FileName.Contains(@"/"))
+                if (fileEntry.FileName.IndexOfAny(new char[] { '/', '\\' }) >= 0)
                 {
-                    outFileName = Path.Combine(extractDirectory, fileEntry.FileName.Substring(fileEntry.FileName.LastIndexOf(@"/") + 1));
+                    outFileName = Path.Combine(extractDirectory, fileEntry.FileName.Substring(fileEntry.FileName.LastIndexOfAny(new char[] { '/', '\\' }) + 1));
                 }
                 else
                 {

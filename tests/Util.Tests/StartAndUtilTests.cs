@@ -50,6 +50,20 @@ public class StartAndUtilTests
         Assert.Equal("# Missing", LocalizationHelper.Localize("Missing"));
     }
 
+    [Fact]
+    public void ZipEntryIsExtractedIntoTheExtractionFolder()
+    {
+        string dir = NewDir();
+        string jar = Path.Combine(dir, "util.jar");
+        using (ZipArchive zip = new ZipArchive(File.Create(jar), ZipArchiveMode.Create))
+        using (StreamWriter w = new StreamWriter(zip.CreateEntry(@"images\splash.bmp").Open()))
+            w.Write("bmp");
+
+        string extract = Path.Combine(dir, "extract");
+        Assert.True(LLutil.ZipFile.ExtractZipFileEntry(LLutil.ZipFile.ReadZipCompressedFile(new FileInfo(jar)).Single(), extract));
+        Assert.Equal("bmp", File.ReadAllText(Path.Combine(extract, "splash.bmp")));
+    }
+
     class TempFiles : BidirectionalBase
     {
         public override int setEquations(int nEquations, string[] names, string[] values) { return 0; }
