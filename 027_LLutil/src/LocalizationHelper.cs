@@ -264,7 +264,7 @@ namespace LLutil
                         }
                     }
 
-                    resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    resourceLines = Encoding.UTF7.GetString(fileBytes ?? new byte[0]).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                     if (resourceLines.Length == 1)
                     {
                         resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
@@ -294,6 +294,7 @@ namespace LLutil
                     if (locationArray[2] != string.Empty)
                     {
                         locationArray[2] = String.Format(locationArray[2], RennetorLanguage);
+                        fileBytes = null;
                         foreach (ZipFile.CompressedFileEntry file in files)
                         {
                             if (file.FileName.CompareTo(locationArray[2]) == 0)
@@ -306,7 +307,7 @@ namespace LLutil
                             }
                         }
 
-                        resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                        resourceLines = Encoding.UTF7.GetString(fileBytes ?? new byte[0]).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                         if (resourceLines.Length == 1)
                         {
                             resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);

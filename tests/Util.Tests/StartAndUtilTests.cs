@@ -51,6 +51,24 @@ public class StartAndUtilTests
     }
 
     [Fact]
+    public void LocalizationLoadsTheTextsAJarHasWhenItLacksTheOthers()
+    {
+        string plugins = NewDir();
+        using (ZipArchive jar = new ZipArchive(File.Create(Path.Combine(plugins, "com.rennetor.resources_1.0.0.jar")), ZipArchiveMode.Create))
+        using (StreamWriter w = new StreamWriter(jar.CreateEntry("com/rennetor/resources/RennetorResource_fr_FR.properties").Open()))
+            w.Write("Open=Ouvrir\n");
+        using (ZipArchive jar = new ZipArchive(File.Create(Path.Combine(plugins, "com.rennetor.externalresources_1.0.0.jar")), ZipArchiveMode.Create))
+        using (StreamWriter w = new StreamWriter(jar.CreateEntry("com/rennetor/externalresources/resources/ExternalError_fr_FR.properties").Open()))
+            w.Write("No_file=Aucun fichier\n");
+
+        LocalizationHelper.Initialize(new CultureInfo("fr-FR"), plugins);
+
+        Assert.Equal("Ouvrir", LocalizationHelper.Localize("Open"));
+        Assert.Equal("Aucun fichier", LocalizationHelper.LocalizeError("No_file"));
+        Assert.Equal("¤ Open", LocalizationHelper.LocalizeError("Open"));
+    }
+
+    [Fact]
     public void ZipEntryIsExtractedIntoTheExtractionFolder()
     {
         string dir = NewDir();
