@@ -58,6 +58,25 @@ public class CommunicationTests : IDisposable
     }
 
     [Fact]
+    public void DoubleParametersAreSentWithAPointUnderAnyCulture()
+    {
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            XElement x = XElement.Parse(new BridgeCommand(BridgeCommand.CommandType.INITIALIZE_GRAPHICS).AddParameter("Value", 2.5)
+                .AddParameter("Row", new[] { 0.5 }).AddParameter("Rows", new[] { new[] { 1.5 } }).ToCommandString());
+            Assert.Equal("2.5", LoopbackServer.Param(x, "Value"));
+            Assert.Equal("0.5", LoopbackServer.Param(x, "Row"));
+            Assert.Equal("1.5", (string)x.Element("Rows").Elements("string").Last());
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void ServerAnswerXamlIsParsedIntoSessionInfo()
     {
         var server = new LoopbackServer();

@@ -323,7 +323,7 @@ namespace Rennetor.Command
 				{
 					for (int j = 0; j < value[i].Length; j++)
 					{
-						valuesList.Add(value[i][j].ToString());
+						valuesList.Add(value[i][j].ToString(System.Globalization.CultureInfo.InvariantCulture));
 					}
 				}
 			}
@@ -395,7 +395,7 @@ namespace Rennetor.Command
 					{
 						for (j = 0;j < Va[n].Length;j++)
 						{
-							valuesList.Add(Va[n][j].ToString());
+							valuesList.Add(Va[n][j].ToString(System.Globalization.CultureInfo.InvariantCulture));
 						}
 					}
 				}
@@ -432,7 +432,7 @@ namespace Rennetor.Command
 		/// <returns> The BridgeCommand, to facilitate chained expressions </returns>
 		public BridgeCommand AddParameter(string parameter, double value)
 		{
-			parameters.Add(parameter, new string[] {value.ToString()});
+			parameters.Add(parameter, new string[] {value.ToString(System.Globalization.CultureInfo.InvariantCulture)});
 			return this;
 		}
 

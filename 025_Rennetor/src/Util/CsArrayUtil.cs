@@ -45,7 +45,7 @@ namespace Rennetor.Util
           string[] strVec = new string[xDouble.Length];
             for (int i = 0; i < xDouble.Length; i++)
             {
-                strVec[i] = xDouble[i].ToString();
+                strVec[i] = xDouble[i].ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             return strVec;
         }
