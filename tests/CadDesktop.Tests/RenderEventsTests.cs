@@ -83,5 +83,22 @@ namespace CadDesktop.Tests
             // Plots are taken only from scenes whose tag ends in post_3d.
             Assert.Equal("4:MGD_PlotSurface3D", plot);
         }
+
+        [Fact]
+        public void TheFacesOfALaterRenderMeshPointAtItsOwnVertexes()
+        {
+            var first = new RenderMeshData();
+            first.SetCoordinates(new double[] { 0, 0, 0, 1, 0, 0, 0, 1, 0 });
+            first.SetTriangleIndices(1, new[] { 1, 2, 3 });
+            var second = new RenderMeshData();
+            second.SetCoordinates(new double[] { 0, 0, 1, 1, 0, 1, 0, 1, 1, 1, 1, 1 });
+            second.SetTriangleIndices(2, new[] { 1, 2, 3 });
+            second.SetQuadIndices(2, new[] { 1, 2, 4, 3 });
+
+            var mesh = new MeshPlotData(new List<RenderMeshData> { first, second });
+
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, mesh.Triangles);
+            Assert.Equal(new[] { 4, 5, 7, 6 }, mesh.Quadrilaterals);
+        }
     }
 }

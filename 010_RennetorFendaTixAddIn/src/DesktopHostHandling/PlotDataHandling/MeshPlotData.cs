@@ -64,14 +64,6 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
                     EdgesEntities.AddRange(renderMeshData.EdgesEntities.Select(index => index + indexOffset));
                 }
 
-                if (renderMeshData.Triangles != null || renderMeshData.Quadrilaterals != null)
-                {
-                    if (indexOffset > 0)
-                    {
-                        indexOffset++;
-                    }
-                }
-
                 if (renderMeshData.Triangles != null)
                 {
                     if (Triangles == null)
