@@ -100,5 +100,20 @@ namespace CadDesktop.Tests
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, mesh.Triangles);
             Assert.Equal(new[] { 4, 5, 7, 6 }, mesh.Quadrilaterals);
         }
+
+        [Fact]
+        public void TheFacesOfALaterRenderMeshKeepItsDomain()
+        {
+            var first = new RenderMeshData();
+            first.SetCoordinates(new double[] { 0, 0, 0, 1, 0, 0, 0, 1, 0 });
+            first.SetTriangleIndices(1, new[] { 1, 2, 3 });
+            var second = new RenderMeshData();
+            second.SetCoordinates(new double[] { 0, 0, 1, 1, 0, 1, 0, 1, 1 });
+            second.SetTriangleIndices(2, new[] { 1, 2, 3 });
+
+            var mesh = new MeshPlotData(new List<RenderMeshData> { first, second });
+
+            Assert.Equal(new[] { 1, 2 }, mesh.TrianglesEntities);
+        }
     }
 }

@@ -61,7 +61,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
                     }
 
                     Edges.AddRange(renderMeshData.Edges.Select(index => index + indexOffset));
-                    EdgesEntities.AddRange(renderMeshData.EdgesEntities.Select(index => index + indexOffset));
+                    EdgesEntities.AddRange(renderMeshData.EdgesEntities);
                 }
 
                 if (renderMeshData.Triangles != null)
@@ -77,7 +77,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
                     }
 
                     Triangles.AddRange(renderMeshData.Triangles.Select(index => index + indexOffset));
-                    TrianglesEntities.AddRange(renderMeshData.TrianglesEntities.Select(index => index + indexOffset));
+                    TrianglesEntities.AddRange(renderMeshData.TrianglesEntities);
                 }
 
                 if (renderMeshData.Quadrilaterals != null)
@@ -93,7 +93,7 @@ namespace Rennetor.FendaTix.AddIn.DesktopHostHandling.PlotDataHandling
                     }
 
                     Quadrilaterals.AddRange(renderMeshData.Quadrilaterals.Select(index => index + indexOffset));
-                    QuadrilateralsEntities.AddRange(renderMeshData.QuadrilateralsEntities.Select(index => index + indexOffset));
+                    QuadrilateralsEntities.AddRange(renderMeshData.QuadrilateralsEntities);
                 }
 
                 Coordinates.AddRange(renderMeshData.Coordinates);
