@@ -85,6 +85,21 @@ namespace CadDesktop.Tests
         }
 
         [Fact]
+        public void ADisposedContextHandlesNoMoreRendererEvents()
+        {
+            int handled = 0;
+            var callback = new Callback { AdditionalRenderHandler = e => handled++ };
+            Assert.True(CadContext3D.initContext(""));
+            using (new CadContext3D("", "canvas2", callback))
+            {
+                RendererEventSource.CreateScene("geom2", MgdSceneType.MGD_SCENE_GEOM_3D);
+            }
+            RendererEventSource.CreateScene("geom3", MgdSceneType.MGD_SCENE_GEOM_3D);
+
+            Assert.Equal(1, handled);
+        }
+
+        [Fact]
         public void TheFacesOfALaterRenderMeshPointAtItsOwnVertexes()
         {
             var first = new RenderMeshData();

@@ -94,6 +94,7 @@ namespace Cadcontext {
                         m_context.Dispose();
                         m_context = null;
                     }
+                    MgdRendererEventManager.GetInstance().OnMgdRendererEvent -= m_renderEventListener.handleRenderEventWithCatch;
                 }
                 disposed = true;
             }
@@ -162,7 +163,7 @@ namespace Cadcontext {
         /// Exceptions from either handler or from AdditionalRenderHandler are logged by message and
         /// swallowed, so they do not propagate back into the event manager.
         /// </summary>
-        private void handleRenderEventWithCatch(mgdeventapi.MgdRendererEvent rendererEvent)
+        internal void handleRenderEventWithCatch(mgdeventapi.MgdRendererEvent rendererEvent)
         {
             try
             {
