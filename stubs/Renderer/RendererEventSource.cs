@@ -140,6 +140,12 @@ namespace cscadcontext3d
                 MgdRendererEventType.RenderDataMesh, MgdEventTargetType.MGD_TARGET_SCENE, sceneTag);
         }
 
+        public static void MarkParts(string sceneTag, MgdObjectPartType partType, MgdMarkType markType, bool markFlag, params int[] partIds)
+        {
+            Hand(new MgdEventMarkParts { _propPartType = partType, _propMarkType = markType, _propMarkFlag = markFlag, _propPartIds = partIds },
+                MgdRendererEventType.MARK_PARTS, MgdEventTargetType.MGD_TARGET_SCENE, sceneTag);
+        }
+
         public static void CreatePlot(string sceneTag, int plotId, MgdPlotType plotType)
         {
             Hand(new MgdEventCreatePlot { _propPlotID = plotId, _propPlotType = plotType },

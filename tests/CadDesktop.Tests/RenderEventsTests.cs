@@ -16,6 +16,12 @@ namespace CadDesktop.Tests
     {
         private class Callback : CadCallback
         {
+            public List<int[]> Highlighted = new List<int[]>();
+
+            public override void HighlightSelected(string desktopTag, int type, int[] partIds, bool flag, int changedDomain, bool clearAll = false)
+            {
+                Highlighted.Add(partIds);
+            }
         }
 
         [Fact]
@@ -97,6 +103,25 @@ namespace CadDesktop.Tests
             RendererEventSource.CreateScene("geom3", MgdSceneType.MGD_SCENE_GEOM_3D);
 
             Assert.Equal(1, handled);
+        }
+
+        [Fact]
+        public void EachContextHighlightsTheRealIdsOfMarkedParts()
+        {
+            var first = new Callback();
+            var second = new Callback();
+            Assert.True(CadContext3D.initContext(""));
+            using (new CadContext3D("", "canvas3", first))
+            using (new CadContext3D("", "canvas4", second))
+            {
+                RendererEventSource.CreateScene("geom5", MgdSceneType.MGD_SCENE_GEOM_3D);
+                RendererEventSource.RenderGeometry("geom5", new RendererEventSource.GeometryData { BoundaryMap = new[] { 4, 5 } });
+                RendererEventSource.ConnectScene("canvas3", "geom5");
+                RendererEventSource.MarkParts("geom5", MgdObjectPartType.MGD_FacePart, MgdMarkType.MGD_MarkSelected, true, 1);
+            }
+
+            Assert.Equal(new[] { 5 }, first.Highlighted.Single());
+            Assert.Equal(new[] { 5 }, second.Highlighted.Single());
         }
 
         [Fact]

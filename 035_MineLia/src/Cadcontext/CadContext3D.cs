@@ -529,9 +529,10 @@ namespace Cadcontext {
                 if ((m_virtualToRealMapping != null) &&
                     (m_virtualToRealMapping[changedDomain].Count != 0))
                 {
+                    partIds = (int[])partIds.Clone();
                     for (int i = 0; i < partIds.Length; ++i)
                     {
-                        // Translates in place, overwriting the event's own array. A virtual id
+                        // Translates a copy, not the event's own array. A virtual id
                         // missing from a non-empty map throws KeyNotFoundException, which the
                         // outer handler logs, and no highlight is sent.
                         partIds[i] = m_virtualToRealMapping[changedDomain][partIds[i]];
