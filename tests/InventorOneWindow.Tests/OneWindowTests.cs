@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Inventor;
@@ -266,6 +267,28 @@ public class OneWindowTests : IClassFixture<OneWindowSession>
         session.Thread.Run(() => session.Desktop.ModelBuilderEnableChanged(false, true));
         // once loaded, the model's geometry, as the desktop finalizes it, is in the part
         Assert.True(session.Thread.WaitFor(() => session.Inventor.Documents.OfType<PartDocument>().Single(d => d.FullFileName == ipt).ComponentDefinition.SurfaceBodies.Count == 2));
+    }
+
+    [Fact]
+    public void AGeometryTheDesktopCannotConvertLeavesTheModelingPartAsItIs()
+    {
+        object server = typeof(ApplicationAddIn).GetField("server", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(session.OneWindow);
+        object addIn = server.GetType().GetField("m_oneWindowAddin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+        object fileHandler = addIn.GetType().GetField("m_fileHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(addIn);
+        Func<bool, string> convert = CsCommands.ConvertFinalizedGeometry;
+        CsCommands.ConvertFinalizedGeometry = finalized => "Error: no finalized geometry";
+        try
+        {
+            session.Thread.Run(() =>
+            {
+                fileHandler.GetType().GetMethod("ConvertMphGeometryToRennetorModelDoc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(fileHandler, null);
+                Assert.Equal("Solid1", session.Part.ComponentDefinition.SurfaceBodies.Cast<SurfaceBody>().Single().Name);
+            });
+        }
+        finally
+        {
+            CsCommands.ConvertFinalizedGeometry = convert;
+        }
     }
 
     [Fact]

@@ -430,6 +430,7 @@ namespace Rennetor.InventorOneWindowAddIn.FileHandling
         internal void ConvertMphGeometryToRennetorModelDoc()
         {
             Inventor.PartDocument geometryDocument = CreatePartDocumentFromMphGeometry(m_inventorApplication);
+            if (null == geometryDocument) { LogHandler.Log("Failed to import geometry."); return; }
             string proposedPartName = System.IO.Path.GetFileNameWithoutExtension(geometryDocument.DisplayName);
             FileHandling.FileHandler.TransferGeometryToPartDocument(m_inventorApplication, geometryDocument, ModelingDocument as Inventor.PartDocument, proposedPartName, true);
             if (null == ModelingDocument)
