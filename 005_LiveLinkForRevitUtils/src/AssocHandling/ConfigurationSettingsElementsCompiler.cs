@@ -20,10 +20,7 @@ namespace LiveLinkForRevitUtils.AssocHandling
 
         public void Dispose()
         {
-            if (document != null)
-            {
-                document.Dispose();
-            }
+            // The document belongs to the caller, so it is not disposed here.
         }
 
         public ConfigurationSettingsElementsCompiler(Document document)
