@@ -870,9 +870,8 @@ namespace RENNETOR.LiveLink.Revit.WPF
         }
 
         /// <summary>
-        /// Stores the value without raising PropertyChanged. LoadData does not assign it, so
-        /// GetSettings saves whatever it holds, which is false on a new instance unless something
-        /// sets it.
+        /// Stores the value without raising PropertyChanged. LoadData restores it from the loaded
+        /// configuration, so GetSettings saves it back unchanged unless something sets it.
         /// </summary>
         public bool InteriorWallsAsSurfaces {
             get { return interiorWallsAsSurfaces; }
@@ -1245,6 +1244,7 @@ namespace RENNETOR.LiveLink.Revit.WPF
             SynchronizeRoomBoundingElements = configuration.ConfigurationSettings.SynchronizeRoomBoundingElements;
             SynchronizeSurfaceRoomBoundingElements = configuration.ConfigurationSettings.SynchronizeSurfaceRoomBoundingElements;
             SynchronizeRoomInteriorWalls = configuration.ConfigurationSettings.SyncrhonizeRoomInteriorWalls;
+            InteriorWallsAsSurfaces = configuration.ConfigurationSettings.InteriorWallsAsSurfaces;
             SynchronizeSurfaceOpenings = configuration.ConfigurationSettings.SynchronizeSurfaceOpenings;
 
             // RoomExtensionMode sets the two flags, but it ignores values other than the two
