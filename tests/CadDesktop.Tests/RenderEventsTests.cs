@@ -17,6 +17,12 @@ namespace CadDesktop.Tests
         private class Callback : CadCallback
         {
             public List<int[]> Highlighted = new List<int[]>();
+            public List<int> RenderModes = new List<int>();
+
+            public override void SetRenderMode(string desktop, int renderMode)
+            {
+                RenderModes.Add(renderMode);
+            }
 
             public override void HighlightSelected(string desktopTag, int type, int[] partIds, bool flag, int changedDomain, bool clearAll = false)
             {
@@ -117,11 +123,29 @@ namespace CadDesktop.Tests
                 RendererEventSource.CreateScene("geom5", MgdSceneType.MGD_SCENE_GEOM_3D);
                 RendererEventSource.RenderGeometry("geom5", new RendererEventSource.GeometryData { BoundaryMap = new[] { 4, 5 } });
                 RendererEventSource.ConnectScene("canvas3", "geom5");
+                RendererEventSource.ConnectScene("canvas4", "geom5");
                 RendererEventSource.MarkParts("geom5", MgdObjectPartType.MGD_FacePart, MgdMarkType.MGD_MarkSelected, true, 1);
             }
 
             Assert.Equal(new[] { 5 }, first.Highlighted.Single());
             Assert.Equal(new[] { 5 }, second.Highlighted.Single());
+        }
+
+        [Fact]
+        public void ASceneConnectedToOneCanvasSetsTheRenderModeOfThatContextOnly()
+        {
+            var first = new Callback();
+            var second = new Callback();
+            Assert.True(CadContext3D.initContext(""));
+            using (new CadContext3D("", "canvas5", first))
+            using (new CadContext3D("", "canvas6", second))
+            {
+                RendererEventSource.CreateScene("geom6", MgdSceneType.VOLUME);
+                RendererEventSource.ConnectScene("canvas5", "geom6");
+            }
+
+            Assert.Equal(new[] { 2 }, first.RenderModes);
+            Assert.Empty(second.RenderModes);
         }
 
         [Fact]

@@ -209,10 +209,9 @@ namespace Cadcontext {
 
         private void handleRenderEvent(MgdRendererEvent renderEvent)
         {
-            // Returns early only when there is no callback and the event targets neither this
-            // desktop's canvas, the application nor the context. With a callback set, every event
-            // is processed.
-            if (m_callBack == null && (renderEvent.EventTargetType != MgdEventTargetType.MGD_TARGET_CANVAS || renderEvent.EventTargetTag != m_desktopTag) && renderEvent.EventTargetType != MgdEventTargetType.MGD_TARGET_GLOBAL && renderEvent.EventTargetType != MgdEventTargetType.CONTEXT)
+            // Returns early for an event of another canvas, and, when there is no callback, for
+            // any event that targets neither this canvas, the application nor the context.
+            if ((m_callBack == null || renderEvent.EventTargetType == MgdEventTargetType.MGD_TARGET_CANVAS) && (renderEvent.EventTargetType != MgdEventTargetType.MGD_TARGET_CANVAS || renderEvent.EventTargetTag != m_canvasTag) && renderEvent.EventTargetType != MgdEventTargetType.MGD_TARGET_GLOBAL && renderEvent.EventTargetType != MgdEventTargetType.CONTEXT)
                 return;
             switch (renderEvent.RendererEventType)
             {
