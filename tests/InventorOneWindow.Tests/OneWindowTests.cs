@@ -205,6 +205,43 @@ public class OneWindowTests : IClassFixture<OneWindowSession>
         Assert.Equal("info.xml", Path.GetFileName(stored));
     }
 
+    [Fact]
+    public void SavingAModelOpenedReadOnlyBeforeGoingOnStopsWithTheModelStillUnsaved()
+    {
+        object server = typeof(ApplicationAddIn).GetField("server", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(session.OneWindow);
+        object addIn = server.GetType().GetField("m_oneWindowAddin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+        Type fileHandler = addIn.GetType().GetField("m_fileHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(addIn).GetType();
+        Func<string, bool> isReadOnly = CsCommands.IsReadOnly;
+        Func<bool> getDirty = CsCommands.GetDirty;
+        CsCommands.IsReadOnly = file => true;
+        CsCommands.GetDirty = () => true;
+        try
+        {
+            bool goesOn = session.Thread.Run(() =>
+            {
+                // the user chooses to save, keeps the save options and reads that the model must get a new name
+                session.Inventor.FileDialogUser = dialog => Path.Combine(session.Dir, "ReadOnly.mph");
+                OneWindowSession.WhenShown(prompt =>
+                {
+                    OneWindowSession.WhenShown(options =>
+                    {
+                        OneWindowSession.WhenShown(message => message.Close());
+                        ((Button)options.AcceptButton).PerformClick();
+                    });
+                    prompt.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Yes").PerformClick();
+                });
+                return (bool)fileHandler.GetMethod("SaveAndContinue", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { session.Part });
+            });
+            Assert.False(goesOn);
+            Assert.Empty(session.Logged("dirty"));
+        }
+        finally
+        {
+            CsCommands.IsReadOnly = isReadOnly;
+            CsCommands.GetDirty = getDirty;
+        }
+    }
+
     /// <summary>A model file saved with an Inventor file: its model info and the stored info.xml naming the file.</summary>
     string WriteLinkedModel(string name, int geometries)
     {

@@ -1481,6 +1481,7 @@ namespace Rennetor.InventorOneWindowAddIn.FileHandling
                     dlg.Message = FendaTix.AddIn.CsResources.Localize("The_model_was_opened_in_read-only_mode_and_must_be_saved_using_a_new_name");
                     dlg.ShowDialog();
                     handlingcode = Inventor.HandlingCodeEnum.kEventCanceled;
+                    m_saveAndContinueAborted = true;
                     return;
                 }
 
