@@ -984,6 +984,7 @@ namespace LLutil
             }
             catch (Exception)
             {
+                throw;
             }
 
 

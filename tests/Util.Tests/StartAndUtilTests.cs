@@ -82,6 +82,19 @@ public class StartAndUtilTests
         Assert.Equal("bmp", File.ReadAllText(Path.Combine(extract, "splash.bmp")));
     }
 
+    [Fact]
+    public void ZipEntryThatCannotBeReadIsNotExtracted()
+    {
+        string dir = NewDir();
+        string jar = Path.Combine(dir, "util.jar");
+        // readme.txt holding "plain text", stored without compression
+        File.WriteAllBytes(jar, Convert.FromBase64String("UEsDBBQAAAAAAAAAIVC4DwtECgAAAAoAAAAKAAAAcmVhZG1lLnR4dHBsYWluIHRleHRQSwECFAMUAAAAAAAAACFQuA8LRAoAAAAKAAAACgAAAAAAAAAAAAAAgAEAAAAAcmVhZG1lLnR4dFBLBQYAAAAAAQABADgAAAAyAAAAAAA="));
+
+        string extract = Path.Combine(dir, "extract");
+        Assert.False(LLutil.ZipFile.ExtractZipFileEntry(LLutil.ZipFile.ReadZipCompressedFile(new FileInfo(jar)).Single(), extract));
+        Assert.False(File.Exists(Path.Combine(extract, "readme.txt")));
+    }
+
     class TempFiles : BidirectionalBase
     {
         public override int setEquations(int nEquations, string[] names, string[] values) { return 0; }
