@@ -972,7 +972,12 @@ namespace LLutil
                 {
                     using (System.IO.Compression.DeflateStream decompressionStream = new System.IO.Compression.DeflateStream(ms, System.IO.Compression.CompressionMode.Decompress))
                     {
-                        int bytesRead = decompressionStream.Read(DataBytes, 0, DataBytes.Length);
+                        int bytesRead = 0;
+                        int chunkRead;
+                        while (bytesRead < DataBytes.Length && (chunkRead = decompressionStream.Read(DataBytes, bytesRead, DataBytes.Length - bytesRead)) > 0)
+                        {
+                            bytesRead += chunkRead;
+                        }
                         if (bytesRead != DataBytes.Length)
                         {
                             throw new Exception("Data wasn't decompressed correctly.");
