@@ -264,10 +264,10 @@ namespace LLutil
                         }
                     }
 
-                    resourceLines = Encoding.UTF7.GetString(fileBytes ?? new byte[0]).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    resourceLines = Encoding.GetEncoding("ISO-8859-1").GetString(fileBytes ?? new byte[0]).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                     if (resourceLines.Length == 1)
                     {
-                        resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                        resourceLines = Encoding.GetEncoding("ISO-8859-1").GetString(fileBytes).Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
                     }
 
                     string[] kvPair = null;
@@ -307,10 +307,10 @@ namespace LLutil
                             }
                         }
 
-                        resourceLines = Encoding.UTF7.GetString(fileBytes ?? new byte[0]).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                        resourceLines = Encoding.GetEncoding("ISO-8859-1").GetString(fileBytes ?? new byte[0]).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                         if (resourceLines.Length == 1)
                         {
-                            resourceLines = Encoding.UTF7.GetString(fileBytes).Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                            resourceLines = Encoding.GetEncoding("ISO-8859-1").GetString(fileBytes).Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
                         }
 
                         foreach (string resourceLine in resourceLines)

@@ -51,6 +51,20 @@ public class StartAndUtilTests
     }
 
     [Fact]
+    public void LocalizedTextsKeepTheirPlusSigns()
+    {
+        string plugins = NewDir();
+        using (ZipArchive jar = new ZipArchive(File.Create(Path.Combine(plugins, "com.rennetor.resources_1.0.0.jar")), ZipArchiveMode.Create))
+        using (StreamWriter w = new StreamWriter(jar.CreateEntry("com/rennetor/resources/RennetorResource_en_US.properties").Open()))
+            w.Write("Zoom_in=Zoom +\r\nShift_click=Shift+Click\r\n");
+
+        LocalizationHelper.Initialize(new CultureInfo("en-US"), plugins);
+
+        Assert.Equal("Zoom +", LocalizationHelper.Localize("Zoom_in"));
+        Assert.Equal("Shift+Click", LocalizationHelper.Localize("Shift_click"));
+    }
+
+    [Fact]
     public void LocalizationLoadsTheTextsAJarHasWhenItLacksTheOthers()
     {
         string plugins = NewDir();
