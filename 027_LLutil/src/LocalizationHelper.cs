@@ -968,6 +968,10 @@ namespace LLutil
                     compressedBytes = new Byte[fileEntry.CompressedSize64];
                 }
                 infile.Read(compressedBytes, 0, compressedBytes.Length);
+                if (compressionMethod[0] == 0) // stored without compression
+                {
+                    return compressedBytes;
+                }
                 using (MemoryStream ms = new MemoryStream(compressedBytes))
                 {
                     using (System.IO.Compression.DeflateStream decompressionStream = new System.IO.Compression.DeflateStream(ms, System.IO.Compression.CompressionMode.Decompress))

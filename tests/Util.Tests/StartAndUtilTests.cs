@@ -101,12 +101,25 @@ public class StartAndUtilTests
     {
         string dir = NewDir();
         string jar = Path.Combine(dir, "util.jar");
-        // readme.txt holding "plain text", stored without compression
-        File.WriteAllBytes(jar, Convert.FromBase64String("UEsDBBQAAAAAAAAAIVC4DwtECgAAAAoAAAAKAAAAcmVhZG1lLnR4dHBsYWluIHRleHRQSwECFAMUAAAAAAAAACFQuA8LRAoAAAAKAAAACgAAAAAAAAAAAAAAgAEAAAAAcmVhZG1lLnR4dFBLBQYAAAAAAQABADgAAAAyAAAAAAA="));
+        // readme.txt holding "plain text", deflated, whose directory entry promises 11 bytes
+        File.WriteAllBytes(jar, Convert.FromBase64String("UEsDBBQAAAAIAAAAIVC4DwtEDAAAAAoAAAAKAAAAcmVhZG1lLnR4dCvISczMUyhJrSgBAFBLAQIUAxQAAAAIAAAAIVC4DwtEDAAAAAsAAAAKAAAAAAAAAAAAAACAAQAAAAByZWFkbWUudHh0UEsFBgAAAAABAAEAOAAAADQAAAAAAA=="));
 
         string extract = Path.Combine(dir, "extract");
         Assert.False(LLutil.ZipFile.ExtractZipFileEntry(LLutil.ZipFile.ReadZipCompressedFile(new FileInfo(jar)).Single(), extract));
         Assert.False(File.Exists(Path.Combine(extract, "readme.txt")));
+    }
+
+    [Fact]
+    public void StoredZipEntryIsExtractedAsItIs()
+    {
+        string dir = NewDir();
+        string jar = Path.Combine(dir, "util.jar");
+        // readme.txt holding "plain text", stored without compression
+        File.WriteAllBytes(jar, Convert.FromBase64String("UEsDBBQAAAAAAAAAIVC4DwtECgAAAAoAAAAKAAAAcmVhZG1lLnR4dHBsYWluIHRleHRQSwECFAMUAAAAAAAAACFQuA8LRAoAAAAKAAAACgAAAAAAAAAAAAAAgAEAAAAAcmVhZG1lLnR4dFBLBQYAAAAAAQABADgAAAAyAAAAAAA="));
+
+        string extract = Path.Combine(dir, "extract");
+        Assert.True(LLutil.ZipFile.ExtractZipFileEntry(LLutil.ZipFile.ReadZipCompressedFile(new FileInfo(jar)).Single(), extract));
+        Assert.Equal("plain text", File.ReadAllText(Path.Combine(extract, "readme.txt")));
     }
 
     class TempFiles : BidirectionalBase
