@@ -225,6 +225,32 @@ public class LiveLinkTests : IDisposable
     }
 
     [Fact]
+    public void SelectedOccurrenceSelectsTheBodyOfAPartTwoSubAssembliesDown()
+    {
+        PartDocument part = NewPart("Block.ipt");
+        AssemblyDocument inner = (AssemblyDocument)inventor.Documents.Add(DocumentTypeEnum.kAssemblyDocumentObject);
+        inner.ComponentDefinition.Occurrences.AddByComponentDefinition(part.ComponentDefinition, new Matrix());
+        inner.SaveAs(Path.Combine(dir, "Inner.iam"), false);
+        AssemblyDocument outer = (AssemblyDocument)inventor.Documents.Add(DocumentTypeEnum.kAssemblyDocumentObject);
+        outer.ComponentDefinition.Occurrences.AddByComponentDefinition(inner.ComponentDefinition, new Matrix());
+        outer.SaveAs(Path.Combine(dir, "Outer.iam"), false);
+        AssemblyDocument assembly = (AssemblyDocument)inventor.Documents.Add(DocumentTypeEnum.kAssemblyDocumentObject);
+        ComponentOccurrence occurrence = assembly.ComponentDefinition.Occurrences.AddByComponentDefinition(outer.ComponentDefinition, new Matrix());
+        assembly.SaveAs(Path.Combine(dir, "Asm.iam"), false);
+
+        Click("Rennetor.SelectionsPartButtonDefition");
+        SelectionDialog dialog = System.Windows.Forms.Application.OpenForms.OfType<SelectionDialog>().Single();
+        dialog.SelectionNameTextBox.Text = "Housing";
+        ((Button)dialog.Controls["createSelectionBtn"]).PerformClick();
+        inventor.CommandManager.RunningInteraction.SelectEvents.Select(occurrence);
+        ((Button)dialog.Controls["done"]).PerformClick();
+
+        string txt = System.IO.File.ReadAllText(Export(Path.Combine(dir, "nested.bin")).Single(f => f.EndsWith(".txt")));
+        Assert.Contains("SelectionName: Housing", txt);
+        Assert.Single(txt.Split('\n'), l => l.StartsWith("BodySel: BodyMinVertex$"));
+    }
+
+    [Fact]
     public void UnitsFileNameSaveAndClose()
     {
         PartDocument part = NewPart("Block.ipt");

@@ -325,13 +325,10 @@ namespace Rennetor.CadInterface.Selections
                     foreach (Inventor.ComponentOccurrenceProxy subOccurrence in
                         ((Inventor.ComponentOccurrenceProxy)selectionEntityObject.entity).SubOccurrences)
                     {
-                        srfBdies = subOccurrence.SurfaceBodies;
-                        foreach (Inventor.SurfaceBodyProxy srfBdyProxy in srfBdies)
-                            if (srfBdyProxy == surfaceBodyProxy)
-                            {
-                                ComponentObjectSelectionString(bodyMin, featureStrBuildr, srfBdyProxy);
-                                hasSelectedMagicSrfBdy = true;
-                            }
+                        // The sub-occurrence's match is added to featureStrBuildr, which this call appends once
+                        if (ComponentObject(surfaceBodyProxy, bodyMin, new StringBuilder(), featureStrBuildr,
+                            new SelectionEntityObject() { entity = subOccurrence }))
+                            hasSelectedMagicSrfBdy = true;
                     }
 
                 }
@@ -352,13 +349,9 @@ namespace Rennetor.CadInterface.Selections
                 foreach (Inventor.ComponentOccurrence subOccurrence in
                     ((Inventor.ComponentOccurrence)selectionEntityObject.entity).SubOccurrences)
                 {
-                    srfBdies = subOccurrence.SurfaceBodies;
-                    foreach (Inventor.SurfaceBodyProxy srfBdyProxy in srfBdies)
-                        if (srfBdyProxy == surfaceBodyProxy)
-                        {
-                            ComponentObjectSelectionString(bodyMin, featureStrBuildr, srfBdyProxy);
-                            hasSelectedMagicSrfBdy = true;
-                        }
+                    if (ComponentObject(surfaceBodyProxy, bodyMin, new StringBuilder(), featureStrBuildr,
+                        new SelectionEntityObject() { entity = subOccurrence }))
+                        hasSelectedMagicSrfBdy = true;
                 }
             }
             else
