@@ -76,7 +76,7 @@ namespace Rennetor.CadInterface.Associativity
             }
             else
             {
-                this[bodyId].Add(entityContextData, new EntityObject(entityId, previousTransientKey, currentTransientKey, entityType));
+                this[bodyId][entityContextData] = new EntityObject(entityId, previousTransientKey, currentTransientKey, entityType);
                 if (bodyNumber != -1)
                 {
                     this[bodyId].BodyNumber = bodyNumber;

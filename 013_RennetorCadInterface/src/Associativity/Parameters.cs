@@ -246,7 +246,7 @@ namespace Rennetor.CadInterface.Associativity
                     if (geomBodyDictionary.ContainsKey(bodyId))
                     {
                         found = true;
-                        geomBodyDictionary[bodyId].Add(entityContextData, new EntityObject(entityId, previousTransientKey, currentTransientKey, entityType));
+                        geomBodyDictionary[bodyId][entityContextData] = new EntityObject(entityId, previousTransientKey, currentTransientKey, entityType);
                         if (bodyNumber != -1)
                         {
                             geomBodyDictionary[bodyId].BodyNumber = bodyNumber;
