@@ -213,7 +213,11 @@ namespace Rennetor.CadInterface.Selections
                         {
                             foreach (SelectionEntityObject selectionDocEntityObject in newDocumentDictionary[activeDocumentName][selectionName])
                             {
-                                ObjectTypeEnum entityTypeDocument = (ObjectTypeEnum)selectionDocEntityObject.entity.GetType().InvokeMember("Type", bindingFlags, null, selectionDocEntityObject.entity, null);
+                                ObjectTypeEnum entityTypeDocument = default(ObjectTypeEnum);
+                                if (selectionDocEntityObject.entity != null)
+                                {
+                                    entityTypeDocument = (ObjectTypeEnum)selectionDocEntityObject.entity.GetType().InvokeMember("Type", bindingFlags, null, selectionDocEntityObject.entity, null);
+                                }
                                 ObjectTypeEnum entityTypeSelection = default(ObjectTypeEnum);
                                 if (selectionEntityObject.entity != null)
                                 {
@@ -316,6 +320,11 @@ namespace Rennetor.CadInterface.Selections
             {
                 foreach (SelectionEntityObject selectionEntityObject in documentDictionary[documentName][selectionName])
                 {
+                    // An entity whose reference key no longer binds to an object was read back without one
+                    if (selectionEntityObject.entity == null)
+                    {
+                        return false;
+                    }
                     entityType = (ObjectTypeEnum)selectionEntityObject.entity.GetType().InvokeMember("Type", bindingFlags, null, selectionEntityObject.entity, null);
                     switch (entityType)
                     {
