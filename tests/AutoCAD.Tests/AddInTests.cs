@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using Autodesk.AutoCAD.ApplicationServices;
+using Db = Autodesk.AutoCAD.DatabaseServices;
 using Rennetor.LiveLink.AutoCAD;
 using Rennetor.LiveLink.AutoCAD.Bridge;
 using Xunit;
@@ -48,6 +50,37 @@ public class AddInTests
         Assert.Contains("bridge closed", Host.OperationsLogText());
         Assert.NotEmpty(Directory.GetFiles(Host.LogFolder, "LLfAcad_OLog_*.txt"));
         Assert.Contains("OS: Unix", File.ReadAllText(Directory.GetFiles(Host.LogFolder, "LLfAcad_ORLog_*.txt").First()));
+    }
+
+    [Fact]
+    public void QuitOffersToSaveAChangedDrawingThatIsNotActive()
+    {
+        foreach (Document document in Application.DocumentManager) document.CloseAndDiscard();
+        var database = Host.NewDrawing("Changed.dwg", false).Database;
+        using (var transaction = database.TransactionManager.StartTransaction())
+        {
+            ((Db.BlockTableRecord)transaction.GetObject(database.CurrentSpaceId, Db.OpenMode.ForWrite)).AppendEntity(new Db.Solid3d());
+            transaction.Commit();
+        }
+        Host.NewDrawing("Unchanged.dwg", false);
+
+        // the user answers Yes to each save prompt
+        var asked = new List<string>();
+        var timer = new System.Windows.Forms.Timer { Interval = 50 };
+        timer.Tick += (s, e) =>
+        {
+            var form = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Modal && f.Visible);
+            if (form == null) return;
+            asked.Add(Path.GetFileName(Application.DocumentManager.MdiActiveDocument.Name));
+            form.DialogResult = System.Windows.Forms.DialogResult.Yes;
+        };
+        timer.Start();
+        try { Host.Console(() => Host.Bridge.quit()); }
+        finally { timer.Dispose(); }
+
+        Assert.Equal(new[] { "Changed.dwg" }, asked);
+        var saved = Application.DocumentManager.Open(Path.Combine(Host.Folder, "Changed.dwg"), false).Database;
+        Assert.Single(((Db.BlockTableRecord)saved.TransactionManager.StartTransaction().GetObject(saved.CurrentSpaceId, Db.OpenMode.ForRead)).Cast<Db.ObjectId>());
     }
 
     [Fact]

@@ -1673,6 +1673,8 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                 return;
             }
 
+            // DBMOD is read from the active document
+            Active.Documents.MdiActiveDocument = document;
             Object dbMod = Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("DBMOD");
 
             if (Convert.ToInt16(dbMod, CultureInfo.InvariantCulture) != 0)
