@@ -229,10 +229,11 @@ namespace Rennetor.LiveLink.AutoCAD
             {
                 _OperationsLog.AddToLog( "TransactionManager.OpenFile, last operation is null");
             }
-            opReturn.OperationCode = OperationCode.OperationSuccess;
+            opReturn.OperationCode = _DwgOperations.LastOperation.OperationCode;
             _OperationsLog.AddToLog("TransactionManager.OpenFile, returning");
             _AutocadFileCommandExecuting = false;
-            this.DataBag.LastOperation = opReturn;
+            // a failed open returns the error the open recorded
+            this.DataBag.LastOperation = opReturn.Success ? opReturn : _DwgOperations.LastOperation;
             return this.DataBag.LastOperation;
         }
 

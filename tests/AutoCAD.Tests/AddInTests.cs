@@ -133,4 +133,12 @@ public class AddInTests
         Application.DocumentManager.MdiActiveDocument.SendStringToExecute("CMPH_CLOSE ", true, false, false);
         Assert.DoesNotContain(Application.DocumentManager.Cast<Document>(), x => x.Name == path);
     }
+
+    [Fact]
+    public void OpeningADrawingThatIsNotThereReportsTheFailure()
+    {
+        Host.NewDrawing("Present.dwg", false);
+        Assert.Equal(0, Host.Bridge.openModel(Path.Combine(Host.Folder, "Absent.dwg")));
+        Assert.Equal("Failed to open model.", Host.Bridge.getLastError());
+    }
 }
