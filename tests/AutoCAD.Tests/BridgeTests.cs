@@ -61,6 +61,16 @@ public class BridgeTests
     }
 
     [Fact]
+    public void ExportAfterARefusedExpressionReportsNoError()
+    {
+        Host.NewDrawing("ExportAfterError.dwg", true);
+        Host.SelectParameters(false, "width");
+        Assert.Equal(0, Host.Bridge.setEquations(1, new[] { "width" }, new[] { "abc" }));
+        Assert.NotEmpty(Host.Bridge.exportModel2(string.Empty));
+        Assert.Empty(Host.Bridge.getLastError().Trim('\0'));
+    }
+
+    [Fact]
     public void ExportWithoutAnExportableSolidReportsNoGeometry()
     {
         Host.NewDrawing("Empty.dwg", false);

@@ -173,6 +173,11 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
 
                 operation.ErrorDescription = database.Filename;
                 ExportGeometry(database);
+                if (_GeometryFiles.Count > 0)
+                {
+                    operation.OperationCode = OperationCode.OperationSuccess;
+                    LastOperation = operation;
+                }
             }
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {
