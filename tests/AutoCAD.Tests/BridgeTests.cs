@@ -1,7 +1,9 @@
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using Xunit;
 
 public class BridgeTests
@@ -58,6 +60,34 @@ public class BridgeTests
         Assert.Equal(6, txt.Count(x => x.StartsWith("FaceId: ")));
         Assert.Equal("EdgeId: 12, 12, " + (-1040187392 + 12).ToString(CultureInfo.InvariantCulture), txt.Last());
         Assert.Contains("body: Solid3d " + handle, File.ReadAllLines(files[1]));
+    }
+
+    [Fact]
+    public void ExportWritesTheTransformWithDecimalPointsInAnyCulture()
+    {
+        var database = Host.NewDrawing("Placed.dwg", false).Database;
+        using (var transaction = database.TransactionManager.StartTransaction())
+        {
+            var block = new BlockTableRecord { Name = "Pin" };
+            ((BlockTable)transaction.GetObject(database.BlockTableId, OpenMode.ForWrite)).Add(block);
+            var pin = new Solid3d();
+            pin.CreateBox(2, 2, 8);
+            block.AppendEntity(pin);
+            ((BlockTableRecord)transaction.GetObject(database.CurrentSpaceId, OpenMode.ForWrite)).AppendEntity(new BlockReference(new Point3d(12.5, 0.25, 0), block.ObjectId));
+            transaction.Commit();
+        }
+        Host.Bridge.getGeomUnit(1);
+        var culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var txt = File.ReadAllLines(Host.Bridge.exportModel2(string.Empty).Single(x => x.EndsWith(".txt")));
+            Assert.Contains("Transform: 1,0,0,12.5,0,1,0,0.25,0,0,1,0,0,0,0,1", txt);
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -539,14 +539,14 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
             {
                 for (int j = 0; j < 4; j++)
                 {
-                    transformstring += elems[i * 4 + j];
+                    transformstring += elems[i * 4 + j].ToString(CultureInfo.InvariantCulture);
                     transformstring += ",";
                 }
             }
-            transformstring += elems[12]; transformstring += ",";
-            transformstring += elems[13]; transformstring += ",";
-            transformstring += elems[14]; transformstring += ",";
-            transformstring += elems[15];
+            transformstring += elems[12].ToString(CultureInfo.InvariantCulture); transformstring += ",";
+            transformstring += elems[13].ToString(CultureInfo.InvariantCulture); transformstring += ",";
+            transformstring += elems[14].ToString(CultureInfo.InvariantCulture); transformstring += ",";
+            transformstring += elems[15].ToString(CultureInfo.InvariantCulture);
 
             return transformstring;
         }
