@@ -106,6 +106,18 @@ public class AddInTests
     }
 
     [Fact]
+    public void DependentDrawingEntitiesAreTheConstrainedSolid()
+    {
+        var database = Host.NewDrawing("Dependent.dwg", true).Database;
+        var solid = ((Db.BlockTableRecord)database.TransactionManager.StartTransaction().GetObject(database.CurrentSpaceId, Db.OpenMode.ForRead)).Cast<Db.ObjectId>().Single();
+
+        var entities = Host.Root._DwgOperations.GetDependentDrawingEntities(database, Host.TransactionManager.GetConstraintParameters());
+
+        Assert.NotEmpty(entities);
+        Assert.All(entities, x => Assert.Equal(solid.Handle, x.Handle));
+    }
+
+    [Fact]
     public void HelpCommandStartsTheHelpLocation()
     {
         Host.NewDrawing("Help.dwg", false);

@@ -1099,9 +1099,9 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                                     .OfType<Entity>(transaction, OpenMode.ForRead);
 
                                 var retvalues = entities
-                                    .Select(x => new {handle = x.Handle, objectid = x.ObjectId});
+                                    .Select(x => new ConstraintParameter() {Handle = x.Handle, ObjectId = x.ObjectId});
 
-                                retvalue = retvalues as IEnumerable<IDrawingEntity>;
+                                retvalue = retvalues.ToList<IDrawingEntity>();
                             });
                 operation.OperationCode = OperationCode.OperationSuccess;
             }
