@@ -2,7 +2,7 @@
 // Written from the callers in this repository.
 namespace Autodesk.AutoCAD.Colors
 {
-    public enum ColorMethod { ByColor = 194 }
+    public enum ColorMethod { ByColor = 194, ByAci = 195 }
 
     public sealed class Color
     {

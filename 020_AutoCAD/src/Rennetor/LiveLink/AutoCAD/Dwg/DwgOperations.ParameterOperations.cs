@@ -611,7 +611,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                     faces.ToList().ForEach(x =>
                         {
                             colourIndex++;
-                            Color c = Color.FromColorIndex(ColorMethod.ByColor, colourIndex);
+                            Color c = Color.FromColorIndex(ColorMethod.ByAci, colourIndex);
                             surface.SetSubentityColor(x, c);
                         });
 
@@ -620,7 +620,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                     edges.ToList().ForEach(x =>
                     {
                         colourIndex++;
-                        Color c = Color.FromColorIndex(ColorMethod.ByColor, colourIndex);
+                        Color c = Color.FromColorIndex(ColorMethod.ByAci, colourIndex);
                         surface.SetSubentityColor(x, c);
                     });
                 }
