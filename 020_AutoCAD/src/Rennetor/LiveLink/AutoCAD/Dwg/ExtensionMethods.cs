@@ -64,7 +64,7 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
 
 
         /// <summary>
-        /// Open a transaction, which calls the action. Commits on success, aborts in the case of AutoCAD runtime errors. 
+        /// Open a transaction, which calls the action. Commits on success, aborts and logs in the case of AutoCAD runtime errors. 
         /// </summary> 
         public static void UsingTransaction(this Database database, Action<Transaction> action)
         {
@@ -91,6 +91,8 @@ namespace Rennetor.LiveLink.AutoCAD.Dwg
                     operation.Exception = e;
                     operation.ErrorDescription = e.ToString();
                     operation.LastError = e.Message;
+                    _OperationsLog.AddToLog(string.Format("UsingTransaction() AutoCAD runtime exception thrown {0}", e.ToString()));
+                    _OperationsLog.AddToOperationsLog(operation);
                 }
             }
             finally
