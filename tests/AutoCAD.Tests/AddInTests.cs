@@ -53,7 +53,7 @@ public class AddInTests
     }
 
     [Fact]
-    public void QuitOffersToSaveAChangedDrawingThatIsNotActive()
+    public void ClosingAllDrawingsOffersToSaveAChangedDrawingThatIsNotActive()
     {
         foreach (Document document in Application.DocumentManager) document.CloseAndDiscard();
         var database = Host.NewDrawing("Changed.dwg", false).Database;
@@ -75,7 +75,8 @@ public class AddInTests
             form.DialogResult = System.Windows.Forms.DialogResult.Yes;
         };
         timer.Start();
-        try { Host.Console(() => Host.Bridge.quit()); }
+        // what CMPH_QUIT runs, without first allowing zero drawings: a new drawing stays and the session goes on for the other tests
+        try { Host.Root._DwgOperations.CloseAutoCad(); }
         finally { timer.Dispose(); }
 
         Assert.Equal(new[] { "Changed.dwg" }, asked);
